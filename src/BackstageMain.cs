@@ -178,7 +178,7 @@ public class BackstageMain : MonoBehaviour
 	/// door 1 back on through TutorialSettingKnock and TutorialSettingIn.
 	/// </summary>
 	private void SettingTutorial(){
-		m_tutorialBackstageMain = this.GetSafeComponent<TutorialBackstageMain> ();
+		m_tutorialBackstageMain = this.transform.GetSafeComponent<TutorialBackstageMain> ();
 		m_tutorialBackstageMain.Setting (this);
 		m_tutorialBackstageMain.enabled = true;
 

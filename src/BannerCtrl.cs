@@ -149,8 +149,8 @@ public class BannerCtrl : MonoBehaviour
 
 	public void OnClickBanner()
 	{
-		// Clicks are ignored while the menu is in a mode before WIPE_TO_THEATER.
-		if( Singleton<TheaterComponent>.GetInstance().menuCtrl != null && Singleton<TheaterComponent>.GetInstance().menuCtrl.TheaterMode < MenuController.THEATER_MODE.WIPE_TO_THEATER )
+		// Clicks are ignored while the menu is in a mode before START_MAIN.
+		if( Singleton<TheaterComponent>.GetInstance().menuCtrl != null && Singleton<TheaterComponent>.GetInstance().menuCtrl.TheaterMode < MenuController.THEATER_MODE.START_MAIN )
 		{
 			return;
 		}

@@ -23,7 +23,8 @@ public class CardData
 		NORMAL = 0,
 		MERG = 1,
 		SKILL = 2,
-		BUY = 3
+		BUY = 3,
+		EVENT = 4,		// イベントカード (EventAllTopControllerが読む)
 	}
 
 	public enum RARITY

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GameUI;
-using GameUI.CommonScene;
-using MusicalCommon;
 
 /// <summary>
 /// Card detail panel with normal, awakened and max tabs, browsing between cards and an enlarged

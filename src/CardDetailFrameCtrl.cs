@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameUI;
 
 /// <summary>
 /// Turns a horizontal swipe on the detail frame into one left or right card change per press.

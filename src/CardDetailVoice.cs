@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Rhythm;
-using MasterData;
+using static MasterData;
 
 /// <summary>
 /// Voice preview panel for one card. Each tab maps to one VoiceType and shows whether that voice

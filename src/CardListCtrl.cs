@@ -1646,7 +1646,7 @@ public class CardListCtrl : MonoBehaviour, CardThumbnailInterface
 			return;
         }
 
-        DecideBtnList[(int)_mode].SetMode((_active ? CardListBtn.MODE.ACTIVE : CardListBtn.MODE.DEACTIVE));
+        DecideBtnList[(int)_mode].SetMode((_active ? CardListBtn.MODE.ON : CardListBtn.MODE.OFF));
     }
 	
 	
@@ -1695,7 +1695,7 @@ public class CardListCtrl : MonoBehaviour, CardThumbnailInterface
 		switch(rct){
 		case CardDetailDisp.RequestCallbackType.LOCK:
 		case CardDetailDisp.RequestCallbackType.UNLOCK:
-			m_Controller.Mode =	(rct == CardDetailDisp.RequestCallbackType.LOCK) ? (CardMainController.MODE.LOCK) : (CardMainController.MODE.UNLOCK);
+			m_Controller.Mode =	(rct == CardDetailDisp.RequestCallbackType.LOCK) ? (CardMainController.MODE.CARD_LOCK_DECIDE) : (CardMainController.MODE.CARD_UNLOCK_DECIDE);
 			break;
 			
 		case CardDetailDisp.RequestCallbackType.BUY:

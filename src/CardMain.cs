@@ -49,7 +49,7 @@ public class CardMain : MenuBase , CardMainControllerInterface {
 	bool mTextureLoderFinish = false;
 
 	int 					kDeckIndex = 0;
-	DeckData.AUTO 			kDeckAutoType = DeckData.AUTO.NO;
+	DeckData.AUTO 			kDeckAutoType = DeckData.AUTO.NONE;
 	ulong 					kCardBaseDataId = 0;
 	List<ulong> 			mCardDataIds = null;
 	ulong 					kCardMaterialDataId = 0;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Network;
 
 /// <summary>
 /// Drives the card menu as a step machine. Other code asks for a screen through Mode. Update then
@@ -60,6 +59,7 @@ public class CardMainController : Base {
 		CARD_UNLOCK_DECIDE,					//カード鍵OFF
 		SPECIAL_SHOW_ON,					//スペシャル表示ON
 		SPECIAL_SHOW_OFF,					//スペシャル表示OFF
+		DECK_SELECT,						//デッキ選択 (CardDeckFrameが読む。設定する箇所はない)
 
 		MAX,								//総数
 	}

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using KLibrary;
-using TALVORA.Asset;
 
 public class CardThumbnail : MonoBehaviour {
 
@@ -508,7 +506,7 @@ public class CardThumbnail : MonoBehaviour {
 			int attribute = (int)mCardData.attribute - 1;	attribute = ( attribute>=0) ? attribute : 0;
 			ChangeSprite( AttributeFrame , SpriteNameMusicalAttribute[ attribute ] );
 
-			if( mCardData.cardType == CardData.CARDTYPE_ENUM.NORMAL_CARD )
+			if( mCardData.cardType == CardData.CARD_TYPE.NORMAL )
 			{
 				// A maxed card shows the Kizuna frame instead of a level number.
 				if ( mCardData.levelMax == mCardData.levelNum )

@@ -285,13 +285,13 @@ public class CharaPtRankingMain : SystemTreeCtrlBase
 		switch (m_sortMode)
 		{
 		case EventAllRankingBase.SORT_MODE.RANK:
-			MonoSingleton<RequestManager>.GetInstance().RequestGetEventPointCharRankingForTop(EventDataAccessor.Common.eventMstID, m_charaId, EventDataAccessor.Common.EventRankingShowIndex, 0, 100, isCursor_: false, _retry: true, is_async: true);
+			MonoSingleton<RequestManager>.GetInstance().RequestGetEventPointCharRankingForTop(EventDataAccessor.Common.eventMstID, m_charaId, EventDataAccessor.Common.EventRankingShowIndex, 0, 100, _isUseCw: true);
 			break;
 		case EventAllRankingBase.SORT_MODE.OWN:
-			MonoSingleton<RequestManager>.GetInstance().RequestGetEventPointCharRankingForUser(EventDataAccessor.Common.eventMstID, m_charaId, EventDataAccessor.Common.EventRankingShowIndex, 100, isCursor_: false, _retry: true, is_async: true);
+			MonoSingleton<RequestManager>.GetInstance().RequestGetEventPointCharRankingForUser(EventDataAccessor.Common.eventMstID, m_charaId, EventDataAccessor.Common.EventRankingShowIndex, 100, _isUseCw: true);
 			break;
 		case EventAllRankingBase.SORT_MODE.REWARD:
-			MonoSingleton<RequestManager>.GetInstance().RequestGetEventPointCharRankingForTop(EventDataAccessor.Common.eventMstID, m_charaId, EventDataAccessor.Common.EventRankingShowIndex, m_rewardLineList[m_rewardSortIdx] - 1, 100, isCursor_: false, _retry: true, is_async: true);
+			MonoSingleton<RequestManager>.GetInstance().RequestGetEventPointCharRankingForTop(EventDataAccessor.Common.eventMstID, m_charaId, EventDataAccessor.Common.EventRankingShowIndex, m_rewardLineList[m_rewardSortIdx] - 1, 100, _isUseCw: true);
 			break;
 		}
 	}
@@ -352,7 +352,7 @@ public class CharaPtRankingMain : SystemTreeCtrlBase
 		ChangeTexture("CharaTex", string.Empty);
 		BeginGuardFadeOut(0.3f, UnityEngine.Color.white, delegate
 		{
-			OrderActiveNode("VotePtRankingPanel", is_fadeout: true);
+			OrderActiveNode("VotePtRankingPanel", true);
 		});
 	}
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using AssetData;
-using MasterData;
-using Gs2Util;
+using static MasterData;
 
 /// <summary>
 /// メインアプリのキャラプロフィールテーブルクラス

@@ -1,4 +1,4 @@
-using MasterData;
+using static MasterData;
 using UnityEngine;
 
 /// <summary>

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
-using MasterData;
-using Gs2Util;
-using SBM;
+using static MasterData;
 
 using System.Collections.Generic;
 

@@ -169,7 +169,7 @@ public class ComponentCtrl : MonoBehaviour {
 	/// <param name="objectName_">Object name_.</param>
 	/// <param name="isActive_">If set to <c>true</c> is active_.</param>
 	/// <typeparam name="T">The 1st type parameter.</typeparam>
-	public void SetActiveObject<T>( string objectName_, bool isActive_ ) where T : MonoBehaviour {
+	public void SetActiveObject<T>( string objectName_, bool isActive_ = true ) where T : MonoBehaviour {
 
 		// If the name is unknown, AccessComponent returns null and the next line throws.
 		T _target = this.AccessComponent<T>( objectName_ );
@@ -202,6 +202,24 @@ public class ComponentCtrl : MonoBehaviour {
 				this.m_componentHash.Add( MakeKey<T>( com.transform.name ), com );
 			}
 		}
+	}
+
+	/// <summary>
+	/// 1つのコンポーネントを名前で追加/削除します。
+	/// </summary>
+	public void AddComponentHash<T>( T component_ ) where T : MonoBehaviour {
+
+		if ( m_componentHash == null ) { m_componentHash = new Hashtable (); }
+
+		if ( ! this.m_componentHash.ContainsKey( MakeKey<T>( component_.transform.name ) ) ) {
+
+			this.m_componentHash.Add( MakeKey<T>( component_.transform.name ), component_ );
+		}
+	}
+
+	public void RemoveComponentHash<T>( T component_ ) where T : MonoBehaviour {
+
+		if ( m_componentHash != null ) { m_componentHash.Remove( MakeKey<T>( component_.transform.name ) ); }
 	}
 
 
@@ -248,9 +266,9 @@ public class ComponentCtrl : MonoBehaviour {
 	/// <returns>The sprite.</returns>
 	/// <param name="key_">Key_.</param>
 	/// <param name="atlasSpriteName_">Atlas sprite name_.</param>
-	public void ChangeSprite( string key_, string atlasSpriteName_, bool isFit_ = true ) {
+	public void ChangeSprite( string key_, string atlasSpriteName_, bool value_ = true ) {
 
-		if ( isFit_ ) {
+		if ( value_ ) {
 
 			// The sprite name must be set before GetAtlasSprite, which reads the sprite data for
 			// the current name; the size is then copied from that atlas entry.
@@ -305,11 +323,11 @@ public class ComponentCtrl : MonoBehaviour {
 	/// <param name="text_">Text_.</param>
 	/// <param name="color_">Color_.</param>
 	/// <param name="effectColor_">Effect color_.</param>
-	public void ChangeLabel( string key_, string text_, Color color_, Color effectColor_ ) {
+	public void ChangeLabel( string key_, string text_, Color color_, Color? effectColor_ = null ) {
 
 		this.AccessComponent<UILabel>( key_ ).text = text_;
 		this.AccessComponent<UILabel>( key_ ).color = color_;
-		this.AccessComponent<UILabel>( key_ ).effectColor = effectColor_;
+		if ( effectColor_ != null ) { this.AccessComponent<UILabel>( key_ ).effectColor = effectColor_.Value; }
 	}
 
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Dorbetor;
-using MasterData;
+using static MasterData;
 
 public class CpkSceneBindManager : UnityEngine.MonoBehaviour
 {

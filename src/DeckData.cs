@@ -7,6 +7,8 @@ public class DeckData
 	{
 		NONE,
 		MAIN,
+		BATTLE,
+		RANKING,
 		MAX
 	}
 

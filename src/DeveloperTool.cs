@@ -1,5 +1,4 @@
 using Dorbetor;
-using gs2;
 
 
 

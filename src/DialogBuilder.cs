@@ -60,7 +60,7 @@ public class DialogBuilder : SystemCtrlBase
 	/// <param name="objectName_">Object name.</param>
 	/// <param name="isActive_">If set to <c>true</c> is active.</param>
 	/// <typeparam name="T">The 1st type parameter.</typeparam>
-	public DialogBuilder PartsActive<T>(string objectName_, bool isActive_) where T : MonoBehaviour
+	public DialogBuilder PartsActive<T>(string objectName_, bool isActive_ = true) where T : MonoBehaviour
 	{
 		SetActiveObject<T>(objectName_, isActive_);
 

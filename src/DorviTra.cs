@@ -292,7 +292,7 @@ public class DorviTra : Singleton<DorviTra>
 		}
 	}
 		
-	public  Color	Color( int r_, int g_, int b_, int a_ )
+	public  Color	Color( int r_, int g_, int b_, int a_ = 255 )
 	{
 		// Takes channels as 0..255; for example 255 becomes 1.0 and 128 about 0.5.
 		return new Color( 1.0f / 255 * r_, 1.0f / 255 * g_, 1.0f / 255 * b_, 1.0f / 255 * a_ );

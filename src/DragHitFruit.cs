@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using LockNamespace;
 
 /// <summary>
 /// Drives fruit collection in the theater. A tap on fruit moves MAIN to GET_FRUIT. When the touch

@@ -224,13 +224,13 @@ public class DramaPtRankingMain : SystemTreeCtrlBase
 		switch (m_sortMode)
 		{
 		case EventAllRankingBase.SORT_MODE.RANK:
-			MonoSingleton<RequestManager>.GetInstance().RequestGetEventPointUserRankingForTop(EventDataAccessor.Common.eventMstID, EventDataAccessor.Common.EventRankingShowIndex, 0, 100, isCursor_: false, _retry: true, is_async: true);
+			MonoSingleton<RequestManager>.GetInstance().RequestGetEventPointUserRankingForTop(EventDataAccessor.Common.eventMstID, EventDataAccessor.Common.EventRankingShowIndex, 0, 100, _isUseCw: true);
 			break;
 		case EventAllRankingBase.SORT_MODE.OWN:
-			MonoSingleton<RequestManager>.GetInstance().RequestGetEventPointUserRankingForUser(EventDataAccessor.Common.eventMstID, EventDataAccessor.Common.EventRankingShowIndex, 100, isCursor_: false, _retry: true, is_async: true);
+			MonoSingleton<RequestManager>.GetInstance().RequestGetEventPointUserRankingForUser(EventDataAccessor.Common.eventMstID, EventDataAccessor.Common.EventRankingShowIndex, 100, _isUseCw: true);
 			break;
 		case EventAllRankingBase.SORT_MODE.REWARD:
-			MonoSingleton<RequestManager>.GetInstance().RequestGetEventPointUserRankingForTop(EventDataAccessor.Common.eventMstID, EventDataAccessor.Common.EventRankingShowIndex, m_rewardLineList[m_rewardSortIdx] - 1, 100, isCursor_: false, _retry: true, is_async: true);
+			MonoSingleton<RequestManager>.GetInstance().RequestGetEventPointUserRankingForTop(EventDataAccessor.Common.eventMstID, EventDataAccessor.Common.EventRankingShowIndex, m_rewardLineList[m_rewardSortIdx] - 1, 100, _isUseCw: true);
 			break;
 		}
 	}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LockNamespace;
 
 /// <summary>
 /// Runs the gift box through Delay, DropStart, Drop, BoundOn, Bound, SpinWait and Stop. Drop and

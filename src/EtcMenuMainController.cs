@@ -1,7 +1,4 @@
 using UnityEngine;
-using Master;
-using Master.Shop;
-using Experience;
 using Rhythm;
 
 /// <summary>

@@ -119,7 +119,7 @@ public class EventAllRankingController : SceneCtrlBase
 	protected override void OnInitScene()
 	{
 		SetGuardFadeOut(Color.white);
-		Boot.DebugInit(isPass: false);
+		Boot.DebugInit();
 		// Zero is RANK_MODE.NONE, so an unset inspector value keeps the mode from SetRankMode.
 		if (startMode != 0)
 		{

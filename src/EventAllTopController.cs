@@ -46,8 +46,8 @@ public class EventAllTopController : SceneCtrlBase
 	protected override void OnRequestBoot()
 	{
 		// Player basics skip the cache so the top screen reflects current state.
-		MonoSingleton<RequestManager>.GetInstance().RequestPlayerBasic( using_cache:false, call_finish_api:true, using_download_finish:true );
-		MonoSingleton<RequestManager>.GetInstance().RequestPlayerState( call_boot_login:false, using_cache:true, call_finish_api:true, using_download_finish:true );
+		MonoSingleton<RequestManager>.GetInstance().RequestPlayerBasic( _isForce:true );
+		MonoSingleton<RequestManager>.GetInstance().RequestPlayerState( _isForce:false );
 
 		//出来る芸用（スコア録画用）マスタ
 		MonoSingleton<MasterManager>.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.PERFORM_MST );
@@ -106,9 +106,9 @@ public class EventAllTopController : SceneCtrlBase
 	protected override void OnRequestScene()
 	{
 		//常設リクエスト
-		MonoSingleton<RequestManager>.GetInstance().RequestPlayerState( call_boot_login:true, using_cache:true, call_finish_api:true, using_download_finish:true );
-		MonoSingleton<RequestManager>.GetInstance().RequestCardPictorial( using_cache:false, call_finish_api:true, using_download_finish:true );
-		MonoSingleton<RequestManager>.GetInstance().RequestgetActiveBingoCardList( kore_wa_wasurete_call_suru:false, need_call_api:false, call_finish_api:true, using_download_finish:true );
+		MonoSingleton<RequestManager>.GetInstance().RequestPlayerState( _isForce:false );
+		MonoSingleton<RequestManager>.GetInstance().RequestCardPictorial( _isForce:true );
+		MonoSingleton<RequestManager>.GetInstance().RequestgetActiveBingoCardList( _isForce:false );
 	}
 
 	protected override void OnFinishedRequestScene()
@@ -124,15 +124,15 @@ public class EventAllTopController : SceneCtrlBase
 		switch( topMode )
 		{
 		case EVENT_TOP_MODE.SCORE:
-			MonoSingleton<RequestManager>.GetInstance().RequestMusicalList( using_cache:false, call_finish_api:true, using_download_finish:true );
+			MonoSingleton<RequestManager>.GetInstance().RequestMusicalList( _isForce:true );
 			break;
 		case EVENT_TOP_MODE.DRAMA:
-			MonoSingleton<RequestManager>.GetInstance().RequestMusicalList( using_cache:false, call_finish_api:true, using_download_finish:true );
+			MonoSingleton<RequestManager>.GetInstance().RequestMusicalList( _isForce:true );
 			// Story contents are fetched only while the event is enabled;
 			// OnFinishedRequestEventData checks the same flag before reading them.
 			if( EventDataAccessor.Common.isEventEnable )
 			{
-				MonoSingleton<RequestManager>.GetInstance().RequestGetEventStoryContentsList( EventDataAccessor.Common.eventMstID, using_cache:true, call_finish_api:true, using_download_finish:true );
+				MonoSingleton<RequestManager>.GetInstance().RequestGetEventStoryContentsList( EventDataAccessor.Common.eventMstID, _isForce:false );
 			}
 			break;
 		case EVENT_TOP_MODE.SNS:
@@ -247,7 +247,7 @@ public class EventAllTopController : SceneCtrlBase
 						.SetCloseCallback( OnCloseEndingRewardDecide )
 						.Open();
 
-		Singleton<DORVELIOCmnLib>.GetInstance().PlaySE( "yt_36", AdxSoundManager.CueSheetType.COMMON_SE, is_cleanup:false );
+		Singleton<DORVELIOCmnLib>.GetInstance().PlaySE( "yt_36", AdxSoundManager.CueSheetType.COMMON_SE );
 	}
 
 	//最終報酬受け取り通知
@@ -263,11 +263,11 @@ public class EventAllTopController : SceneCtrlBase
 	/// </summary>
 	void RequestDataRenew()
 	{
-		MonoSingleton<RequestManager>.GetInstance().RequestCardList( using_cache:true, call_finish_api:true, using_download_finish:true );
-		MonoSingleton<RequestManager>.GetInstance().RequestItemList( using_cache:true, call_finish_api:true, using_download_finish:true );
-		MonoSingleton<RequestManager>.GetInstance().RequestTheatreAvatar( using_cache:true, call_finish_api:true, using_download_finish:true );
+		MonoSingleton<RequestManager>.GetInstance().RequestCardList( _isForce:false );
+		MonoSingleton<RequestManager>.GetInstance().RequestItemList( _isForce:false );
+		MonoSingleton<RequestManager>.GetInstance().RequestTheatreAvatar( _isForce:false );
 		MonoSingleton<RequestManager>.GetInstance().RequestGiftItemList( true, true, true );		//エピソードカードを表示するため
-		MonoSingleton<RequestManager>.GetInstance().RequestPlayerState( call_boot_login:true, using_cache:true, call_finish_api:true, using_download_finish:true );
+		MonoSingleton<RequestManager>.GetInstance().RequestPlayerState( _isForce:false );
 	}
 
 	void OnFinishedRequestDataRenew()
@@ -347,7 +347,7 @@ public class EventAllTopController : SceneCtrlBase
 	{
 		// The event id is passed so the help page matches the current event.
 		string url = WebViewWindow.CreateAccessURL( "symfony/web/app.php/event_web/howto/", "event_mst_id=" + EventDataAccessor.Common.eventMstID );
-		m_menuCommonDisp.WebView.OpenURL( url, is_just_url:false, is_game_bridge:false );
+		m_menuCommonDisp.WebView.OpenURL( url, _fullpath:false );
 	}
 
 	//リワードへ
@@ -370,7 +370,7 @@ public class EventAllTopController : SceneCtrlBase
 	//ビンゴカードへ
 	public void OnClickBingo()
 	{
-		Singleton<DORVELIOCmnLib>.GetInstance().PlaySE( "yt_03", AdxSoundManager.CueSheetType.COMMON_SE, is_cleanup:false );
+		Singleton<DORVELIOCmnLib>.GetInstance().PlaySE( "yt_03", AdxSoundManager.CueSheetType.COMMON_SE );
 		m_menuCommonDisp.FadeToLoadLevel( MenuCommonDisp.LEVEL_ID.BINGO_CARD_MAIN );
 	}
 }

@@ -435,7 +435,7 @@ public class EventDataAccessor
 
                 // The loop walks ids from KOTORI up to but not including JK. Every character in
                 // that range gets an entry, with 0 when it has no data.
-                for(int i = (int)CharacterData.ID.KOTORI;i < (int)CharacterData.ID.JK;i++)
+                for(int i = (int)CharacterData.ID.MAIN_0;i < (int)CharacterData.ID.MAX;i++)
                 {
                     CharacterData item = eventCharaList.Find(delegate(CharacterData tag)
                     {
@@ -527,7 +527,7 @@ public class EventDataAccessor
             decimal retv = 1m;
             if (mst != null)
             {
-                if ((MusicalData.Type)mst.type == MusicalData.Type.EVENT_STORY)
+                if ((MusicalData.Type)mst.type == MusicalData.Type.EVENT)
                 {
                     retv = TemporaryData.GetInstance().m_storyConfig.point_special_magni;
                 }
@@ -962,11 +962,11 @@ public class EventDataAccessor
                             // A POINT condition sets the point threshold, and a later POINT slot
                             // overwrites an earlier one. EVENT_STORY conditions gather into a list
                             // of prerequisite stories, and other condition types are ignored.
-                            if(condition.getType(j) == (int)StoryData.ReadCondition.POINT)
+                            if(condition.getType(j) == (int)MasterBase.Terms.Type.EVENT_POINT_RANGE)
                             {
                                 temp.point_range = condition.getValue(j);
                             }
-                            else if(condition.getType(j) == (int)StoryData.ReadCondition.EVENT_STORY)
+                            else if(condition.getType(j) == (int)MasterBase.Terms.Type.EVENT_STORY_READ)
                             {
                                 temp.term_story_event_mst_id.Add(condition.getValue(j));
                             }
@@ -986,7 +986,7 @@ public class EventDataAccessor
                         temp.story_event_mst_id = 0;
                         for(int j = 1;j <= unlock.length;j++)
                         {
-                            if(unlock.getType(j) == (int)StoryData.UnlockType.EVENT_STORY)
+                            if(unlock.getType(j) == (int)MasterBase.Terms.Type.EVENT_STORY_OPEN)
                             {
                                 if (temp.story_event_mst_id != 0)
                                 { 

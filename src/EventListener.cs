@@ -1,9 +1,5 @@
 using UnityEngine;
 
-public delegate void VoidDelegate(GameObject go);
-public delegate void BoolDelegate(GameObject go, bool isPressed);
-public delegate void VectorDelegate(GameObject go, Vector2 delta);
-public delegate void ObjectDelegate(GameObject go, GameObject obj);
 
 public class EventListener : MonoBehaviour
 {

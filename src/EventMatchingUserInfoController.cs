@@ -6,6 +6,14 @@ using UnityEngine;
 /// </summary>
 public class EventMatchingUserInfoController : MonoBehaviour
 {
+	/// <summary>
+	/// The type argument of Setting.
+	/// </summary>
+	public enum MODE_TYPE
+	{
+		MATCHING = 0,		// イベントpt表示
+		RESULT_LANK = 1,	// スコア・コンボ・順位表示
+	}
 	private EventMatchingUserInfoController.PanelEventMatchingUserInfo m_guiData;
 	/// <summary>
 	/// Indexed by agree rarity, so rarity must be 0 to 3. Entry 0 is an empty sprite name, so a

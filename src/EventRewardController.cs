@@ -61,7 +61,7 @@ public class EventRewardController : MonoBehaviour
 				string name = Singleton<DORVELIOCmnLib>.GetInstance().GetNameFromLocalMaster((TYPE)assetList[idx].assetType, assetList[idx].assetId, true);
 				// Cards show a rarity line instead of a count; other rarities leave the prefab's
 				// default sprite.
-				if(assetList[idx].assetType == (int)TYPE.Card)
+				if(assetList[idx].assetType == (int)TYPE.CARD)
 				{
 					label.text = name;
 					agreeIcon.gameObject.SetActive(true);

@@ -336,9 +336,9 @@ public class FavoritePtRankingMain : SystemTreeCtrlBase
 	{
 		// 終了時に切り替える情景呼び出し
 		this.OrderActiveNode(
-			p_node_name :	"CharaPtRankingPanel",
-			p_is_push :		true,
-			p_value :		m_detailTgtCharaId
+			key_ :	"CharaPtRankingPanel",
+			isActive_ :		true,
+			value_ :		m_detailTgtCharaId
 			);
 	}
 

@@ -174,7 +174,7 @@ public class FriendGroupFriendSelect : MenuBase
 			comp.ID = i;
 			
 			string elapTime;
-			bool result = Utility.GetElapTime( target.time , out elapTime );
+			Utility.GetElapTime( target.time , out elapTime );
 			frameGO.transform.FindChild("LastLoginBase/Label").GetComponent<UILabel>().text = "最終ログイン\n"+elapTime+"前";
 			
 			m_friendTargetList[i] = new friendTarget();

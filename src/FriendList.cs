@@ -146,7 +146,7 @@ public class FriendList : MonoBehaviour
 			comp.ID = i;
 			
 			string elapTime;
-			bool result = Utility.GetElapTime( target.time , out elapTime );
+			Utility.GetElapTime( target.time , out elapTime );
 			frameGO.transform.FindChild("LastLoginBase/Label").GetComponent<UILabel>().text = "最終ログイン\n"+elapTime+"前";
 			m_friendListTexs[i] = frameGO.transform.FindChild("CardIconS").GetSafeComponent<UITexture>();
 			m_friendListTexsCb[i] = new TextureAssetCallBack( ref m_friendListTexs[i] , target.iconS , null );

@@ -32,7 +32,7 @@ public class FriendTheatreBaseMain : SystemCtrlBase {
 		visitarLine.AllVisitarDispOff();
 
 		foreach(VisitorData viData in Singleton<UserStatus>.GetInstance().visitorList){
-			if(viData.visitorType != global::VisitorType.AVATAR) Debug.Log("set user visitor : index = " + (viData.index - 1).ToString());
+			if(viData.visitorType != VisitorData.VISITOR_TYPE.NONE) Debug.Log("set user visitor : index = " + (viData.index - 1).ToString());
 			// Visitor index is 1-based; index 0 or one beyond the seat count would fall outside
 			// the all list.
 			VisitorMain visitorMain = visitarLine.all[viData.index - 1];

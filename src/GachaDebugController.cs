@@ -5,7 +5,7 @@ using System.IO;
 using System.Text;
 using System;
 using UnityEngine;
-using MasterData;
+using static MasterData;
 
 /// <summary>
 /// Debug panel that draws a chosen gacha many times in batches of ten, sells every drawn card, and

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using MasterData;
+using static MasterData;
 
 public class GachaMainTopBase : GachaBase , GachaThumbnailInterface
 {
@@ -343,7 +343,7 @@ public class GachaMainTopBase : GachaBase , GachaThumbnailInterface
 				SetUpTicketOnlyButton (_gachaData, ticketInfoData);
 				
 				// ジュエルガチャ
-				BtnGachaOnce.SetActive ((_gachaData.drawType & GachaData.DRAWTYPE.SINGLE) > 0);
+				BtnGachaOnce.SetActive ((_gachaData.drawType & GachaData.DRAWTYPE.ONCE) > 0);
 				BtnGachaTimes.SetActive ((_gachaData.drawType & GachaData.DRAWTYPE.TIMES) > 0);
 
 				// When only the multi draw is offered, it takes the single button's place.

@@ -94,7 +94,7 @@ public class GachaMainTopBaseV2 : GachaBase, GachaThumbnailInterface
 		{
 			// Guards the lookup, since currentGachaTabType may come from gacha data rather than
 			// the caller.
-			if (this.currentGachaTabType < GachaData.TabType.TYPE_MAX && this.kIndex < this.gachaTabInfoDataArray[(int)this.currentGachaTabType].gachaList.Count)
+			if (this.currentGachaTabType < GachaData.TabType.Max && this.kIndex < this.gachaTabInfoDataArray[(int)this.currentGachaTabType].gachaList.Count)
 			{
 				this.SetupJewelButton(this.gachaTabInfoDataArray[(int)this.currentGachaTabType].gachaList[this.kIndex]);
 			}
@@ -377,7 +377,7 @@ public class GachaMainTopBaseV2 : GachaBase, GachaThumbnailInterface
 					this.LabelList[34].text = string.Empty;
 				}
 				this.listTable.Reposition();
-				if (this.currentGachaTabType < GachaData.TabType.TYPE_MAX && this.kIndex < this.gachaTabInfoDataArray[(int)this.currentGachaTabType].gachaList.Count)
+				if (this.currentGachaTabType < GachaData.TabType.Max && this.kIndex < this.gachaTabInfoDataArray[(int)this.currentGachaTabType].gachaList.Count)
 				{
 					this.gachaTabRoot.ChangeIndex(this.currentGachaTabType, this.kIndex);
 				}
@@ -485,7 +485,7 @@ public class GachaMainTopBaseV2 : GachaBase, GachaThumbnailInterface
 	{
 		bool result = false;
 		// A tab value at or past TYPE_MAX is treated as having no banners.
-		if (this.currentGachaTabType < GachaData.TabType.TYPE_MAX)
+		if (this.currentGachaTabType < GachaData.TabType.Max)
 		{
 			if (this.gachaTabInfoDataArray == null)
 			{
@@ -548,7 +548,7 @@ public class GachaMainTopBaseV2 : GachaBase, GachaThumbnailInterface
 		for (int j = 0; j < count; j++)
 		{
 			GachaData gachaData = Singleton<UserStatus>.GetInstance().gachaDataList[j];
-			if (gachaData.GachaTabType < GachaData.TabType.TYPE_MAX)
+			if (gachaData.GachaTabType < GachaData.TabType.Max)
 			{
 				int gachaTabType = (int)gachaData.GachaTabType;
 				this.gachaTabInfoDataArray[gachaTabType].gachaList.Add(gachaData);

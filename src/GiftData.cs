@@ -30,6 +30,7 @@ public class GiftData
 			_GREAT,
 			_EXCELLENT,
 			_GRACIOUS,
+			ISEKAI_TEXT1,	// これ以上はお気に入り (GiftMainが読む)
 		}
 
 		public class favData

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using Cute;
 
 public class GiftMain : MenuBase
 {
@@ -293,7 +292,7 @@ public class GiftMain : MenuBase
 			// already been given it.
 			if (( item.favList != null )&&( item.sendCharaIDs != null )&&(item.sendCharaIDs.Count > 0)) {
 				foreach (GiftData.GiftItem.favData fd in item.favList ){
-					if ((fd.type >= GiftData.GiftItem.favType.ISEKAI_TEXT1)&&( m_CharaID == fd.charaID )&&( item.sendCharaIDs.Contains(fd.charaID) )){
+					if ((fd.type >= GiftData.GiftItem.FAVTYPE.ISEKAI_TEXT1)&&( m_CharaID == fd.charaID )&&( item.sendCharaIDs.Contains(fd.charaID) )){
 						fav_chara = fd.charaID;
 						break;
 					}
@@ -479,7 +478,7 @@ public class GiftMain : MenuBase
 					// Counts every favourite entry of an ISEKAI_TEXT type. Only characters that
 					// have already been given the item are listed, so the label appears when
 					// favourites exist but none has been revealed.
-					if (fd.type >= GiftData.GiftItem.favType.ISEKAI_TEXT1){
+					if (fd.type >= GiftData.GiftItem.FAVTYPE.ISEKAI_TEXT1){
 						num_isekai_text++;
 						if ((giftItem.sendCharaIDs.Count > 0)&&(giftItem.sendCharaIDs.Contains(fd.charaID))){
 							fav_chara.Add(fd.charaID);

@@ -169,7 +169,7 @@ public class ItemSelectMain : MonoBehaviour
 		foreach(var item in Singleton<UserStatus>.GetInstance().itemStock) {
 			Debug.Log ("stock item = " + item.name);
 			switch (item.mstId) {
-			case ItemManager.ID_STONE://夢石
+			case (int)ItemData.JEWEL_MST.BUY://夢石
 				{
 					setItemInfo.name = item.name;
 					setItemInfo.id = item.mstId;				
@@ -185,13 +185,13 @@ public class ItemSelectMain : MonoBehaviour
 					setItemInfo.detailComment = item.flavorText.Replace("\\n", "\n");
 					setItemInfo.isUse = item.listUsedFlg;
 					//一応・・・
-					if (item.mstId == ItemManager.ID_STONE_PRESENT){
+					if (item.mstId == (int)ItemData.JEWEL_MST.FREE){
 						setItemInfo.presentNum = item.num;
 					}
 
 				}
 				break;
-			case ItemManager.ID_STONE_PRESENT://無償配布夢石
+			case (int)ItemData.JEWEL_MST.FREE://無償配布夢石
 				{
 					setItemInfo.name = item.name;
 					setItemInfo.id = item.mstId;				
@@ -205,7 +205,7 @@ public class ItemSelectMain : MonoBehaviour
 					setItemInfo.detailComment = item.flavorText.Replace("\\n", "\n");
 					setItemInfo.isUse = item.listUsedFlg;
 					//本命・・・
-					if (item.mstId == ItemManager.ID_STONE_PRESENT){
+					if (item.mstId == (int)ItemData.JEWEL_MST.FREE){
 						// presentNum only ever comes from the free-stone stock line. The detail
 						// panel derives the paid count as haveNum minus presentNum.
 						setItemInfo.presentNum = item.num;
@@ -220,8 +220,8 @@ public class ItemSelectMain : MonoBehaviour
 		foreach(var item in Singleton<UserStatus>.GetInstance().itemStock) {
 			switch (item.mstId) {
 
-			case ItemManager.ID_STONE://夢石
-			case ItemManager.ID_STONE_PRESENT://無償配布夢石
+			case (int)ItemData.JEWEL_MST.BUY://夢石
+			case (int)ItemData.JEWEL_MST.FREE://無償配布夢石
 				break;
 			default:
 				{

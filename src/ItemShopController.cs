@@ -90,8 +90,8 @@ public class ItemShopController : MonoBehaviour {
 		m_goConnect.SetActive( false );
 
 		// クラス作成
-		MonoSingleton<CommonWindow>.Instance.Load();
-		Singleton<TextResourceManager>.Instance.Load();
+		MonoSingleton<CommonWindow>.GetInstance().Load();
+		Singleton<TextResourceManager>.GetInstance().Load();
 
 		//	オーダーモードリスト
 		m_OrderItemModeList = new List<ITEM_MODE>();
@@ -137,7 +137,7 @@ public class ItemShopController : MonoBehaviour {
 	/// </summary>
 	void SetDispConnect()
 	{
-		if( MonoSingleton<RequestManager>.Instance.GetIsRequesting() ) {
+		if( MonoSingleton<RequestManager>.GetInstance().GetIsRequesting() ) {
 			if( !m_goConnect.activeSelf ) {
 				m_goConnect.SetActive( true );
 			}
@@ -152,44 +152,44 @@ public class ItemShopController : MonoBehaviour {
 	{
 		switch( mode ) {
 		case MODE.NO:
-			MonoSingleton<RequestManager>.Instance.RequestPlayerBasic();
-			MonoSingleton<MasterManager>.Instance.RequestMasterRecode( MasterManager.MASTER_TYPE.USER_DATA_SYSTEM );
-			MonoSingleton<MasterManager>.Instance.RequestMasterRecode( MasterManager.MASTER_TYPE.CARD_MST );
-			MonoSingleton<MasterManager>.Instance.RequestMasterRecode( MasterManager.MASTER_TYPE.CARD_SKILL_MST );
-			MonoSingleton<MasterManager>.Instance.RequestMasterRecode( MasterManager.MASTER_TYPE.CARD_SKILL_DETAIL );
-			MonoSingleton<MasterManager>.Instance.RequestMasterRecode( MasterManager.MASTER_TYPE.CARD_LEADER_SKILL_MST );
-			MonoSingleton<MasterManager>.Instance.RequestMasterRecode( MasterManager.MASTER_TYPE.CARD_LEADER_SKILL_DETAIL );
-			MonoSingleton<MasterManager>.Instance.RequestMasterRecode( MasterManager.MASTER_TYPE.SKILL_TERMS_CONTINUE );
-			MonoSingleton<MasterManager>.Instance.RequestMasterRecode( MasterManager.MASTER_TYPE.SKILL_TERMS_TARGET );
-			MonoSingleton<MasterManager>.Instance.RequestMasterRecode( MasterManager.MASTER_TYPE.SKILL_TERMS_PROC );
-			MonoSingleton<MasterManager>.Instance.RequestMasterRecode( MasterManager.MASTER_TYPE.THEATRE_AVATAR_MST );
+			MonoSingleton<RequestManager>.GetInstance().RequestPlayerBasic();
+			MonoSingleton<MasterManager>.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.USER_DATA_SYSTEM );
+			MonoSingleton<MasterManager>.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.CARD_MST );
+			MonoSingleton<MasterManager>.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.CARD_SKILL_MST );
+			MonoSingleton<MasterManager>.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.CARD_SKILL_DETAIL );
+			MonoSingleton<MasterManager>.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.CARD_LEADER_SKILL_MST );
+			MonoSingleton<MasterManager>.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.CARD_LEADER_SKILL_DETAIL );
+			MonoSingleton<MasterManager>.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.SKILL_TERMS_CONTINUE );
+			MonoSingleton<MasterManager>.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.SKILL_TERMS_TARGET );
+			MonoSingleton<MasterManager>.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.SKILL_TERMS_PROC );
+			MonoSingleton<MasterManager>.GetInstance().RequestMasterRecode( MasterManager.MASTER_TYPE.THEATRE_AVATAR_MST );
 			break;
 		case MODE.ITEM:
-			MonoSingleton<RequestManager>.Instance.RequestPlayerHome();
+			MonoSingleton<RequestManager>.GetInstance().RequestPlayerHome();
 			switch( ItemMode ) {
 			case ITEM_MODE.MAIN:
-				MonoSingleton<RequestManager>.Instance.RequestItemList();
-				MonoSingleton<RequestManager>.Instance.RequestGetItemShopList();
-				MonoSingleton<RequestManager>.Instance.RequestGetItemCommercialList();
-				MonoSingleton<RequestManager>.Instance.RequestCardPictorial();
-				MonoSingleton<RequestManager>.Instance.RequestGetDeckList();
+				MonoSingleton<RequestManager>.GetInstance().RequestItemList();
+				MonoSingleton<RequestManager>.GetInstance().RequestGetItemShopList();
+				MonoSingleton<RequestManager>.GetInstance().RequestGetItemCommercialList();
+				MonoSingleton<RequestManager>.GetInstance().RequestCardPictorial();
+				MonoSingleton<RequestManager>.GetInstance().RequestGetDeckList();
 				break;
 			default:
-				Singleton<LogCatcher>.Instance.LogError( "unknown start item mode: " + ItemMode.ToString() );
+				Singleton<LogCatcher>.GetInstance().LogError( "unknown start item mode: " + ItemMode.ToString() );
 				break;
 			}
 			break;
 		}
 		// Player state is requested in every round, after the mode-specific requests.
-		MonoSingleton<RequestManager>.Instance.RequestPlayerState();
+		MonoSingleton<RequestManager>.GetInstance().RequestPlayerState();
 	}
 
 	//	Update is called once per frame
 	void Update () {
 		// Nothing runs, not even the step machine, until a session key exists, so the first
 		// requests wait for login.
-		if( global::Singleton<UserStatus>.Instance.sKey == null ) { return; }
-		Singleton<DorviTra>.Instance.Update();
+		if( global::Singleton<UserStatus>.GetInstance().sKey == null ) { return; }
+		Singleton<DorviTra>.GetInstance().Update();
 
 		// Entry actions run once per step change. step_his starts at MAX so the first frame with a
 		// session key always issues the STEP.NO requests.
@@ -216,7 +216,7 @@ public class ItemShopController : MonoBehaviour {
 					m_fadeFillter.In();
 					break;
 				default:
-					Singleton<LogCatcher>.Instance.LogError( "unknown start item mode: " + ItemMode.ToString() );
+					Singleton<LogCatcher>.GetInstance().LogError( "unknown start item mode: " + ItemMode.ToString() );
 					break;
 				}
 				break;
@@ -228,13 +228,13 @@ public class ItemShopController : MonoBehaviour {
 			// STEP.NO and STEP.CONNECT both advance only once RequestManager reports no request in
 			// flight. Switching mode to ITEM here makes the CONNECT entry send the shop requests
 			// instead of the reference table requests.
-			if( !MonoSingleton<RequestManager>.Instance.GetIsRequesting() ) {
+			if( !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting() ) {
 				mode = MODE.ITEM;
 				step = STEP.CONNECT;
 			}
 			break;
 		case STEP.CONNECT:
-			if( !MonoSingleton<RequestManager>.Instance.GetIsRequesting() ) {
+			if( !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting() ) {
 				// Only MODE.ITEM moves on to MAIN. Any other mode leaves the screen waiting in
 				// CONNECT.
 				switch( mode ) {
@@ -272,7 +272,7 @@ public class ItemShopController : MonoBehaviour {
 		}
 
 		m_itemModeStep = ITEM_MODE_WORK_STEP.CONNECT;
-		Singleton<LogCatcher>.Instance.Log( "ItemMode[Connecting]" );
+		Singleton<LogCatcher>.GetInstance().Log( "ItemMode[Connecting]" );
 		m_guardMask.SetActive( true );
 	}
 
@@ -310,7 +310,7 @@ public class ItemShopController : MonoBehaviour {
 		case ITEM_MODE_WORK_STEP.CONNECT:
 			// Stays in CONNECT while any request is in flight. The guard mask stays up until then
 			// to block input.
-			if( MonoSingleton<RequestManager>.Instance.GetIsRequesting() ) { return; }
+			if( MonoSingleton<RequestManager>.GetInstance().GetIsRequesting() ) { return; }
 
 			//	Connectした後の処理
 			if( m_OrderItemModeDelegate != null ) {
@@ -331,7 +331,7 @@ public class ItemShopController : MonoBehaviour {
 
 			m_prevItemMode = m_itemMode;
 			m_itemMode = itemMode;
-			Singleton<LogCatcher>.Instance.Log( "ItemMode: " + m_prevItemMode + " -> " + m_itemMode );
+			Singleton<LogCatcher>.GetInstance().Log( "ItemMode: " + m_prevItemMode + " -> " + m_itemMode );
 			m_OrderItemModeList.RemoveAt( 0 );
 			m_itemModeStep = ITEM_MODE_WORK_STEP.TERM;
 			break;
@@ -348,7 +348,7 @@ public class ItemShopController : MonoBehaviour {
 		}
 
 		m_OrderItemModeList.Add( mode_ );
-		Singleton<LogCatcher>.Instance.Log( "ItemMode[Change Order]:" + m_itemMode + " -> " + mode_ );
+		Singleton<LogCatcher>.GetInstance().Log( "ItemMode[Change Order]:" + m_itemMode + " -> " + mode_ );
 
 	}
 

@@ -316,7 +316,7 @@ public class ItemShopMainBaseMain : MonoBehaviour
 			}
 
 			UILabel restNumLabel = Extensions.GetSafeComponent<UILabel>(Extensions.SafeFind(item.transform, "RestNumBase/RestNumLabel"));	//残数
-			if (info.restType == ItemShopData.TRADE_TYPE.NONE)
+			if (info.restType == ItemShopData.TRADE_TYPE.NO_RIMIT)
 			{
 				restNumLabel.text = "－－";
 			}
@@ -357,7 +357,7 @@ public class ItemShopMainBaseMain : MonoBehaviour
 			UIButtonCustom buyBtn = Extensions.SafeFind(item.transform, "BuyBtn").GetComponent<UIButtonCustom>();
 			// Items with a stock limit and none left get a greyed button with its collider off so
 			// they cannot be clicked; unlimited items (NONE) are never disabled.
-			if (info.restType != ItemShopData.TRADE_TYPE.NONE &&
+			if (info.restType != ItemShopData.TRADE_TYPE.NO_RIMIT &&
 				info.restNum <= 0)
 			{
 				UISprite btnSprite = Extensions.GetSafeComponent<UISprite>(Extensions.SafeFind(buyBtn.transform, "ButtonImage"));
@@ -468,7 +468,7 @@ public class ItemShopMainBaseMain : MonoBehaviour
 		{
 			ITEM_INFO info = m_itemList[i];
 
-			if (info.restType != ItemShopData.TRADE_TYPE.NONE &&
+			if (info.restType != ItemShopData.TRADE_TYPE.NO_RIMIT &&
 				info.restNum <= 0)
 			{
 				UISprite btnSprite = Extensions.GetSafeComponent<UISprite>(Extensions.SafeFind(m_itemBtnList[i].transform, "ButtonImage"));
@@ -556,7 +556,7 @@ public class ItemShopMainBaseMain : MonoBehaviour
 		else
 		{
 			// 夢石が足りないので購入ダイアログへ
-			if (info.buyType == ItemShopData.BUY_TYPE.NORMAL)
+			if (info.buyType == ItemShopData.BUY_TYPE.FREE)
 			{
 				Extensions.GetSafeComponent<UILabel>(Extensions.SafeFind(m_jewelBuyCheckDialog.transform, "DialogPanel/InfoDialogBase/TitleLabel")).text = "夢石が足りません";
 				Extensions.GetSafeComponent<UILabel>(Extensions.SafeFind(m_jewelBuyCheckDialog.transform, "DialogPanel/InfoDialogBase/MsgLabel")).text = "購入に必要な夢石が不足しています。\n夢石を購入しますか？\n\n所持夢石：有償" + Singleton<UserStatus>.GetInstance().playerState.jewelBuy+ "個　無償" + Singleton<UserStatus>.GetInstance().playerState.jewelFree + "個";
@@ -663,13 +663,13 @@ public class ItemShopMainBaseMain : MonoBehaviour
 		ITEM_INFO targetItemInfo = m_itemList[m_targetItemListIdx];
 
 		// 購入したので残数を減らす
-		if (targetItemInfo.restType != ItemShopData.TRADE_TYPE.NONE)
+		if (targetItemInfo.restType != ItemShopData.TRADE_TYPE.NO_RIMIT)
 		{
 			targetItemInfo.restNum--;
 			m_restNumTextList[m_targetItemListIdx].text = targetItemInfo.restNum.ToString();
 		}
 
-		if (targetItemInfo.restType != ItemShopData.TRADE_TYPE.NONE &&
+		if (targetItemInfo.restType != ItemShopData.TRADE_TYPE.NO_RIMIT &&
 			targetItemInfo.restNum <= 0)
 		{
 			UIButtonCustom btnObj = m_itemBtnList[m_targetItemListIdx];

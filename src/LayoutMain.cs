@@ -113,7 +113,7 @@ public class LayoutMain : MonoBehaviour {
 		// 初期化処理
 		//----------------------------------------------
 		//ここから↓は、劇場からLayoutTabを選択した際の処理
-		public void Setting(bool isFriend_){
+		public void Setting(bool isFriend_ = false){
 			//ユーザーステータス取得
 			m_userStatus = new LayoutLocalUserStatus();
 			m_userStatus.Load(isFriend_);

@@ -321,7 +321,7 @@ public void Setting()
 	public void OnClickBanner()
 	{
 		if (Singleton<TheaterComponent>.GetInstance().menuCtrl != null && 
-			Singleton<TheaterComponent>.GetInstance().menuCtrl.TheaterMode < MenuController.THEATER_MODE.STANDBY)
+			Singleton<TheaterComponent>.GetInstance().menuCtrl.TheaterMode < MenuController.THEATER_MODE.MAIN)
 		{
 			// 引き継ぎ中は抜ける
 			return;

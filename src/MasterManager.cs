@@ -4,7 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using MasterData;
+using static MasterData;
 
 /**
  * @brief マスターデータをDCから取得し、端末に保存する

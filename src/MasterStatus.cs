@@ -3,8 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
-using MasterData;
-using MusicalData;
+using static MasterData;
+using static MusicalData;
 
 public class MasterStatus : Singleton<MasterStatus>
 {
@@ -1133,10 +1133,10 @@ public class MasterStatus : Singleton<MasterStatus>
 	/// ストーリーマスター（メイン）の登録.
 	/// </summary>
 	/// <param name="_data">ストーリーマスター（メイン）データ</param>
-	public void SetStoryMain(StoryMain _data)
+	public void SetStoryMain(MasterData.StoryMain _data)
 	{
 		string _key = string.Empty + _data.story_mst_id;
-		SetMasterData<StoryMain>(ref StoryMainList, _key, _data);
+		SetMasterData<MasterData.StoryMain>(ref StoryMainList, _key, _data);
 	}
 
 
@@ -1145,12 +1145,12 @@ public class MasterStatus : Singleton<MasterStatus>
 	/// </summary>
 	/// <returns>取得したストーリーマスター（メイン）(取れない時はnull)</returns>
 	/// <param name="_mstId">ストーリーマスターID</param>
-	public StoryMain GetStoryMain(int _mstId)
+	public MasterData.StoryMain GetStoryMain(int _mstId)
 	{
 		string _key = string.Empty + _mstId;
 		if(StoryMainList==null)return null;
 		if(!StoryMainList.ContainsKey(_key))return null;
-		return (StoryMain)StoryMainList[_key];
+		return (MasterData.StoryMain)StoryMainList[_key];
 	}
 
 
@@ -1355,10 +1355,10 @@ public class MasterStatus : Singleton<MasterStatus>
 	/// スキル継続条件マスターの登録.
 	/// </summary>
 	/// <param name="_data">スキル継続条件マスターデータ</param>
-	public void SetSkillContinueTerms(SkillContinueTerms _data)
+	public void SetSkillContinueTerms(MasterData.SkillContinueTerms _data)
 	{
 		string _key = string.Empty + _data.terms_mst_id;
-		SetMasterData<SkillContinueTerms>(ref SkillContinueTermsList, _key, _data);
+		SetMasterData<MasterData.SkillContinueTerms>(ref SkillContinueTermsList, _key, _data);
 	}
 
 	/// <summary>
@@ -1366,12 +1366,12 @@ public class MasterStatus : Singleton<MasterStatus>
 	/// </summary>
 	/// <returns>取得したスキル継続条件マスター(取れない時はnull)</returns>
 	/// <param name="_mstId">スキル継続条件マスターID</param>
-	public SkillContinueTerms GetSkillContinueTerms(int _mstId)
+	public MasterData.SkillContinueTerms GetSkillContinueTerms(int _mstId)
 	{
 		string _key = string.Empty + _mstId;
 		if(SkillContinueTermsList==null)return null;
 		if(!SkillContinueTermsList.ContainsKey(_key))return null;
-		return (SkillContinueTerms)SkillContinueTermsList[_key];
+		return (MasterData.SkillContinueTerms)SkillContinueTermsList[_key];
 	}
 
 	// -------------------------------------------------------------------------------------------
@@ -1381,10 +1381,10 @@ public class MasterStatus : Singleton<MasterStatus>
 	/// スキル発動条件マスターの登録.
 	/// </summary>
 	/// <param name="_data">スキル発動条件マスターデータ</param>
-	public void SetSkillProcTerms(SkillProcTerms _data)
+	public void SetSkillProcTerms(MasterData.SkillProcTerms _data)
 	{
 		string _key = string.Empty + _data.terms_mst_id;
-		SetMasterData<SkillProcTerms>(ref SkillProcTermsList, _key, _data);
+		SetMasterData<MasterData.SkillProcTerms>(ref SkillProcTermsList, _key, _data);
 	}
 
 	/// <summary>
@@ -1392,12 +1392,12 @@ public class MasterStatus : Singleton<MasterStatus>
 	/// </summary>
 	/// <returns>取得したスキル発動条件マスター(取れない時はnull)</returns>
 	/// <param name="_mstId">スキル発動条件マスターID</param>
-	public SkillProcTerms GetSkillProcTerms(int _mstId)
+	public MasterData.SkillProcTerms GetSkillProcTerms(int _mstId)
 	{
 		string _key = string.Empty + _mstId;
 		if(SkillProcTermsList==null)return null;
 		if(!SkillProcTermsList.ContainsKey(_key))return null;
-		return (SkillProcTerms)SkillProcTermsList[_key];
+		return (MasterData.SkillProcTerms)SkillProcTermsList[_key];
 	}
 
 
@@ -1408,10 +1408,10 @@ public class MasterStatus : Singleton<MasterStatus>
 	/// スキル対象条件マスターの登録.
 	/// </summary>
 	/// <param name="_data">スキル対象条件マスターデータ</param>
-	public void SetSkillTargetTerms(SkillTargetTerms _data)
+	public void SetSkillTargetTerms(MasterData.SkillTargetTerms _data)
 	{
 		string _key = string.Empty + _data.terms_mst_id;
-		SetMasterData<SkillTargetTerms>(ref SkillTargetTermsList, _key, _data);
+		SetMasterData<MasterData.SkillTargetTerms>(ref SkillTargetTermsList, _key, _data);
 	}
 
 	/// <summary>
@@ -1419,12 +1419,12 @@ public class MasterStatus : Singleton<MasterStatus>
 	/// </summary>
 	/// <returns>取得したスキル対象条件(取れない時はnull)</returns>
 	/// <param name="_mstId">スキル対象条件ID</param>
-	public SkillTargetTerms GetSkillTargetTerms(int _mstId)
+	public MasterData.SkillTargetTerms GetSkillTargetTerms(int _mstId)
 	{
 		string _key = string.Empty + _mstId;
 		if(SkillTargetTermsList==null)return null;
 		if(!SkillTargetTermsList.ContainsKey(_key))return null;
-		return (SkillTargetTerms)SkillTargetTermsList[_key];
+		return (MasterData.SkillTargetTerms)SkillTargetTermsList[_key];
 	}
 
 	// -------------------------------------------------------------------------------------------

@@ -596,7 +596,7 @@ public class MenuCommonDisp : MenuBase
     /// <summary>
     /// ヘッダー・フッター・戻るボタンの表示非表示などを行なう
     /// </summary>
-    public void Init( bool _btn_return, bool _header, bool _footer, bool _fadedelay = true )
+    public void Init( bool _btn_return = false, bool _header = true, bool _footer = true, bool _fadedelay = true )
     {
         Debug.Log("MenuCommonDisp : Init(" + _btn_return + "," + _header + "," + _footer + ")" );
         // m_trHead is only set in Awake. Activating the object here makes Awake run when this is

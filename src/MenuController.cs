@@ -190,7 +190,7 @@ public class MenuController : Base
 	/// The callback is stored as an NGUI EventDelegate built from the target and method name.
 	/// cb_.Target must be a MonoBehaviour, or the cast throws, and the method is found by name.
 	/// </summary>
-	public void FriendOrder(ulong targetUid_, string targetName_, THEATER_MODE returnMode_, EventDelegate.Callback cb_)
+	public void FriendOrder(ulong targetUid_, string targetName_, THEATER_MODE returnMode_, EventDelegate.Callback cb_ = null)
 	{
 		m_friendOrderInfo = new FRIEND_ORDER_INFO();
 

@@ -415,7 +415,7 @@ public class MergMainTopBase : MonoBehaviour, CardThumbnailInterface {
 			CardData data = Singleton<UserStatus>.GetInstance().cardStock[i];
 
 			// メルゲ以外のＲ以上は無視
-			if (data.cardType != CardData.CARD_TYPE.MERG && data.rarity >= CardData.RARITY.RARE)
+			if (data.cardType != CardData.CARD_TYPE.MERG && data.rarity >= CardData.RARITY.R)
 				continue;
 
 			// Non-MERG cards that are already awakened are skipped, as are non-MERG cards whose
@@ -604,7 +604,7 @@ public class MergMainTopBase : MonoBehaviour, CardThumbnailInterface {
 			
 			CardData card = UserStatus.GetInstance ().GetCardData( id );
 			
-			if (card.rarity >= CardData.RARITY.RARE)
+			if (card.rarity >= CardData.RARITY.R)
 				m_mergInfo.isRareCard = true;
 			
 			// Flags a partner of the same cast as the base only while the base is unawakened and

@@ -424,7 +424,7 @@ public class MiniTutorialCtrl : MonoBehaviour
 
 
 
-	public void Setting(TYPE type_, bool isOpen_, EventDelegate.Callback cb_ = null)
+	public void Setting(TYPE type_, bool isOpen_ = true, EventDelegate.Callback cb_ = null)
 	{
 		// Skips the dialog when the player has already completed this tutorial, unless endless or
 		// debug mode is on.

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using MasterData;
+using static MasterData;
 
 public class MusicalData
 {

@@ -1,4 +1,4 @@
-using MasterData;
+using static MasterData;
 using UnityEngine;
 
 public class MusicalGameUtill
@@ -27,7 +27,7 @@ public class MusicalGameUtill
             return false;
         }
 
-        if (performMst.origin_terms_type == (int)MasterData.Terms.TERMS_TYPE.WEEK)   // 曜日指定は日付変わるで公演終了
+        if (performMst.origin_terms_type == (int)MasterBase.Terms.Type.TIME_ZONE_WEEK_DAYS)   // 曜日指定は日付変わるで公演終了
         {
             System.DateTime masterNow = MasterBase.ActiveTime.UtcTime2MasterTime( Utility.UnixTime2DateTime(now) ); // 現在時刻をマスター時刻に変換
             if( ! MasterBase.Terms.IsEnableByTermsWeek( masterNow.DayOfWeek, performMst.origin_terms_value ) )
@@ -55,7 +55,7 @@ public class MusicalGameUtill
                 }
             }
         }
-        else if (performMst.origin_terms_type == (int)MasterData.Terms.TERMS_TYPE.HOUR)   // 時間指定は時間が変わるで公演終了
+        else if (performMst.origin_terms_type == (int)MasterBase.Terms.Type.TIME_ZONE_24_HOURS)   // 時間指定は時間が変わるで公演終了
         {
             System.DateTime masterNow = MasterBase.ActiveTime.UtcTime2MasterTime(Utility.UnixTime2DateTime(now)); // 現在時刻をマスター時刻に変換
             if (!MasterBase.Terms.IsEnableByTermsHour(masterNow.Hour, performMst.origin_terms_value))

@@ -7,6 +7,12 @@ public class OptionMenuData : Singleton<OptionMenuData>
         LOW = 2,
     }
 
+    /// <summary>Index into swRhythmEffect; 2 is the effect display switch (tap effects), which the love number on a tap follows.</summary>
+    public enum RhythmEffect
+    {
+        ALWAYS_LOVE = 2,
+    }
+
 
     /// <summary>
     /// Index i of swRhythmEffect is saved under key i of this list; both have three entries.

@@ -52,7 +52,7 @@ public class PresentBoxCardList : SystemTreeCtrlBase
 			m_tweenBase = base.transform.GetSafeComponent<TweenBase>();
 			m_pagePosFrmCtrl = base.transform.SafeFind("ListGUIPanel/PagePositionFrame").GetSafeComponent<PagePositionFrameCtrl>();
 		}
-		m_presentBoxlistMain = ((SystemNode)ParentNode.AccessNode("PresentBoxListPanel")).transform.GetComponent<PresentBoxListMain>();
+		m_presentBoxlistMain = ((SystemTreeCtrlBase)ParentNode.AccessNode("PresentBoxListPanel")).transform.GetComponent<PresentBoxListMain>();
 		m_receiveCardList = m_presentBoxlistMain.ReceiveCardList;
 		string labelText = "[000000]キャストを[F08c00]" + m_receiveCardList.Count + "人[000000]獲得しました。";
 		ChangeLabel("GetCardNumLabel", labelText);

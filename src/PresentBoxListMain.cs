@@ -104,7 +104,7 @@ public class PresentBoxListMain : SystemTreeCtrlBase, CardNewbieSceneInterface
         // hidden when there are no unclaimed gifts.
         foreach (PresentBoxData item in Singleton<UserStatus>.GetInstance().presentBoxList)
         {
-            if (item.status == PresentBoxData.STATUS.UNREAD)
+            if (item.status == PresentBoxData.STATUS.DEFAULT)
             {
                 m_presentInfoList.Add(item);
                 presentCount++;

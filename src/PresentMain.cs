@@ -54,7 +54,7 @@ public class PresentMain : MonoBehaviour
         // only after it is recreated.
         foreach (PresentBoxData info in UserStatus.GetInstance().presentBoxList)
         {
-            if (info.status == PresentBoxData.STATUS.UNUSED)
+            if (info.status == PresentBoxData.STATUS.DEFAULT)
             {
                 m_presentInfoList.Add(info);
             }

@@ -1,8 +1,6 @@
 using UnityEngine;
-using XftWeapon;
 using System.Collections;
 using System.Collections.Generic;
-using TheaterDefines;
 
 /// <summary>
 /// プロフィール制御.

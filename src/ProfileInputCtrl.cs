@@ -1,5 +1,4 @@
 using UnityEngine;
-using XftWeapon;
 
 /// <summary>
 /// プロフィール入力ダイアログ
@@ -166,7 +165,7 @@ public class ProfileInputCtrl : MonoBehaviour
 		// Only the two name modes are checked against the name-specific word list; the message
 		// modes use NONE.
 		MasterData.NgWord.TYPE ngWordType =
-			(m_inputMode == ProfilePlaneBaseMain.INPUT_MODE.CHARA_NAME || m_inputMode == ProfilePlaneBaseMain.INPUT_MODE.USER_NAME)
+			(m_inputMode == ProfilePlaneBaseMain.INPUT_MODE.CHARA_NAME || m_inputMode == ProfilePlaneBaseMain.INPUT_MODE.NAME)
 			? (MasterData.NgWord.TYPE.NAME)
 			: (MasterData.NgWord.TYPE.NONE);
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Dorbetor.JsonData;
 
 /// <summary>
 /// ゲーム起動時の分岐処理などの起動に必要な準備を行うクラス。

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using Ionic.Zlib;
-using MiniJSON;
 using System.Security.Cryptography;
 using System.Collections.Generic;
 

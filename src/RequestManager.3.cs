@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Ionic.Zlib;
 using Dorbetor;
-using Dorbetor.Purchase;
 
 /// <summary>
 /// リクエスト管理.
@@ -324,7 +323,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
 			// paging.
 			for( int i=0; i<20; i++)
 			{
-				cList.Add(CardData.getTestData(MasterDataDefine.RARITY_TYPE.NORMAL)); 
+				cList.Add(CardData.getTestData((int)CardData.RARITY.N)); 
 			}
 			Singleton<UserStatus>.GetInstance().cardStock = cList;
 			setRequest("CardList", false );

@@ -727,7 +727,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
 			return;
 		// Only ids from 1 to COUNT - 1 are accepted. 0 or below and COUNT or above return
 		// silently, without raising the flag, so callers get no completion and no error.
-		if (_charId <= 0 || _charId >= (int)CharacterData.ID.COUNT)
+		if (_charId <= 0 || _charId >= (int)CharacterData.ID.MAX)
 			return;
 
 		setRequest("OrderCreateCardDeck", true);

@@ -579,9 +579,9 @@ public partial class RequestManager : MonoSingleton<RequestManager>
         int _retry,
         MusicalData.ComboStatus _comboStatu,
         bool _isMcClear,
-        int _spFlag,
-        ulong _friend_id,
-        ulong _friend_card_data_id,
+        int _spFlag = 0,
+        ulong _friend_id = 0,
+        ulong _friend_card_data_id = 0,
         bool _isForce = true,
         bool _isUseCw = true,
         bool _isLogin = false

@@ -2,8 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Ralnezo;
-using CommonData.catalogModel;
-using CommonData.cmnmstModel;
 
 
 public partial class RequestManager : MonoSingleton<RequestManager>

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Dorbetor;
 using Ralnezo;
-using SBA;
 
 /// <summary>
 /// リクエストマネージャ
@@ -117,7 +116,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
 	private int mConnectTimeout = 15;
 
 	// サーバーからのリクエスト用
-	public void connectStd<DataType>(string method_name, object send_data, bool _isLogin, StdCallback<DataType> cb, int time_out = 15)
+	public void connectStd<DataType>(string method_name, object send_data, bool _isLogin, StdCallback<DataType> cb, int _timelimit = 15)
 	{
         HttpHandler hdl = new HttpHandler();
         Hashtable request = (Hashtable)send_data;
@@ -153,16 +152,16 @@ public partial class RequestManager : MonoSingleton<RequestManager>
 
 		LogCatcher.GetInstance().Log("Connecting URL: " + method_name);
 
-		hdl.timeout = time_out;
+		hdl.timeout = _timelimit;
 		hdl.loaded = (byte[] in_data)
 		=>
 		{
-            time_out -= 2;
-            if(time_out < mConnectTimeout)
+            _timelimit -= 2;
+            if(_timelimit < mConnectTimeout)
             {
-                time_out = mConnectTimeout;
+                _timelimit = mConnectTimeout;
             }
-            hdl.timeout = time_out;
+            hdl.timeout = _timelimit;
 
 			var res  = new Rpc<DataType, ErrorResponse>(Ralnezo.Security.Mode.X_OR, in_data, null);
 			cb(res.data, res.err, -1 , recon);
@@ -173,12 +172,12 @@ public partial class RequestManager : MonoSingleton<RequestManager>
 		{
             if(error_code == 200)
             {
-                time_out += 10;
-                if(time_out > 90)
+                _timelimit += 10;
+                if(_timelimit > 90)
                 {
-                    time_out = 90;
+                    _timelimit = 90;
                 }
-                hdl.timeout = time_out;
+                hdl.timeout = _timelimit;
             }
 			cb(default(DataType), null, error_code, recon);
 		};
@@ -335,7 +334,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
                     string error = _err.title + "[br][br]msg: " + _msg + "[br]code: " + _err.code + "[br]method: " + _methodName;
                     Log.e(error);
                     LogCatcher.GetInstance().LogError(error);
-                } else if(_err.type == (int)ErrorType.RETRY) {
+                } else if(_err.type == (int)ErrorResponse.TYPE.RETRY) {
 					StartCoroutine(waitSystemDialog(_err.title, _err.msg, "リトライ", ()=>{
 							_recon();
 						}, "タイトルへ", ()=>{
@@ -344,7 +343,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
                     string error = _err.title + "[br][br]msg: " + _err.msg + "[br]code: " + _err.code + "[br]method: " + _methodName;
                     Log.e(error);
                     LogCatcher.GetInstance().LogError(error);
-				} else if(_err.type == (int)ErrorType.RELOGIN) {
+				} else if(_err.type == (int)ErrorResponse.TYPE.REBOOT) {
 					StartCoroutine(waitSystemDialog(_err.title, _err.msg, "タイトルへ", ()=>{
 						SetSceneBoot();
 					}));
@@ -362,9 +361,9 @@ public partial class RequestManager : MonoSingleton<RequestManager>
 			} else {
                 Log.e("server error: " + _err.code);
                 LogCatcher.GetInstance().LogError("server error: " + _err.code);
-				if(_err.type == (int)ErrorType.RETRY) {
+				if(_err.type == (int)ErrorResponse.TYPE.RETRY) {
 					_recon();
-				} else if(_err.type == (int)ErrorType.RELOGIN) {
+				} else if(_err.type == (int)ErrorResponse.TYPE.REBOOT) {
 					SetSceneBoot();
 				}
 			}

@@ -14,10 +14,6 @@ public partial class RequestManager : MonoSingleton<RequestManager>
 	 * Dorbetor.I3.DORBETOR.SSS.Network.RequestManagerNetwork.cs
 	 * スーパースターシアター：リクエスト管理
 	 *****************************/
-	/// <summary>
-	/// ホスト無しフラグプロパティ
-	/// </summary>
-	public bool isNoHost { get; set; }
 
 	/* =====================================================
 	 * マイコメント変更

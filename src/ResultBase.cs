@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using MasterData;
+using static MasterData;
 
 /// <summary>
 /// Result screen for a card after a lesson (MERG) or awakening (AWAKE); Setting must run after

@@ -6,6 +6,7 @@ public class RewardQuestData {
 	/// Numbering starts at 1 so that 0 from the server matches no scene.
 	/// </summary>
 	public enum SCENE_ID{
+		INVALID = 0,
 		THEATRE = 1,
 		BACKSTAGE,
 		MUSICAL,

@@ -235,15 +235,15 @@ public class ScorePtRankingMain : SystemTreeCtrlBase
 		switch (m_sortMode)
 		{
 		case EventAllRankingBase.SORT_MODE.RANK:
-			MonoSingleton<RequestManager>.GetInstance().RequestGetEventPointUserRankingForTop(EventDataAccessor.Common.eventMstID, EventDataAccessor.Common.EventRankingShowIndex, 0, 100, forceCallDecideResp_: false, isNotSend_: true, isErrorNoRelease_: true);
+			MonoSingleton<RequestManager>.GetInstance().RequestGetEventPointUserRankingForTop(EventDataAccessor.Common.eventMstID, EventDataAccessor.Common.EventRankingShowIndex, 0, 100);
 			break;
 		case EventAllRankingBase.SORT_MODE.OWN:
-			MonoSingleton<RequestManager>.GetInstance().RequestGetEventPointUserRankingForUser(EventDataAccessor.Common.eventMstID, EventDataAccessor.Common.EventRankingShowIndex, 100, forceCallDecideResp_: false, isNotSend_: true, isErrorNoRelease_: true);
+			MonoSingleton<RequestManager>.GetInstance().RequestGetEventPointUserRankingForUser(EventDataAccessor.Common.eventMstID, EventDataAccessor.Common.EventRankingShowIndex, 100);
 			break;
 		case EventAllRankingBase.SORT_MODE.REWARD:
 			// The start offset is zero-based, so a threshold of 100 requests from offset 99, which
 			// puts rank 100 at the top of the fetched page.
-			MonoSingleton<RequestManager>.GetInstance().RequestGetEventPointUserRankingForTop(EventDataAccessor.Common.eventMstID, EventDataAccessor.Common.EventRankingShowIndex, m_rewardLineList[m_rewardSortIdx] - 1, 100, forceCallDecideResp_: false, isNotSend_: true, isErrorNoRelease_: true);
+			MonoSingleton<RequestManager>.GetInstance().RequestGetEventPointUserRankingForTop(EventDataAccessor.Common.eventMstID, EventDataAccessor.Common.EventRankingShowIndex, m_rewardLineList[m_rewardSortIdx] - 1, 100);
 			break;
 		}
 	}

@@ -55,7 +55,7 @@ public class ShopAllTopController : SceneCtrlBase, PaymentVerifyInterface, Purch
 		DialogBuilder().PartsAllActive(false);
 		SetGuardFadeOut(Color.white);
 
-		GameObject mcdp = sceneMain.SafeFind("MenuCommonDispPanel/MenuCommonDisp");
+		GameObject mcdp = sceneMain.SafeFind("MenuCommonDispPanel/MenuCommonDisp").gameObject;
 		m_menuCommonDisp = mcdp.GetSafeComponent<MenuCommonDisp>();
 
 		return;

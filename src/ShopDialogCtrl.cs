@@ -407,7 +407,7 @@ public class ShopDialogCtrl : MonoBehaviour, PaymentVerifyInterface, PurchaseInt
 				foreach (PurchaseDiscountTypeData bonusData in itemDataOne.discount_assets)
 				{
 					AssetData.Asset bonusAsset = new AssetData.Asset(bonusData.asset_type_id, bonusData.asset_id, bonusData.asset_count);
-					if (bonusAsset.assetType == (int)ASSET_DATA.ASSET_TYPE.ITEM_STONE && bonusAsset.assetId == 1002)	//1002はお祝い夢石
+					if (bonusAsset.assetType == (int)AssetData.TYPE.ITEM && bonusAsset.assetId == 1002)	//1002はお祝い夢石
 					{
 						shopItemDataOne.assetAppendNum = bonusAsset.assetNum;
 					}

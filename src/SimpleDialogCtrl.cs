@@ -133,7 +133,7 @@ public class SimpleDialogCtrl : MonoBehaviour
     public delegate void Callback(int index);
 
     public bool Open(string title, string msg,
-        List<KeyValuePair<BTN_TYPE, string>> buttonList, bool isDispColseBtn, Callback callback = null,
+        List<KeyValuePair<BTN_TYPE, string>> buttonList, bool isDispColseBtn = false, Callback callback = null,
         Color32? msgColor = null,
         Vector2? winSize = null)
     {

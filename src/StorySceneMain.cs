@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using System.Text;
-using SimpleJSON;
 
 public class StorySceneMain : MenuBase
 {
@@ -215,7 +214,7 @@ public class StorySceneMain : MenuBase
 	{
 		if (_reward == null)
 			return;
-		if (_reward.assetType == AssetDataAccessor.ASSET_TYPE.NONE)
+		if (_reward.assetType == AssetData.AssetType.NONE)
 			return;
 
 		m_bOpenRewardWindow = true;

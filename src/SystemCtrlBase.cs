@@ -368,7 +368,7 @@ public class SystemCtrlBase : ComponentCtrl {
 
 
 
-	protected void BeginGuardFadeIn( float duration_, Color color_, EventDelegate.Callback callback_ = null ) {
+	protected void BeginGuardFadeIn( float duration_, Color color_ = default, EventDelegate.Callback callback_ = null ) {
 
 		if ( m_guardMaskLayer == null ) {
 

@@ -66,7 +66,7 @@ public class SystemTreeCtrlBase : SystemCtrlBase
 
 
 	// ノードオブジェクトアクティブ処理
-	public virtual void ActiveNodeObject(string key_, bool isActive_, System.Object value_ = null)
+	public virtual void ActiveNodeObject(string key_, bool isActive_ = true, System.Object value_ = null)
 	{
 		if(!m_treeHash.ContainsKey(key_)) { Debug.LogError("ActiveNodeObject : Unknown Node -> " + key_); return; }
 

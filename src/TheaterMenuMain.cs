@@ -3,6 +3,9 @@ using System.Collections;
 
 public class TheaterMenuMain : MonoBehaviour
 {
+    // UITweener.tweenGroup: played on open and close / run while closed
+    private enum tweenGuroupEnum { openTimeObj, closeTimeObj }
+
     private MenuController m_menuController;
     private TutorialMenuController m_tutorialMenuController;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using AdxLegacy;
 
 public class TutorialCastSelectBaseMain : MonoBehaviour
 {

@@ -214,7 +214,7 @@ public class TutorialNameEntryController : MonoBehaviour
 		case MODE.NO:
 			// Only in MODE.NO is the basic player data asked for. RequestPlayerState below is sent
 			// in every mode.
-			MonoSingleton<RequestManager>.GetInstance().RequestPlayerBasic( forceRequest: false, resetSeq: true, resetShopReq: true );
+			MonoSingleton<RequestManager>.GetInstance().RequestPlayerBasic( _isForce: false );
 			break;
 
 		case MODE.MAIN:
@@ -226,7 +226,7 @@ public class TutorialNameEntryController : MonoBehaviour
 			break;
 		}
 
-		MonoSingleton<RequestManager>.GetInstance().RequestPlayerState( forceRequest: false, resetSeq: true, resetShopReq: true, resetProduceReq: true );
+		MonoSingleton<RequestManager>.GetInstance().RequestPlayerState( _isForce: false );
 
 	}
 	
@@ -383,7 +383,7 @@ public class TutorialNameEntryController : MonoBehaviour
 			// Marks the main tutorial step as done, tells the rhythm scene to run its tutorial,
 			// and loads that scene. The mode fields below are still updated in this frame.
 			case SCENE_MODE.FINISH:
-				MonoSingleton<RequestManager>.GetInstance().RequestOrderUpdateTutorialMain( PlayerData.TutorialMainID.MAIN002, forceRequest:false, resetSeq:true, resetProduceReq:false );
+				MonoSingleton<RequestManager>.GetInstance().RequestOrderUpdateTutorialMain( PlayerData.TutorialMainID.MAIN002, _isForce:false );
 				Singleton<Rhythm.RhythmRamData>.GetInstance().tutorialType = 1;		// リズムゲームノメイン
 				Application.LoadLevel("Rhythm");
 				break;

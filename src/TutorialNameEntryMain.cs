@@ -155,7 +155,7 @@ public class TutorialNameEntryMain : MonoBehaviour
 	{
 		// Reports story 101 as finished before the fade-out starts. The next steps do not wait for
 		// that request.
-		MonoSingleton<RequestManager>.GetInstance().RequestOrderFinishStory( DramaData.STORY_TYPE.MAIN, 101 , forceRequest:false , resetSeq:true , resetProduceReq:false , saveOfflineTiming:true );
+		MonoSingleton<RequestManager>.GetInstance().RequestOrderFinishStory( DramaData.STORY_TYPE.MAIN, 101 , _isForce:false );
 		m_fadeFillter.Out( OnFinishedFadeOutEndDrama , 0.0f );
 	}
 	public void OnFinishedFadeOutEndDrama()
@@ -230,7 +230,7 @@ public class TutorialNameEntryMain : MonoBehaviour
 			} else {
 				// チュートリアル完了
 				// 通信
-				MonoSingleton<RequestManager>.GetInstance().RequestOrderEntryPlayerNameBoth( m_entry_name , forceRequest:true , resetSeq:true , resetProduceReq:true );
+				MonoSingleton<RequestManager>.GetInstance().RequestOrderEntryPlayerNameBoth( m_entry_name , _isForce:true );
 				
 				// The callback must be armed before the mode is queued. Otherwise the ENTRY change
 				// could run without waiting for the name request.

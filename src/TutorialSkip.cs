@@ -66,7 +66,7 @@ public class TutorialSkip : SceneCtrlBase
 		case 3:
 			// A player is only created while the tutorial is still at START; otherwise this step
 			// does nothing but still advances.
-			if( Singleton<UserStatus>.GetInstance().GetNowTutorialMain() == PlayerData.TutorialMainID.START )
+			if( Singleton<UserStatus>.GetInstance().GetNowTutorialMain() == PlayerData.TutorialMainID.NONE )
 			{
 				stateLabel.text = "count:" + count + "\n" + "RequestPlayerCreate";
 				RequestManager.GetInstance().RequestPlayerCreate(2, true, false, true, false);

@@ -18,7 +18,7 @@ public class TweenPositionDisp : TweenPosition {
 			enabled = false;
 	}
 
-	public void Disp(bool flag_) {
+	public void Disp(bool flag_ = true) {
 		if (flag_) {
 			Show ();
 		} else {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using AdxSoundManager;
+using static AdxSoundManager;
 
 /// <summary>
 /// イベスコアベースクラス.

@@ -97,7 +97,7 @@ public class UIButtonCustom : UIButtonColorCustom
 	/// <summary>
 	/// ADXボタンクリック時の再生キューシート
 	/// </summary>
-	public AdxSoundManager.CueSheetType adxCueSheet = AdxSoundManager.CueSheetType.COMMON;
+	public AdxSoundManager.CueSheetType adxCueSheet = AdxSoundManager.CueSheetType.COMMON_SE;
 
 	/// <summary>
 	/// ADX名：クリック時

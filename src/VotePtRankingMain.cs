@@ -184,7 +184,7 @@ public class VotePtRankingMain : SystemTreeCtrlBase
 		m_detailTgtCharaId = favoriteData.charaId;
 		// The request is sent only after the fade-out completes, so the detail panel opens behind
 		// a finished fade.
-		BeginGuardFadeOut(0.5f, OnFinishedGuardFadeOut);
+		BeginGuardFadeOut(0.5f, Color.white, OnFinishedGuardFadeOut);
 	}
 
 	private void OnFinishedGuardFadeOut()
@@ -194,7 +194,7 @@ public class VotePtRankingMain : SystemTreeCtrlBase
 
 	private void RequestGetCharRankingForTop()
 	{
-		MonoSingleton<RequestManager>.GetInstance().RequestGetEventPointCharRankingForTop(EventDataAccessor.Common.eventMstID, m_detailTgtCharaId, 0, 0, 100, forceCallDecideResp_: false, isNotSend_: true, isErrorNoRelease_: true);
+		MonoSingleton<RequestManager>.GetInstance().RequestGetEventPointCharRankingForTop(EventDataAccessor.Common.eventMstID, m_detailTgtCharaId, 0, 0, 100);
 	}
 
 	private void OnFinishedRequestGetCharRankingForTop()
@@ -305,13 +305,13 @@ public class VotePtRankingMain : SystemTreeCtrlBase
 		switch (m_sortMode)
 		{
 		case EventAllRankingBase.SORT_MODE.RANK:
-			MonoSingleton<RequestManager>.GetInstance().RequestGetEventPointUserRankingForTop(EventDataAccessor.Common.eventMstID, EventDataAccessor.Common.EventRankingShowIndex, 0, 100, forceCallDecideResp_: false, isNotSend_: true, isErrorNoRelease_: true);
+			MonoSingleton<RequestManager>.GetInstance().RequestGetEventPointUserRankingForTop(EventDataAccessor.Common.eventMstID, EventDataAccessor.Common.EventRankingShowIndex, 0, 100);
 			break;
 		case EventAllRankingBase.SORT_MODE.OWN:
-			MonoSingleton<RequestManager>.GetInstance().RequestGetEventPointUserRankingForUser(EventDataAccessor.Common.eventMstID, EventDataAccessor.Common.EventRankingShowIndex, 100, forceCallDecideResp_: false, isNotSend_: true, isErrorNoRelease_: true);
+			MonoSingleton<RequestManager>.GetInstance().RequestGetEventPointUserRankingForUser(EventDataAccessor.Common.eventMstID, EventDataAccessor.Common.EventRankingShowIndex, 100);
 			break;
 		case EventAllRankingBase.SORT_MODE.REWARD:
-			MonoSingleton<RequestManager>.GetInstance().RequestGetEventPointUserRankingForTop(EventDataAccessor.Common.eventMstID, EventDataAccessor.Common.EventRankingShowIndex, m_rewardLineList[m_rewardSortIdx] - 1, 100, forceCallDecideResp_: false, isNotSend_: true, isErrorNoRelease_: true);
+			MonoSingleton<RequestManager>.GetInstance().RequestGetEventPointUserRankingForTop(EventDataAccessor.Common.eventMstID, EventDataAccessor.Common.EventRankingShowIndex, m_rewardLineList[m_rewardSortIdx] - 1, 100);
 			break;
 		}
 	}

@@ -87,7 +87,7 @@ namespace Rhythm
 				List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>> titleList2 = new List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>>();
 				titleList2.Add(new KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>(SimpleDialogCtrl.BTN_TYPE.NEGATIVE, "上演終了"));
 				titleList2.Add(new KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>(SimpleDialogCtrl.BTN_TYPE.POSITIVE, "再開する"));
-				m_dialog.Open("注意", Utility.ColorDefaultTextStr + "ここで上演を終了すると\nこの演目で得た報酬は入手できません。", titleList2, true, OnClickButton2, Color.white,summaryImagePixelSize:new Vector2(670,350));
+				m_dialog.Open("注意", Utility.ColorDefaultTextStr + "ここで上演を終了すると\nこの演目で得た報酬は入手できません。", titleList2, true, OnClickButton2, Color.white,winSize:new Vector2(670,350));
 				break;
 			}
 		}

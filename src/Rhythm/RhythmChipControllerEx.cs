@@ -82,7 +82,7 @@ namespace Rhythm {
 
                 // 押下エフェクトが低画質化されていたば無効化
                 if (Singleton<OptionMenuData>.GetInstance().typeRhythmQuality 
-                        != OptionMenuData.RhythmQualityType.QUALITY_NO) {
+                        != OptionMenuData.RhythmQuality.HIGH) {
                     // With any quality setting other than QUALITY_NO, the press wrapper is
                     // disabled and its spawned clone is hidden.
                     pressEffect.transform.GetComponent<ParticleWrapper>().enabled = false;

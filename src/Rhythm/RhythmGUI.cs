@@ -16,7 +16,7 @@ namespace Rhythm
 			this.postStr = posts;
 		}
 
-		public NumEffectCtr(UILabel t, int tn, int sn, int cfn, FinishDelegate ffunc)
+		public NumEffectCtr(UILabel t, int tn, int sn, int cfn, FinishDelegate ffunc = null)
 		{
 			this.Clear();
 			this.target = t;

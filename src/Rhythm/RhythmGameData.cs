@@ -121,7 +121,7 @@ namespace Rhythm
                 else
                 {
                     m_leaderMasterData = new MasterData.CardMst();
-                    m_leaderMasterData.rarity = (int)CONST.CARD.RARITY.SR;
+                    m_leaderMasterData.rarity = (int)CardData.RARITY.SR;
                 }
             }
             else
@@ -737,7 +737,7 @@ namespace Rhythm
                         if (masCard.series_mst_id == musicalSeriesID)
                         {
 
-                            var seriesBonus = MasterStatus.GetInstance().GetPerformSeriesBonusMst(cardData.rarity, cardData.awake);
+                            var seriesBonus = MasterStatus.GetInstance().GetPerformSeriesBonusMst((int)cardData.rarity, cardData.awake);
                             if (seriesBonus != null)
                             {
                                 ccPerformance += seriesBonus.bonus;
@@ -876,7 +876,7 @@ namespace Rhythm
                 {
                     if (rcd.m_holdNoteResult == MusicalData.NoteResult.BOO)
                     {
-                        targetNote = MusicalData.NoteResult.MISS;
+                        targetNote = MusicalData.NoteResult.BOO;
                     }
                     else
                     {

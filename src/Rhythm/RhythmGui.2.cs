@@ -36,7 +36,7 @@ namespace Rhythm {
 		/// when the reward is revealed.
 		/// </summary>
 		public static void SetSpriteByRankState(ref UISprite sprite, RewardGetType sta) {
-			if (sta == RewardGetType.RT_NOTYET) {
+			if (sta == RewardGetType.RT_NOT) {
 				sprite.spriteName = "rankpresent_lock";
 			} else if (sta == RewardGetType.RT_NEW) {
 				sprite.spriteName = "rankpresent_lock";

@@ -1,4 +1,3 @@
-using LoveliveAccess;
 using UnityEngine;
 
 namespace Rhythm

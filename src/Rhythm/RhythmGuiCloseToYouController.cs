@@ -1,4 +1,3 @@
-using LoveliveAccess;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -374,7 +374,7 @@ namespace Rhythm
             }
 
             //エフェクトOFF
-            if (rq != OptionMenuData.RhythmQuality.NORMAL) {
+            if (rq != OptionMenuData.RhythmQuality.HIGH) {
                 transform.FindChild("GameGui/SpriteBaseBottom/rhythm_base_info_bottom/rhythm_base").gameObject.SetActive(false);
                 transform.FindChild("GameGui/SpriteBaseTop/rhythm_base_info_top/rhythm_base").gameObject.SetActive(false);
             }

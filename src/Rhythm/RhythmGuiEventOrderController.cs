@@ -140,7 +140,7 @@ namespace Rhythm
 					// Equal scores share a rank, as in 1, 2, 2, 4.
 					ownInfos[i].order = ownInfos[i-1].order;
 				}
-				m_eventMatchingUserInfo[i].Setting( ownInfos[i] , EventMatchingUserInfoController.MODE_TYPE.RESULT_LANK );
+				m_eventMatchingUserInfo[i].Setting( ownInfos[i] , (int)EventMatchingUserInfoController.MODE_TYPE.RESULT_LANK );
 			}
 		}
 

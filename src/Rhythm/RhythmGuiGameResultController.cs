@@ -490,7 +490,7 @@ namespace Rhythm {
 				}
 			} else if (effectStep == 19) {
 				if (! m_animation.isPlaying) {
-					AdxSoundManager.GetInstance().SwitchPlayAdx(AdxSoundManager.CueSheetType.COMMON_SE, "yt_30");
+					AdxSoundManager.GetInstance().SwitchPlayAdx(AdxSoundManager.CueSheetType.COMMON_SE, "yt_30", false);
 					effectStep = 9999;
 				} else {
 					if (m_skipFlag == true) {

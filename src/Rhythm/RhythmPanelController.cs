@@ -161,7 +161,7 @@ namespace Rhythm {
 						gp3Range.gameObject.SetActive( false ) ;
 
 						// GPC2 slot3 パーティクル off
-						if( rq == OptionMenuData.RhythmQuality.Low ){
+						if( rq == OptionMenuData.RhythmQuality.LOW ){
 							gp3Range.FindChild( "TAIL/eff_basic(Clone)/Particle System/Particle System 1").gameObject.SetActive( false ) ;
 							gp3Range.FindChild( "MainEff/eff_basic(Clone)/Particle System/Particle System 1").gameObject.SetActive( false ) ;
 						}
@@ -543,7 +543,7 @@ namespace Rhythm {
 				bool isBOO = false ;
 				bool isBRAVO = false ;
 				RhythmBarObs obs = rhythmBarObsList[ l ] ;
-				if( obs.result.state == ChipResultState.CRS_NONE ) {
+				if( obs.result.state == ChipResultState.CRS_POLLING ) {
 					// 見逃し判定
 					if( obs.chipCtrl.GetHitLag() > badcheckBorder ) {
 						isBOO = true ;
@@ -593,7 +593,7 @@ namespace Rhythm {
 			for( int l = rhythmBarObsList.Count-1 ; l >= 0 ; l-- ) {
 				RhythmBarObs obs = rhythmBarObsList[ l ] ;
 				if( 
-					(obs.result.state == ChipResultState.CRS_NONE) && hitInfo == RhythmController.HitInfo.HIT_TOUCH
+					(obs.result.state == ChipResultState.CRS_POLLING) && hitInfo == RhythmController.HitInfo.HIT_TOUCH
 				) {
 					long timeLag = obs.chipCtrl.GetHitLag() ;
 					// タップ
@@ -626,7 +626,7 @@ namespace Rhythm {
 		private void HitActionAuto() {
 			for( int l = rhythmBarObsList.Count-1 ; l >= 0 ; l-- ) {
 				RhythmBarObs obs = rhythmBarObsList[ l ] ;
-				if( obs.result.state == ChipResultState.CRS_NONE ) {
+				if( obs.result.state == ChipResultState.CRS_POLLING ) {
 					long timeLag = obs.chipCtrl.GetHitLag() ;
 					// タップ
 					if( timeLag >= 0 ) {

@@ -16,6 +16,8 @@ namespace Rhythm
         public bool isMusicalListUpdateSkip;
         public int selectFriendSortIndex;
         public int tutorialType;
+        /// <summary>tutorialType values read by SelMusicalManager (2 from TitleController/MenuCommonDisp, 3 = main 009, 4 = review of tutorial 1 in RhythmController).</summary>
+        public enum TutorialType { BOW = 2, BOW_PRACTICE = 3, BOW_REVIEW = 4 }
         public int calibrationType;
         public List<PlayerData.MainQuestInfo> m_mainQuestClearInfoList;
 

@@ -99,7 +99,7 @@ namespace Rhythm
 				}
 				foreach (SkillProcTerms current in serverSkill.procTerms)
 				{
-					if (current.type != SkillProcType.INVALID)
+					if (current.type != SkillProcType.SPT_0NONE)
 					{
 						if (current.type == SkillProcType.SPT_001)
 						{
@@ -122,7 +122,7 @@ namespace Rhythm
 				// continueTerms must hold at least one entry. Only the first entry is used.
 				this.m_continue = serverSkill.continueTerms[0];
 				// With no duration set, the skill ends after a single use.
-				if (this.m_continue.type == SkillContinueType.INVALID)
+				if (this.m_continue.type == SkillContinueType.SCT_NONE)
 				{
 					this.m_continue.type = SkillContinueType.SCT_10;
 					this.m_continue.value = 1;
@@ -627,7 +627,7 @@ namespace Rhythm
 						switch (current.type)
 						{
 						case SkillProcType.SPT_017:
-							if (!isHoldStart && RhythmGameData.ChipResultState2ComboEnable(noteResult) && (holdNoteResult == MusicalData.NoteResult.INVALID || RhythmGameData.ChipResultState2ComboEnable(holdNoteResult)))
+							if (!isHoldStart && RhythmGameData.ChipResultState2ComboEnable(noteResult) && (holdNoteResult == MusicalData.NoteResult.NO || RhythmGameData.ChipResultState2ComboEnable(holdNoteResult)))
 							{
 								// Counts this note. For example a value of 10 fires on the 10th,
 								// 20th and later combo.

@@ -21,7 +21,7 @@ namespace Rhythm
 		public bool noSolo = false;
 		public bool quickPlay = false;
 		public int simulatePlayNum = 10;
-		public SelMusicalManager.SimulateType simulatePlayType = SelMusicalManager.SimulateType.NORMAL;
+		public SelMusicalManager.SimulateType simulatePlayType = SelMusicalManager.SimulateType.NO;
 		public bool dispInfo = false;
 		public bool isDebugDisp = false;
 
@@ -411,7 +411,7 @@ namespace Rhythm
 		IEnumerator checkConfigData()
 		{
 			Boot.ip_addr = (!Singleton<RhythmTestData>.GetInstance().cloudFlag) ? Boot.intra_ip_addr : Boot.cloud_ip_addr;
-			AdxFileManager.GetInstance (isNative: true).SetupIP (Boot.ip_addr);
+			AdxFileManager.GetInstance ().SetupIP (Boot.ip_addr);
 
 			string cpkName_prefix = "";
 			var fileNamePrefix = Singleton<RhythmTestData>.GetInstance().playFileName.Substring(0, "m_100111".Length);
@@ -420,22 +420,22 @@ namespace Rhythm
 			if (cpkName_prefix == "RhythmDL_3002")cpkNum = 2;
 			for (int i = 0; i < cpkNum; i++) {
 				var cpkName = cpkName_prefix + "_" + i.ToString ("000");
-				AdxFileManager.GetInstance (isNative: true).CheckExistCpkFile (cpkName);
+				AdxFileManager.GetInstance ().CheckExistCpkFile (cpkName);
 				// The existence check, download and bind are all asynchronous, and each is polled
 				// one frame at a time until it finishes.
-				while (!AdxFileManager.GetInstance (isNative: true).IsFinishCheckExistCpkFileAll ()) {
+				while (!AdxFileManager.GetInstance ().IsFinishCheckExistCpkFileAll ()) {
 					yield return null;
 				}
 
-				if (!AdxFileManager.GetInstance (isNative: true).IsExsitCpkFile (cpkName)) {
-					AdxFileManager.GetInstance (isNative: true).StartDownLoadCpkFile (cpkName);
-					while (!AdxFileManager.GetInstance (isNative: true).IsFinishInstallCpkFileAll ()) {
+				if (!AdxFileManager.GetInstance ().IsExsitCpkFile (cpkName)) {
+					AdxFileManager.GetInstance ().StartDownLoadCpkFile (cpkName);
+					while (!AdxFileManager.GetInstance ().IsFinishInstallCpkFileAll ()) {
 						yield return null;
 					}
 				}
-				AdxFileManager.GetInstance (isNative: true).BindCpkFile (cpkName, i);
+				AdxFileManager.GetInstance ().BindCpkFile (cpkName, i);
 
-				while (!AdxFileManager.GetInstance (isNative: true).IsBindCpkFileAll ()) {
+				while (!AdxFileManager.GetInstance ().IsBindCpkFileAll ()) {
 					yield return null;
 				}
 
@@ -446,7 +446,7 @@ namespace Rhythm
 			// config. For example, m_100113 reads music/m_100111_config.json.
 			var name = fileNamePrefix.Substring(0, fileNamePrefix.Length - 1)+"1";
 			string filePath = "music/" + name + "_config.json";
-			if (AdxFileManager.GetInstance (isNative: true).GetBinder ().GetFileSize (filePath) > 0) {
+			if (AdxFileManager.GetInstance ().GetBinder ().GetFileSize (filePath) > 0) {
 				JsonFileLoder jfl = new JsonFileLoder ();
 				Hashtable m_configData = null;
 				yield return StartCoroutine (jfl.RequestLoadByCpk (filePath));
@@ -472,7 +472,7 @@ namespace Rhythm
 		IEnumerator loadMusicData(bool isGotoRhythm)
 		{
 			Boot.ip_addr = (!Singleton<RhythmTestData>.GetInstance().cloudFlag) ? Boot.intra_ip_addr : Boot.cloud_ip_addr;
-			AdxFileManager.GetInstance (isNative: true).SetupIP (Boot.ip_addr);
+			AdxFileManager.GetInstance ().SetupIP (Boot.ip_addr);
 
 			string cpkName_prefix = "";
 			var fileNamePrefix = Singleton<RhythmTestData>.GetInstance().playFileName.Substring(0, "m_100111".Length);
@@ -481,20 +481,20 @@ namespace Rhythm
 			if (cpkName_prefix == "RhythmDL_3002")cpkNum = 2;
 			for (int i = 0; i < cpkNum; i++) {
 				var cpkName = cpkName_prefix + "_" + i.ToString ("000");
-				AdxFileManager.GetInstance (isNative: true).CheckExistCpkFile (cpkName);
-				while (!AdxFileManager.GetInstance (isNative: true).IsFinishCheckExistCpkFileAll ()) {
+				AdxFileManager.GetInstance ().CheckExistCpkFile (cpkName);
+				while (!AdxFileManager.GetInstance ().IsFinishCheckExistCpkFileAll ()) {
 					yield return null;
 				}
 
-				if (!AdxFileManager.GetInstance (isNative: true).IsExsitCpkFile (cpkName)) {
-					AdxFileManager.GetInstance (isNative: true).StartDownLoadCpkFile (cpkName);
-					while (!AdxFileManager.GetInstance (isNative: true).IsFinishInstallCpkFileAll ()) {
+				if (!AdxFileManager.GetInstance ().IsExsitCpkFile (cpkName)) {
+					AdxFileManager.GetInstance ().StartDownLoadCpkFile (cpkName);
+					while (!AdxFileManager.GetInstance ().IsFinishInstallCpkFileAll ()) {
 						yield return null;
 					}
 				}
-				AdxFileManager.GetInstance (isNative: true).BindCpkFile (cpkName, i);
+				AdxFileManager.GetInstance ().BindCpkFile (cpkName, i);
 
-				while (!AdxFileManager.GetInstance (isNative: true).IsBindCpkFileAll ()) {
+				while (!AdxFileManager.GetInstance ().IsBindCpkFileAll ()) {
 					yield return null;
 				}
 
@@ -543,7 +543,7 @@ namespace Rhythm
 				// the Rhythm scene.
 				for (int i = 0; i < cpkNum; i++) {
 					var cpkName = cpkName_prefix + "_" + i.ToString ("000");
-					AdxFileManager.GetInstance (isNative: true).UnblindCpk (cpkName);
+					AdxFileManager.GetInstance ().UnblindCpk (cpkName);
 				}
 			}
 		}

@@ -246,7 +246,7 @@ namespace Rhythm
 							// Only packs whose download stage is still UNREGISTERED get a
 							// file-existence check. Step 100 waits until every check started here
 							// has finished.
-							if(currentCpk.download_stage == (int)AdxFileManager.DOWNLOAD_STAGE.UNREGISTERED)
+							if(currentCpk.download_stage == (int)AdxFileManager.STAGE.NONE)
 							{
 								AdxFileManager.GetInstance().CheckExistCpkFile(currentCpk.cpk_file_name);
 							}
@@ -633,7 +633,7 @@ namespace Rhythm
 			if (!m_matchingFlag)
 			{
                 //ミニチュートリアル(ミュージカル開始時)
-                if ((int)playMusicalData.mm_rank >= (int)MusicalData.MUSICAL_RANK.NORMAL || (int)playMusicalData.mm_rank >= (int)MusicalData.MUSICAL_RANK.HARD)
+                if ((int)playMusicalData.mm_rank >= (int)MusicalData.Rank.NORMAL || (int)playMusicalData.mm_rank >= (int)MusicalData.Rank.HARD)
                 {
                     if (MiniTutorialCtrl.IsDispTutorial(MiniTutorialCtrl.TYPE.MUSICAL_PLAYING))
                     {
@@ -907,7 +907,7 @@ namespace Rhythm
 		{
 			// Rewards of type NONE are not counted. Rewards are matched to a column by their debug
 			// string, and unmatched ones are logged instead of counted.
-			if(reward.type != MusicalData.RewardData.REWARD_TYPE.NONE)
+			if(reward.type != AssetData.TYPE.NONE)
 			{
 				int index = System.Array.FindIndex(mgd.mm_allComboRewardList, item => item.GetDebugString() == reward.GetDebugString());
 
@@ -1038,7 +1038,7 @@ namespace Rhythm
 				setMaster_EventMng.start_date = "2000-01-01 00:00:00";
 				setMaster_EventMng.end_date = "2036-01-01 00:00:00";
 				
-				Singleton<MasterStatus>.GetInstance().SetEventMasterInternal<MasterData.EventManager>(MasterManager.MASTER_TYPE.EVENT_MANAGER, setMaster_EventMng);
+				Singleton<MasterStatus>.GetInstance().SetEventMasterInternal(MasterManager.MASTER_TYPE.EVENT_MANAGER, setMaster_EventMng);
 				
 				
 				//ポイント報酬Dropのドロップアイテムを設定しておく
@@ -1048,7 +1048,7 @@ namespace Rhythm
 				setMaster_PR_DROP.index = 1;
 				setMaster_PR_DROP.point_range = 100;
 				setMaster_PR_DROP.active_flg = true;
-				Singleton<MasterStatus>.GetInstance().SetEventMasterInternal<MasterData.EventPointRewardDrop>(MasterManager.MASTER_TYPE.EVENT_POINT_REWARD_DROP, setMaster_PR_DROP);
+				Singleton<MasterStatus>.GetInstance().SetEventMasterInternal(MasterManager.MASTER_TYPE.EVENT_POINT_REWARD_DROP, setMaster_PR_DROP);
 				
 				//ポイント報酬Itemのドロップアイテム設定。ここもテストのため一個だけ
 				MasterData.EventPointRewardItem setMaster_PR_ITEM = new MasterData.EventPointRewardItem();
@@ -1056,49 +1056,49 @@ namespace Rhythm
 				setMaster_PR_ITEM.asset_id_1 = 1;
 				setMaster_PR_ITEM.asset_num_1 = 1;
 				setMaster_PR_ITEM.asset_type_1 = 1;
-				Singleton<MasterStatus>.GetInstance().SetEventMasterInternal<MasterData.EventPointRewardItem>(MasterManager.MASTER_TYPE.EVENT_POINT_REWARD_ITEM, setMaster_PR_ITEM);
+				Singleton<MasterStatus>.GetInstance().SetEventMasterInternal(MasterManager.MASTER_TYPE.EVENT_POINT_REWARD_ITEM, setMaster_PR_ITEM);
 				
 				//ランキング報酬Rangeのマスタ
 				MasterData.EventRankingRewardRange setMaster_RR_RANGE = new MasterData.EventRankingRewardRange();
 				setMaster_RR_RANGE.id = 1;
-				Singleton<MasterStatus>.GetInstance().SetEventMasterInternal<MasterData.EventRankingRewardRange>(MasterManager.MASTER_TYPE.EVENT_RANKING_REWARD_RANGE, setMaster_RR_RANGE);
+				Singleton<MasterStatus>.GetInstance().SetEventMasterInternal(MasterManager.MASTER_TYPE.EVENT_RANKING_REWARD_RANGE, setMaster_RR_RANGE);
 				
 				//ランキング報酬Itemのマスタ
 				MasterData.EventRankingRewardItem setMaster_RR_ITEM = new MasterData.EventRankingRewardItem();
 				setMaster_RR_ITEM.id = 1;
-				Singleton<MasterStatus>.GetInstance().SetEventMasterInternal<MasterData.EventRankingRewardItem>(MasterManager.MASTER_TYPE.EVENT_RANKING_REWARD_ITEM, setMaster_RR_ITEM);
+				Singleton<MasterStatus>.GetInstance().SetEventMasterInternal(MasterManager.MASTER_TYPE.EVENT_RANKING_REWARD_ITEM, setMaster_RR_ITEM);
 				
 				//ランキング報酬Agreeのマスタ
 				MasterData.EventRankingRewardAgree setMaster_RR_AGREE = new MasterData.EventRankingRewardAgree();
 				setMaster_RR_AGREE.id = 1;
-				Singleton<MasterStatus>.GetInstance().SetEventMasterInternal<MasterData.EventRankingRewardAgree>(MasterManager.MASTER_TYPE.EVENT_RANKING_REWARD_AGREE, setMaster_RR_AGREE);
+				Singleton<MasterStatus>.GetInstance().SetEventMasterInternal(MasterManager.MASTER_TYPE.EVENT_RANKING_REWARD_AGREE, setMaster_RR_AGREE);
 				
 				//ストーリー報酬Rewardのマスタ
 				MasterData.EventStoryClearReward setMaster_SR_REWARD = new MasterData.EventStoryClearReward();
 				setMaster_SR_REWARD.id = 1;
-				Singleton<MasterStatus>.GetInstance().SetEventMasterInternal<MasterData.EventStoryClearReward>(MasterManager.MASTER_TYPE.EVENT_STORY_CLEAR_REWARD, setMaster_SR_REWARD);
+				Singleton<MasterStatus>.GetInstance().SetEventMasterInternal(MasterManager.MASTER_TYPE.EVENT_STORY_CLEAR_REWARD, setMaster_SR_REWARD);
 				
 				//ストーリー報酬開放条件Unlockのマスタ
 				MasterData.EventStoryClearUnlock setMaster_SR_UNLOCK = new MasterData.EventStoryClearUnlock();
 				setMaster_SR_UNLOCK.terms_mst_id = 1;
-				Singleton<MasterStatus>.GetInstance().SetEventMasterInternal<MasterData.EventStoryClearUnlock>(MasterManager.MASTER_TYPE.EVENT_STORY_CLEAR_UNLOCK, setMaster_SR_UNLOCK);
+				Singleton<MasterStatus>.GetInstance().SetEventMasterInternal(MasterManager.MASTER_TYPE.EVENT_STORY_CLEAR_UNLOCK, setMaster_SR_UNLOCK);
 				
 				//ストーリー報酬解禁条件Termsのマスタ
 				MasterData.EventStoryClearTerms setMaster_SR_TERMS = new MasterData.EventStoryClearTerms();
 				setMaster_SR_TERMS.terms_mst_id = 1;
-				Singleton<MasterStatus>.GetInstance().SetEventMasterInternal<MasterData.EventStoryClearTerms>(MasterManager.MASTER_TYPE.EVENT_STORY_CLEAR_TERMS, setMaster_SR_TERMS);
+				Singleton<MasterStatus>.GetInstance().SetEventMasterInternal(MasterManager.MASTER_TYPE.EVENT_STORY_CLEAR_TERMS, setMaster_SR_TERMS);
 				
 				//ストーリーのマスタ
 				MasterData.EventStoryContents setMaster_SR_CONTENTS = new MasterData.EventStoryContents();
 				setMaster_SR_CONTENTS.id = 1;
 				setMaster_SR_CONTENTS.config_mst_id = 1;
-				Singleton<MasterStatus>.GetInstance().SetEventMasterInternal<MasterData.EventStoryContents>(MasterManager.MASTER_TYPE.EVENT_STORY_CONTENTS, setMaster_SR_CONTENTS);
+				Singleton<MasterStatus>.GetInstance().SetEventMasterInternal(MasterManager.MASTER_TYPE.EVENT_STORY_CONTENTS, setMaster_SR_CONTENTS);
 				
 				//ブーストのマスタ
 				MasterData.EventPointBoostManager setMaster_BOOST_MGR = new MasterData.EventPointBoostManager();
 				setMaster_BOOST_MGR.id = 1;
 				setMaster_BOOST_MGR.event_manager_mst_id = 1;
-				Singleton<MasterStatus>.GetInstance().SetEventMasterInternal<MasterData.EventPointBoostManager>(MasterManager.MASTER_TYPE.EVENT_POINT_BOOST_MANAGER, setMaster_BOOST_MGR);
+				Singleton<MasterStatus>.GetInstance().SetEventMasterInternal(MasterManager.MASTER_TYPE.EVENT_POINT_BOOST_MANAGER, setMaster_BOOST_MGR);
 				
 				//イベントのストーリー倍率マスタ
 				MasterData.EventStoryConfig setMaster_ESTORY_CONFIG = new MasterData.EventStoryConfig();
@@ -1109,7 +1109,7 @@ namespace Rhythm
 				setMaster_ESTORY_CONFIG.point_rank_c_magni = 1.15m;
 				setMaster_ESTORY_CONFIG.point_rank_d_magni = 1.1m;
 				setMaster_ESTORY_CONFIG.point_special_magni = 1.1m;
-				Singleton<MasterStatus>.GetInstance().SetEventMasterInternal<MasterData.EventStoryConfig>(MasterManager.MASTER_TYPE.EVENT_STORY_CONFIG, setMaster_ESTORY_CONFIG);
+				Singleton<MasterStatus>.GetInstance().SetEventMasterInternal(MasterManager.MASTER_TYPE.EVENT_STORY_CONFIG, setMaster_ESTORY_CONFIG);
 				
 				//イベントのバトル倍率マスタ
 				MasterData.EventBattleConfig setMaster_EBATTLE_CONFIG = new MasterData.EventBattleConfig();
@@ -1120,7 +1120,7 @@ namespace Rhythm
 				setMaster_EBATTLE_CONFIG.point_rank_c_magni = 1.15m;
 				setMaster_EBATTLE_CONFIG.point_rank_d_magni = 1.1m;
 				setMaster_EBATTLE_CONFIG.item_unityasset = "item_event_21001";
-				Singleton<MasterStatus>.GetInstance().SetEventMasterInternal<MasterData.EventBattleConfig>(MasterManager.MASTER_TYPE.EVENT_BATTLE_CONFIG, setMaster_EBATTLE_CONFIG);
+				Singleton<MasterStatus>.GetInstance().SetEventMasterInternal(MasterManager.MASTER_TYPE.EVENT_BATTLE_CONFIG, setMaster_EBATTLE_CONFIG);
 				
 				//アイテムのイベントアセット
 				MasterData.AssetMst setMaster_ASSET = new MasterData.AssetMst();
@@ -1147,14 +1147,14 @@ namespace Rhythm
 					SelectorMusicalData musicalData = SelectorMusicalData.GetDummyData(groupNo, diff);
 
 					//GameData作成
-					List<MusicalGameData> dummyGdList = musicalData.m_mgdBySegment;
+					MusicalGameData[] dummyGdList = musicalData.m_mgdBySegment;
 					foreach(MusicalGameData dgd in dummyGdList)
 					{
 						Singleton<UserStatus>.GetInstance().musicalGameDataList.Add(dgd);
 					}
 
 					//MST作成
-					List<MasterData.PerformMst> dummyMstList = musicalData.m_mstBySegment;
+					MasterData.PerformMst[] dummyMstList = musicalData.m_mstBySegment;
 					foreach(MasterData.PerformMst dummyMst in dummyMstList)
 					{
 						Singleton<MasterStatus>.GetInstance().SetPerformMst(dummyMst);

@@ -254,6 +254,50 @@ namespace Rhythm
 		}
 
 		// ---------------------------------
+		// デバッグ: 手持ちの曲とマスターの整合チェック (1フレームに1曲)
+		// SetupMusicalInternalが引くマスター (演目・グループ・シリーズ・cpk) が揃っているかをログに出す
+		// ---------------------------------
+		public static IEnumerator CheckConsistency(SelMusicalManager _manager)
+		{
+			List<MusicalGameData> list = Singleton<UserStatus>.GetInstance().musicalGameDataList;
+			if(list == null)
+			{
+				yield break;
+			}
+			list = new List<MusicalGameData>(list);
+			int unixTime = Singleton<UserStatus>.GetInstance().playerBasic.now();
+			int errorNum = 0;
+			foreach(MusicalGameData mgd in list)
+			{
+				string head = _manager.name + ": CheckConsistency musical " + mgd.mm_mstID + " group " + mgd.mm_groupID + ": ";
+				if(Singleton<MasterStatus>.GetInstance().GetPerformMst(mgd.mm_mstID) == null)
+				{
+					Debug.LogWarning(head + "no PerformMst");
+					errorNum++;
+				}
+				MasterData.PerformMusicalGroup group = Singleton<MasterStatus>.GetInstance().GetPerformMusicalGroup(mgd.mm_groupID);
+				if(group == null)
+				{
+					Debug.LogWarning(head + "no PerformMusicalGroup");
+					errorNum++;
+				}
+				else if(Singleton<MasterStatus>.GetInstance().GetSeriesMst(group.series_mst_id) == null)
+				{
+					Debug.LogWarning(head + "no SeriesMst " + group.series_mst_id);
+					errorNum++;
+				}
+				string cpkName = UserStatus.GroupID2CpkName(mgd.mm_groupID);
+				if(Singleton<MasterStatus>.GetInstance().GetCpkFileVersionListByPrefixName(cpkName, unixTime).Count == 0)
+				{
+					Debug.LogWarning(head + "no CpkVersion " + cpkName);
+					errorNum++;
+				}
+				yield return null;
+			}
+			Debug.Log(_manager.name + ": CheckConsistency " + list.Count + " musicals, " + errorNum + " errors");
+		}
+
+		// ---------------------------------
 		// setup楽曲indexを受け取る
 		// ---------------------------------
 		public bool SetupMusicalInternal(int i0, int i1, int i2, int groupId)
@@ -622,7 +666,7 @@ namespace Rhythm
 		
 		IEnumerator UpdateStoryBadge()
 		{
-			MonoSingleton<RequestManager>.GetInstance().RequestPlayerBadgeState(false, isOn: true);
+			MonoSingleton<RequestManager>.GetInstance().RequestPlayerBadgeState(false);
 			// Polls until the badge request completes before refreshing the footer badges.
 			while (MonoSingleton<RequestManager>.GetInstance().GetIsRequesting())
 			{
@@ -1581,7 +1625,7 @@ namespace Rhythm
 				m_guiData.m_ButtonRewardSprite.color = Color.white;
 				
 				string ltlStr = string.Empty;
-				MusicalGameUtill.IsEnableByTime(data.UnionMstData, out ltlStr);
+				MusicalGameUtill.IsEnableByTime(data.UnionMstData, ref ltlStr);
 				if(ltlStr != string.Empty)
 				{
 					m_guiData.m_LabelTimeLimit.text = ltlStr;
@@ -1788,7 +1832,7 @@ namespace Rhythm
 						return;
 					}
 					// 期間
-					else if(!MusicalGameUtill.IsEnableByTime(mst, out noUseText))
+					else if(!MusicalGameUtill.IsEnableByTime(mst, ref noUseText))
 					{
 						List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>> table = new List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>>();
 						table.Add(new KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>(SimpleDialogCtrl.BTN_TYPE.POSITIVE, "ＯＫ"));
@@ -1917,8 +1961,8 @@ namespace Rhythm
 				// values. INFO_BY_STAMINA then waits for both requests.
 				m_preSp = Singleton<UserStatus>.GetInstance().playerState.localSp;
 				// 回復リクエスト & プレイヤー更新
-				MonoSingleton<RequestManager>.GetInstance().RequestOrderHealStamina(isHardReload: false, forceRefresh: true, isRetryFromRetryDialog: true);
-				MonoSingleton<RequestManager>.GetInstance().RequestPlayerBasic(true, forceRefresh: true, isRetryFromRetryDialog: true);
+				MonoSingleton<RequestManager>.GetInstance().RequestOrderHealStamina(false, true, true);
+				MonoSingleton<RequestManager>.GetInstance().RequestPlayerBasic(true, true, true);
 				
 				isRequestHealStamina = true;
 			}

@@ -53,7 +53,7 @@ namespace Rhythm
 		/// <param name="i">楽曲ID用連番</param>
 		/// <param name="rank">レンジ用連番</param>
 		/// <returns>ダミーデータ</returns>
-		static public SelectorMusicalData GetDummyData(int i,int rank,bool isComboSet = false)
+		static public SelectorMusicalData GetDummyData(int i = 0,int rank = 0,bool isComboSet = false)
 		{
 			SelectorMusicalData sltData = new SelectorMusicalData(false);
 			for(int segment=0;segment<sltData.m_mgdBySegment.Length;segment++)
@@ -146,7 +146,7 @@ namespace Rhythm
 				result.md_playStatus = MusicalData.PlayStatus.NO_PLAY;
 				result.md_clearRank = MusicalData.ClearType.B;
 				// Only segment 3 is marked as all combo.
-				result.md_comboStatus = (MusicalData.ComboStatus)(segment==3?(int)MusicalData.ComboStatus.ALL_COMBO:(int)MusicalData.ComboStatus.NORMAL);
+				result.md_comboStatus = (MusicalData.ComboStatus)(segment==3?(int)MusicalData.ComboStatus.ACHIEVED_FULL:(int)MusicalData.ComboStatus.NO_ACHIEVED);
 
 				result.mm_mstID = 0;
 				// ID packs group, rank and segment as group*100 + rank*10 + segment, so group

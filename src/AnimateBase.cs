@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Animateコンポーネントの基底
+/// </summary>
+public class AnimateBase : MonoBehaviour {
+
+	public AnimateBase()
+	{
+	}
+}

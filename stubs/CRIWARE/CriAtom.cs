@@ -1,0 +1,97 @@
+// Stand-in for CRIWARE ADX2's CriAtom (cue sheets, category volumes, bus analyzer), CriAtomCueSheet, CriAtomExAcb and CriAtomEx.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class CriAtom : MonoBehaviour
+{
+	public string acfFile = "";
+	public string dspBusSetting = "";
+	public bool dontDestroyOnLoad = false;
+
+	internal static readonly List<CriAtomCueSheet> sCueSheets = new List<CriAtomCueSheet>();
+	internal static readonly Dictionary<string, float> sCategoryVolumes = new Dictionary<string, float>();
+	internal static bool busAnalyzerEnabled;
+
+	// The .acb/.awb data are opaque here: the sheet is registered with an acb that knows no cue table.
+	public static CriAtomCueSheet AddCueSheet(string name, string acbFile, string awbFile, CriFsBinder binder = null)
+	{
+		var cs = new CriAtomCueSheet();
+		cs.name = name;
+		cs.acbFile = acbFile;
+		cs.awbFile = awbFile;
+		cs.acb = new CriAtomExAcb(acbFile, awbFile, binder);
+		sCueSheets.Add(cs);
+		return cs;
+	}
+
+	public static CriAtomCueSheet GetCueSheet(string name)
+	{
+		foreach (var cs in sCueSheets) if (cs.name == name) return cs;
+		return null;
+	}
+
+	public static void RemoveCueSheet(string name)
+	{
+		sCueSheets.RemoveAll(cs => {
+			if (cs.name != name) return false;
+			if (cs.acb != null) cs.acb.Dispose();
+			return true;
+		});
+	}
+
+	public static CriAtomExAcb GetAcb(string cueSheetName)
+	{
+		var cs = GetCueSheet(cueSheetName);
+		return cs == null ? null : cs.acb;
+	}
+
+	public static void SetCategoryVolume(string name, float volume) { sCategoryVolumes[name] = volume; }
+	public static float GetCategoryVolume(string name) { float v; return sCategoryVolumes.TryGetValue(name, out v) ? v : 1f; }
+
+	public static void SetBusAnalyzer(bool sw) { busAnalyzerEnabled = sw; }
+}
+
+public class CriAtomCueSheet
+{
+	public string name = "";
+	public string acbFile = "";
+	public string awbFile = "";
+	public CriAtomExAcb acb;
+	public bool IsLoading { get { return false; } }
+}
+
+public class CriAtomExAcb : System.IDisposable
+{
+	bool disposed;
+
+	internal CriAtomExAcb(string acbPath, string awbPath, CriFsBinder binder) { }
+
+	// The cue table lives in the opaque .acb data: no cue is known by name, so every name is taken as present.
+	public bool Exists(string cueName) { return !disposed && !string.IsNullOrEmpty(cueName); }
+
+	public CriAtomEx.CueInfo[] GetCueInfoList() { return new CriAtomEx.CueInfo[0]; }
+
+	public bool GetCueInfo(string cueName, out CriAtomEx.CueInfo info)
+	{
+		info = new CriAtomEx.CueInfo();
+		if (!Exists(cueName)) return false;
+		info.name = cueName;
+		info.length = CriWareHost.GetLengthMs(cueName);
+		return true;
+	}
+
+	public void Dispose() { disposed = true; }
+}
+
+public static class CriAtomEx
+{
+	public enum Format : uint { ADX = 0x00000001, HCA = 0x00000003, HCA_MX = 0x00000004, WAVE = 0x00000005 }
+	public enum ResumeMode { AllPlayback = 0, PausedPlayback = 1, PreparedPlayback = 2 }
+
+	public struct CueInfo
+	{
+		public int id;
+		public string name;
+		public long length;
+	}
+}

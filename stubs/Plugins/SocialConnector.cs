@@ -1,0 +1,14 @@
+// Stand-in for the SocialConnector share plug-in: records what is shared; no share sheet opens.
+using System.Collections.Generic;
+
+public static class SocialConnector
+{
+	public class Shared { public string text, url, imagePath; }
+
+	public static readonly List<Shared> shared = new List<Shared>();
+
+	public static void Share(string text, string url, string imagePath)
+	{
+		shared.Add(new Shared { text = text, url = url, imagePath = imagePath });
+	}
+}
