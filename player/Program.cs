@@ -10,9 +10,10 @@ using UnityEngine;
 
 public static class Program
 {
-	// The player's scene list (gaps/scenes.txt): scene name, then the classes at its root.
+	// The player's scene list (gaps/scenes.txt): scene name, then the classes at its root. Every scene also holds the
+	// sound manager, which keeps the first and destroys the others (AdxSoundManager.CheckInstance).
 	public static readonly string[][] Scenes = {
-		new[] { "Boot", "Boot", "AdxSoundManager" },
+		new[] { "Boot", "Boot" },
 		new[] { "Title", "TitleController" },
 		new[] { "Menu", "MenuController" },
 		new[] { "SelRhythm", "Rhythm.SelRhythmMusicalController", "Rhythm.SelMusicalManager" },
@@ -91,7 +92,7 @@ public static class Program
 		Directory.CreateDirectory(dataPath);
 		EngineHost.PersistentDataPath = dataPath;
 		foreach (string[] s in Scenes) {
-			var types = new List<System.Type>();
+			var types = new List<System.Type> { typeof(AdxSoundManager) };
 			for (int i = 1; i < s.Length; i++) {
 				System.Type t = typeof(Boot).Assembly.GetType(s[i]);
 				if (t != null) types.Add(t);
@@ -104,6 +105,11 @@ public static class Program
 	public static void Open(string scene)
 	{
 		EngineHost.LoadScene(scene);
+		// The sound manager's prefab holds CRIWARE with its four sources: one-shot, loop, BGM, voice.
+		Transform cri = AdxSoundManager.GetInstance().transform.Find("CRIWARE");
+		if (cri.GetComponents<CriAtomSource>().Length == 0) {
+			for (int i = 0; i < 4; i++) cri.gameObject.AddComponent<CriAtomSource>();
+		}
 		Boot boot = UnityEngine.Object.FindObjectOfType<Boot>();
 		if (boot != null) boot.IPAddrType = Boot.IPADDR.Local;
 	}

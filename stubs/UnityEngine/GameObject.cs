@@ -76,7 +76,7 @@ namespace UnityEngine
 		{
 			if (type == null) return null;
 			Component c = Lookup(type);
-			if (c == null && mPlaceholder && !type.IsAbstract && !type.IsInterface && typeof(Component).IsAssignableFrom(type)) c = AddComponent(type);
+			if (c == null && mPlaceholder && EngineHost.Addable(type)) c = AddComponent(type);
 			return c;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }

@@ -9,25 +9,11 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		readonly byte[] mBytes;
-		public TextAsset() { mBytes = new byte[0]; }
 		internal TextAsset(string name, byte[] bytes) { this.name = name; mBytes = bytes; }
 		public string text { get { return Encoding.UTF8.GetString(mBytes); } }
 		public byte[] bytes { get { return mBytes; } }
-		public override string ToString() { return text; }
 	}
 
-	public class ScriptableObject : Object
-	{
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-		public static ScriptableObject CreateInstance(Type type)
-		{
-			var o = (ScriptableObject)Activator.CreateInstance(type, true);
-			EngineHost.CallMessage(o, "Awake");
-			EngineHost.CallMessage(o, "OnEnable");
-			return o;
-		}
-		public static ScriptableObject CreateInstance(string className) { Type t = EngineHost.FindType(className); return t == null ? null : CreateInstance(t); }
-	}
 
 	public class ResourceRequest : AsyncOperation
 	{
@@ -82,7 +68,6 @@ namespace UnityEngine
 			if (type == typeof(Material)) return new Material((Shader)null) { name = name };
 			if (type == typeof(Shader)) return Shader.Find(name);
 			if (type == typeof(Mesh)) return new Mesh { name = name };
-			if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract) { Object o = ScriptableObject.CreateInstance(type); o.name = name; return o; }
 			return null;
 		}
 		internal static Object LoadFrom(string root, string path, Type type, Dictionary<string, Object> cache)
@@ -102,39 +87,12 @@ namespace UnityEngine
 		public static Object Load(string path) { return LoadFrom(EngineHost.ResourcesPath, path, null, sCache); }
 		public static Object Load(string path, Type systemTypeInstance) { return LoadFrom(EngineHost.ResourcesPath, path, systemTypeInstance, sCache); }
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-		public static Object[] LoadAll(string path, Type type)
-		{
-			var l = new List<Object>();
-			string dir = Path.Combine(EngineHost.ResourcesPath, path ?? "");
-			if (Directory.Exists(dir))
-				foreach (string f in Directory.GetFiles(dir))
-				{
-					if (f.EndsWith(".meta")) continue;
-					Object o = FromFile(f, Path.GetFileNameWithoutExtension(f), type == typeof(Object) ? null : type);
-					if (o != null && type.IsInstanceOfType(o)) l.Add(o);
-				}
-			return l.ToArray();
-		}
-		public static T[] LoadAll<T>(string path) where T : Object { return Array.ConvertAll(LoadAll(path, typeof(T)), o => (T)o); }
 		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
 		public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest { mAsset = Load(path, type == typeof(Object) ? null : type), mDone = true, mProgress = 1f }; }
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
 		public static void UnloadAsset(Object assetToUnload) { }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { mDone = true, mProgress = 1f }; }
 	}
 
-	public class AssetBundleRequest : AsyncOperation
-	{
-		internal Object mAsset;
-		public Object asset { get { return mAsset; } }
-		public Object[] allAssets { get { return mAsset != null ? new[] { mAsset } : new Object[0]; } }
-	}
-	public class AssetBundleCreateRequest : AsyncOperation
-	{
-		internal AssetBundle mBundle;
-		public AssetBundle assetBundle { get { return mBundle; } }
-	}
 
 	public sealed class AssetBundle : Object
 	{
@@ -146,7 +104,6 @@ namespace UnityEngine
 		public bool Contains(string name) { return true; }
 		public Object Load(string name) { return LoadAsset(name, null); }
 		public Object Load(string name, Type type) { return LoadAsset(name, type); }
-		public T Load<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
 		public Object LoadAsset(string name) { return LoadAsset(name, null); }
 		public Object LoadAsset(string name, Type type)
 		{
@@ -156,23 +113,12 @@ namespace UnityEngine
 			return mCache[key] = Resources.Placeholder(name.Substring(name.LastIndexOf('/') + 1), type == typeof(Object) ? null : type);
 		}
 		public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
-		public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest { mAsset = LoadAsset(name, type), mDone = true, mProgress = 1f }; }
-		public AssetBundleRequest LoadAssetAsync(string name) { return LoadAsync(name, null); }
-		public AssetBundleRequest LoadAssetAsync(string name, Type type) { return LoadAsync(name, type); }
-		public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return LoadAsync(name, typeof(T)); }
-		public Object[] LoadAll() { return mainAsset != null ? new[] { mainAsset } : new Object[0]; }
-		public Object[] LoadAll(Type type) { Object m = LoadAsset(name, type); return m != null ? new[] { m } : new Object[0]; }
-		public Object[] LoadAllAssets() { return LoadAll(); }
-		public string[] GetAllAssetNames() { return new[] { name }; }
 		public void Unload(bool unloadAllLoadedObjects)
 		{
 			if (unloadAllLoadedObjects) foreach (Object o in mCache.Values) if (o is GameObject g && g.mAsset) EngineHost.DestroyNow(g);
 			mCache.Clear(); mMain = null; mDestroyed = true;
 		}
 		public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return new AssetBundle("bundle"); }
-		public static AssetBundleCreateRequest CreateFromMemory(byte[] binary) { return new AssetBundleCreateRequest { mBundle = new AssetBundle("bundle"), mDone = true, mProgress = 1f }; }
 		public static AssetBundle LoadFromMemory(byte[] binary) { return new AssetBundle("bundle"); }
-		public static AssetBundle CreateFromFile(string path) { return File.Exists(path) ? new AssetBundle(Path.GetFileNameWithoutExtension(path)) : null; }
-		public static AssetBundle LoadFromFile(string path) { return CreateFromFile(path); }
 	}
 }

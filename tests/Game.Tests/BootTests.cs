@@ -7,8 +7,9 @@ public class BootTests
 	[Fact]
 	public void BootCreatesAnAccountAndReachesTitle()
 	{
-		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Title" && GameObject.Find("TitleController") != null));
-		Assert.False(string.IsNullOrEmpty(PlayerPrefs.GetString("GaiaUserUUID")));
-		Assert.False(string.IsNullOrEmpty(Singleton<UserStatus>.GetInstance().sKey.sid));
+		UserStatus user = Singleton<UserStatus>.GetInstance();
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Title" && GameObject.Find("TitleController") != null
+			&& user.sKey != null && !string.IsNullOrEmpty(user.sKey.sid) && user.playerBasic != null));
+		Assert.Equal(user.lKey.uuid, PlayerPrefs.GetString("GaiaUserUUID"));
 	}
 }
