@@ -11,7 +11,7 @@ using UnityEngine;
 public static class Program
 {
 	// The player's scene list (gaps/scenes.txt): scene name, then the classes at its root. Every scene also holds the
-	// sound manager, which keeps the first and destroys the others (AdxSoundManager.CheckInstance).
+	// sound manager and the system dialog, which keep the first and destroy the others (CheckInstance).
 	public static readonly string[][] Scenes = {
 		new[] { "Boot", "Boot" },
 		new[] { "Title", "TitleController" },
@@ -92,7 +92,7 @@ public static class Program
 		Directory.CreateDirectory(dataPath);
 		EngineHost.PersistentDataPath = dataPath;
 		foreach (string[] s in Scenes) {
-			var types = new List<System.Type> { typeof(AdxSoundManager) };
+			var types = new List<System.Type> { typeof(AdxSoundManager), typeof(SystemDialogController) };
 			for (int i = 1; i < s.Length; i++) {
 				System.Type t = typeof(Boot).Assembly.GetType(s[i]);
 				if (t != null) types.Add(t);

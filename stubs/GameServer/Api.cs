@@ -7,7 +7,6 @@ namespace GameServer
 {
 	class Ctx
 	{
-		public string Method;
 		public JsonObject Req;
 		Player p;
 		public Player P
@@ -23,7 +22,7 @@ namespace GameServer
 		}
 		public bool Has(string k) { return Req.ContainsKey(k) && Req[k] != null; }
 		public string Str(string k, string d = "") { var n = Req[k]; return n == null ? d : (n is JsonValue v && v.TryGetValue(out string s) ? s : n.ToJsonString().Trim('"')); }
-		public long Long(string k, long d = 0) { var n = Req[k]; if (n == null) return d; long r; return long.TryParse(n.ToString(), out r) ? r : (double.TryParse(n.ToString(), out var f) ? (long)f : d); }
+		public long Long(string k, long d = 0) { var n = Req[k]; if (n == null) return d; long r; return long.TryParse(n.ToString(), out r) ? r : (double.TryParse(n.ToString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var f) ? (long)f : d); }
 		public int Int(string k, int d = 0) { return (int)Long(k, d); }
 		public List<long> Longs(string k)
 		{
@@ -34,7 +33,6 @@ namespace GameServer
 			else if (n != null) { foreach (var s in n.ToString().Trim('[', ']').Split(',', StringSplitOptions.RemoveEmptyEntries)) if (long.TryParse(s.Trim(' ', '"'), out var x)) r.Add(x); }
 			return r;
 		}
-		public JsonNode Node(string k) { return Req[k]; }
 	}
 
 	// Error codes: the first group as Ralnezo.Error.Code numbers them (src/Ralnezo/CmnAccount.cs); the rest are plain
@@ -67,7 +65,7 @@ namespace GameServer
 		{
 			Func<Ctx, object> f;
 			if (!map.TryGetValue(m, out f)) throw new ApiError(Err.UNKNOWN_METHOD, "不明なメソッド: " + m);
-			return f(new Ctx { Method = m, Req = req });
+			return f(new Ctx { Req = req });
 		}
 
 		internal static int Now() { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }

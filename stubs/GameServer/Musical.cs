@@ -35,7 +35,7 @@ namespace GameServer
 				mm_playNumRewardList = new[] { Reward(Assets.GACHA, 0, 100), Reward(Assets.MONEY, 0, 10) },
 				mm_mcReward = Reward(Assets.EMOTIONAL, 0, 50), mm_fullComboReward = Reward(Assets.MONEY, 0, 5), mm_perfectComboReward = Reward(Assets.MONEY, 0, 10),
 				mm_addExp = 10 * lv, mm_addGacha = 10 * lv, mm_addMoney = 100 * lv, mm_termsByRank = 0,
-				mm_unlockText = open ? "" : "ひとつ下の難易度をクリアすると解放されます。", mm_isHitEvent = ActiveEvent() != null ? "1" : "0",
+				mm_unlockText = open ? "" : "ひとつ下の難易度をクリアすると解放されます。", mm_isHitEvent = ActiveEvent() != null && m.I("type") == 3 ? "1" : "0",
 				md_playStatus = !open ? 1 : r == null || r.plays == 0 ? 2 : r.clears == 0 ? 3 : 4,
 				md_clearRank = r == null ? 0 : r.clearRank, md_comboStatus = r == null ? 1 : Math.Max(1, r.comboStatus),
 				md_highScore = r == null ? 0 : r.highScore, md_maxCombo = r == null ? 0 : r.maxCombo, md_totalPlayNum = r == null ? 0 : r.plays,

@@ -6,7 +6,7 @@ using System.Linq;
 namespace GameServer
 {
 	class TheatreDeckRec { public int stageId, wallId, floorId, chairId; public int[] interiorId = new int[0]; }
-	class VisitorRec { public int id, index, spectatorUserId, status, rarity, assetType, assetId, assetNum, lastHarvestDate, nextHarvestDate, visitorType; public string name, text; }
+	class VisitorRec { public int id, index, spectatorUserId, rarity, assetType, assetId, assetNum, lastHarvestDate, nextHarvestDate, visitorType; public string name, text; }
 	class StampRec { public int stamp_mst_id; public float stamp_pos_x, stamp_pos_y; }
 
 	static partial class Api
@@ -54,21 +54,22 @@ namespace GameServer
 			return new { theatreDeck = d };
 		}
 
-		// Visitors arrive one per span up to the spectator limit; each carries a reward to harvest.
+		// Visitors arrive one per span up to the spectator limit; each one's reward can be harvested a span after it came.
 		static List<VisitorRec> Visitors(Player p)
 		{
 			int now = Now();
 			if (p.harvestTime == 0) p.harvestTime = now - VISITOR_SPAN;
 			while (p.visitors.Count < 5 && p.harvestTime + VISITOR_SPAN <= now)
 			{
+				int arrive = p.harvestTime;
 				p.harvestTime += VISITOR_SPAN;
 				int rar = Store.Rnd.Next(10) == 0 ? 2 : 1;
 				var f = p.friends.Select(Store.ById).Where(x => x != null).OrderBy(x => Store.Rnd.Next()).FirstOrDefault();
 				int idx = Enumerable.Range(1, 5).First(i => p.visitors.All(v => v.index != i));
 				p.visitors.Add(new VisitorRec
 				{
-					id = visitorId++, index = idx, spectatorUserId = f == null ? 0 : (int)f.id, status = 2, name = f == null ? "お客さん" : f.name, text = "楽しかった！",
-					rarity = rar, assetType = Assets.EMOTIONAL, assetId = 0, assetNum = rar == 2 ? 50 : 10, lastHarvestDate = p.harvestTime, nextHarvestDate = p.harvestTime + VISITOR_SPAN,
+					id = visitorId++, index = idx, spectatorUserId = f == null ? 0 : (int)f.id, name = f == null ? "お客さん" : f.name, text = "楽しかった！",
+					rarity = rar, assetType = Assets.EMOTIONAL, assetId = 0, assetNum = rar == 2 ? 50 : 10, lastHarvestDate = arrive, nextHarvestDate = arrive + VISITOR_SPAN,
 					visitorType = f == null ? 0 : 1
 				});
 			}
@@ -80,7 +81,7 @@ namespace GameServer
 		{
 			return new { visitorList = Visitors(owner).Select(v => new
 			{
-				v.id, userId = (int)owner.id, v.index, v.spectatorUserId, v.status, v.name, v.text, v.rarity, v.assetType, v.assetId, v.assetNum, v.lastHarvestDate, v.nextHarvestDate,
+				v.id, userId = (int)owner.id, v.index, v.spectatorUserId, status = Now() >= v.nextHarvestDate ? 2 : 1, v.name, v.text, v.rarity, v.assetType, v.assetId, v.assetNum, v.lastHarvestDate, v.nextHarvestDate,
 				visitorType = owner == p ? v.visitorType : 1
 			}).ToList() };
 		}
@@ -128,7 +129,7 @@ namespace GameServer
 			{
 				var p = c.P;
 				var idx = c.Longs("index_list");
-				foreach (var v in Visitors(p).Where(v => idx.Contains(v.index) && v.status == 2).ToList())
+				foreach (var v in Visitors(p).Where(v => idx.Contains(v.index) && Now() >= v.nextHarvestDate).ToList())
 				{
 					Grant(p, v.assetType, v.assetId, v.assetNum);
 					p.visitors.Remove(v);

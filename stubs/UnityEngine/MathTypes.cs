@@ -1,4 +1,4 @@
-// Stand-in for Unity's value types (UnityEngine): Color, Color32, Rect, Bounds, Matrix4x4, Ray, Plane, Random.
+// Stand-in for Unity's value types (UnityEngine): Color, Color32, Rect, Bounds, Matrix4x4, Ray, Random.
 using System;
 
 namespace UnityEngine

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Resources, TextAsset, AssetBundle and ScriptableObject (UnityEngine): files under EngineHost.ResourcesPath, else placeholder assets.
+// Stand-in for Unity's Resources, TextAsset and AssetBundle (UnityEngine): files under EngineHost.ResourcesPath, else placeholder assets.
 using System;
 using System.Collections.Generic;
 using System.IO;

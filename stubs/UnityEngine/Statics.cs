@@ -1,11 +1,10 @@
-// Stand-in for Unity's static services (UnityEngine): Debug, Time, Application, Screen, Input, SystemInfo, QualitySettings, enums.
+// Stand-in for Unity's static services (UnityEngine): Debug, Time, Application, Screen, SystemInfo, QualitySettings, Caching, Profiler, LayerMask.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 
 namespace UnityEngine
 {
-	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
 	public static class Debug
 	{
 		public static bool isDebugBuild { get { return true; } }
@@ -44,7 +43,7 @@ namespace UnityEngine
 		public static float realtimeSinceStartup { get { return (float)sClock.Elapsed.TotalSeconds; } }
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, OSXDashboardPlayer = 4, WindowsWebPlayer = 5, WindowsEditor = 7, IPhonePlayer = 8, XBOX360 = 10, PS3 = 9, Android = 11, LinuxPlayer = 13, WebGLPlayer = 17 }
+	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
 
 	public static class Application
