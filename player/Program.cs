@@ -71,13 +71,14 @@ public static class Program
 				case "type": Console.WriteLine(Type(words[1], words.Length > 2 ? words[2] : "")); break;
 				case "frames": Frames(int.Parse(words[1])); break;
 				case "show": Console.Write(Show()); break;
-				case "quit": GameServer.Server.Stop(); return 0;
+				case "quit": Application.Quit(); GameServer.Server.Stop(); return 0;
 				default: Console.WriteLine("commands: tap PATH | type PATH TEXT | frames N | show | quit"); break;
 				}
 			} catch (Exception e) {
 				Console.WriteLine(e);
 			}
 		}
+		Application.Quit();
 		GameServer.Server.Stop();
 		return 0;
 	}
@@ -145,8 +146,9 @@ public static class Program
 	public static string Type(string path, string text)
 	{
 		GameObject go = GameObject.Find(path);
-		UIInput input = go != null ? go.GetComponent<UIInput>() : null;
-		if (input == null) return "no input at " + path;
+		UIInput[] inputs = go != null ? go.GetComponents<UIInput>() : new UIInput[0];
+		if (inputs.Length == 0) return "no input at " + path;
+		UIInput input = inputs[0];
 		input.value = text;
 		input.Submit();
 		return "typed into " + path;

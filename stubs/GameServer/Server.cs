@@ -21,7 +21,7 @@ namespace GameServer
 		internal static readonly object Lock = new object();
 		internal static readonly JsonSerializerOptions Json = new JsonSerializerOptions { IncludeFields = true, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
-		public static void Start(int port)
+		public static void Start(int port, string dataFile = null)
 		{
 			Stop();
 			string dir = AppContext.BaseDirectory;
@@ -32,6 +32,7 @@ namespace GameServer
 			rsa.ImportFromPem(File.ReadAllText(Path.Combine(dir, "private.pem")));
 			Master.Load(Path.Combine(dir, "GameServer.master.json"));
 			Store.Reset();
+			Store.Open(dataFile);
 			maintenance = false;
 			Port = port;
 			listener = new HttpListener();
@@ -45,6 +46,7 @@ namespace GameServer
 		public static void Stop()
 		{
 			if (listener == null) return;
+			lock (Lock) { Store.Save(); }
 			try { listener.Stop(); listener.Close(); } catch (Exception) { }
 			listener = null;
 			thread = null;
@@ -98,6 +100,7 @@ namespace GameServer
 					{
 						if (maintenance && (Api.IntErr(method) || Api.Raw(method))) status = 503;
 						else body = Encoding.UTF8.GetBytes(Answer(method, payload));
+						Store.Save();
 					}
 				}
 				// Anything else (contents/asset/..., cpk/, hca/, drama/, music/, AssetBundles): a blank file of that name.

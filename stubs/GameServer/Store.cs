@@ -2,6 +2,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.IO;
+using System.Text.Json;
 
 namespace GameServer
 {
@@ -84,6 +86,30 @@ namespace GameServer
 		{
 			byUuid = new Dictionary<string, Player>(); bySid = new Dictionary<string, Player>(); byId = new Dictionary<long, Player>();
 			nextId = 100001; Rnd = new Random(20150101);
+		}
+
+		// Optional data file: the records load at Start and are written back when an answer has changed them.
+		class Saved { public long nextId; public List<Player> players; }
+		static string dataFile, saved;
+
+		public static void Open(string file)
+		{
+			dataFile = file; saved = null;
+			if (file == null || !File.Exists(file)) return;
+			saved = File.ReadAllText(file);
+			var s = JsonSerializer.Deserialize<Saved>(saved, Server.Json);
+			nextId = Math.Max(nextId, s.nextId);
+			foreach (var p in s.players) { byUuid[p.uuid] = p; byId[p.id] = p; if (p.sid != null) bySid[p.sid] = p; }
+		}
+
+		public static void Save()
+		{
+			if (dataFile == null) return;
+			string s = JsonSerializer.Serialize(new Saved { nextId = nextId, players = byId.Values.ToList() }, Server.Json);
+			if (s == saved) return;
+			File.WriteAllText(dataFile + ".tmp", s);
+			File.Move(dataFile + ".tmp", dataFile, true);
+			saved = s;
 		}
 
 		public static Player BySid(string sid) { Player p; return sid != null && bySid.TryGetValue(sid, out p) ? p : null; }
