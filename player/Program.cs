@@ -59,7 +59,8 @@ public static class Program
 		for (int i = 0; i + 1 < args.Length; i++) {
 			if (args[i] == "--scene") scene = args[i + 1];
 		}
-		Setup(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "game-player"));
+		string dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "game-player");
+		Setup(dataPath, Path.Combine(dataPath, "server-record.json"));
 		Open(scene);
 		string line;
 		while ((line = Console.ReadLine()) != null) {
@@ -83,11 +84,11 @@ public static class Program
 		return 0;
 	}
 
-	// The server stand-in, the scene list and where PlayerPrefs live.
-	public static void Setup(string dataPath)
+	// The server stand-in (its record kept in serverFile, if given), the scene list and where PlayerPrefs live.
+	public static void Setup(string dataPath, string serverFile = null)
 	{
 		if (!serverStarted) {
-			GameServer.Server.Start(Port);
+			GameServer.Server.Start(Port, serverFile);
 			serverStarted = true;
 		}
 		Directory.CreateDirectory(dataPath);

@@ -80,9 +80,44 @@ public class CriFsBinder : IDisposable
 		{
 			if (b.kind == Kind.Directory) { string f = Path.Combine(b.path, name); if (File.Exists(f)) return f; }
 			else if (b.kind == Kind.File) { if (Path.GetFileName(b.path) == name || b.path == name) return b.path; }
-			else return "";	// a CPK's table of contents is opaque: it answers for any name, with no content
+			else
+			{
+				// A CPK that is a zip archive serves its entries by name (others fall through); any other CPK is opaque:
+				// it answers for any name, with no content.
+				string e = CpkEntry(b.path, name);
+				if (e == null) return "";
+				if (e.Length > 0) return e;
+			}
 		}
 		return null;
+	}
+
+	const string kEntry = "\0cpk\0";
+	static string CpkEntry(string cpk, string name)
+	{
+		try
+		{
+			using (var z = System.IO.Compression.ZipFile.OpenRead(cpk))
+				return z.GetEntry(name.TrimStart('/').Replace('\\', '/')) != null ? cpk + kEntry + name.TrimStart('/').Replace('\\', '/') : "";
+		}
+		catch (InvalidDataException) { return null; }
+	}
+	// The bytes of a located name (a file or a CPK entry; "" is an opaque CPK's empty answer).
+	internal static byte[] Read(string loc)
+	{
+		if (loc.Length == 0) return new byte[0];
+		int i = loc.IndexOf(kEntry, StringComparison.Ordinal);
+		if (i < 0) return File.ReadAllBytes(loc);
+		using (var z = System.IO.Compression.ZipFile.OpenRead(loc.Substring(0, i)))
+		using (var st = z.GetEntry(loc.Substring(i + kEntry.Length)).Open())
+		using (var m = new MemoryStream()) { st.CopyTo(m); return m.ToArray(); }
+	}
+	internal static long Size(string loc)
+	{
+		if (loc.Length == 0) return 0;
+		int i = loc.IndexOf(kEntry, StringComparison.Ordinal);
+		if (i < 0) return new FileInfo(loc).Length;
+		using (var z = System.IO.Compression.ZipFile.OpenRead(loc.Substring(0, i))) return z.GetEntry(loc.Substring(i + kEntry.Length)).Length;
 	}
 
 	internal static bool CanServe(CriFsBinder binder, string name) { return Locate(binder, name) != null; }
@@ -92,7 +127,7 @@ public class CriFsBinder : IDisposable
 	{
 		string f = Locate(this, path);
 		if (f == null) return -1;
-		return f.Length == 0 ? 0 : new FileInfo(f).Length;
+		return Size(f);
 	}
 
 	public void Dispose()
@@ -157,7 +192,7 @@ public class CriFsLoadFileRequest : CriFsRequest
 		if (f == null) error = "not found: " + path;
 		else
 		{
-			try { bytes = f.Length == 0 ? new byte[0] : File.ReadAllBytes(f); }
+			try { bytes = CriFsBinder.Read(f); }
 			catch (Exception e) { error = e.Message; }
 		}
 		isDone = true;
@@ -208,8 +243,7 @@ public class CriFsInstallRequest : CriFsRequest
 			else
 			{
 				Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(dstPath)));
-				if (f.Length == 0) File.WriteAllBytes(dstPath, new byte[0]);
-				else File.Copy(f, dstPath, true);
+				File.WriteAllBytes(dstPath, CriFsBinder.Read(f));
 				mProgress = 1f;
 			}
 		}

@@ -259,7 +259,12 @@ namespace GameServer
 				}
 				return State(p);
 			});
-			Add("item_shop/add_card_having", c => { var p = c.P; Spend(p, Sys("add_card_having_price", 50)); p.cardAdd += Sys("add_card_having_num", 5); return true; });
+			Add("item_shop/add_card_having", c =>
+			{
+				var p = c.P; int n = Sys("add_card_having_num", 5);
+				if (p.cardMax + p.cardAdd + n > Sys("card_limit", 300)) throw new ApiError(Err.INVALID, "キャスト所持枠が制限数を超えてしまう為拡張できません");
+				Spend(p, Sys("add_card_having_price", 50)); p.cardAdd += n; return true;
+			});
 
 			Add("character_data/get_character_data_list", c => c.P.charas.Values.OrderBy(x => x.characterId).Select(x => CharaData(c.P, x)).ToList());
 			Add("character_data/watch_character_profile", c => { var p = c.P; return true; });

@@ -103,7 +103,8 @@ namespace GameServer
 						Store.Save();
 					}
 				}
-				// Anything else (contents/asset/..., cpk/, hca/, drama/, music/, AssetBundles): a blank file of that name.
+				// Anything else (contents/asset/..., cpk/, hca/, drama/, music/, AssetBundles): a file of that name (Files.cs).
+				else body = Files.Get(path);
 			}
 			catch (Exception e)
 			{

@@ -41,6 +41,20 @@ namespace GameServer
 				}
 				return new { resultStatus = status, campaignName = status == 1 ? "友達招待" : "", acceptanceMessage = status == 1 ? "プレゼントボックスに特典を送りました。" : "" };
 			});
+			// The player's own invite code (its public id, the serial atom/auth takes) and the campaign of the "invite" table.
+			AddInt("atom/inviteCode", c =>
+			{
+				var p = Store.BySid(c.Str("sid"));
+				if (p == null) throw new ApiError(1, "unknown sid");
+				var r = Master.Rows("invite").FirstOrDefault();
+				string cid = r == null ? "" : r.S("campaign_code");
+				return new
+				{
+					invitedNum = Store.All.Count(x => x.invitedBy == p.id), invitedNumLimit = r == null ? 0 : r.I("invited_num_limit"), inviteCode = p.publicId,
+					campaignCode = cid, inviteMessage = r == null ? "" : r.S("invite_message"),
+					invite_data = System.Text.Json.JsonSerializer.Serialize(new { code = p.publicId, cid = cid })
+				};
+			});
 		}
 
 		static object Keys(Player p) { return new { login_key = new { uuid = p.uuid }, session_key = new { sid = p.sid } }; }
@@ -51,7 +65,7 @@ namespace GameServer
 			{
 				id = p.id, name = p.name, nameReal = p.nameReal, canChangeName = p.canChangeName, serverTimeNow = Now(), serverTimeDiff = 0, localTime = 0,
 				myselfComment = p.myselfComment, thxComment = p.thxComment, comment = p.comment, tutorialMainCounter = p.tutorialMainCounter,
-				tutorialMiniFlag = p.tutorialMiniFlag, publicId = p.publicId, inviteFlg = p.inviteFlg, assetVersion = 1, cardSlotLimit = p.cardMax + p.cardAdd
+				tutorialMiniFlag = p.tutorialMiniFlag, publicId = p.publicId, inviteFlg = p.inviteFlg, assetVersion = 1, cardSlotLimit = Sys("card_limit", 300)
 			};
 		}
 
@@ -206,7 +220,7 @@ namespace GameServer
 			{
 				var p = c.P;
 				if (p.takeOverPassword == null) p.takeOverPassword = Store.Rnd.Next(10000000, 99999999).ToString();
-				return new { takeOverId = p.publicId, password = p.takeOverPassword, validTime = (ulong)(Now() + 7 * 86400) };
+				return new { takeOverId = p.publicId, password = p.takeOverPassword, validTime = (ulong)(Now() + 7 * 86400) * 1000 };
 			});
 			Add("user_data/take_over_user", c =>
 			{

@@ -486,6 +486,7 @@ public class UIInput : MonoBehaviour
 	public OnValidate onValidate;
 
 	[SerializeField] protected string mValue;
+	internal override void FillPlaceholder() { if (label == null) label = EngineHost.NewPlaceholder("Label", transform).AddComponent<UILabel>(); }
 	[NonSerialized] protected string mDefaultText = "";
 	[NonSerialized] protected Color mDefaultColor = Color.white;
 	[NonSerialized] protected bool mDoInit = true;

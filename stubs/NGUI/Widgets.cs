@@ -43,6 +43,11 @@ public class UISprite : UIBasicSprite
 	}
 
 	public bool isValid { get { return GetAtlasSprite() != null; } }
+	internal override void FillPlaceholder()
+	{
+		if (mAtlas == null) mAtlas = EngineHost.NewPlaceholderAsset<UIAtlas>("Atlas");
+		if (string.IsNullOrEmpty(mSpriteName)) mSpriteName = name;
+	}
 
 	public UISpriteData GetAtlasSprite()
 	{
@@ -85,6 +90,7 @@ public class UITexture : UIBasicSprite
 		set { if (mTexture != value) { mTexture = value; MarkAsChanged(); } }
 	}
 
+	internal override void FillPlaceholder() { if (mTexture == null && mMat == null) mTexture = new Texture2D(2, 2); }
 	public override Material material { get { return mMat; } set { if (mMat != value) { mMat = value; MarkAsChanged(); } } }
 
 	public override Shader shader
@@ -149,6 +155,7 @@ public class UILabel : UIWidget
 		}
 	}
 
+	internal override void FillPlaceholder() { if (mFont == null) mFont = EngineHost.NewPlaceholderAsset<UIFont>("Font"); }
 	public UIFont bitmapFont { get { return mFont; } set { if (mFont != value) { mFont = value; MarkAsChanged(); ProcessAndRequest(); } } }
 	public UIFont font { get { return mFont; } set { bitmapFont = value; } }
 	public int defaultFontSize { get { return mFont != null ? mFont.defaultSize : 16; } }

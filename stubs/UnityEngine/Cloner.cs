@@ -43,7 +43,7 @@ namespace UnityEngine
 		static GameObject CopyTree(GameObject src, Transform parent, Dictionary<object, object> map, List<KeyValuePair<Component, Component>> pairs)
 		{
 			var go = new GameObject(src.name, true, src.mPlaceholder);
-			go.mActive = src.mActive; go.mPhDepth = src.mPhDepth; go.layer = src.layer; go.tag = src.tag; go.hideFlags = src.hideFlags;
+			go.mActive = src.mActive; go.mPhDepth = src.mPhDepth; go.mHadChild = src.mHadChild; go.layer = src.layer; go.tag = src.tag; go.hideFlags = src.hideFlags;
 			map[src] = go;
 			Transform st = src.transform, t = go.transform;
 			map[st] = t;

@@ -9,6 +9,8 @@ namespace UnityEngine
 	{
 		internal GameObject mGameObject;
 		internal bool mAwoken;
+		// A stand-in component on a placeholder fills here what a scene always sets on it (e.g. a sprite's atlas).
+		internal virtual void FillPlaceholder() { }
 		public GameObject gameObject { get { return mGameObject; } }
 		public Transform transform { get { return mGameObject?.transform; } }
 		public override string name { get { return mGameObject != null ? mGameObject.name : base.name; } set { if (mGameObject != null) mGameObject.name = value; else base.name = value; } }

@@ -15,6 +15,7 @@ namespace UnityEngine
 		internal bool mAsset;
 		internal bool mIsRoot, mInRootList;
 		internal int mPhDepth;
+		internal bool mHadChild;
 		Transform mTransform;
 		public int layer { get; set; }
 		string mTag = "Untagged";
@@ -57,7 +58,8 @@ namespace UnityEngine
 		}
 		public bool CompareTag(string t) { return mTag == t; }
 
-		public static GameObject Find(string name) { return EngineHost.FindActive(name); }
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public static GameObject Find(string name) { return EngineHost.FindActive(name) ?? EngineHost.FindScenePlaceholder(name, System.Reflection.Assembly.GetCallingAssembly()); }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type type) { return EngineHost.AddComponent(this, type); }
@@ -76,7 +78,7 @@ namespace UnityEngine
 		{
 			if (type == null) return null;
 			Component c = Lookup(type);
-			if (c == null && mPlaceholder && EngineHost.Addable(type)) c = AddComponent(type);
+			if (c == null && mPlaceholder) { Type plain = EngineHost.PlainForm(type); if (plain != null) c = AddComponent(plain); }
 			return c;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
@@ -101,12 +103,18 @@ namespace UnityEngine
 		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
+			Component c = InChildren(type, includeInactive);
+			if (c == null && mPlaceholder && (includeInactive || activeInHierarchy)) { Type plain = EngineHost.PlainForm(type); if (plain != null) c = AddComponent(plain); }
+			return c;
+		}
+		Component InChildren(Type type, bool includeInactive)
+		{
 			if (!includeInactive && !activeInHierarchy) return null;
 			Component c = Lookup(type);
 			if (c != null) return c;
 			foreach (Transform ch in mTransform.mChildren)
 			{
-				c = ch.mGameObject.GetComponentInChildren(type, includeInactive);
+				c = ch.mGameObject.InChildren(type, includeInactive);
 				if (c != null) return c;
 			}
 			return null;

@@ -162,7 +162,19 @@ namespace UnityEngine
 			l.Sort((a, b) => a.depth.CompareTo(b.depth));
 			return l;
 		}
-		public static Camera main { get { foreach (Camera c in Live()) if (c.gameObject.CompareTag("MainCamera")) return c; return null; } }
+		// With no tagged camera, the game's own ask gets the scene's main camera as a placeholder "Main Camera" (GameObject.Find's rule).
+		public static Camera main
+		{
+			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+			get
+			{
+				foreach (Camera c in Live()) if (c.gameObject.CompareTag("MainCamera")) return c;
+				GameObject g = EngineHost.FindScenePlaceholder("Main Camera", System.Reflection.Assembly.GetCallingAssembly());
+				if (g == null || !g.mPlaceholder) return null;
+				g.tag = "MainCamera";
+				return g.GetComponent<Camera>();
+			}
+		}
 		public static Camera current { get { var l = Live(); return l.Count > 0 ? l[0] : null; } }
 		public static Camera[] allCameras { get { return Live().ToArray(); } }
 		public float depth { get; set; }

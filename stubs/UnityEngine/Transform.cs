@@ -28,7 +28,7 @@ namespace UnityEngine
 			bool was = go.activeInHierarchy;
 			if (mParent != null) mParent.mChildren.Remove(this); else EngineHost.RemoveRoot(go);
 			mParent = p;
-			if (p != null) p.mChildren.Add(this); else if (!go.mAsset) EngineHost.AddRoot(go);
+			if (p != null) { p.mChildren.Add(this); p.mGameObject.mHadChild = true; } else if (!go.mAsset) EngineHost.AddRoot(go);
 			if (worldPositionStays)
 			{
 				position = wp; rotation = wr;
@@ -44,7 +44,13 @@ namespace UnityEngine
 		public Transform root { get { Transform t = this; while (t.mParent != null) t = t.mParent; return t; } }
 		public int childCount { get { return mChildren.Count; } }
 		public Transform GetChild(int index) { return mChildren[index]; }
-		public IEnumerator GetEnumerator() { return new List<Transform>(mChildren).GetEnumerator(); }
+		// A placeholder that never held a child stands in for scene content with one: walking its children makes that child.
+		public IEnumerator GetEnumerator()
+		{
+			GameObject g = mGameObject;
+			if (mChildren.Count == 0 && g.mPlaceholder && !g.mHadChild && g.mPhDepth < EngineHost.kFillDepth) EngineHost.NewPlaceholder("Child", this);
+			return new List<Transform>(mChildren).GetEnumerator();
+		}
 		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.mParent) if (t == p) return true; return false; }
 		public void DetachChildren() { foreach (Transform c in new List<Transform>(mChildren)) c.SetParent(null, true); }
 		public int GetSiblingIndex() { return mParent != null ? mParent.mChildren.IndexOf(this) : EngineHost.RootIndex(mGameObject); }
