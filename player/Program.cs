@@ -10,43 +10,77 @@ using UnityEngine;
 
 public static class Program
 {
-	// The player's scene list (gaps/scenes.txt): scene name, then the classes at its root. Every scene also holds the
-	// sound manager and the system dialog, which keep the first and destroy the others (CheckInstance).
+	// The player's scene list (gaps/scenes.txt): scene name, then what its unwritten scene file holds, as
+	// EngineHost.RegisterScene reads it: "Path=Type;field=value" for an object with that component, "-Name" for
+	// objects that start inactive. Every scene also holds the sound manager and the system dialog, which keep the
+	// first and destroy the others (CheckInstance).
 	public static readonly string[][] Scenes = {
-		new[] { "Boot", "Boot" },
-		new[] { "Title", "TitleController" },
-		new[] { "Menu", "MenuController" },
-		new[] { "SelRhythm", "Rhythm.SelRhythmMusicalController", "Rhythm.SelMusicalManager" },
-		new[] { "Rhythm", "Rhythm.RhythmController" },
-		new[] { "EventAllTop", "EventAllTopController" },
-		new[] { "EventAllRanking", "EventAllRankingController" },
-		new[] { "EventReward", "EventRewardController" },
-		new[] { "EventStoryView", "EventStoryViewController" },
-		new[] { "EtcMenu", "EtcMenuMainController" },
-		new[] { "FriendTheatre", "FriendTheatreController" },
-		new[] { "OldGachaMain", "GachaMainController" },
-		new[] { "CardMain", "CardMainController" },
-		new[] { "StoryMain", "StoryMainController" },
-		new[] { "Album", "AlbumController" },
-		new[] { "Trophy", "TrophyController" },
-		new[] { "GoodsShop", "GoodsShopController" },
-		new[] { "ShopAllTop", "ShopAllTopController" },
-		new[] { "ItemShop", "ItemShopController" },
-		new[] { "ItemSelect", "ItemSelectController" },
-		new[] { "CharaProfile", "CharaProfileController" },
-		new[] { "RewardQuest", "RewardQuestController" },
-		new[] { "PresentBox", "PresentBoxSceneController" },
-		new[] { "GiftMain", "GiftMainController" },
-		new[] { "BingoCardMain", "BingoCardMainController" },
-		new[] { "CastTree", "CastTreeController" },
-		new[] { "TutorialNameEntry", "TutorialNameEntryController" },
-		new[] { "TutorialCastSelectOnly", "TutorialCastSelectController" },
-		new[] { "TutorialCastGachaOnly", "GachaMainController" },
-		new[] { "TutorialStory2", "TutorialStory2Controller" },
-		new[] { "TutorialMenu", "TutorialMenuController" },
-		new[] { "TutorialSkip", "TutorialSkip" },
-		new[] { "SoundTest", "SoundTestController" },
-		new[] { "Sample", "SampleController" },
+		new[] { "Boot", "Boot=Boot" },
+		new[] { "Title", "TitleController=TitleController" },
+		new[] { "Menu", "UI Root (2D)/Camera/MenuController=MenuController", "-LoginBonusBase", "-TheaterLayoutMain", "-StampGenerator", "-TheaterBackstageMain" },
+		new[] { "SelRhythm", "MenuCommonDisp=MenuCommonDisp", "UI Root (2D)/SelRhythmMusical=Rhythm.SelRhythmMusicalController",
+			"UI Root (2D)/SelRhythmFriend=Rhythm.SelRhythmFriendContoroller", "UI Root (2D)/SelRhythmCasting=Rhythm.SelRhythmCastingController",
+			"UI Root (2D)/SelMatchingInfo=Rhythm.SelMatchingInfoController", "SelMusicalManager/m_fadePanel=UIPanel;alpha=0",
+			"SelMusicalManager=Rhythm.SelMusicalManager" },
+		new[] { "Rhythm", "UI Root/DialogPanelSimple", "UI Root/GameGui/TensionBonus/rhythm_tensionbonus_anim", "RhythmController=Rhythm.RhythmController" },
+		new[] { "RhythmTest", "RhythmTestController=Rhythm.RhythmTestController" },
+		new[] { "EventAllTop", "EventAllTopController=EventAllTopController" },
+		new[] { "EventAllRanking", "EventAllRankingController=EventAllRankingController", "-sceneMain" },
+		new[] { "EventReward", "EventRewardController=EventRewardController" },
+		new[] { "EventStoryView", "EventStoryViewController=EventStoryViewController", "EventStoryViewController/m_sceneBase=EventStoryView",
+			"-m_sceneBase", "-RewardFrame" },
+		new[] { "EtcMenu", "EtcMenuMainController=EtcMenuMainController" },
+		new[] { "FriendTheatre", "FriendTheatreController=FriendTheatreController" },
+		new[] { "OldGachaMain", "GachaMainController=GachaMainController" },
+		new[] { "GachaTest", "GachaTestController=GachaTestController" },
+		new[] { "GachaDebug", "GachaDebugController=GachaDebugController" },
+		new[] { "CardMain", "CardMainController=CardMainController" },
+		new[] { "StoryMain", "StoryMainController=StoryMainController" },
+		new[] { "MiniDramaTest", "MiniDramaTestController=MiniDramaTestController" },
+		new[] { "Album", "AlbumController=AlbumController" },
+		new[] { "Trophy", "TrophyController=TrophyController" },
+		new[] { "GoodsShop", "GoodsShopController=GoodsShopController", "GoodsShopController/m_goodsBase/GoodsShopMainBase=GoodsShopMainBaseMain",
+			"-m_goodsBase", "-ChangeCheckDialog", "-ChangeDecideDialog" },
+		new[] { "ShopAllTop", "ShopAllTopController=ShopAllTopController", "-ShopDialog", "-AgeCheckDialog2Base", "-AgeCheckInfoDialogBase", "-ShopInfoPanel" },
+		new[] { "PurchaseTest", "PurchaseTest=PurchaseTest" },
+		new[] { "ItemShop", "ItemShopController=ItemShopController", "ItemShopController/m_itemBase/ItemShopMainBase=ItemShopMainBaseMain",
+			"-m_itemBase", "-ChangeCheckDialog", "-ChangeDecideDialog", "-JewelBuyCheckDialog" },
+		new[] { "ItemSelect", "ItemSelectController=ItemSelectController", "ItemSelectController/m_sceneBase/ItemSelectMain=ItemSelectMain", "-m_sceneBase" },
+		new[] { "CharaProfile", "CharaProfileController=CharaProfileController" },
+		new[] { "RewardQuest", "RewardQuestController=RewardQuestController", "-m_sceneBase" },
+		new[] { "PresentBox", "PresentBoxSceneController=PresentBoxSceneController", "PresentBoxSceneController/sceneMain=PresentBoxMain",
+			"PresentBoxSceneController/sceneMain/BgPanel=SystemTreeCtrlBase", "PresentBoxSceneController/sceneMain/MenuCommonDispPanel=SystemTreeCtrlBase",
+			"PresentBoxSceneController/sceneMain/PresentBoxListPanel=PresentBoxListMain", "PresentBoxSceneController/sceneMain/CardNewbiePanel=SystemTreeCtrlBase",
+			"PresentBoxSceneController/sceneMain/CardListPanel=PresentBoxCardList", "-sceneMain" },
+		new[] { "GiftMain", "GiftMainController=GiftMainController" },
+		new[] { "BingoCardMain", "BingoCardMainController=BingoCardMainController" },
+		new[] { "CastTree", "CastTreeController=CastTreeController" },
+		new[] { "TutorialNameEntry", "TutorialNameEntryController=TutorialNameEntryController", "TutorialNameEntryMain=TutorialNameEntryMain" },
+		new[] { "TutorialCastSelectOnly", "TutorialCastSelectController=TutorialCastSelectController;startMode=SELECT", "TutorialCastSelectBaseMain=TutorialCastSelectBaseMain" },
+		new[] { "TutorialCastGachaOnly", "TutorialCastSelectController=TutorialCastSelectController;startMode=GACHA", "TutorialCastSelectBaseMain=TutorialCastSelectBaseMain" },
+		new[] { "TutorialCastDeckOnly", "TutorialCastSelectController=TutorialCastSelectController;startMode=DECK", "TutorialCastSelectBaseMain=TutorialCastSelectBaseMain" },
+		new[] { "TutorialStory2", "TutorialStory2Controller=TutorialStory2Controller", "TutorialStory2Main=TutorialStory2Main" },
+		new[] { "TutorialMenu", "TutorialMenuController=TutorialMenuController", "TutorialMenuBaseMain=TutorialMenuBaseMain" },
+		new[] { "TutorialSkip", "TutorialSkip=TutorialSkip" },
+		new[] { "SoundTest", "SoundTestController=SoundTestController" },
+		new[] { "Sample", "SampleController=SampleController" },
+	};
+
+	// What the prefabs of the game's own components hold that their code reaches by name (EngineHost.RegisterContent).
+	public static readonly string[][] Content = {
+		new[] { "DispTweenCtrl", "=TweenPosition", "=TweenPosition;tweenGroup=1" },
+		new[] { "TabSwitchAction", "=TweenPosition", "=TweenPosition;tweenGroup=1" },
+		new[] { "FadeCtrl2", "=TweenAlpha", "=TweenAlpha;tweenGroup=1" },
+		new[] { "TheaterMain", "=;visitorLines=#3" },
+		new[] { "StorySceneView", "FadeMask=TweenAlpha;enabled=false" },
+		new[] { "DialogBuilder", "DialogBaseSpr=UISprite", "TitleBaseLabel=UILabel", "MessageBaseLabel=UILabel", "DecideBtnBase=UIButtonCustom",
+			"CancelBtnBase=UIButtonCustom", "CloseBtnBase=UIButtonCustom", "BtnBase=UIButtonCustom", "DispItemBaseSpr=UISprite" },
+		new[] { "PresentBoxListMain", "PresentTab=UIButton", "HistoryTab=UIButton", "ScrollListBuilderBase=ScrollListBuilder", "PresentBadgeSpr=UISprite",
+			"PresentBadgeLabel=UILabel", "NoItemInfoLabel=UILabel", "ScrollListBuilderBase/Cell/IconTex=UITexture", "ScrollListBuilderBase/Cell/TitleLabel=UILabel",
+			"ScrollListBuilderBase/Cell/DetailLabel=UILabel", "ScrollListBuilderBase/Cell/ReceiveLabel=UILabel", "ScrollListBuilderBase/Cell/ReceiveBtn=UIButtonCustom" },
+		new[] { "EventAllRankingBase", "DramaPtRankingPanel=DramaPtRankingMain", "ScorePtRankingPanel=ScorePtRankingMain", "CharaPtRankingPanel=CharaPtRankingMain",
+			"FavoritePtRankingPanel=FavoritePtRankingMain", "VotePtRankingPanel=VotePtRankingMain" },
+		new[] { "DramaPtRankingMain", "InfoLabel=UILabel", "_Label=UILabel", "ScrollListBuilder=ScrollListBuilder" },
 	};
 
 	public const int Port = 80;
@@ -89,25 +123,32 @@ public static class Program
 	{
 		if (!serverStarted) {
 			GameServer.Server.Start(Port, serverFile);
+			EngineHost.SceneLoaded += OnSceneLoaded;
 			serverStarted = true;
 		}
 		Directory.CreateDirectory(dataPath);
 		EngineHost.PersistentDataPath = dataPath;
+		_ = typeof(Boot).Assembly; // the scene list names the game's classes: load its assembly first
 		foreach (string[] s in Scenes) {
-			var types = new List<System.Type> { typeof(AdxSoundManager), typeof(SystemDialogController) };
-			for (int i = 1; i < s.Length; i++) {
-				System.Type t = typeof(Boot).Assembly.GetType(s[i]);
-				if (t != null) types.Add(t);
-			}
-			EngineHost.RegisterScene(s[0], types.ToArray());
+			var roots = new List<string> { "AdxSoundManager=AdxSoundManager", "SystemDialogController=SystemDialogController" };
+			for (int i = 1; i < s.Length; i++) roots.Add(s[i]);
+			EngineHost.RegisterScene(s[0], roots.ToArray());
+		}
+		foreach (string[] c in Content) {
+			EngineHost.RegisterContent(c[0], c[1..]);
 		}
 	}
 
-	// Opens a scene as its root; Boot is pointed at this machine.
+	// Opens a scene as its root.
 	public static void Open(string scene)
 	{
 		EngineHost.LoadScene(scene);
-		// The sound manager's prefab holds CRIWARE with its four sources: one-shot, loop, BGM, voice.
+	}
+
+	// What each loaded scene's file would carry: the sound manager's CRIWARE object holds its four sources (one-shot,
+	// loop, BGM, voice), and Boot points at this machine.
+	static void OnSceneLoaded(string scene)
+	{
 		Transform cri = AdxSoundManager.GetInstance().transform.Find("CRIWARE");
 		if (cri.GetComponents<CriAtomSource>().Length == 0) {
 			for (int i = 0; i < 4; i++) cri.gameObject.AddComponent<CriAtomSource>();

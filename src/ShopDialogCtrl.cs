@@ -156,9 +156,9 @@ public class ShopDialogCtrl : MonoBehaviour, PaymentVerifyInterface, PurchaseInt
     void OnRequestPurchaseSetAge()
     {
         Dorbetor.Log.i("OnRequestPurchaseSetAge");
-        // The +1 on both values implies the age dialog keeps birth year and month as zero-based
-        // indices, e.g. month 0 is sent as 1.
-        PurchaseService.setAge(m_ageCheckDialogCtrl.birthYear + 1, m_ageCheckDialogCtrl.birthMonth + 1);
+        // The age dialog keeps the birth year as the year itself and the month zero-based, e.g.
+        // month 0 is sent as 1.
+        PurchaseService.setAge(m_ageCheckDialogCtrl.birthYear, m_ageCheckDialogCtrl.birthMonth + 1);
     }
 
     void OnFinishedPurchaseSetAge()

@@ -13,7 +13,7 @@ public class TweenBase : MonoBehaviour
 		Reverse,
 	}
 
-	public AnimationCurve       animationCurve;                       /// nullなら線形
+	public AnimationCurve       animationCurve;                       /// null(またはキーなし)なら線形
 	public float                duration = 1.0f;
 	public List<EventDelegate>  onFinished = new List<EventDelegate>();
 
@@ -76,7 +76,7 @@ public class TweenBase : MonoBehaviour
 
 	void Sample(float factor_, bool isFinished_)
 	{
-		m_tweenFactor = (animationCurve != null) ? animationCurve.Evaluate(factor_) : factor_;
+		m_tweenFactor = (animationCurve != null && animationCurve.length > 0) ? animationCurve.Evaluate(factor_) : factor_;
 		OnUpdate(m_tweenFactor, isFinished_);
 	}
 

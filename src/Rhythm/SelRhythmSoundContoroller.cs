@@ -165,7 +165,7 @@ namespace Rhythm
 			}
 			case STEP.SETUP_SOUND_FILE_POLLING:
 				// Removed status is treated as the sign that Prepare has finished.
-				if (m_playback.GetStatus() == CriAtomExPlayback.Status.Removed)
+				if (m_playback.GetStatus() != CriAtomExPlayback.Status.Prep)
 				{
 					m_step = STEP.START_SOUND;
 				}

@@ -109,7 +109,7 @@ namespace GameServer
 
 		static void EnsureDecks(Player p)
 		{
-			for (int i = p.decks.Count; i < 5; i++) p.decks.Add(new DeckRec { index = i + 1, name = "ユニット" + (i + 1), mainFlg = i == 0 ? 1 : 0 });
+			for (int i = p.decks.Count; i < 7; i++) p.decks.Add(new DeckRec { index = i + 1, name = "ユニット" + (i + 1), mainFlg = i == 0 ? 1 : 0 });
 		}
 
 		static object Item(Player p, Row r)
@@ -171,12 +171,12 @@ namespace GameServer
 				if (p.money < cost) throw new ApiError(Err.NOT_ENOUGH, "お金が足りません。");
 				RemoveCards(p, new[] { f });
 				p.money -= cost;
-				var am = CardMst(after);
-				b.mstId = after; b.levelMax = am.I("max_level", 1); b.friendlyMax = am.I("max_kizuna"); b.rarity = am.I("rarity");
-				if (!p.cardPictorial.ContainsKey(after)) p.cardPictorial[after] = new int[3];
-				p.cardPictorial[after][0]++;
-				CardExp(p, b, 0);
-				return new { afterCard = FullCard(b), money = cost };
+				// Base and material are used up; a new card of the awaking_id master takes the base's place in decks and as leader.
+				var n = NewCard(p, after);
+				foreach (var d in p.decks) foreach (var x in d.cardList) if (x.cardDataId == b.dataId) x.cardDataId = n.dataId;
+				if (p.leaderCardDataId == b.dataId) p.leaderCardDataId = n.dataId;
+				p.cards.Remove(b);
+				return new { afterCard = FullCard(n), money = cost };
 			});
 			Add("card_data/change_protected", c => { var k = Card(c.P, c.Long("data_id")); k.isLock = c.Str("flg") == "true" || c.Int("flg") != 0 ? 1 : 0; return true; });
 			Add("card_data/change_showtype", c => { var k = Card(c.P, c.Long("data_id")); k.showType = c.Str("type") == "true" ? 1 : c.Int("type"); return true; });
@@ -201,7 +201,7 @@ namespace GameServer
 					var starters = Master.Table(10000).Where(x => x.I("starter") != 0).OrderBy(x => x.I("character_mst_id") == ch ? 0 : 1).ThenBy(x => x.I("character_mst_id")).ToList();
 					var d = p.decks[0];
 					int i = 1;
-					foreach (var s in starters.Take(5)) d.cardList.Add(new DeckDetail { cardDataId = NewCard(p, s.I("card_mst_id")).dataId, index = i++ });
+					foreach (var s in starters.Take(7)) d.cardList.Add(new DeckDetail { cardDataId = NewCard(p, s.I("card_mst_id")).dataId, index = i++ });
 					if (d.cardList.Count > 0) p.leaderCardDataId = d.cardList[0].cardDataId;
 					if (ch > 0) p.leaderCharacter = ch;
 					Rank(p, d);
@@ -234,8 +234,9 @@ namespace GameServer
 				var p = c.P;
 				var d = Deck(p, c.Int("index"));
 				int type = c.Int("type");
-				Func<CardRec, int> key = type == 1 ? (k => k.performance) : type == 2 ? (k => k.toughness) : (k => k.performance + k.toughness);
-				var best = p.cards.GroupBy(k => k.characterId).Select(g => g.OrderByDescending(key).First()).OrderByDescending(key).Take(5).ToList();
+				// DeckData.AUTO: 1-3 prefer cards of that attribute (card_mst attribute; 4 = all fits any), 4 the strongest overall.
+				Func<CardRec, int> key = k => { int at = CardMst(k.mstId).I("attribute"); return (type >= 1 && type <= 3 && (at == type || at == 4) ? 1 << 20 : 0) + k.performance + k.toughness; };
+				var best = p.cards.GroupBy(k => k.characterId).Select(g => g.OrderByDescending(key).First()).OrderByDescending(key).Take(7).ToList();
 				d.cardList = best.Select((k, i) => new DeckDetail { cardDataId = k.dataId, index = i + 1 }).ToList();
 				Rank(p, d);
 				return d;

@@ -214,7 +214,12 @@ namespace GameServer
 				var p = c.P;
 				var r = Master.Table(150000).FirstOrDefault(x => x.I("group_id") == c.Int("group_id") && x.I("group_id_index") == c.Int("group_id_index") && x.I("tree_index") == c.Int("index"))
 					?? Master.Table(150000).FirstOrDefault(x => x.I("group_id") == c.Int("group_id") && x.I("group_id_index") == c.Int("group_id_index"));
-				if (r == null) return false;
+				if (r == null || p.treeUnlocked.Contains(r.I("collection_asset_mst_id"))) return false;
+				// The cell's locks: a level (main_lock_type 1) and up to three keys, which the unlock uses up.
+				if (r.I("main_lock_type") == 1 && p.level < r.I("main_lock_value")) throw new ApiError(Err.INVALID, "ランクが足りません。");
+				for (int k = 1; k <= 3; k++)
+					if (r.I("key_lock_id_" + k) != 0) { int have; p.items.TryGetValue(r.I("key_lock_id_" + k), out have); if (have < r.I("key_lock_num_" + k)) throw new ApiError(Err.NOT_ENOUGH, "鍵が足りません。"); }
+				for (int k = 1; k <= 3; k++) if (r.I("key_lock_id_" + k) != 0) AddItem(p, r.I("key_lock_id_" + k), -r.I("key_lock_num_" + k));
 				return p.treeUnlocked.Add(r.I("collection_asset_mst_id"));
 			});
 		}

@@ -1,9 +1,11 @@
-// Stand-in for the game server: downloaded files. The "drama" CPK is a zip of one story script per story master row; others are blank.
+// Stand-in for the game server: downloaded files. The "drama" CPK is a zip of one story script per story master row; an asset
+// bundle is a small PNG unless the server's "prefab_bundles" table names it a prefab; others are blank.
 using System;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Text;
+using System.Text.Json.Nodes;
 
 namespace GameServer
 {
@@ -14,8 +16,52 @@ namespace GameServer
 		public static byte[] Get(string path)
 		{
 			if (path.EndsWith("/drama.cpk", StringComparison.Ordinal)) return DramaCpk();
+			string file = Path.GetFileNameWithoutExtension(path);
+			if (path.EndsWith(".cpk", StringComparison.Ordinal) && file.StartsWith("RhythmDL_", StringComparison.Ordinal) && int.TryParse(file.Substring(9), out int group)) return RhythmCpk(group);
+			if (path.Contains("/AssetBundles/") && path.EndsWith(".unity3d", StringComparison.Ordinal))
+			{
+				string name = Path.GetFileNameWithoutExtension(path);
+				if (!Prefab(name)) return Png(name);
+			}
 			return Array.Empty<byte>();
 		}
+
+		// Prefab bundles: names holding one of the table's parts, and the avatars of the table's types (chairs).
+		static bool Prefab(string name)
+		{
+			var r = Master.Rows("prefab_bundles").FirstOrDefault();
+			if (r == null) return true;
+			if ((r.N("name_parts") as JsonArray).Any(x => name.Contains(x.ToString()))) return true;
+			var types = (r.N("avatar_types") as JsonArray).Select(x => (int)x).ToList();
+			return Master.Table(30000).Any(a => types.Contains(a.I("type")) && a.S("unityasset") == name);
+		}
+
+		// A 4x4 RGB image of one colour taken from the name.
+		static byte[] Png(string name)
+		{
+			int h = 17; foreach (char ch in name) h = h * 31 + ch;
+			var raw = new MemoryStream();
+			for (int y = 0; y < 4; y++) { raw.WriteByte(0); for (int x = 0; x < 4; x++) { raw.WriteByte((byte)h); raw.WriteByte((byte)(h >> 8)); raw.WriteByte((byte)(h >> 16)); } }
+			var z = new MemoryStream();
+			using (var zs = new ZLibStream(z, CompressionLevel.Optimal, true)) raw.WriteTo(zs);
+			var png = new MemoryStream();
+			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
+			Chunk(png, "IHDR", new byte[] { 0, 0, 0, 4, 0, 0, 0, 4, 8, 2, 0, 0, 0 });
+			Chunk(png, "IDAT", z.ToArray());
+			Chunk(png, "IEND", new byte[0]);
+			return png.ToArray();
+		}
+
+		static void Chunk(Stream s, string type, byte[] data)
+		{
+			byte[] t = Encoding.ASCII.GetBytes(type);
+			Be(s, (uint)data.Length); s.Write(t); s.Write(data);
+			uint c = 0xFFFFFFFF;
+			foreach (byte b in t.Concat(data)) { c ^= b; for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320 ^ (c >> 1) : c >> 1; }
+			Be(s, ~c);
+		}
+
+		static void Be(Stream s, uint v) { s.Write(new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v }); }
 
 		// Script names as DramaData.GetScriptFileName makes them (table -> prefix, width).
 		static byte[] DramaCpk()
@@ -35,6 +81,26 @@ namespace GameServer
 			}
 			return ms.ToArray();
 		}
+
+		// A musical group's CPK: per perform row of the group a chart music/m_<unityasset>.json of note_max notes (3 s on, 0.4 s
+		// apart, panels from a Random seeded by the perform id), and massage/<group>_massage.json with no solo lines.
+		static byte[] RhythmCpk(int group)
+		{
+			var ms = new MemoryStream();
+			using (var zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
+			{
+				foreach (var r in Master.Table(60000).Where(x => x.I("perform_publicly_mst_id") / 100 == group))
+				{
+					var rnd = new Random(r.I("perform_publicly_mst_id"));
+					var notes = Enumerable.Range(0, r.I("note_max", 200)).Select(n => new { panelIndex = rnd.Next(8), hitTime = 3000 + n * 400, includeTime = 1500, holdTime = 0, isSync = 0, rowIndex = n + 1 });
+					Entry(zip, "music/m_" + r.S("unityasset") + ".json", Encoding.UTF8.GetBytes(System.Text.Json.JsonSerializer.Serialize(new { musicData = notes })));
+				}
+				Entry(zip, "massage/" + group + "_massage.json", Encoding.UTF8.GetBytes("[]"));
+			}
+			return ms.ToArray();
+		}
+
+		static void Entry(ZipArchive zip, string name, byte[] b) { using (var s = zip.CreateEntry(name).Open()) s.Write(b, 0, b.Length); }
 
 		// Two scenes: the background and the story's character (if any) saying its title, then its flavor text.
 		static string Script(Row r)

@@ -40,7 +40,7 @@ namespace GameServer
 				md_clearRank = r == null ? 0 : r.clearRank, md_comboStatus = r == null ? 1 : Math.Max(1, r.comboStatus),
 				md_highScore = r == null ? 0 : r.highScore, md_maxCombo = r == null ? 0 : r.maxCombo, md_totalPlayNum = r == null ? 0 : r.plays,
 				md_totalClearNum = r == null ? 0 : r.clears, md_playingLogId = playingLogId,
-				md_tensionBonusResult = tension ?? new { lotteryEffect = new List<object>(), lotterySkillData = (object)null },
+				md_tensionBonusResult = tension,
 				md_getComboRewardFlag = r == null ? 0 : r.maxCombo >= notes ? 15 : r.maxCombo >= notes * 3 / 4 ? 7 : r.maxCombo >= notes / 2 ? 3 : r.maxCombo >= notes / 4 ? 1 : 0,
 				md_ranking_manager_id = id
 			};

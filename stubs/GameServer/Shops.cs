@@ -74,7 +74,7 @@ namespace GameServer
 				var st = ListOf(q.N("status")).OfType<JsonObject>().Select(o => new Row(o)).Select(s => new
 				{
 					mst_id = s.I("mst_id"), title = s.S("title"), target = s.S("target"), scene_id = s.I("scene_id"),
-					is_clear = QuestCount(p, s.S("target")) >= s.I("count"), is_get = p.questsGot.Contains(mid * 1000 + s.I("mst_id")), reward = AssetOf(s.N("reward"))
+					is_clear = QuestCount(p, s.S("counter")) >= s.I("count"), is_get = p.questsGot.Contains(mid * 1000 + s.I("mst_id")), reward = AssetOf(s.N("reward"))
 				}).ToList();
 				return new
 				{
@@ -88,7 +88,7 @@ namespace GameServer
 				int mid = c.Int("manager_mst_id"), sid = c.Int("mst_id");
 				var q = Master.Find(Master.QUEST, "manager_mst_id", mid);
 				var s = q == null ? null : ListOf(q.N("status")).OfType<JsonObject>().Select(o => new Row(o)).FirstOrDefault(x => x.I("mst_id") == sid);
-				if (s == null || p.questsGot.Contains(mid * 1000 + sid) || QuestCount(p, s.S("target")) < s.I("count")) return false;
+				if (s == null || p.questsGot.Contains(mid * 1000 + sid) || QuestCount(p, s.S("counter")) < s.I("count")) return false;
 				p.questsGot.Add(mid * 1000 + sid);
 				GrantOf(p, s.N("reward"));
 				int got; p.questsRewarded.TryGetValue(mid, out got); p.questsRewarded[mid] = ++got;

@@ -67,9 +67,10 @@ namespace GameServer
 				var evd = ev == null ? new List<object>() : new List<object> { new { number = 1, text = ev.S("title"), image = ev.S("img"), Episode = Master.Table(80105).Where(s => s.I("event_mst_id") == ev.I("id")).Select(s => Episode(p, 3, s)).ToList() } };
 				var charas = p.charas.Keys.OrderBy(x => x).Select(ch => new
 				{
-					MainEpisode = Master.Table(80101).Where(s => s.I("character_mst_id") == ch).Select(s => Episode(p, 5, s)).ToList(),
-					SubEpisode = Master.Table(80103).Where(s => s.I("character_mst_id") == ch).OrderBy(s => s.I("index")).Select(s => Episode(p, 4, s)).ToList(),
-					ExtEpisode = Master.Table(80102).Where(s => s.I("character_mst_id") == ch).Select(s => Episode(p, 2, s, Master.Table(10000).Where(k => k.I("character_mst_id") == ch && k.I("rarity") == 2).Select(k => k.I("card_mst_id")).FirstOrDefault())).ToList()
+					// Per character, only the episodes the player holds: love (80103), cast/member (80102, with the character's rarity-2 card), newbie (80101).
+					MainEpisode = Master.Table(80103).Where(s => s.I("character_mst_id") == ch && StoryOpen(p, 4, s)).OrderBy(s => s.I("index")).Select(s => Episode(p, 4, s)).ToList(),
+					SubEpisode = Master.Table(80102).Where(s => s.I("character_mst_id") == ch && StoryOpen(p, 2, s)).Select(s => Episode(p, 2, s, Master.Table(10000).Where(k => k.I("character_mst_id") == ch && k.I("rarity") == 2).Select(k => k.I("card_mst_id")).FirstOrDefault())).ToList(),
+					ExtEpisode = Master.Table(80101).Where(s => s.I("character_mst_id") == ch && StoryOpen(p, 5, s)).Select(s => Episode(p, 5, s)).ToList()
 				}).ToList();
 				return new { dramaList = new { MainDrama = main, EventDrama = evd, MainCharaDrama = charas, OtherCharaDrama = new { MainEpisode = new List<object>(), SubEpisode = new List<object>(), ExtEpisode = new List<object>() } } };
 			});
@@ -82,7 +83,7 @@ namespace GameServer
 				int n; p.storyReads.TryGetValue(id, out n);
 				p.storyPlaying = id;
 				var rw = Master.Table(80200).FirstOrDefault(x => x.I("story_clear_reward_mst_id") == s.I("clear_reward_mst_id"));
-				return new { orderDramaStart = new { readNum = n + 1, isFirst = n == 0, asset = rw == null || n > 0 ? null : Asset(rw.I("asset_type"), rw.I("asset_id"), rw.I("asset_num")) } };
+				return new { orderDramaStart = new { readNum = n, isFirst = n == 0, asset = rw == null || n > 0 ? null : Asset(rw.I("asset_type"), rw.I("asset_id"), rw.I("asset_num")) } };
 			});
 			Add("story_data/finish_story", c =>
 			{
@@ -162,7 +163,7 @@ namespace GameServer
 				{
 					int have; p.items.TryGetValue(GiftItemId(id), out have);
 					if (have >= num) AddItem(p, GiftItemId(id), -num);
-					else { if (p.money < g.I("price") * num) throw new ApiError(Err.NOT_ENOUGH, "お金が足りません。"); p.money -= g.I("price") * num; }
+					else { if (p.emotional < g.I("price") * num) throw new ApiError(Err.NOT_ENOUGH, "EPが足りません。"); p.emotional -= g.I("price") * num; }
 					if (p.giftSendNum <= 0) throw new ApiError(Err.NOT_ENOUGH, "プレゼントできる回数がありません。");
 					p.giftSendNum--;
 				}

@@ -78,7 +78,7 @@ namespace UnityEngine
 		{
 			if (type == null) return null;
 			Component c = Lookup(type);
-			if (c == null && mPlaceholder) { Type plain = EngineHost.PlainForm(type); if (plain != null) c = AddComponent(plain); }
+			if (c == null && mPlaceholder) { Type plain = EngineHost.PlainForm(type); if (plain != null) c = EngineHost.AddOnAsk(this, plain); }
 			return c;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
@@ -104,7 +104,7 @@ namespace UnityEngine
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
 			Component c = InChildren(type, includeInactive);
-			if (c == null && mPlaceholder && (includeInactive || activeInHierarchy)) { Type plain = EngineHost.PlainForm(type); if (plain != null) c = AddComponent(plain); }
+			if (c == null && mPlaceholder && (includeInactive || activeInHierarchy)) { Type plain = EngineHost.PlainForm(type); if (plain != null) c = EngineHost.AddOnAsk(this, plain); }
 			return c;
 		}
 		Component InChildren(Type type, bool includeInactive)

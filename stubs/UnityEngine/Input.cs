@@ -1,5 +1,6 @@
-// Stand-in for Unity's input (UnityEngine): no keyboard, mouse or touches on this host; the gyroscope is a holder.
+// Stand-in for Unity's input (UnityEngine): no keyboard; one touch at a time as the host sends it (EngineHost.TouchScreen), also seen as mouse button 0; the gyroscope is a holder.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -26,14 +27,28 @@ namespace UnityEngine
 		static readonly Gyroscope sGyro = new Gyroscope();
 		public static Gyroscope gyro { get { return sGyro; } }
 		public static bool touchSupported { get { return true; } }
-		public static int touchCount { get { return 0; } }
-		public static Touch[] touches { get { return new Touch[0]; } }
-		public static Touch GetTouch(int index) { throw new IndexOutOfRangeException("Index out of bounds."); }
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		internal static readonly Queue<Vector2> sQueued = new Queue<Vector2>();
+		static TouchPhase? sPhase;
+		static Vector2 sPos;
+		internal static void Clear() { sQueued.Clear(); sPhase = null; }
+		internal static void NextFrame()
+		{
+			if (sPhase == TouchPhase.Began) sPhase = TouchPhase.Ended;
+			else if (sQueued.Count > 0) { sPos = sQueued.Dequeue(); sPhase = TouchPhase.Began; }
+			else sPhase = null;
+		}
+		public static int touchCount { get { return sPhase != null ? 1 : 0; } }
+		public static Touch[] touches { get { return sPhase != null ? new[] { GetTouch(0) } : new Touch[0]; } }
+		public static Touch GetTouch(int index)
+		{
+			if (sPhase == null || index != 0) throw new IndexOutOfRangeException("Index out of bounds.");
+			return new Touch { fingerId = 0, position = sPos, phase = sPhase.Value };
+		}
+		public static Vector3 mousePosition { get { return new Vector3(sPos.x, sPos.y, 0f); } }
 		public static bool GetKey(KeyCode key) { return false; }
 		public static bool GetKeyDown(KeyCode key) { return false; }
-		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
+		public static bool GetMouseButton(int button) { return button == 0 && sPhase == TouchPhase.Began; }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && sPhase == TouchPhase.Began; }
+		public static bool GetMouseButtonUp(int button) { return button == 0 && sPhase == TouchPhase.Ended; }
 	}
 }

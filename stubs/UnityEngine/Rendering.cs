@@ -34,6 +34,7 @@ namespace UnityEngine
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
+		internal override void FillPlaceholder() { if (sprite == null) sprite = Sprite.Create(new Texture2D(2, 2) { name = name }, new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f)); }
 	}
 	public class LineRenderer : Renderer
 	{
@@ -147,6 +148,19 @@ namespace UnityEngine
 		[SerializeField] Mesh mMesh;
 		public Mesh sharedMesh { get { return mMesh; } set { mMesh = value; } }
 		public Mesh mesh { get { if (mMesh == null) mMesh = new Mesh(); return mMesh; } set { mMesh = value; } }
+		// A placeholder's mesh stands in for the scene's with a unit quad (4 vertices, 2 triangles).
+		internal override void FillPlaceholder()
+		{
+			if (mMesh != null) return;
+			mMesh = new Mesh
+			{
+				name = name,
+				vertices = new[] { new Vector3(-0.5f, -0.5f, 0f), new Vector3(0.5f, -0.5f, 0f), new Vector3(-0.5f, 0.5f, 0f), new Vector3(0.5f, 0.5f, 0f) },
+				uv = new[] { new Vector2(0f, 0f), new Vector2(1f, 0f), new Vector2(0f, 1f), new Vector2(1f, 1f) },
+				triangles = new[] { 0, 2, 1, 2, 3, 1 },
+			};
+			mMesh.RecalculateBounds();
+		}
 	}
 
 	// Orthographic cameras: screen <-> viewport <-> world through the camera's transform.

@@ -100,6 +100,15 @@ namespace UnityEngine
 		Object mMain;
 		public AssetBundle() { name = ""; }
 		internal AssetBundle(string name) { this.name = name ?? ""; }
+		// This stand-in's bundle format: bytes that are an image (PNG/JPEG) are a bundle whose main asset is that texture.
+		internal AssetBundle(string name, byte[] bytes) : this(name)
+		{
+			if (bytes != null && bytes.Length > 3 && (bytes[0] == 0x89 && bytes[1] == (byte)'P' && bytes[2] == (byte)'N' && bytes[3] == (byte)'G' || bytes[0] == 0xFF && bytes[1] == 0xD8 && bytes[2] == 0xFF))
+			{
+				var t = new Texture2D(2, 2) { name = this.name };
+				if (t.LoadImage(bytes)) mMain = t;
+			}
+		}
 		public Object mainAsset { get { if (mDestroyed) return null; return mMain ??= Resources.Placeholder(name, null); } }
 		public bool Contains(string name) { return true; }
 		public Object Load(string name) { return LoadAsset(name, null); }
@@ -118,7 +127,7 @@ namespace UnityEngine
 			if (unloadAllLoadedObjects) foreach (Object o in mCache.Values) if (o is GameObject g && g.mAsset) EngineHost.DestroyNow(g);
 			mCache.Clear(); mMain = null; mDestroyed = true;
 		}
-		public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return new AssetBundle("bundle"); }
-		public static AssetBundle LoadFromMemory(byte[] binary) { return new AssetBundle("bundle"); }
+		public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return new AssetBundle("bundle", binary); }
+		public static AssetBundle LoadFromMemory(byte[] binary) { return new AssetBundle("bundle", binary); }
 	}
 }

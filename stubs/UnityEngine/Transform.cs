@@ -42,13 +42,21 @@ namespace UnityEngine
 		}
 		static float Div(float a, float b) { return b == 0f ? a : a / b; }
 		public Transform root { get { Transform t = this; while (t.mParent != null) t = t.mParent; return t; } }
-		public int childCount { get { return mChildren.Count; } }
-		public Transform GetChild(int index) { return mChildren[index]; }
-		// A placeholder that never held a child stands in for scene content with one: walking its children makes that child.
+		public int childCount
+		{
+			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+			get { if (WantsChild()) MakeChild(System.Reflection.Assembly.GetCallingAssembly()); return mChildren.Count; }
+		}
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public Transform GetChild(int index) { if (WantsChild()) MakeChild(System.Reflection.Assembly.GetCallingAssembly()); return mChildren[index]; }
+		// A placeholder that never held a child stands in for scene content with one: the game's first look at its children
+		// (childCount, GetChild, foreach) makes that child. The host's and stand-ins' own looks don't.
+		bool WantsChild() { GameObject g = mGameObject; return mChildren.Count == 0 && g.mPlaceholder && !g.mHadChild && g.mPhDepth < EngineHost.kFillDepth; }
+		void MakeChild(System.Reflection.Assembly caller) { if (EngineHost.IsGame(caller)) EngineHost.NewPlaceholder("Child", this); }
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public IEnumerator GetEnumerator()
 		{
-			GameObject g = mGameObject;
-			if (mChildren.Count == 0 && g.mPlaceholder && !g.mHadChild && g.mPhDepth < EngineHost.kFillDepth) EngineHost.NewPlaceholder("Child", this);
+			if (WantsChild()) MakeChild(System.Reflection.Assembly.GetCallingAssembly());
 			return new List<Transform>(mChildren).GetEnumerator();
 		}
 		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.mParent) if (t == p) return true; return false; }

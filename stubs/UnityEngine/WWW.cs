@@ -135,7 +135,7 @@ namespace UnityEngine
 			{
 				if (!mDone || mError != null) return null;
 				string n = Path.GetFileNameWithoutExtension(new Uri(mUrl, UriKind.RelativeOrAbsolute).IsAbsoluteUri ? new Uri(mUrl).AbsolutePath : mUrl);
-				return mBundle ??= new AssetBundle(n);
+				return mBundle ??= new AssetBundle(n, mBytes);
 			}
 		}
 		public void Dispose() { mDisposed = true; }

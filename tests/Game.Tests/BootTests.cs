@@ -1,15 +1,17 @@
-using UnityEngine;
 using Xunit;
 
 [Collection("game")]
 public class BootTests
 {
+	readonly GameFixture game;
+
+	public BootTests(GameFixture game) { this.game = game; }
+
 	[Fact]
 	public void BootCreatesAnAccountAndReachesTitle()
 	{
-		UserStatus user = Singleton<UserStatus>.GetInstance();
-		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Title" && GameObject.Find("TitleController") != null
-			&& user.sKey != null && !string.IsNullOrEmpty(user.sKey.sid) && user.playerBasic != null));
-		Assert.Equal(user.lKey.uuid, PlayerPrefs.GetString("GaiaUserUUID"));
+		Assert.True(game.ReachedTitle);
+		Assert.False(string.IsNullOrEmpty(game.SavedUuid));
+		Assert.Equal(game.LoginUuid, game.SavedUuid);
 	}
 }

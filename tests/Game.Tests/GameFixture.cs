@@ -5,15 +5,23 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// One game for all tests, started as the player starts it: the server stand-in, the scene list, Boot.
+// One game for all tests, started as the player starts it: the server stand-in, the scene list, Boot, run to the Title
+// with the new account's keys saved and the player's record loaded.
 public class GameFixture
 {
 	public readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+	public readonly bool ReachedTitle;
+	public readonly string SavedUuid, LoginUuid;
 
 	public GameFixture()
 	{
 		Program.Setup(DataPath);
 		Program.Open("Boot");
+		UserStatus user = Singleton<UserStatus>.GetInstance();
+		ReachedTitle = RunUntil(() => Application.loadedLevelName == "Title" && UnityEngine.Object.FindObjectOfType<TitleController>() != null
+			&& user.sKey != null && !string.IsNullOrEmpty(user.sKey.sid) && user.playerBasic != null);
+		SavedUuid = PlayerPrefs.GetString("GaiaUserUUID");
+		LoginUuid = user.lKey != null ? user.lKey.uuid : null;
 	}
 
 	// Runs frames until the condition holds; false when it never did.
