@@ -95,14 +95,19 @@ public static class Program
 		}
 		string dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "game-player");
 		Setup(dataPath, Path.Combine(dataPath, "server-record.json"));
-		Open(scene);
+		Open("Boot");
+		if (scene != "Boot") {
+			// Another scene opens once Boot has logged in and the Title has synced the masters and waits for its tap.
+			for (int i = 0; i < 3000 && !TitleReady(); i++) Frames(1);
+			Open(scene);
+		}
 		string line;
 		while ((line = Console.ReadLine()) != null) {
 			string[] words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0) continue;
 			try {
 				switch (words[0]) {
-				case "tap": Console.WriteLine(Tap(words[1])); break;
+				case "tap": Console.WriteLine(Tap(line.Trim().Substring(4).Trim())); break;
 				case "type": Console.WriteLine(Type(words[1], words.Length > 2 ? words[2] : "")); break;
 				case "frames": Frames(int.Parse(words[1])); break;
 				case "show": Console.Write(Show()); break;
@@ -137,6 +142,13 @@ public static class Program
 		foreach (string[] c in Content) {
 			EngineHost.RegisterContent(c[0], c[1..]);
 		}
+	}
+
+	static bool TitleReady()
+	{
+		TitleController title = UnityEngine.Object.FindObjectOfType<TitleController>();
+		return title != null && title.m_goMainBtns.activeSelf && Singleton<UserStatus>.GetInstance().playerBasic != null
+			&& !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting();
 	}
 
 	// Opens a scene as its root.
