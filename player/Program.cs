@@ -13,10 +13,11 @@ public static class Program
 	// The player's scene list (gaps/scenes.txt): scene name, then what its unwritten scene file holds, as
 	// EngineHost.RegisterScene reads it: "Path=Type;field=value" for an object with that component, "-Name" for
 	// objects that start inactive. Every scene also holds the sound manager and the system dialog, which keep the
-	// first and destroy the others (CheckInstance).
+	// first and destroy the others (CheckInstance). "!Name": a name whose presence the code checks, which
+	// GameObject.Find never makes as a placeholder.
 	public static readonly string[][] Scenes = {
 		new[] { "Boot", "Boot=Boot" },
-		new[] { "Title", "TitleController=TitleController" },
+		new[] { "Title", "TitleController=TitleController", "!TitleController" },
 		new[] { "Menu", "UI Root (2D)/Camera/MenuController=MenuController", "-LoginBonusBase", "-TheaterLayoutMain", "-StampGenerator", "-TheaterBackstageMain" },
 		new[] { "SelRhythm", "MenuCommonDisp=MenuCommonDisp", "UI Root (2D)/SelRhythmMusical=Rhythm.SelRhythmMusicalController",
 			"UI Root (2D)/SelRhythmFriend=Rhythm.SelRhythmFriendContoroller", "UI Root (2D)/SelRhythmCasting=Rhythm.SelRhythmCastingController",
@@ -29,7 +30,9 @@ public static class Program
 		new[] { "EventReward", "EventRewardController=EventRewardController" },
 		new[] { "EventStoryView", "EventStoryViewController=EventStoryViewController", "EventStoryViewController/m_sceneBase=EventStoryView",
 			"-m_sceneBase", "-RewardFrame" },
-		new[] { "EtcMenu", "EtcMenuMainController=EtcMenuMainController" },
+		new[] { "EtcMenu", "MenuCommonDisp=MenuCommonDisp", "UI Root (2D)/EtcMenuMain=EtcMenuMainController",
+			"UI Root (2D)/OptionMenuPanel=OptionMenuController;m_switchCtr=SpriteSwitchBase0/Switch,SpriteSwitchBase1/Switch,SpriteSwitchBase2/Switch,SpriteSwitchBase3/Switch,SpriteSwitchBase4/Switch",
+			"UI Root (2D)/FriendMenuPanel=FriendMainController", "-OptionMenuPanel", "-FriendMenuPanel" },
 		new[] { "FriendTheatre", "FriendTheatreController=FriendTheatreController" },
 		new[] { "OldGachaMain", "GachaMainController=GachaMainController" },
 		new[] { "GachaTest", "GachaTestController=GachaTestController" },
@@ -37,7 +40,8 @@ public static class Program
 		new[] { "CardMain", "CardMainController=CardMainController" },
 		new[] { "StoryMain", "StoryMainController=StoryMainController" },
 		new[] { "MiniDramaTest", "MiniDramaTestController=MiniDramaTestController" },
-		new[] { "Album", "AlbumController=AlbumController" },
+		new[] { "Album", "AlbumController=AlbumController", "AlbumController/m_albumBase=AlbumBaseMain",
+			"AlbumController/m_albumBase/ThumbnailBase=ThumbnailBaseMain", "-m_albumBase" },
 		new[] { "Trophy", "TrophyController=TrophyController" },
 		new[] { "GoodsShop", "GoodsShopController=GoodsShopController", "GoodsShopController/m_goodsBase/GoodsShopMainBase=GoodsShopMainBaseMain",
 			"-m_goodsBase", "-ChangeCheckDialog", "-ChangeDecideDialog" },
@@ -46,7 +50,8 @@ public static class Program
 		new[] { "ItemShop", "ItemShopController=ItemShopController", "ItemShopController/m_itemBase/ItemShopMainBase=ItemShopMainBaseMain",
 			"-m_itemBase", "-ChangeCheckDialog", "-ChangeDecideDialog", "-JewelBuyCheckDialog" },
 		new[] { "ItemSelect", "ItemSelectController=ItemSelectController", "ItemSelectController/m_sceneBase/ItemSelectMain=ItemSelectMain", "-m_sceneBase" },
-		new[] { "CharaProfile", "CharaProfileController=CharaProfileController" },
+		new[] { "CharaProfile", "CharaProfileController=CharaProfileController",
+			"CharaProfileController/m_sceneBase/CharaProfileMain=CharaProfileMainBaseMain", "-m_sceneBase", "-m_castView" },
 		new[] { "RewardQuest", "RewardQuestController=RewardQuestController", "-m_sceneBase" },
 		new[] { "PresentBox", "PresentBoxSceneController=PresentBoxSceneController", "PresentBoxSceneController/sceneMain=PresentBoxMain",
 			"PresentBoxSceneController/sceneMain/BgPanel=SystemTreeCtrlBase", "PresentBoxSceneController/sceneMain/MenuCommonDispPanel=SystemTreeCtrlBase",
@@ -54,7 +59,7 @@ public static class Program
 			"PresentBoxSceneController/sceneMain/CardListPanel=PresentBoxCardList", "-sceneMain" },
 		new[] { "GiftMain", "GiftMainController=GiftMainController" },
 		new[] { "BingoCardMain", "BingoCardMainController=BingoCardMainController" },
-		new[] { "CastTree", "CastTreeController=CastTreeController" },
+		new[] { "CastTree", "CastTreeController=CastTreeController", "CastTreeController/sceneMain/CastTreeBase=CastTreeBaseMain", "-sceneMain" },
 		new[] { "TutorialNameEntry", "TutorialNameEntryController=TutorialNameEntryController", "TutorialNameEntryMain=TutorialNameEntryMain" },
 		new[] { "TutorialCastSelectOnly", "TutorialCastSelectController=TutorialCastSelectController;startMode=SELECT", "TutorialCastSelectBaseMain=TutorialCastSelectBaseMain" },
 		new[] { "TutorialCastGachaOnly", "TutorialCastSelectController=TutorialCastSelectController;startMode=GACHA", "TutorialCastSelectBaseMain=TutorialCastSelectBaseMain" },
@@ -81,6 +86,16 @@ public static class Program
 		new[] { "EventAllRankingBase", "DramaPtRankingPanel=DramaPtRankingMain", "ScorePtRankingPanel=ScorePtRankingMain", "CharaPtRankingPanel=CharaPtRankingMain",
 			"FavoritePtRankingPanel=FavoritePtRankingMain", "VotePtRankingPanel=VotePtRankingMain" },
 		new[] { "DramaPtRankingMain", "InfoLabel=UILabel", "_Label=UILabel", "ScrollListBuilder=ScrollListBuilder" },
+		new[] { "SortPanelController", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn0=UIButtonCustom", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn1=UIButtonCustom",
+			"CmnWindowPanel/BaseSprite/SortContainer/SortBtn2=UIButtonCustom", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn3=UIButtonCustom",
+			"CmnWindowPanel/BaseSprite/SortContainer/SortBtn4=UIButtonCustom", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn5=UIButtonCustom",
+			"CmnWindowPanel/BaseSprite/SortContainer/SortBtn6=UIButtonCustom", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn7=UIButtonCustom",
+			"CmnWindowPanel/BaseSprite/SortContainer/SortBtn8=UIButtonCustom", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn9=UIButtonCustom",
+			"CmnWindowPanel/BaseSprite/SortContainer/SortBtn10=UIButtonCustom", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn11=UIButtonCustom" },
+		new[] { "CardMain", "CardTableBase/HeaderFrame/SortPanel=SortPanelController",
+			"MergMainTopBase=MergMainTopBase;LabelList=#6;ThumbList=#10;GaugeExpList=#2;LvUpNumber=#2" },
+		new[] { "CharaProfileMainBaseMain", "CharaFrame/CharaTex=TweenPosition", "CharaFrame/CharaTex=TweenPosition;tweenGroup=1",
+			"CharaFrame/NamePlate=TweenPosition", "CharaFrame/NamePlate=TweenPosition;tweenGroup=1" },
 	};
 
 	public const int Port = 80;

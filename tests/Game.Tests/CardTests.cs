@@ -3,40 +3,12 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Issue 13's scenes: scene and prefab content their code reaches (the lead may move these into the player's scene list).
+// Issue 13's scenes: the logged-in player they need.
 public static class Jobs13
 {
-	static bool registered;
-
-	public static void Register()
-	{
-		if (registered) return;
-		registered = true;
-		var sort = new List<string>();
-		for (int i = 0; i < 12; i++) sort.Add("CmnWindowPanel/BaseSprite/SortContainer/SortBtn" + i + "=UIButtonCustom");
-		EngineHost.RegisterContent("SortPanelController", sort.ToArray());
-		EngineHost.RegisterContent("CardMain", "CardTableBase/HeaderFrame/SortPanel=SortPanelController",
-			"MergMainTopBase=MergMainTopBase;LabelList=#6;ThumbList=#10;GaugeExpList=#2;LvUpNumber=#2");
-		EngineHost.RegisterContent("CharaProfileMainBaseMain", "CharaFrame/CharaTex=TweenPosition", "CharaFrame/CharaTex=TweenPosition;tweenGroup=1",
-			"CharaFrame/NamePlate=TweenPosition", "CharaFrame/NamePlate=TweenPosition;tweenGroup=1");
-		Scene("Album", "AlbumController/m_albumBase=AlbumBaseMain", "AlbumController/m_albumBase/ThumbnailBase=ThumbnailBaseMain", "-m_albumBase");
-		Scene("CastTree", "CastTreeController/sceneMain/CastTreeBase=CastTreeBaseMain", "-sceneMain");
-		Scene("CharaProfile", "CharaProfileController/m_sceneBase/CharaProfileMain=CharaProfileMainBaseMain", "-m_sceneBase", "-m_castView");
-	}
-
-	static void Scene(string name, params string[] content)
-	{
-		var roots = new List<string> { "AdxSoundManager=AdxSoundManager", "SystemDialogController=SystemDialogController" };
-		foreach (string[] s in Program.Scenes)
-			if (s[0] == name) for (int i = 1; i < s.Length; i++) roots.Add(s[i]);
-		roots.AddRange(content);
-		EngineHost.RegisterScene(name, roots.ToArray());
-	}
-
 	// The logged-in player with the card master and the starter unit, no request in flight.
 	public static RequestManager Ready()
 	{
-		Register();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		var rm = MonoSingleton<RequestManager>.GetInstance();
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName != "Boot" && user.sKey != null && user.playerBasic != null && !rm.GetIsRequesting()));

@@ -1,23 +1,9 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// The etc. menu scene as it holds its menus (both under "UI Root (2D)", the chosen one activated by EtcMenuMainController),
-// reached after the player's data is loaded as the Title loads it.
+// The etc. menu scene, reached after the player's data is loaded as the Title loads it.
 static class EtcScene
 {
-	public static void Register()
-	{
-		EngineHost.RegisterScene("EtcMenu", "AdxSoundManager=AdxSoundManager", "SystemDialogController=SystemDialogController", "MenuCommonDisp=MenuCommonDisp",
-			"UI Root (2D)/EtcMenuMain=EtcMenuMainController", "UI Root (2D)/OptionMenuPanel=OptionMenuController;m_switchCtr=SpriteSwitchBase0/Switch,SpriteSwitchBase1/Switch,SpriteSwitchBase2/Switch,SpriteSwitchBase3/Switch,SpriteSwitchBase4/Switch",
-			"UI Root (2D)/FriendMenuPanel=FriendMainController", "-OptionMenuPanel", "-FriendMenuPanel");
-		EngineHost.RegisterContent("DispTweenCtrl", "=TweenPosition", "=TweenPosition;tweenGroup=1");
-		EngineHost.RegisterContent("TabSwitchAction", "=TweenPosition", "=TweenPosition;tweenGroup=1");
-		EngineHost.RegisterContent("SortPanelController", "CmnWindowPanel/BaseSprite/SortContainer/Sort0=UIButtonCustom",
-			"CmnWindowPanel/BaseSprite/SortContainer/Sort1=UIButtonCustom", "CmnWindowPanel/BaseSprite/SortContainer/Sort2=UIButtonCustom",
-			"CmnWindowPanel/BaseSprite/SortContainer/Sort3=UIButtonCustom");
-	}
-
 	// The player's data, requested as TitleController does before it leaves for the menus.
 	public static void LoadPlayer()
 	{
@@ -47,7 +33,6 @@ static class EtcScene
 
 	public static void Open(EtcMenuMainController.MODE_TYPE mode, bool haveTab = true)
 	{
-		Register();
 		LoadPlayer();
 		Singleton<EtcMenuData>.GetInstance().currentModeType = mode;
 		if (haveTab) Singleton<EtcMenuData>.GetInstance().currentModeByFriend = FriendMainController.INFO_MODE.HAVE;

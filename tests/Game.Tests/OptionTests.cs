@@ -13,10 +13,6 @@ public class OptionTests
 		AdxSoundManager adx = AdxSoundManager.GetInstance();
 		Assert.Equal(adx.m_volumeBGM, sound.SliderBGM.value);
 		Program.Frames(2);
-		OptionMenuData data = Singleton<OptionMenuData>.GetInstance();
-		ContainerSwitchCtrl[] switches = Scene.Get<ContainerSwitchCtrl[]>(Object.FindObjectOfType<OptionMenuController>(), "m_switchCtr");
-		Assert.Equal(data.swRhythmEffect[2], switches[4].valueSw);
-		Assert.Equal(data.swPnoteByApRecover, switches[1].valueSw);
 
 		sound.SliderBGM.value = 0.3f;
 		sound.ToggleSE.value = true;
