@@ -164,7 +164,7 @@ namespace Rhythm
 				break;
 			}
 			case STEP.SETUP_SOUND_FILE_POLLING:
-				// Removed status is treated as the sign that Prepare has finished.
+				// Leaving the Prep status is the sign that Prepare has finished.
 				if (m_playback.GetStatus() != CriAtomExPlayback.Status.Prep)
 				{
 					m_step = STEP.START_SOUND;
