@@ -23,7 +23,12 @@ public static class Program
 			"UI Root (2D)/SelRhythmFriend=Rhythm.SelRhythmFriendContoroller", "UI Root (2D)/SelRhythmCasting=Rhythm.SelRhythmCastingController",
 			"UI Root (2D)/SelMatchingInfo=Rhythm.SelMatchingInfoController", "SelMusicalManager/m_fadePanel=UIPanel;alpha=0",
 			"SelMusicalManager=Rhythm.SelMusicalManager" },
-		new[] { "Rhythm", "UI Root/DialogPanelSimple", "UI Root/GameGui/TensionBonus/rhythm_tensionbonus_anim", "RhythmController=Rhythm.RhythmController" },
+		new[] { "Rhythm", "UI Root/DialogPanelSimple", "UI Root/GameGui/TensionBonus/rhythm_tensionbonus_anim", "RhythmController=Rhythm.RhythmController",
+			"Panels/PEx0=Rhythm.RhythmPanelController;PanelIndex=0", "Panels/PEx1=Rhythm.RhythmPanelController;PanelIndex=1", "Panels/PEx2=Rhythm.RhythmPanelController;PanelIndex=2",
+			"Panels/PEx3=Rhythm.RhythmPanelController;PanelIndex=3", "Panels/PEx4=Rhythm.RhythmPanelController;PanelIndex=4", "Panels/PEx5=Rhythm.RhythmPanelController;PanelIndex=5",
+			"Panels/PEx6=Rhythm.RhythmPanelController;PanelIndex=6", "Panels/PEx7=Rhythm.RhythmPanelController;PanelIndex=7",
+			"UI Root/GameGui/rhythm_start_skill/rhythm_start_skill_l/base/cala=AdxSoundPlay", "UI Root/GameGui/rhythm_start_skill/rhythm_start_skill_l/base/cala/cala_eff=AdxSoundPlay",
+			"UI Root/GameGui/rhythm_start_skill/rhythm_start_skill_l/base/cala/cala_eff=AdxSoundPlay" },
 		new[] { "RhythmTest", "RhythmTestController=Rhythm.RhythmTestController" },
 		new[] { "EventAllTop", "EventAllTopController=EventAllTopController" },
 		new[] { "EventAllRanking", "EventAllRankingController=EventAllRankingController", "-sceneMain" },
@@ -62,7 +67,8 @@ public static class Program
 		new[] { "CastTree", "CastTreeController=CastTreeController", "CastTreeController/sceneMain/CastTreeBase=CastTreeBaseMain", "-sceneMain" },
 		new[] { "TutorialNameEntry", "TutorialNameEntryController=TutorialNameEntryController", "TutorialNameEntryMain=TutorialNameEntryMain" },
 		new[] { "TutorialCastSelectOnly", "TutorialCastSelectController=TutorialCastSelectController;startMode=SELECT", "TutorialCastSelectBaseMain=TutorialCastSelectBaseMain" },
-		new[] { "TutorialCastGachaOnly", "TutorialCastSelectController=TutorialCastSelectController;startMode=GACHA", "TutorialCastSelectBaseMain=TutorialCastSelectBaseMain" },
+		new[] { "TutorialCastGachaOnly", "TutorialCastSelectController=TutorialCastSelectController;startMode=GACHA", "TutorialCastSelectBaseMain=TutorialCastSelectBaseMain",
+			"TutorialCastSelectBaseMain/GachaAnimeBase=GachaAnimeBase", "-GachaAnimeBase" },
 		new[] { "TutorialCastDeckOnly", "TutorialCastSelectController=TutorialCastSelectController;startMode=DECK", "TutorialCastSelectBaseMain=TutorialCastSelectBaseMain" },
 		new[] { "TutorialStory2", "TutorialStory2Controller=TutorialStory2Controller", "TutorialStory2Main=TutorialStory2Main" },
 		new[] { "TutorialMenu", "TutorialMenuController=TutorialMenuController", "TutorialMenuBaseMain=TutorialMenuBaseMain" },
@@ -74,9 +80,13 @@ public static class Program
 	// What the prefabs of the game's own components hold that their code reaches by name (EngineHost.RegisterContent).
 	public static readonly string[][] Content = {
 		new[] { "DispTweenCtrl", "=TweenPosition", "=TweenPosition;tweenGroup=1" },
+		new[] { "GachaAnimeController", "=;m_animePrefab=#3" },
+		new[] { "GachaShowResultAll", "=;RareTexture=#3" },
 		new[] { "TabSwitchAction", "=TweenPosition", "=TweenPosition;tweenGroup=1" },
 		new[] { "FadeCtrl2", "=TweenAlpha", "=TweenAlpha;tweenGroup=1" },
-		new[] { "TheaterMain", "=;visitorLines=#3" },
+		TheaterSeats(),
+		VisitorClips(),
+		new[] { "DialogCtrl", "=;configDispBtn=[{},{},{},{},{},{},{},{},{},{},{},{}]" },
 		new[] { "StorySceneView", "FadeMask=TweenAlpha;enabled=false" },
 		new[] { "DialogBuilder", "DialogBaseSpr=UISprite", "TitleBaseLabel=UILabel", "MessageBaseLabel=UILabel", "DecideBtnBase=UIButtonCustom",
 			"CancelBtnBase=UIButtonCustom", "CloseBtnBase=UIButtonCustom", "BtnBase=UIButtonCustom", "DispItemBaseSpr=UISprite" },
@@ -97,6 +107,26 @@ public static class Program
 		new[] { "CharaProfileMainBaseMain", "CharaFrame/CharaTex=TweenPosition", "CharaFrame/CharaTex=TweenPosition;tweenGroup=1",
 			"CharaFrame/NamePlate=TweenPosition", "CharaFrame/NamePlate=TweenPosition;tweenGroup=1" },
 	};
+
+	// TheaterMain's three rows of ten seats, chair_N/Visitor_N numbered on across the rows (TheaterMain.VisitarLine), and its
+	// twelve interior places Avator/Avator_N (LayoutMain.Setting).
+	static string[] TheaterSeats()
+	{
+		var l = new List<string> { "TheaterMain", "=;visitorLines=#3" };
+		for (int i = 0; i < 30; i++) l.Add("visitorLines" + i / 10 + "/chair_" + i + "/Visitor_" + i + "=VisitorMain");
+		for (int i = 0; i < 12; i++) l.Add("Avator/Avator_" + i + "=UITexture");
+		return l.ToArray();
+	}
+
+	// A visitor's sprite clips (VisitorMain.PlayAnimation: type_direction_action or type_spin), one frame each.
+	static string[] VisitorClips()
+	{
+		var l = new List<string>();
+		foreach (string t in new[] { "a", "b", "c" })
+			foreach (string n in new[] { "angle_idle", "angle_turn", "angle_smile", "angle_get", "back_idle", "back_turn", "back_smile", "back_get", "spin" })
+				l.Add("{\"name\":\"" + t + "_" + n + "\",\"animParam\":[{\"spriteName\":\"" + t + "_" + n + "\"}]}");
+		return new[] { "VisitorMain", "=NGUISpriteAnimation;animSet=[" + string.Join(",", l) + "]" };
+	}
 
 	public const int Port = 80;
 	static readonly Stopwatch clock = Stopwatch.StartNew();

@@ -44,13 +44,33 @@ public class CriAtomExPlayer : System.IDisposable
 		if (disposed) return new CriAtomExPlayback(CriAtomExPlayback.invalidId);
 		if (file != null) error = !CriFsBinder.CanServe(fileBinder, file);
 		if (error || (file == null && cueName == null)) { error = true; return new CriAtomExPlayback(CriAtomExPlayback.invalidId); }
-		long len = loop ? -1 : CriWareHost.GetLengthMs(file ?? cueName);
+		long len = loop ? -1 : (file != null ? HcaLengthMs(CriFsBinder.Locate(fileBinder, file)) : -1) is long h && h >= 0 ? h : CriWareHost.GetLengthMs(file ?? cueName);
 		var s = CriPlaybackState.Create(cueSheet, cueName, file, len, startTimeMs, paused, volume);
 		s.fadeOutMs = hasFader ? fadeOutMs : 0;
 		playbacks.Add(s);
 		everPlayed = true;
 		stoppedByCall = false;
 		return new CriAtomExPlayback(s.id);
+	}
+
+	// An HCA file's length from its header: "HCA\0", u16 version, u16 header size, then the "fmt\0" chunk (u8 channels, u24 sampling
+	// rate, u32 block count; 1024 samples a block). Chunk names may have the high bit set. -1 when the bytes are not an HCA header.
+	static long HcaLengthMs(string located)
+	{
+		if (located == null) return -1;
+		byte[] b;
+		try { b = CriFsBinder.Read(located); } catch (System.Exception) { return -1; }
+		bool Name(int at, string n) { for (int k = 0; k < 4; k++) if ((b[at + k] & 0x7F) != (k < n.Length ? n[k] : 0)) return false; return true; }
+		if (b.Length < 20 || !Name(0, "HCA")) return -1;
+		int end = System.Math.Min(b.Length - 12, (b[6] << 8) | b[7]);
+		for (int i = 8; i <= end; i++)
+		{
+			if (!Name(i, "fmt")) continue;
+			long rate = (b[i + 5] << 16) | (b[i + 6] << 8) | b[i + 7];
+			long blocks = ((long)b[i + 8] << 24) | ((long)b[i + 9] << 16) | ((long)b[i + 10] << 8) | b[i + 11];
+			return rate > 0 ? blocks * 1024L * 1000L / rate : -1;
+		}
+		return -1;
 	}
 
 	public void Stop() { StopAll(false); }

@@ -1,4 +1,4 @@
-// Stand-in for CRIWARE's file system (CriWare paths, CriWareInitializer, CriFsBinder, CriFs requests, CriFsUtility): binds, loads from disk, installs over HTTP.
+// Stand-in for CRIWARE's file system (CriWare paths, CriWareInitializer, CriFsBinder, CriFs requests, CriFsUtility): binds (a CPK that is a zip serves its entries), loads from disk, installs over HTTP.
 using System;
 using System.Collections;
 using System.Collections.Generic;

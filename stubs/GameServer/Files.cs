@@ -69,7 +69,7 @@ namespace GameServer
 			var ms = new MemoryStream();
 			using (var zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
 			{
-				foreach (var (table, prefixes) in new[] { (80100, new[] { "md_0000", "cm_000000" }), (80102, new[] { "sd_000000" }), (80105, new[] { "ed_00000000" }), (80103, new[] { "ld_00000" }), (80101, new[] { "gd_00000" }) })
+				foreach (var (table, prefixes) in new[] { (80100, new[] { "md_0000" }), (80102, new[] { "sd_000000" }), (80105, new[] { "ed_00000000" }), (80103, new[] { "ld_00000" }), (80101, new[] { "gd_00000" }) })
 					foreach (var r in Master.Table(table))
 						foreach (var pre in prefixes)
 						{
@@ -89,15 +89,32 @@ namespace GameServer
 			var ms = new MemoryStream();
 			using (var zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
 			{
+				var songMs = new System.Collections.Generic.SortedDictionary<string, int>();
 				foreach (var r in Master.Table(60000).Where(x => x.I("perform_publicly_mst_id") / 100 == group))
 				{
 					var rnd = new Random(r.I("perform_publicly_mst_id"));
-					var notes = Enumerable.Range(0, r.I("note_max", 200)).Select(n => new { panelIndex = rnd.Next(8), hitTime = 3000 + n * 400, includeTime = 1500, holdTime = 0, isSync = 0, rowIndex = n + 1 });
-					Entry(zip, "music/m_" + r.S("unityasset") + ".json", Encoding.UTF8.GetBytes(System.Text.Json.JsonSerializer.Serialize(new { musicData = notes })));
+					var notes = Enumerable.Range(0, r.I("note_max", 200)).Select(n => new { panelIndex = rnd.Next(8), hitTime = 3000 + n * 400, includeTime = 1500, holdTime = 0, isSync = 0, rowIndex = n + 1 }).ToList();
+					string pre = "m_" + r.S("unityasset");
+					Entry(zip, "music/" + pre + ".json", Encoding.UTF8.GetBytes(System.Text.Json.JsonSerializer.Serialize(new { musicData = notes })));
+					// The song (RhythmSoundController.MakeSoundFileName, version 0): one a group and segment, playing 2 s past its last note.
+					string hca = "hca/" + pre.Substring(0, 6) + "0" + pre.Substring(7, 1) + "_hca.hca";
+					int len = notes.Count == 0 ? 2000 : notes[notes.Count - 1].hitTime + notes[notes.Count - 1].holdTime + 2000;
+					songMs[hca] = Math.Max(len, songMs.TryGetValue(hca, out int had) ? had : 0);
 				}
+				foreach (var kv in songMs) Entry(zip, kv.Key, Hca(kv.Value));
 				Entry(zip, "massage/" + group + "_massage.json", Encoding.UTF8.GetBytes("[]"));
 			}
 			return ms.ToArray();
+		}
+
+		// An HCA header only (no audio): stereo 44.1 kHz, the block count (1024 samples a block) giving the song's length.
+		static byte[] Hca(int lengthMs)
+		{
+			uint blocks = (uint)Math.Ceiling(lengthMs * 44100.0 / 1000 / 1024);
+			var s = new MemoryStream();
+			s.Write(Encoding.ASCII.GetBytes("HCA\0")); s.Write(new byte[] { 2, 0, 0, 24 });
+			s.Write(Encoding.ASCII.GetBytes("fmt\0")); s.Write(new byte[] { 2, 0, 0xAC, 0x44 }); Be(s, blocks); s.Write(new byte[4]);
+			return s.ToArray();
 		}
 
 		static void Entry(ZipArchive zip, string name, byte[] b) { using (var s = zip.CreateEntry(name).Open()) s.Write(b, 0, b.Length); }

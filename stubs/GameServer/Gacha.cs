@@ -61,7 +61,7 @@ namespace GameServer
 				int sid = c.Has("gachaSettingId") ? c.Int("gachaSettingId") : c.Int("lineup_id");
 				int count = Math.Max(1, c.Int("draw_count", 1));
 				var s = ss.FirstOrDefault(x => x.I("gachaSettingId") == sid && x.I("drawCounts") == count) ?? ss.FirstOrDefault(x => x.I("drawCounts") == count) ?? ss.FirstOrDefault(x => x.I("gachaSettingId") == sid) ?? ss.FirstOrDefault();
-				if (s != null) count = s.I("drawCounts");
+				if (s != null && g.I("costP") <= 0) count = s.I("drawCounts"); // a points gacha draws the count asked
 				int used; p.gachaDraws.TryGetValue(s == null ? 0 : s.I("gachaSettingId"), out used);
 				if (s != null && s.I("limit") > 0 && used >= s.I("limit")) throw new ApiError(Err.INVALID, "このガチャはもう引けません。");
 				var usedAssets = new List<object>();

@@ -101,7 +101,7 @@ namespace GameServer
 				}
 				return new { orderDramaFinish = new { readNum = n } };
 			});
-			Add("story_data/get_commercial_story_data", c => { var p = c.P; var s = Master.Table(80100).FirstOrDefault(x => !p.storyReads.ContainsKey(x.I("story_mst_id"))); return new { id = s == null ? 0 : s.I("story_mst_id") }; });
+			Add("story_data/get_commercial_story_data", c => { var p = c.P; int t; var s = storyTables.TryGetValue(200, out t) ? Master.Table(t).FirstOrDefault(x => !p.storyReads.ContainsKey(x.I("story_mst_id"))) : null; return new { id = s == null ? 0 : s.I("story_mst_id") }; }); // commercial stories (type 200): none in the masters
 			Add("event_story/get_contents_list", c =>
 			{
 				var p = c.P;

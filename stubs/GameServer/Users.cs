@@ -156,7 +156,7 @@ namespace GameServer
 				Gift(p, Assets.MONEY, 0, 10 * (idx + 1), "ログインボーナス");
 				return new
 				{
-					bonusInfoList = new[] { new { bonusType = 1, charaId = 0, text = "連続ログインボーナス", getIdx = idx, itemList = items, completeBonus = Asset(Assets.MONEY, 0, 100) } },
+					bonusInfoList = new[] { new { bonusType = 1, charaId = p.charas.ContainsKey(p.leaderCharacter) ? p.leaderCharacter : p.charas.Keys.Min(), text = "連続ログインボーナス", getIdx = idx, itemList = items, completeBonus = Asset(Assets.MONEY, 0, 100) } },
 					musicalHelpNum = 0, musicalHelpPoint = 0
 				};
 			});

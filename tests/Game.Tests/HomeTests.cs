@@ -6,7 +6,7 @@ public class HomeTests
 {
 	// The home scene: its controller sits under a camera (TheaterMain reads transform.parent.parent.parent's Camera), and the parts
 	// the code turns on later start inactive.
-	static MenuController OpenHome()
+	internal static MenuController OpenHome()
 	{
 		Scene.Booted();
 		if (!Singleton<UserStatus>.GetInstance().IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN007)) {
@@ -64,6 +64,27 @@ public class HomeTests
 		MenuController menu = OpenHome();
 		menu.GetMenuCommonDisp().SetChangeDeckMenu();
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "CardMain"));
+		Program.Open("Title");
+	}
+
+	[Fact]
+	public void HomeTheatreSeatsItsVisitorsAndShowsTheLoginBonus()
+	{
+		EtcScene.NewPlayerWithDeck("劇場の主");
+		MenuController menu = OpenHome();
+		UserStatus user = Singleton<UserStatus>.GetInstance();
+		WebViewWindow news = null;
+		Assert.True(GameFixture.RunUntil(() => (news = Object.FindObjectOfType<WebViewWindow>()) != null && Scene.Get<bool>(news, "isOpenWindow")));
+		news.Close();   // the news the day's first visit opens, closed
+		Assert.True(GameFixture.RunUntil(() => menu.TheaterMode == MenuController.THEATER_MODE.LOGIN_BONUS));
+		Assert.NotEmpty(user.visitorList);
+		foreach (VisitorData v in user.visitorList) {
+			Transform seat = menu.transform.Find("m_menuPanel/TheaterMain/visitorLines" + (v.index - 1) / 10 + "/chair_" + (v.index - 1) + "/Visitor_" + (v.index - 1));
+			Assert.True(seat.gameObject.activeInHierarchy);
+		}
+		Transform bonus = menu.transform.Find("m_menuPanel/LoginBonusBase");
+		Assert.True(GameFixture.RunUntil(() => bonus.Find("ContinuousBonusBase/IconBase_" + user.loginBonus.bonusInfoList[0].getIdx + "/MarkEffectBase(Clone)") != null));
+		Assert.Contains("ゲット", bonus.Find("CommonDialogBase/DialogPanel/InfoDialogBase/MsgLabel").GetComponent<UILabel>().text);
 		Program.Open("Title");
 	}
 }

@@ -101,4 +101,27 @@ public class RhythmTests
 		Assert.Equal(casting.CurrentDeckIndex, RhythmRamData.GetInstance().selectDeckIndex);
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Rhythm"));
 	}
+
+	// The chosen part plays with the code's own auto play: every note of the chart is judged into the combo and the score, the
+	// result goes to the server (the musical's high score), and the result screen counts up to the score, combo and rank.
+	[Fact]
+	public void RhythmAutoPlayJudgesTheChartAndShowsTheResult()
+	{
+		MusicSelectListsDownloadsAndStartsTheChosenPart();
+		RhythmController rhythm = null;
+		Assert.True(GameFixture.RunUntil(() => (rhythm = Object.FindObjectOfType<RhythmController>()) != null && Scene.Get<object>(rhythm, "_m_step").ToString() == "PLAYING"));
+		RhythmController.change_auto_play = true;
+		RhythmGameData data = rhythm.GetRhythmData();
+		RhythmGuiGameResultController result = null;
+		Assert.True(GameFixture.RunUntil(() => (result = Object.FindObjectOfType<RhythmGuiGameResultController>()) != null && result.effectStep == 18, 6000));
+		Assert.True(data.m_maxChipNum > 0);
+		Assert.Equal(data.m_maxChipNum, data.m_maxCombo);
+		Assert.Equal(data.m_maxChipNum, data.m_perfectNum);
+		Assert.True(data.m_score > 0);
+		const string Score = "UI Root/ResultGui/SpritePanelScore/";
+		Assert.Equal(data.m_score.ToString(), Label(Score + "LabelScore"));
+		Assert.Equal(data.m_maxChipNum + "/" + data.m_maxChipNum, Label(Score + "LabelCombo"));
+		Assert.Equal(new[] { "rank_d", "rank_c", "rank_b", "rank_a", "rank_s" }[(int)data.scoreClearType], GameObject.Find(Score + "SpriteRank/SpriteRank").GetComponent<UISprite>().spriteName);
+		Assert.Equal(data.m_score, Singleton<UserStatus>.GetInstance().GetMusicalGameData(RhythmRamData.GetInstance().playMusicalId).md_highScore);
+	}
 }

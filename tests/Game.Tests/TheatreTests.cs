@@ -31,4 +31,26 @@ public class TheatreTests
 		Assert.True(Assert.Single(user.findFriends).visit);
 		Program.Open("Title");
 	}
+
+	// A new player who took today's login bonus opens the home theatre: it goes straight to MAIN, the first visitor's drop is due
+	// at once, grows as fruit, and a swipe over it (as DragHitFruit hands it on) harvests it into the player's EP.
+	[Fact]
+	public void DueVisitorDropIsHarvested()
+	{
+		EtcScene.NewPlayerWithDeck("収穫の主");
+		UserStatus user = Singleton<UserStatus>.GetInstance();
+		RequestManager r = MonoSingleton<RequestManager>.GetInstance();
+		r.RequestPlayerLoginBonus(true, true, false);
+		Assert.True(GameFixture.RunUntil(() => !r.GetIsRequesting()));
+		MenuController menu = HomeTests.OpenHome();
+		Assert.True(GameFixture.RunUntil(() => menu.TheaterMode == MenuController.THEATER_MODE.MAIN));
+		VisitorMain visitor = (VisitorMain)Singleton<TheaterComponent>.GetInstance().activeVisitorList[0];
+		Assert.True(GameFixture.RunUntil(() => visitor.IsFruit()));
+		int ep = user.playerState.emotional, gain = visitor.GetVisitorData().assetNum;
+		menu.TheaterMode = MenuController.THEATER_MODE.GET_FRUIT;
+		menu.OrderFruitGetIndexList(visitor.GetVisitorData().index);
+		menu.TheaterMode = MenuController.THEATER_MODE.GET_EFFECT;
+		Assert.True(GameFixture.RunUntil(() => user.playerState.emotional == ep + gain && !r.GetIsRequesting()));
+		Program.Open("Title");
+	}
 }

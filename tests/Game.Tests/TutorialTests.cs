@@ -51,6 +51,45 @@ public class TutorialTests
 	}
 
 	[Fact]
+	public void CastGachaShowsTheDecksCardsAndGoesToTheDeck()
+	{
+		Scene.Booted();
+		Program.Open("TutorialCastGachaOnly");
+		// The player peels the sheet; the starter set's result shows the team's seven cards, then a tap past its message goes on.
+		Jobs12.Peel();
+		GachaShowResultAll all = null;
+		Assert.True(GameFixture.RunUntil(() => (all = Object.FindObjectOfType<GachaShowResultAll>()) != null && all.animateMngr[0].gameObject.activeSelf));
+		Assert.Equal(7, System.Array.FindAll(all.animateMngr, a => a.gameObject.activeSelf).Length);
+		for (int i = 0; i < 10 && Application.loadedLevelName == "TutorialCastGachaOnly"; i++) { EngineHost.TouchScreen(new Vector2(100, 100)); Program.Frames(120); }
+		Assert.Equal("TutorialCastDeckOnly", Application.loadedLevelName);
+		Program.Open("Title");
+	}
+
+	[Fact]
+	public void Story2PlaysItsScriptAndGoesToTheCastSelect()
+	{
+		Scene.Booted();
+		AdxFileManager files = AdxFileManager.GetInstance();
+		if (!files.IsExsitCpkFile("drama")) {
+			files.UpdateStageTable();
+			files.StartDownLoadCpkListMaster(AdxFileManager.STAGE.TUTORIAL);
+			Assert.True(GameFixture.RunUntil(() => files.IsFinishInstallCpkFileAll()));
+			files.BindCpkListMaster(AdxFileManager.STAGE.TUTORIAL);
+			Assert.True(GameFixture.RunUntil(() => files.IsBindCpkFileAll() && files.IsExsitCpkFile("drama")));
+		}
+		Program.Open("TutorialStory2");
+		// Story 2's script (md_0102 from the drama CPK) shows its first line; taps play it to its end, which hands on to the cast select.
+		const string text = "TutorialStory2Main/StoryScenePrefab/m_StorySceneView/TextAreaAnim";
+		Assert.True(GameFixture.RunUntil(() => GameObject.Find(text) != null && GameObject.Find(text).GetComponent<UILabel>().text == "[ffffff]第2話"));
+		StorySceneMain main = Object.FindObjectOfType<StorySceneMain>();
+		for (int i = 0; i < 10 && Application.loadedLevelName == "TutorialStory2"; i++) { main.TapTextArea(); Program.Frames(120); }
+		Assert.Equal("TutorialCastSelectOnly", Application.loadedLevelName);
+		Assert.True(GameFixture.RunUntil(Jobs12.Idle));
+		Assert.True(Singleton<UserStatus>.GetInstance().IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN004));
+		Program.Open("Title");
+	}
+
+	[Fact]
 	public void TutorialMenuAdvancesOnTapsAndItsSkipEndsTheTutorial()
 	{
 		Scene.Booted();
