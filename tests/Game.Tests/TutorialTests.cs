@@ -70,12 +70,15 @@ public class TutorialTests
 	{
 		Scene.Booted();
 		AdxFileManager files = AdxFileManager.GetInstance();
+		// The drama CPK as the Title's start downloads and binds it (the bind is asked again until the download has landed).
 		if (!files.IsExsitCpkFile("drama")) {
 			files.UpdateStageTable();
 			files.StartDownLoadCpkListMaster(AdxFileManager.STAGE.TUTORIAL);
-			Assert.True(GameFixture.RunUntil(() => files.IsFinishInstallCpkFileAll()));
-			files.BindCpkListMaster(AdxFileManager.STAGE.TUTORIAL);
-			Assert.True(GameFixture.RunUntil(() => files.IsBindCpkFileAll() && files.IsExsitCpkFile("drama")));
+			Assert.True(GameFixture.RunUntil(() => {
+				if (files.IsFinishInstallCpkFileAll() && files.IsBindCpkFileAll() && !files.IsExsitCpkFile("drama"))
+					files.BindCpkListMaster(AdxFileManager.STAGE.TUTORIAL);
+				return files.IsBindCpkFileAll() && files.IsExsitCpkFile("drama");
+			}, 6000));
 		}
 		Program.Open("TutorialStory2");
 		// Story 2's script (md_0102 from the drama CPK) shows its first line; taps play it to its end, which hands on to the cast select.
