@@ -128,17 +128,6 @@ public class UIPanel : UIRect
 		}
 	}
 
-	public override Vector3[] worldCorners
-	{
-		get
-		{
-			Vector3[] c = localCorners;
-			Transform t = cachedTransform;
-			for (int i = 0; i < 4; ++i) c[i] = t.TransformPoint(c[i]);
-			return c;
-		}
-	}
-
 	public override float CalculateFinalAlpha(int frameID)
 	{
 		UIPanel p = parentPanel;

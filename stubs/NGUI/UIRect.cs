@@ -47,7 +47,16 @@ public abstract class UIRect : MonoBehaviour
 	public float finalAlpha { get { return CalculateFinalAlpha(Time.frameCount); } }
 	public abstract float CalculateFinalAlpha(int frameID);
 	public abstract Vector3[] localCorners { get; }
-	public abstract Vector3[] worldCorners { get; }
+	public virtual Vector3[] worldCorners
+	{
+		get
+		{
+			Vector3[] c = localCorners;
+			Transform t = cachedTransform;
+			for (int i = 0; i < 4; ++i) c[i] = t.TransformPoint(c[i]);
+			return c;
+		}
+	}
 	public abstract void SetRect(float x, float y, float width, float height);
 
 	public virtual void Invalidate(bool includeChildren) { mChanged = true; }
@@ -200,17 +209,6 @@ public class UIWidget : UIRect
 			Vector2 o = pivotOffset;
 			float x0 = -o.x * mWidth, y0 = -o.y * mHeight, x1 = x0 + mWidth, y1 = y0 + mHeight;
 			return new Vector3[] { new Vector3(x0, y0), new Vector3(x0, y1), new Vector3(x1, y1), new Vector3(x1, y0) };
-		}
-	}
-
-	public override Vector3[] worldCorners
-	{
-		get
-		{
-			Vector3[] c = localCorners;
-			Transform t = cachedTransform;
-			for (int i = 0; i < 4; ++i) c[i] = t.TransformPoint(c[i]);
-			return c;
 		}
 	}
 
