@@ -22,37 +22,44 @@ public static class Program
 		new[] { "SelRhythm", "MenuCommonDisp=MenuCommonDisp", "UI Root (2D)/SelRhythmMusical=Rhythm.SelRhythmMusicalController",
 			"UI Root (2D)/SelRhythmFriend=Rhythm.SelRhythmFriendContoroller", "UI Root (2D)/SelRhythmCasting=Rhythm.SelRhythmCastingController",
 			"UI Root (2D)/SelMatchingInfo=Rhythm.SelMatchingInfoController", "SelMusicalManager/m_fadePanel=UIPanel;alpha=0",
-			"SelMusicalManager=Rhythm.SelMusicalManager" },
+			"SelMusicalManager/m_miniTutorialCtrl=MiniTutorialCtrl;isAutoDestruct=false", "-m_miniTutorialCtrl", "SelMusicalManager=Rhythm.SelMusicalManager" },
 		new[] { "Rhythm", "UI Root/DialogPanelSimple", "UI Root/GameGui/TensionBonus/rhythm_tensionbonus_anim", "RhythmController=Rhythm.RhythmController",
 			"Panels/PEx0=Rhythm.RhythmPanelController;PanelIndex=0", "Panels/PEx1=Rhythm.RhythmPanelController;PanelIndex=1", "Panels/PEx2=Rhythm.RhythmPanelController;PanelIndex=2",
 			"Panels/PEx3=Rhythm.RhythmPanelController;PanelIndex=3", "Panels/PEx4=Rhythm.RhythmPanelController;PanelIndex=4", "Panels/PEx5=Rhythm.RhythmPanelController;PanelIndex=5",
 			"Panels/PEx6=Rhythm.RhythmPanelController;PanelIndex=6", "Panels/PEx7=Rhythm.RhythmPanelController;PanelIndex=7",
 			"UI Root/GameGui/rhythm_start_skill/rhythm_start_skill_l/base/cala=AdxSoundPlay", "UI Root/GameGui/rhythm_start_skill/rhythm_start_skill_l/base/cala/cala_eff=AdxSoundPlay",
 			"UI Root/GameGui/rhythm_start_skill/rhythm_start_skill_l/base/cala/cala_eff=AdxSoundPlay" },
-		new[] { "RhythmTest", "RhythmTestController=Rhythm.RhythmTestController" },
+		new[] { "RhythmTest", "RhythmTestController=Rhythm.RhythmTestController", "!Drop-down List",
+			"RhythmTestController/PanelPopup0/PopupMenu=UIPopupList;items=[\"EASY\",\"NORMAL\",\"HARD\"];mSelectedItem=EASY", "RhythmTestController/PanelPopup1/PopupMenu=UIPopupList;items=[\"FULL\",\"A\",\"B\",\"C\"];mSelectedItem=FULL",
+			"RhythmTestController/PanelPopup2/PopupMenu=UIPopupList;items=[\"00\"];mSelectedItem=00", "RhythmTestController/PanelPopup3/PopupMenu=UIPopupList;items=[\"1\"];mSelectedItem=1",
+			"RhythmTestController/PanelPopup4/PopupMenu=UIPopupList;items=[\"1\",\"2\",\"3\"];mSelectedItem=1",
+			"RhythmTestController/ComboList/Combo1/EditBase/Label=UILabel;text=50", "RhythmTestController/ComboList/Combo2/EditBase/Label=UILabel;text=100",
+			"RhythmTestController/ComboList/Combo3/EditBase/Label=UILabel;text=150", "RhythmTestController/ComboList/Combo4/EditBase/Label=UILabel;text=200" },
 		new[] { "EventAllTop", "EventAllTopController=EventAllTopController" },
 		new[] { "EventAllRanking", "EventAllRankingController=EventAllRankingController", "-sceneMain" },
 		new[] { "EventReward", "EventRewardController=EventRewardController" },
 		new[] { "EventStoryView", "EventStoryViewController=EventStoryViewController", "EventStoryViewController/m_sceneBase=EventStoryView",
 			"-m_sceneBase", "-RewardFrame" },
-		new[] { "EtcMenu", "MenuCommonDisp=MenuCommonDisp", "UI Root (2D)/EtcMenuMain=EtcMenuMainController",
-			"UI Root (2D)/OptionMenuPanel=OptionMenuController;m_switchCtr=SpriteSwitchBase0/Switch,SpriteSwitchBase1/Switch,SpriteSwitchBase2/Switch,SpriteSwitchBase3/Switch,SpriteSwitchBase4/Switch",
-			"UI Root (2D)/FriendMenuPanel=FriendMainController", "-OptionMenuPanel", "-FriendMenuPanel" },
+		EtcMenu(),
 		new[] { "FriendTheatre", "FriendTheatreController=FriendTheatreController" },
 		new[] { "OldGachaMain", "GachaMainController=GachaMainController" },
 		new[] { "GachaTest", "GachaTestController=GachaTestController" },
 		new[] { "GachaDebug", "GachaDebugController=GachaDebugController" },
-		new[] { "CardMain", "CardMainController=CardMainController" },
-		new[] { "StoryMain", "StoryMainController=StoryMainController" },
+		new[] { "CardMain", "CardMainController=CardMainController", "CardMainPanel/DeckMainListBase=DeckMainListBase;DialogCtrl=/UI Root (2D)/CardDialog" },
+		new[] { "StoryMain", "StoryMainController=StoryMainController", "-RewardFrame" },
 		new[] { "MiniDramaTest", "MiniDramaTestController=MiniDramaTestController" },
 		new[] { "Album", "AlbumController=AlbumController", "AlbumController/m_albumBase=AlbumBaseMain",
 			"AlbumController/m_albumBase/ThumbnailBase=ThumbnailBaseMain", "-m_albumBase" },
 		new[] { "Trophy", "TrophyController=TrophyController" },
 		new[] { "GoodsShop", "GoodsShopController=GoodsShopController", "GoodsShopController/m_goodsBase/GoodsShopMainBase=GoodsShopMainBaseMain",
+			"GoodsShopController/m_goodsBase/GoodsShopMainBase/RimitedBase/BaseFrame/ItemBase/BgBase/ClipPanel=ScrollViewLoopCtrl;cellWidth=546", "-ContainsBase",
 			"-m_goodsBase", "-ChangeCheckDialog", "-ChangeDecideDialog" },
 		new[] { "ShopAllTop", "ShopAllTopController=ShopAllTopController", "-ShopDialog", "-AgeCheckDialog2Base", "-AgeCheckInfoDialogBase", "-ShopInfoPanel" },
 		new[] { "PurchaseTest", "PurchaseTest=PurchaseTest" },
 		new[] { "ItemShop", "ItemShopController=ItemShopController", "ItemShopController/m_itemBase/ItemShopMainBase=ItemShopMainBaseMain",
+			"ItemShopController/m_itemBase/ItemShopMainBase/RimitedBase/BaseFrame/ItemBase/BgBase/ClipPanel=ScrollViewLoopCtrl;cellWidth=546", "-ContainsBase",
+			"ItemShopController/m_itemBase/ItemShopMainBase/RimitedBase/BaseFrame/PagePositionFrame2/Page0=UISprite",
+			"ItemShopController/m_itemBase/ItemShopMainBase/RimitedBase/BaseFrame/PagePositionFrame2/Page1=UISprite",
 			"-m_itemBase", "-ChangeCheckDialog", "-ChangeDecideDialog", "-JewelBuyCheckDialog" },
 		new[] { "ItemSelect", "ItemSelectController=ItemSelectController", "ItemSelectController/m_sceneBase/ItemSelectMain=ItemSelectMain", "-m_sceneBase" },
 		new[] { "CharaProfile", "CharaProfileController=CharaProfileController",
@@ -75,6 +82,10 @@ public static class Program
 		new[] { "TutorialSkip", "TutorialSkip=TutorialSkip" },
 		new[] { "SoundTest", "SoundTestController=SoundTestController" },
 		new[] { "Sample", "SampleController=SampleController" },
+		new[] { "NetworkTest", "NetworkTest=NetworkTest;deleteClientMaster=false" },
+		new[] { "AssetbundleTest", "AssetbundleTest=AssetbundleTest" },
+		new[] { "DevGUI", "DevGUI=DevGUI", "DevGUIAsset=DevGUIAsset", "DevGUIMusic=DevGUIMusic" },
+		new[] { "AppLogGUI", "AppLogGUI=AppLogGUI" },
 	};
 
 	// What the prefabs of the game's own components hold that their code reaches by name (EngineHost.RegisterContent).
@@ -86,27 +97,83 @@ public static class Program
 		new[] { "FadeCtrl2", "=TweenAlpha", "=TweenAlpha;tweenGroup=1" },
 		TheaterSeats(),
 		VisitorClips(),
-		new[] { "DialogCtrl", "=;configDispBtn=[{},{},{},{},{},{},{},{},{},{},{},{}]" },
+		BackstageDoors(),
+		new[] { "MenuFunctionBtnCtrl", "BtnHome=UISprite;spriteName=my_footer_home_off", "BtnDeck=UISprite;spriteName=my_footer_deck_off",
+			"BtnStory=UISprite;spriteName=my_footer_story_off", "BtnMusic=UISprite;spriteName=my_footer_music_off", "BtnGacha=UISprite;spriteName=my_footer_gacha_off",
+			"BtnMenu=UISprite;spriteName=my_footer_menu_off", "BtnBackstage=UISprite;spriteName=my_footer_backstage_off" },
+		new[] { "MenuDialogBaseCtrl", "MenuList/ScrollViewPanel/InviteBtn=UIButtonCustom", "MenuList/ScrollViewPanel/CampaignBtn=UIButtonCustom",
+			"MenuList/ScrollViewPanel/HelpBtn=UIButtonCustom", "MenuList/ScrollViewPanel/InquiryBtn=UIButtonCustom", "MenuList/ScrollViewPanel/CastTreeBtn=UIButtonCustom" },
+		new[] { "ContainerSwitchCtrl", "=TweenParam;enabled=false" },
+		new[] { "HelpMainController", "=;FrameObjectS=#1;FrameObjectL=#1", "Dialog=TweenScale;from=0,0,0;enabled=false;onFinished=@OnFinishedScale" },
+		new[] { "DialogCtrl", "=;configDispBtn=[{},{},{},{},{},{},{},{},{},{},{},{}]", "=TweenScale;from=0,0,0;enabled=false;onFinished=@OnFinishedScale" },
 		new[] { "StorySceneView", "FadeMask=TweenAlpha;enabled=false" },
 		new[] { "DialogBuilder", "DialogBaseSpr=UISprite", "TitleBaseLabel=UILabel", "MessageBaseLabel=UILabel", "DecideBtnBase=UIButtonCustom",
-			"CancelBtnBase=UIButtonCustom", "CloseBtnBase=UIButtonCustom", "BtnBase=UIButtonCustom", "DispItemBaseSpr=UISprite" },
+			"CancelBtnBase=UIButtonCustom", "CloseBtnBase=UIButtonCustom", "BtnBase=UIButtonCustom", "DispItemBaseSpr=UISprite",
+			"DispItemNameLabel=UILabel", "DispItemIconTex=UITexture" },
 		new[] { "PresentBoxListMain", "PresentTab=UIButton", "HistoryTab=UIButton", "ScrollListBuilderBase=ScrollListBuilder", "PresentBadgeSpr=UISprite",
 			"PresentBadgeLabel=UILabel", "NoItemInfoLabel=UILabel", "ScrollListBuilderBase/Cell/IconTex=UITexture", "ScrollListBuilderBase/Cell/TitleLabel=UILabel",
 			"ScrollListBuilderBase/Cell/DetailLabel=UILabel", "ScrollListBuilderBase/Cell/ReceiveLabel=UILabel", "ScrollListBuilderBase/Cell/ReceiveBtn=UIButtonCustom" },
 		new[] { "EventAllRankingBase", "DramaPtRankingPanel=DramaPtRankingMain", "ScorePtRankingPanel=ScorePtRankingMain", "CharaPtRankingPanel=CharaPtRankingMain",
 			"FavoritePtRankingPanel=FavoritePtRankingMain", "VotePtRankingPanel=VotePtRankingMain" },
 		new[] { "DramaPtRankingMain", "InfoLabel=UILabel", "_Label=UILabel", "ScrollListBuilder=ScrollListBuilder" },
+		new[] { "VotePtRankingMain", "InfoLabel=UILabel", "_Label=UILabel", "SortModeBtn=UIButtonCustom", "FavoriteTabSwitch=TabSwitchAction", "ScoreTabSwitch=TabSwitchAction",
+			"ScrollListBuilder/Cell/UserCell=UISprite", "ScrollListBuilder/Cell/FavoriteCell=UISprite", "ScrollListBuilder/Cell/FavoriteRankingSpr=UISprite",
+			"ScrollListBuilder/Cell/FavoriteNameLabel=UILabel", "ScrollListBuilder/Cell/FavoriteCharaSpr=UISprite", "ScrollListBuilder/Cell/FavoriteDetailBtn=UIButtonCustom", "ScrollListBuilder=ScrollListBuilder" },
+		new[] { "CharaPtRankingMain", "TitleLabel=UILabel", "CharaTex=UITexture", "InfoLabel=UILabel", "_Label=UILabel", "ScrollListBuilder=ScrollListBuilder" },
 		new[] { "SortPanelController", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn0=UIButtonCustom", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn1=UIButtonCustom",
 			"CmnWindowPanel/BaseSprite/SortContainer/SortBtn2=UIButtonCustom", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn3=UIButtonCustom",
 			"CmnWindowPanel/BaseSprite/SortContainer/SortBtn4=UIButtonCustom", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn5=UIButtonCustom",
 			"CmnWindowPanel/BaseSprite/SortContainer/SortBtn6=UIButtonCustom", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn7=UIButtonCustom",
 			"CmnWindowPanel/BaseSprite/SortContainer/SortBtn8=UIButtonCustom", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn9=UIButtonCustom",
 			"CmnWindowPanel/BaseSprite/SortContainer/SortBtn10=UIButtonCustom", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn11=UIButtonCustom" },
-		new[] { "CardMain", "CardTableBase/HeaderFrame/SortPanel=SortPanelController",
+		new[] { "CardMain", "=;DeckMainListBase=/CardMainPanel/DeckMainListBase", "CardTableBase/HeaderFrame/SortPanel=SortPanelController",
 			"MergMainTopBase=MergMainTopBase;LabelList=#6;ThumbList=#10;GaugeExpList=#2;LvUpNumber=#2" },
+		CardListColumns(),
+		new[] { "DeckMainListBase", "=;LeaderSkillLabel=#2", "PagePositionParent/0=UISprite", "PagePositionParent/1=UISprite", "PagePositionParent/2=UISprite",
+			"PagePositionParent/3=UISprite", "PagePositionParent/4=UISprite", "PagePositionParent/5=UISprite", "PagePositionParent/6=UISprite" },
+		new[] { "CardDeckFrame", "=;CastFramePrefab=#2" },
+		new[] { "ResultBase", "=;GaugeExpList=#2" },
+		new[] { "MergMainAnimBase", "=;particle=#2;animateMngr=#2" },
+		new[] { "AwakeMainTopBase", "=;ResultLabelList=#4;BaseLabelList=#5;OtherLabelList=#5" },
+		new[] { "CardDialogCtrl", "=;configDispBtn=[{},{},{},{},{},{},{},{},{},{}]" },
+		new[] { "CardDetailDisp", "=;LabelList=#23" },
 		new[] { "CharaProfileMainBaseMain", "CharaFrame/CharaTex=TweenPosition", "CharaFrame/CharaTex=TweenPosition;tweenGroup=1",
 			"CharaFrame/NamePlate=TweenPosition", "CharaFrame/NamePlate=TweenPosition;tweenGroup=1" },
 	};
+
+	// The card list's footer labels (LABEL_LIST_ID) and first page: seven columns "0".."6" of two thumbnails each (CardListCtrl.UpdateThumbnail).
+	static string[] CardListColumns()
+	{
+		var l = new List<string> { "CardListCtrl", "=;DeckChgLabelList=#15;AwakeChgBaseLabelList=#15;MergChgBaseLabelList=#15;MergChgTgtLabelList=#15;TableShowLabelList=#15;BuyMultipleLabelList=#15;GaugeExpList=#2;LvUpNumber=#2" };
+		for (int i = 0; i < 7; i++) l.Add("CardListTable/Container/" + i + "=ThumbnailContainer;mCardThumbnail=#2");
+		return l.ToArray();
+	}
+
+	// The etc. menu: options and friends. A scene without its own scene controller holds the stand-alone one, whose update system
+	// runs the friend list's ScrollListBuilder; the list sits below its panel's origin, and its cell holds these named parts.
+	static string[] EtcMenu()
+	{
+		var l = new List<string> { "EtcMenu", "MenuCommonDisp=MenuCommonDisp", "UI Root (2D)/EtcMenuMain=EtcMenuMainController",
+			"UI Root (2D)/OptionMenuPanel=OptionMenuController;m_switchCtr=SpriteSwitchBase0/Switch,SpriteSwitchBase1/Switch,SpriteSwitchBase2/Switch,SpriteSwitchBase3/Switch,SpriteSwitchBase4/Switch",
+			"UI Root (2D)/FriendMenuPanel=FriendMainController", "ScrollListBuilderStandAloneController=ScrollListBuilderStandAloneController",
+			"ScrollListBuilderStandAloneController/guardMaskLayer/Mask=UITexture", "UI Root (2D)/FriendMenuPanel/InfoPanel/ScrollListBuilder/ScrollListBuilderBase=UnityEngine.Transform;localPosition=0,-40,0",
+			"-OptionMenuPanel", "-FriendMenuPanel" };
+		const string c = "UI Root (2D)/FriendMenuPanel/InfoPanel/ScrollListBuilder/ScrollListBuilderBase/Cell/";
+		foreach (string n in new[] { "RankLabel", "TitleLabel", "DetailLabel", "RimitLabel", "LabelMainCharaLevel" }) l.Add(c + "InfoFrameMain/" + n + "=UILabel");
+		foreach (string n in new[] { "SpriteNew", "SpriteMainCharaPanel" }) l.Add(c + "InfoFrameMain/" + n + "=UISprite");
+		l.Add(c + "InfoFrameMain/SpriteMainCharaIcon=UITexture");
+		l.Add(c + "InfoFrameMain/SpriteMainCharaIcon/LoadingIcon");
+		l.Add(c + "InfoFrameMain=UISprite");
+		l.Add(c + "InfoFrameSub=UISprite");
+		l.Add(c + "SubPanel=UISprite");
+		foreach (string n in new[] { "Left", "Right", "Sub" }) {
+			string b = n == "Sub" ? "SubButton" : n + "Btn";
+			l.Add(c + b + "=UIButtonCustom");
+			l.Add(c + b + "/" + n + "ButtonImage=UISprite");
+			l.Add(c + b + "/" + n + "ButtonLabel=UILabel");
+		}
+		return l.ToArray();
+	}
 
 	// TheaterMain's three rows of ten seats, chair_N/Visitor_N numbered on across the rows (TheaterMain.VisitarLine), and its
 	// twelve interior places Avator/Avator_N (LayoutMain.Setting).
@@ -115,6 +182,15 @@ public static class Program
 		var l = new List<string> { "TheaterMain", "=;visitorLines=#3" };
 		for (int i = 0; i < 30; i++) l.Add("visitorLines" + i / 10 + "/chair_" + i + "/Visitor_" + i + "=VisitorMain");
 		for (int i = 0; i < 12; i++) l.Add("Avator/Avator_" + i + "=UITexture");
+		return l.ToArray();
+	}
+
+	// The backstage's three doors (BackstageMain: Door_N/Background plays "Open" and "Close"), one frame each.
+	static string[] BackstageDoors()
+	{
+		var l = new List<string> { "BackstageMain" };
+		for (int i = 0; i < 3; i++)
+			l.Add("Door_" + i + "/Background=NGUISpriteAnimation;animSet=[{\"name\":\"Open\",\"animParam\":[{\"spriteName\":\"theatre_door_open\"}]},{\"name\":\"Close\",\"animParam\":[{\"spriteName\":\"theatre_door_close\"}]}]");
 		return l.ToArray();
 	}
 
@@ -156,8 +232,10 @@ public static class Program
 				case "type": Console.WriteLine(Type(words[1], words.Length > 2 ? words[2] : "")); break;
 				case "frames": Frames(int.Parse(words[1])); break;
 				case "show": Console.Write(Show()); break;
+				case "gui": EngineHost.PressGUI(line.Trim().Substring(4).Trim()); Frames(2); break;
+				case "guitype": EngineHost.TypeGUI(words[1], words.Length > 2 ? words[2] : ""); Frames(2); break;
 				case "quit": Application.Quit(); GameServer.Server.Stop(); return 0;
-				default: Console.WriteLine("commands: tap PATH | type PATH TEXT | frames N | show | quit"); break;
+				default: Console.WriteLine("commands: tap PATH | type PATH TEXT | gui TEXT | guitype CURRENT TEXT | frames N | show | quit"); break;
 				}
 			} catch (Exception e) {
 				Console.WriteLine(e);
@@ -178,6 +256,7 @@ public static class Program
 		}
 		Directory.CreateDirectory(dataPath);
 		EngineHost.PersistentDataPath = dataPath;
+		Boot.intra_ip_addr = Boot.test_ip_addr; // the developer scenes' intranet host (RhythmTestController) is this machine, as Boot's Local is
 		_ = typeof(Boot).Assembly; // the scene list names the game's classes: load its assembly first
 		foreach (string[] s in Scenes) {
 			var roots = new List<string> { "AdxSoundManager=AdxSoundManager", "SystemDialogController=SystemDialogController" };
@@ -258,6 +337,7 @@ public static class Program
 	{
 		var sb = new StringBuilder();
 		foreach (GameObject root in EngineHost.Roots) Show(root.transform, root.name, sb);
+		if (EngineHost.GUITexts.Count > 0) sb.Append("gui: ").AppendLine(string.Join(" | ", EngineHost.GUITexts));
 		return sb.ToString();
 	}
 

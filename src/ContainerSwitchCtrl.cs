@@ -163,8 +163,8 @@ public class ContainerSwitchCtrl : UISlider
 				// repeated taps.
 				ColliderEnable = false;
 
-				m_tweenParam.from.x = valueSw ? 0 : 1;
-				m_tweenParam.to.x   = valueSw ? 1 : 0;
+				m_tweenParam.from.x = valueSw ? 1 : 0;
+				m_tweenParam.to.x   = valueSw ? 0 : 1;
 				m_tweenParam.ResetToBeginning();
 
 				m_tweenParam.PlayForward();

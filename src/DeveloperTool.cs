@@ -33,7 +33,7 @@ public class DeveloperTool
 	public static void getDevParam( int id, DevParamCB cb )
 	{
 		RequestManager manager = MonoSingleton<RequestManager>.GetInstance();
-		manager.connectStd<float>( "devparam", id, false, 
+		manager.connectStd<float>( "devparam", new System.Collections.Hashtable { { "id", id } }, false, 
 						(float data, RequestManager.ErrorResponse err, int status_code, RequestManager.Reconnector recon) => {
 				//ここから通信完了後の挙動
 				if (err != null) {

@@ -3,9 +3,10 @@ using System.Collections.Generic;
 
 /// <summary>
 /// A page scroller whose pages wrap around: after the last page comes the first again. The pages
-/// are the objects given to SetContains, or else this object's children in order. Page i sits at
-/// startPosition + (i - position) * cellWidth along the movement axis, taken the short way round
-/// the loop, so both neighbours of the shown page are always beside it.
+/// are the objects given to SetContains, or else this object's active children in order (an
+/// inactive child is a template the caller copies pages from; pages hidden by isDispObjectClip stay
+/// pages). Page i sits at startPosition + (i - position) * cellWidth along the movement axis,
+/// taken the short way round the loop, so both neighbours of the shown page are always beside it.
 /// A drag moves the pages; on release a flick turns one page, or without isFlick the pages run on
 /// (slowed by momentumCut) and then fit to the nearest page. The move callback runs when a move
 /// ends on another page.
@@ -37,6 +38,7 @@ public class ScrollViewLoopCtrl : MonoBehaviour
 
 	List<GameObject>        m_contains;
 	List<GameObject>        m_mats;
+	HashSet<GameObject>     m_hidden = new HashSet<GameObject>();   /// isDispObjectClipで隠したページ
 	EventDelegate.Callback  m_moveCallback;
 	bool                    m_canDrag = true;
 
@@ -179,13 +181,15 @@ public class ScrollViewLoopCtrl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The pages: the given list, else the children of this object.
+	/// The pages: the given list, else the active children of this object and those it hid itself.
 	/// </summary>
 	List<GameObject> Contains()
 	{
 		if (m_contains != null) { return m_contains; }
 		List<GameObject> list = new List<GameObject>();
-		foreach (Transform child in transform) { list.Add(child.gameObject); }
+		foreach (Transform child in transform) {
+			if (child.gameObject.activeSelf || m_hidden.Contains(child.gameObject)) { list.Add(child.gameObject); }
+		}
 		return list;
 	}
 
@@ -212,7 +216,10 @@ public class ScrollViewLoopCtrl : MonoBehaviour
 			if (isDispObjectClip) {
 				GameObject clip = (m_mats != null && i < m_mats.Count) ? m_mats[i] : list[i];
 				bool isDisp = Mathf.Abs(d) < 1.0f + 0.001f || (m_mode != MODE.NONE && Mathf.Abs(d) < 2.0f);
-				if (clip.activeSelf != isDisp) { clip.SetActive(isDisp); }
+				if (clip.activeSelf != isDisp) {
+					clip.SetActive(isDisp);
+					if (isDisp) { m_hidden.Remove(clip); } else { m_hidden.Add(clip); }
+				}
 			}
 		}
 	}

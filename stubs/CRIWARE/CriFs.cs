@@ -76,6 +76,7 @@ public class CriFsBinder : IDisposable
 		var list = new List<Bind>();
 		foreach (var b in sBinds.Values) if (b.binder == binder) list.Add(b);
 		list.Sort((a, b) => a.priority != b.priority ? b.priority.CompareTo(a.priority) : a.order.CompareTo(b.order));
+		bool opaque = false;
 		foreach (var b in list)
 		{
 			if (b.kind == Kind.Directory) { string f = Path.Combine(b.path, name); if (File.Exists(f)) return f; }
@@ -83,13 +84,13 @@ public class CriFsBinder : IDisposable
 			else
 			{
 				// A CPK that is a zip archive serves its entries by name (others fall through); any other CPK is opaque:
-				// it answers for any name, with no content.
+				// its content is unknown, so it answers (with no content) only a name that no bind holds.
 				string e = CpkEntry(b.path, name);
-				if (e == null) return "";
-				if (e.Length > 0) return e;
+				if (e == null) opaque = true;
+				else if (e.Length > 0) return e;
 			}
 		}
-		return null;
+		return opaque ? "" : null;
 	}
 
 	const string kEntry = "\0cpk\0";

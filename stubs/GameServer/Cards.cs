@@ -110,6 +110,8 @@ namespace GameServer
 		static void EnsureDecks(Player p)
 		{
 			for (int i = p.decks.Count; i < 7; i++) p.decks.Add(new DeckRec { index = i + 1, name = "ユニット" + (i + 1), mainFlg = i == 0 ? 1 : 0 });
+			// Seven slots a deck, an empty one holding card 0.
+			foreach (var d in p.decks) for (int i = 1; i <= 7; i++) if (!d.cardList.Any(x => x.index == i)) d.cardList.Insert(i - 1, new DeckDetail { index = i });
 		}
 
 		static object Item(Player p, Row r)
@@ -185,7 +187,7 @@ namespace GameServer
 				var p = c.P;
 				var cs = c.Longs("ids").Select(id => Card(p, id)).Distinct().ToList();
 				RemoveCards(p, cs);
-				foreach (var k in cs) { var m = CardMst(k.mstId); p.money += m.I("price_point") * k.levelNum; p.ticket += m.I("price_ticket"); }
+				foreach (var k in cs) { var m = CardMst(k.mstId); p.gachaPt += m.I("price_point"); p.ticket += m.I("price_ticket"); }
 				return State(p);
 			});
 
@@ -200,9 +202,9 @@ namespace GameServer
 					// The starter unit: the chosen character's N card first, then the other characters' N cards.
 					var starters = Master.Table(10000).Where(x => x.I("starter") != 0).OrderBy(x => x.I("character_mst_id") == ch ? 0 : 1).ThenBy(x => x.I("character_mst_id")).ToList();
 					var d = p.decks[0];
-					int i = 1;
-					foreach (var s in starters.Take(7)) d.cardList.Add(new DeckDetail { cardDataId = NewCard(p, s.I("card_mst_id")).dataId, index = i++ });
-					if (d.cardList.Count > 0) p.leaderCardDataId = d.cardList[0].cardDataId;
+					int i = 0;
+					foreach (var s in starters.Take(7)) d.cardList[i++].cardDataId = NewCard(p, s.I("card_mst_id")).dataId;
+					if (i > 0) p.leaderCardDataId = d.cardList[0].cardDataId;
 					if (ch > 0) p.leaderCharacter = ch;
 					Rank(p, d);
 				}
@@ -217,7 +219,7 @@ namespace GameServer
 				d.cardList.Clear();
 				int i = 1;
 				foreach (var id in ids) { if (id != 0) Card(p, id); d.cardList.Add(new DeckDetail { cardDataId = (ulong)id, index = i++ }); }
-				d.cardList.RemoveAll(x => x.cardDataId == 0);
+				while (i <= 7) d.cardList.Add(new DeckDetail { index = i++ });
 				Rank(p, d);
 				return d;
 			});
@@ -228,7 +230,7 @@ namespace GameServer
 				foreach (var x in p.decks) x.mainFlg = x == d ? 1 : 0;
 				return p.decks;
 			});
-			Add("card_deck/reset_deck", c => { var p = c.P; var d = Deck(p, c.Int("index")); d.cardList.Clear(); Rank(p, d); return d; });
+			Add("card_deck/reset_deck", c => { var p = c.P; var d = Deck(p, c.Int("index")); foreach (var x in d.cardList) x.cardDataId = 0; Rank(p, d); return d; });
 			Add("card_deck/auto_deck", c =>
 			{
 				var p = c.P;
@@ -237,7 +239,7 @@ namespace GameServer
 				// DeckData.AUTO: 1-3 prefer cards of that attribute (card_mst attribute; 4 = all fits any), 4 the strongest overall.
 				Func<CardRec, int> key = k => { int at = CardMst(k.mstId).I("attribute"); return (type >= 1 && type <= 3 && (at == type || at == 4) ? 1 << 20 : 0) + k.performance + k.toughness; };
 				var best = p.cards.GroupBy(k => k.characterId).Select(g => g.OrderByDescending(key).First()).OrderByDescending(key).Take(7).ToList();
-				d.cardList = best.Select((k, i) => new DeckDetail { cardDataId = k.dataId, index = i + 1 }).ToList();
+				d.cardList = Enumerable.Range(1, 7).Select(i => new DeckDetail { cardDataId = i <= best.Count ? best[i - 1].dataId : 0, index = i }).ToList();
 				Rank(p, d);
 				return d;
 			});

@@ -217,6 +217,13 @@ namespace GameServer
 				if (r == null || p.treeUnlocked.Contains(r.I("collection_asset_mst_id"))) return false;
 				// The cell's locks: a level (main_lock_type 1) and up to three keys, which the unlock uses up.
 				if (r.I("main_lock_type") == 1 && p.level < r.I("main_lock_value")) throw new ApiError(Err.INVALID, "ランクが足りません。");
+				// A drama lock (1 NEWBIE, 2 CAST) counts the held stories of that kind over all characters, as the tree screen does.
+				int dl = r.I("drama_lock_type");
+				if (dl == 1 || dl == 2)
+				{
+					int t = dl == 1 ? 5 : 2;
+					if (Master.Table(storyTables[t]).Count(s => StoryOpen(p, t, s)) < r.I("drama_lock_num")) throw new ApiError(Err.INVALID, "ドラマが足りません。");
+				}
 				for (int k = 1; k <= 3; k++)
 					if (r.I("key_lock_id_" + k) != 0) { int have; p.items.TryGetValue(r.I("key_lock_id_" + k), out have); if (have < r.I("key_lock_num_" + k)) throw new ApiError(Err.NOT_ENOUGH, "鍵が足りません。"); }
 				for (int k = 1; k <= 3; k++) if (r.I("key_lock_id_" + k) != 0) AddItem(p, r.I("key_lock_id_" + k), -r.I("key_lock_num_" + k));

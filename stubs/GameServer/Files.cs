@@ -1,5 +1,5 @@
-// Stand-in for the game server: downloaded files. The "drama" CPK is a zip of one story script per story master row; an asset
-// bundle is a small PNG unless the server's "prefab_bundles" table names it a prefab; others are blank.
+// Stand-in for the game server: downloaded files. The "drama" CPK is a zip of one story script per story master row and the
+// help pages; an asset bundle is a small PNG unless the server's "prefab_bundles" table names it a prefab; others are blank.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -17,6 +17,8 @@ namespace GameServer
 		{
 			if (path.EndsWith("/drama.cpk", StringComparison.Ordinal)) return DramaCpk();
 			string file = Path.GetFileNameWithoutExtension(path);
+			// A musical group's CPK, whole (RhythmDL_<group>) or as its first split part (RhythmDL_<group>_000).
+			if (file.EndsWith("_000", StringComparison.Ordinal)) file = file.Substring(0, file.Length - 4);
 			if (path.EndsWith(".cpk", StringComparison.Ordinal) && file.StartsWith("RhythmDL_", StringComparison.Ordinal) && int.TryParse(file.Substring(9), out int group)) return RhythmCpk(group);
 			if (path.Contains("/AssetBundles/") && path.EndsWith(".unity3d", StringComparison.Ordinal))
 			{
@@ -78,6 +80,9 @@ namespace GameServer
 							byte[] b = Encoding.Unicode.GetPreamble().Concat(Encoding.Unicode.GetBytes(Script(r))).ToArray();
 							using (var s = e.Open()) s.Write(b, 0, b.Length);
 						}
+				// The help pages the app ships (StreamingAssets/help), served as help/<file>.
+				string help = Path.Combine(Server.Dir, "StreamingAssets", "help");
+				if (Directory.Exists(help)) foreach (var f in Directory.GetFiles(help)) Entry(zip, "help/" + Path.GetFileName(f), File.ReadAllBytes(f));
 			}
 			return ms.ToArray();
 		}

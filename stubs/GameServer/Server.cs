@@ -18,6 +18,7 @@ namespace GameServer
 		static byte[] xorKey;
 		static RSA rsa;
 		internal static int Port;
+		internal static string Dir;
 		internal static readonly object Lock = new object();
 		internal static readonly JsonSerializerOptions Json = new JsonSerializerOptions { IncludeFields = true, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
@@ -30,6 +31,7 @@ namespace GameServer
 			xorKey = File.ReadAllBytes(Path.Combine(dir, "public.txt"));
 			rsa = RSA.Create();
 			rsa.ImportFromPem(File.ReadAllText(Path.Combine(dir, "private.pem")));
+			Dir = dir;
 			Master.Load(Path.Combine(dir, "GameServer.master.json"));
 			Store.Reset();
 			Store.Open(dataFile);
@@ -87,7 +89,8 @@ namespace GameServer
 				int q = raw.IndexOf('?');
 				if (q >= 0) raw = raw.Substring(0, q);
 				string path = Uri.UnescapeDataString(raw);
-				const string app = "/symfony/web/app.php/";
+				// Symfony's front controller, or its dev one (app_dev.php) the developer scene uses: the same routes.
+				string app = path.StartsWith("/symfony/web/app_dev.php/", StringComparison.Ordinal) ? "/symfony/web/app_dev.php/" : "/symfony/web/app.php/";
 				if (path.StartsWith(app, StringComparison.Ordinal))
 				{
 					string rest = path.Substring(app.Length).Trim('/');

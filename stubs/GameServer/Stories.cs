@@ -106,7 +106,7 @@ namespace GameServer
 			{
 				var p = c.P;
 				var ev = Master.Table(120000).FirstOrDefault(x => x.I("id") == c.Int("event_id"));
-				var contents = Master.Table(120007).Where(x => ev != null && x.I("config_mst_id") == ev.I("config_mst_id")).OrderBy(x => x.I("index")).ToList();
+				var contents = Master.Table(120007).Where(x => ev != null && ev.I("config_type") == 1 && x.I("config_mst_id") == ev.I("config_mst_id")).OrderBy(x => x.I("index")).ToList();
 				var stories = Master.Table(80105).ToList();
 				var list = contents.Select((x, i) =>
 				{

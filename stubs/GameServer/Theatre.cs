@@ -22,7 +22,7 @@ namespace GameServer
 			if (!p.theatreDecks.ContainsKey(1))
 			{
 				Func<int, int> first = t => Avatars().Where(x => x.I("type") == t && p.avatars.Contains(x.I("theatre_avatar_mst_id"))).Select(x => x.I("theatre_avatar_mst_id")).FirstOrDefault();
-				p.theatreDecks[1] = new TheatreDeckRec { stageId = first(0), wallId = first(1), floorId = first(2), chairId = first(3), interiorId = new[] { first(4) }.Where(x => x != 0).ToArray() };
+				p.theatreDecks[1] = new TheatreDeckRec { stageId = first(0), wallId = first(1), floorId = first(2), chairId = first(3), interiorId = new[] { first(4) }.Concat(new int[11]).ToArray() };
 			}
 		}
 
@@ -38,7 +38,7 @@ namespace GameServer
 				return (object)new
 				{
 					id = id, idx = x.I("priority"), name = x.S("name"), price = x.I("price"), assetName = x.S("unityasset"), interiorPlace = t, num = have ? 1 : 0, isOpen = have || x.I("sale_flg") != 0,
-					isNew = have && owner.newAvatars.Contains(id), isSale = x.I("sale_flg") != 0, isBuy = have, unlockText = have ? "" : x.S("text"), unlockId = 0, unlockValue = 0, unlockSubValue = 0,
+					isNew = have && owner.newAvatars.Contains(id), isSale = x.I("sale_flg") != 0, isBuy = x.I("sale_flg") != 0, unlockText = have ? "" : x.S("text"), unlockId = 0, unlockValue = 0, unlockSubValue = 0,
 					skillName = "", skillText = "", skillType = 0, skillTarget = 0, skillValue = 0, effectId = 0, effectBonus = 0f,
 					seriesName = "", seriesText = "", seriesType = 0, seriesTarget = 0, seriesValue = 0, seriesId = x.I("series_mst_id")
 				};
@@ -116,7 +116,7 @@ namespace GameServer
 					p.avatars.Add((int)id);
 				}
 				var ids = new[] { c.Int("stage_id"), c.Int("wall_id"), c.Int("floor_id"), c.Int("chair_id") };
-				var interiors = c.Longs("interior_list").Select(x => (int)x).Where(x => x != 0).ToArray();
+				var interiors = c.Longs("interior_list").Select(x => (int)x).ToArray();
 				if (ids.Concat(interiors).Any(x => x != 0 && !p.avatars.Contains(x))) throw new ApiError(Err.INVALID, "持っていないアバターです。");
 				p.theatreDecks[c.Int("deck_index", 1)] = new TheatreDeckRec { stageId = ids[0], wallId = ids[1], floorId = ids[2], chairId = ids[3], interiorId = interiors };
 				return AvatarLists(p, p);

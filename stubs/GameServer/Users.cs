@@ -107,7 +107,7 @@ namespace GameServer
 			var ev = ActiveEvent();
 			return new
 			{
-				level = p.level, exp = p.exp, expMax = ExpMax(p.level), Sp = p.Sp, SpMax = p.SpMax, SpTime = p.SpTime + SP_HEAL_SEC - Now(), SpHealSec = SP_HEAL_SEC,
+				level = p.level, exp = p.exp, expMax = ExpMax(p.level), Sp = p.Sp, SpMax = p.SpMax, SpTime = p.Sp >= p.SpMax ? Now() : p.SpTime + (p.SpMax - p.Sp) * SP_HEAL_SEC, SpHealSec = SP_HEAL_SEC,
 				jewel = p.jewelFree + p.jewelBuy, jewelFree = p.jewelFree, jewelBuy = p.jewelBuy, money = p.money, gacha = p.gachaPt,
 				emotional = p.emotional, tension = p.tension, tensionUsed = Sys("tension_used", 100), ticket = p.ticket,
 				leaderCardDataId = p.leaderCardDataId, leaderCharacter = p.leaderCharacter,

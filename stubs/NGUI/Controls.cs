@@ -452,10 +452,18 @@ public class UIPopupList : UIWidgetContainer
 		else { string s = mSelectedItem; mSelectedItem = null; value = s; }
 	}
 
-	protected virtual void OnClick() { if (enabled && openOn != OpenOn.Manual && openOn != OpenOn.RightClick) mOpen = !mOpen; }
-	protected virtual void OnSelect(bool isSelected) { if (!isSelected) mOpen = false; }
-	public void Show() { mOpen = true; }
-	public void Close() { mOpen = false; }
+	protected virtual void OnClick() { if (enabled && openOn != OpenOn.Manual && openOn != OpenOn.RightClick) SetOpen(!mOpen); }
+	protected virtual void OnSelect(bool isSelected) { if (!isSelected) SetOpen(false); }
+	public void Show() { SetOpen(true); }
+	public void Close() { SetOpen(false); }
+	// While open, the list is a child object "Drop-down List" of the popup (callers look for it by that name).
+	[NonSerialized] GameObject mChild;
+	void SetOpen(bool open)
+	{
+		mOpen = open;
+		if (open && mChild == null) { mChild = new GameObject("Drop-down List"); mChild.transform.SetParent(transform, false); }
+		else if (!open && mChild != null) { Destroy(mChild); mChild = null; }
+	}
 }
 
 public class UIInput : MonoBehaviour

@@ -1,4 +1,4 @@
-// Stand-in for Unity's immediate-mode GUI and Android bridge (UnityEngine): styles hold values, nothing is drawn and no control is pressed; Java calls go to a C# class of the same name when one exists.
+// Stand-in for Unity's immediate-mode GUI and Android bridge (UnityEngine): styles hold values, nothing is drawn; the host presses buttons and types into fields by their text (EngineHost.PressGUI/TypeGUI); Java calls go to a C# class of the same name when one exists.
 using System;
 using System.Reflection;
 
@@ -34,19 +34,38 @@ namespace UnityEngine
 		static GUISkin sSkin;
 		public static GUISkin skin { get { return sSkin ??= new GUISkin(); } set { sSkin = value; } }
 		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
-		public static void Label(Rect position, string text) { }
-		public static void Label(Rect position, string text, GUIStyle style) { }
-		public static bool Button(Rect position, string text) { return false; }
-		public static bool Button(Rect position, string text, GUIStyle style) { return false; }
-		public static string TextField(Rect position, string text) { return text; }
-		public static string TextField(Rect position, string text, GUIStyle style) { return text; }
-		public static string TextArea(Rect position, string text) { return text; }
-		public static string TextArea(Rect position, string text, GUIStyle style) { return text; }
+		// One OnGUI pass a frame: the host's presses/typings queued before it are offered to its controls, then dropped.
+		internal static readonly System.Collections.Generic.List<string> sPresses = new System.Collections.Generic.List<string>(), sPressNow = new System.Collections.Generic.List<string>();
+		internal static readonly System.Collections.Generic.List<(string cur, string text)> sTypes = new System.Collections.Generic.List<(string, string)>(), sTypeNow = new System.Collections.Generic.List<(string, string)>();
+		internal static System.Collections.Generic.List<string> sTexts = new System.Collections.Generic.List<string>(), sLastTexts = new System.Collections.Generic.List<string>();
+		internal static void BeginPass()
+		{
+			sPressNow.Clear(); sPressNow.AddRange(sPresses); sPresses.Clear();
+			sTypeNow.Clear(); sTypeNow.AddRange(sTypes); sTypes.Clear();
+			sTexts = new System.Collections.Generic.List<string>();
+		}
+		internal static void EndPass() { sPressNow.Clear(); sTypeNow.Clear(); sLastTexts = sTexts; }
+		public static void Label(Rect position, string text) { sTexts.Add(text); }
+		public static void Label(Rect position, string text, GUIStyle style) { sTexts.Add(text); }
+		public static bool Button(Rect position, string text) { sTexts.Add(text); return sPressNow.Remove(text); }
+		public static bool Button(Rect position, string text, GUIStyle style) { return Button(position, text); }
+		public static string TextField(Rect position, string text) { return Typed(text); }
+		public static string TextField(Rect position, string text, GUIStyle style) { return Typed(text); }
+		public static string TextArea(Rect position, string text) { return Typed(text); }
+		public static string TextArea(Rect position, string text, GUIStyle style) { return Typed(text); }
+		static string Typed(string text)
+		{
+			int i = sTypeNow.FindIndex(t => t.cur == (text ?? ""));
+			if (i >= 0) { text = sTypeNow[i].text; sTypeNow.RemoveAt(i); }
+			sTexts.Add(text);
+			return text;
+		}
 		public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue) { return value; }
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return scrollPosition; }
 		public static void EndScrollView() { }
 	}
-	public static class GUIUtility { public static string systemCopyBuffer { get; set; } = ""; }
+	// Unity 4 keeps the clipboard internal (callers reach it by reflection).
+	public static class GUIUtility { internal static string systemCopyBuffer { get; set; } = ""; }
 
 	public class AndroidJavaObject
 	{

@@ -72,7 +72,10 @@ namespace UnityEngine
 		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
-		public Transform Find(string name)
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public Transform Find(string name) { return Find(name, EngineHost.IsGame(System.Reflection.Assembly.GetCallingAssembly())); }
+		// A game's Find on a placeholder makes the missing children, but not a "!Name" (the code checks its presence).
+		Transform Find(string name, bool game)
 		{
 			if (name == null) return null;
 			Transform t = this;
@@ -83,14 +86,15 @@ namespace UnityEngine
 				foreach (Transform c in t.mChildren) if (!c.mDestroyed && c.mGameObject.name == part) { next = c; break; }
 				if (next == null)
 				{
-					if (!t.mGameObject.mPlaceholder) return null;
+					if (!t.mGameObject.mPlaceholder || game && EngineHost.IsRefused(part)) return null;
 					next = EngineHost.NewPlaceholder(part, t).transform;
 				}
 				t = next;
 			}
 			return t;
 		}
-		public Transform FindChild(string name) { return Find(name); }
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public Transform FindChild(string name) { return Find(name, EngineHost.IsGame(System.Reflection.Assembly.GetCallingAssembly())); }
 
 		public Vector3 localPosition { get { return mLocalPosition; } set { mLocalPosition = value; hasChanged = true; } }
 		public Quaternion localRotation { get { return mLocalRotation; } set { mLocalRotation = value; hasChanged = true; } }

@@ -46,4 +46,26 @@ public class EventTests
 		Assert.Empty(user.eventRankingUserUserList);
 		Assert.Equal("ランキング集計中です", GameObject.Find(info).GetComponent<UILabel>().text);
 	}
+
+	// The vote ranking lists each character's event total; a character's detail asks the server for that character's
+	// ranking and opens it under the character's name.
+	[Fact]
+	public void VoteRankingOpensACharactersRanking()
+	{
+		UserStatus user = Singleton<UserStatus>.GetInstance();
+		Scene.Booted();
+		MonoSingleton<RequestManager>.GetInstance().RequestPlayerState();
+		Assert.True(GameFixture.RunUntil(() => user.playerState != null && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
+		EventAllRankingController.SetRankMode(EventAllRankingController.RANK_MODE.VOTE_PT);
+		Program.Open("EventAllRanking");
+		const string cells = "EventAllRankingController/sceneMain/VotePtRankingPanel/ScrollListBuilder/BuildScrollList/";
+		Assert.True(GameFixture.RunUntil(() => GameObject.Find(cells + "2/Cell_2/FavoriteNameLabel") != null
+			&& GameObject.Find(cells + "2/Cell_2/FavoriteNameLabel").GetComponent<UILabel>().text == "橘 蒼星"));
+		Assert.Equal(7, user.eventRankingCharCharList.Count);
+		Program.Tap(cells + "2/Cell_2/FavoriteDetailBtn");
+		const string chara = "EventAllRankingController/sceneMain/CharaPtRankingPanel/";
+		Assert.True(GameFixture.RunUntil(() => GameObject.Find(chara + "TitleLabel") != null && GameObject.Find(chara + "TitleLabel").GetComponent<UILabel>().text == "橘 蒼星主演"));
+		Assert.Empty(user.GetEventRankingCharUserList(CharacterData.ID.MAIN_2));
+		Assert.Equal("ランキング集計中です", GameObject.Find(chara + "InfoLabel").GetComponent<UILabel>().text);
+	}
 }

@@ -51,6 +51,53 @@ public class OptionTests
 		Program.Open("Title");
 	}
 
+	// A tap on the effects switch slides it off and shows its explanation: the musical's quality turns low, and leaving the
+	// options stores it.
+	[Fact]
+	public void RhythmEffectSwitchIsStored()
+	{
+		OptionMenuData data = Singleton<OptionMenuData>.GetInstance();
+		data.SetByDefault(2);
+		EtcScene.Open(EtcMenuMainController.MODE_TYPE.OPTION);
+		OptionMenuController options = Object.FindObjectOfType<OptionMenuController>();
+		ContainerSwitchCtrl sw = options.m_switchCtr[4];
+		Assert.True(GameFixture.RunUntil(() => sw.valueSw && sw.onChange.Count > 0));
+		Program.Tap("UI Root (2D)/OptionMenuPanel/SpriteSwitchBase4/Switch/mBG");
+		Assert.True(GameFixture.RunUntil(() => !sw.IsTweenEnable));
+		Assert.False(sw.valueSw);
+		Assert.Equal(OptionMenuData.RhythmQuality.LOW, data.typeRhythmQuality);
+		Assert.StartsWith("【エフェクト表示】をOFFにすると", options.m_labelEffectInfo.text);
+		Object.FindObjectOfType<EtcMenuMainController>().OnClickRetrunButton();
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Menu"));
+		Assert.Equal(0, PlayerPrefs.GetInt("OptionRhythmEffect3"));
+		data.SetByDefault(2);
+		data.SaveData();
+		Program.Open("Title");
+	}
+
+	// The menu's help button: the help layer opens the help window, which reads the help pages from the downloaded data and
+	// lists them, the licence page showing the licence text the app ships; closing it lets taps through again.
+	[Fact]
+	public void HelpPagesAreListed()
+	{
+		EtcScene.Open(EtcMenuMainController.MODE_TYPE.OPTION);
+		StoryTests.DramaBound();
+		MenuDialogCtrl menu = Scene.Get<MenuDialogCtrl>(Object.FindObjectOfType<MenuCommonDisp>(), "m_menuDialog");
+		menu.gameObject.SetActive(true);
+		menu.transform.Find("MenuDialogBase").GetComponent<MenuDialogBaseCtrl>().OnClickBtnHelp();
+		HelpMainController help = null;
+		Assert.True(GameFixture.RunUntil(() => (help = Object.FindObjectOfType<HelpMainController>()) != null && Scene.Get<bool>(help, "m_isJsonLoad")));
+		var frames = Scene.Get<System.Collections.IList>(help, "m_targetInfoList");
+		Assert.Equal(4, frames.Count);
+		Assert.Equal("遊び方", Scene.Get<UILabel>(frames[0], "infoTitle").text);
+		Assert.Equal("ライセンス", Scene.Get<UILabel>(frames[3], "infoTitle").text);
+		Assert.EndsWith("DotNetZip (Ionic.Zlib): Microsoft Public License (Ms-PL)", Scene.Get<UILabel>(frames[3], "infoLabel").text);
+		help.CloseWindow();
+		Assert.True(GameFixture.RunUntil(() => !help.gameObject.activeSelf));
+		Assert.False(Scene.Get<bool>(DorviTra.GetInstance(), "isTapInvalid"));
+		Program.Open("Title");
+	}
+
 	// The name's edit button, typed text, the decide button; the dialog's tween (scale 0 to 1) calls back as the scene wires it.
 	static void Edit(Transform plane, string text)
 	{

@@ -154,5 +154,34 @@ public class RuleTests
 			Object.Destroy(go);
 		}
 	}
-}
 
+	// ItemShop's banner pager (ScrollViewLoopCtrl over the ad copies, not their inactive template): with two ads the game adds two
+	// more copies; it turns a page itself after a while, and turning back from the first page wraps to the last. The ad the game
+	// names (GetPageNo() % ads, its page dot) is the one shown at the pager's start.
+	[Fact]
+	public void ItemShopBannerPagerTurnsAndWrapsAround()
+	{
+		ItemShopMainBaseMain shop = Jobs12.Open<ItemShopMainBaseMain>("ItemShop", m => m.isActiveAndEnabled && Jobs12.Idle());
+		Transform panel = shop.transform.Find("RimitedBase/BaseFrame/ItemBase/BgBase/ClipPanel");
+		Transform dots = shop.transform.Find("RimitedBase/BaseFrame/PagePositionFrame2");
+		ScrollViewLoopCtrl pager = panel.GetComponent<ScrollViewLoopCtrl>();
+		var seen = new System.Collections.Generic.List<string>();
+		System.Action turned = () => {
+			int from = pager.GetPageNo();
+			Assert.True(GameFixture.RunUntil(() => !pager.IsWorking() && pager.GetPageNo() != from, 400));
+			string shown = "", dot = "";
+			for (int i = 0; i < panel.childCount; i++) {
+				Transform c = panel.GetChild(i);
+				if (c.gameObject.activeSelf && Mathf.Abs(c.localPosition.x) < 1f) shown += c.name[0];
+			}
+			for (int i = 0; i < dots.childCount; i++) if (dots.GetChild(i).GetComponent<UISprite>().spriteName == "musical_active") dot += i;
+			seen.Add(pager.GetPageNo() + ":" + shown + ":" + dot);
+		};
+		turned();
+		pager.OnClickPageScrollBack();   // the left arrow, as the scene wires it
+		turned();
+		pager.OnClickPageScrollBack();
+		turned();
+		Assert.Equal(new[] { "1:1:1", "0:0:0", "3:1:1" }, seen);
+	}
+}
