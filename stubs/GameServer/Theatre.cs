@@ -40,7 +40,7 @@ namespace GameServer
 					id = id, idx = x.I("priority"), name = x.S("name"), price = x.I("price"), assetName = x.S("unityasset"), interiorPlace = t, num = have ? 1 : 0, isOpen = have || x.I("sale_flg") != 0,
 					isNew = have && owner.newAvatars.Contains(id), isSale = x.I("sale_flg") != 0, isBuy = x.I("sale_flg") != 0, unlockText = have ? "" : x.S("text"), unlockId = 0, unlockValue = 0, unlockSubValue = 0,
 					skillName = "", skillText = "", skillType = 0, skillTarget = 0, skillValue = 0, effectId = 0, effectBonus = 0f,
-					seriesName = "", seriesText = "", seriesType = 0, seriesTarget = 0, seriesValue = 0, seriesId = x.I("series_mst_id")
+					seriesName = x.I("series_mst_id") == 0 ? null : Master.Table(1100).Where(r => r.I("series_mst_id") == x.I("series_mst_id")).Select(r => r.S("name")).FirstOrDefault() ?? "", seriesText = "", seriesType = 0, seriesTarget = 0, seriesValue = 0, seriesId = x.I("series_mst_id")
 				};
 			}).ToList();
 			return new { stageList = list(0), wallList = list(1), floorList = list(2), chairList = list(3), interiorList = list(4), playerState = me == owner ? State(me) : null };
@@ -90,11 +90,9 @@ namespace GameServer
 		{
 			Add("theatre_avatar/get_series_list", c =>
 			{
+				// By series id 0..3: how many pieces make the whole series (its avatar rows), and its bonus (none for 0, no series).
 				var p = c.P;
-				EnsureTheatre(p);
-				var d = p.theatreDecks[1];
-				var placed = new[] { d.stageId, d.wallId, d.floorId, d.chairId }.Concat(d.interiorId).Where(x => x != 0).ToList();
-				var series = Master.Table(1100).Select(s => new { num = Avatars().Count(a => a.I("series_mst_id") == s.I("series_mst_id") && placed.Contains(a.I("theatre_avatar_mst_id"))), bonus = 0.05f }).ToList();
+				var series = Enumerable.Range(0, 4).Select(i => { int n = Avatars().Count(a => a.I("series_mst_id") == i); return new { num = n, bonus = i == 0 || n == 0 ? 0f : 0.05f }; }).ToList();
 				return new { seriesDataList = series };
 			});
 			Add("theatre_avatar/get_avatar_list", c => AvatarLists(c.P, c.P));
