@@ -1,6 +1,6 @@
 // The start: does the Unity player's part. It starts the game server stand-in on 127.0.0.1:80, keeps the scene
 // list (scene name -> root classes), opens Boot (or --scene NAME), runs frames and reads typed commands:
-// tap PATH, type PATH TEXT, frames N, show, quit.
+// tap PATH, type PATH TEXT, touch X Y [FRAMES], swipe X1 Y1 X2 Y2 [PATH], frames N, show, quit.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -17,7 +17,9 @@ public static class Program
 	// GameObject.Find never makes as a placeholder.
 	public static readonly string[][] Scenes = {
 		new[] { "Boot", "Boot=Boot" },
-		new[] { "Title", "TitleController=TitleController", "!TitleController" },
+		new[] { "Title", "TitleController=TitleController", "!TitleController", "TitleController/m_goMainTop=UIButton;onClick=@/TitleController.SetSkipMain",
+			"TitleController/m_goMainNewuserTop=UIButton;onClick=@/TitleController.SetSkipMain",
+			"TitleController/m_downloadDisp=DownloadDispMain;OnStartDownload=@/TitleController.EventOnStartDownload;OnFinishDownload=@/TitleController.EventOnFinishDownload" },
 		new[] { "Menu", "UI Root (2D)/Camera/MenuController=MenuController", "-LoginBonusBase", "-TheaterLayoutMain", "-StampGenerator", "-TheaterBackstageMain" },
 		new[] { "SelRhythm", "MenuCommonDisp=MenuCommonDisp", "UI Root (2D)/SelRhythmMusical=Rhythm.SelRhythmMusicalController",
 			"UI Root (2D)/SelRhythmFriend=Rhythm.SelRhythmFriendContoroller", "UI Root (2D)/SelRhythmCasting=Rhythm.SelRhythmCastingController",
@@ -91,6 +93,8 @@ public static class Program
 	// What the prefabs of the game's own components hold that their code reaches by name (EngineHost.RegisterContent).
 	public static readonly string[][] Content = {
 		new[] { "DispTweenCtrl", "=TweenPosition", "=TweenPosition;tweenGroup=1" },
+		new[] { "CommonDialogCtrl", "DialogPanel/InfoDialogBase/DecideBtn=UIButton;onClick=@DialogPanel/InfoDialogBase/DecideBtn/Tween.PlayForward",
+			"DialogPanel/InfoDialogBase/DecideBtn/Tween=TweenScale;enabled=false;onFinished=@Close" },
 		new[] { "GachaAnimeController", "=;m_animePrefab=#3" },
 		new[] { "GachaShowResultAll", "=;RareTexture=#3" },
 		new[] { "TabSwitchAction", "=TweenPosition", "=TweenPosition;tweenGroup=1" },
@@ -230,12 +234,22 @@ public static class Program
 				switch (words[0]) {
 				case "tap": Console.WriteLine(Tap(line.Trim().Substring(4).Trim())); break;
 				case "type": Console.WriteLine(Type(words[1], words.Length > 2 ? words[2] : "")); break;
+				case "touch": {
+					string[] a = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+					Touch(new Vector2(float.Parse(a[1]), float.Parse(a[2])), a.Length > 3 ? int.Parse(a[3]) : 1);
+					break;
+				}
+				case "swipe": {
+					string[] a = line.Trim().Split(' ', 6, StringSplitOptions.RemoveEmptyEntries);
+					Console.WriteLine(Swipe(new Vector2(float.Parse(a[1]), float.Parse(a[2])), new Vector2(float.Parse(a[3]), float.Parse(a[4])), a.Length > 5 ? a[5] : null));
+					break;
+				}
 				case "frames": Frames(int.Parse(words[1])); break;
 				case "show": Console.Write(Show()); break;
 				case "gui": EngineHost.PressGUI(line.Trim().Substring(4).Trim()); Frames(2); break;
 				case "guitype": EngineHost.TypeGUI(words[1], words.Length > 2 ? words[2] : ""); Frames(2); break;
 				case "quit": Application.Quit(); GameServer.Server.Stop(); return 0;
-				default: Console.WriteLine("commands: tap PATH | type PATH TEXT | gui TEXT | guitype CURRENT TEXT | frames N | show | quit"); break;
+				default: Console.WriteLine("commands: tap PATH | type PATH TEXT | touch X Y [FRAMES] | swipe X1 Y1 X2 Y2 [PATH] | gui TEXT | guitype CURRENT TEXT | frames N | show | quit"); break;
 				}
 			} catch (Exception e) {
 				Console.WriteLine(e);
@@ -308,16 +322,48 @@ public static class Program
 	{
 		GameObject go = GameObject.Find(path);
 		if (go == null || !go.activeInHierarchy) return "no active object at " + path;
-		UICamera.currentTouchID = -1;
-		UICamera.currentTouch = new UICamera.MouseOrTouch();
-		UICamera.currentTouch.current = go;
-		UICamera.currentTouch.pressed = go;
-		UICamera.hoveredObject = go;
-		UICamera.Notify(go, "OnPress", true);
-		UICamera.Notify(go, "OnPress", false);
-		UICamera.Notify(go, "OnClick", null);
-		UICamera.currentTouch = null;
+		Notify(go, "OnPress", true);
+		Notify(go, "OnPress", false);
+		Notify(go, "OnClick", null);
 		return "tapped " + path;
+	}
+
+	// A message of NGUI's UICamera to the object under the touch.
+	static void Notify(GameObject go, string message, object arg)
+	{
+		UICamera.currentTouchID = -1;
+		UICamera.currentTouch = new UICamera.MouseOrTouch { current = go, pressed = go, dragged = go };
+		UICamera.hoveredObject = go;
+		UICamera.Notify(go, message, arg);
+		UICamera.currentTouch = null;
+	}
+
+	// A touch on the screen at a point, held for a number of frames (the game reads it from Input), then those frames run.
+	public static void Touch(Vector2 at, int frames)
+	{
+		var stroke = new Vector2[Math.Max(1, frames)];
+		Array.Fill(stroke, at);
+		EngineHost.TouchScreen(stroke);
+		Frames(stroke.Length + 1);
+	}
+
+	// A swipe over the screen from one point to another in ten frames; with PATH, also NGUI's press, drags and release on the object there.
+	public static string Swipe(Vector2 from, Vector2 to, string path)
+	{
+		GameObject go = path == null ? null : GameObject.Find(path);
+		if (path != null && (go == null || !go.activeInHierarchy)) return "no active object at " + path;
+		var stroke = new Vector2[10];
+		for (int i = 0; i < stroke.Length; i++) stroke[i] = Vector2.Lerp(from, to, i / 9f);
+		EngineHost.TouchScreen(stroke);
+		Frames(1);
+		if (go != null) { Notify(go, "OnPress", true); Notify(go, "OnDragStart", null); }
+		for (int i = 1; i < stroke.Length; i++) {
+			Frames(1);
+			if (go != null) Notify(go, "OnDrag", stroke[i] - stroke[i - 1]);
+		}
+		if (go != null) { Notify(go, "OnDragEnd", null); Notify(go, "OnPress", false); }
+		Frames(1);
+		return "swiped" + (go != null ? " " + path : "");
 	}
 
 	// A UIInput's value, then submit.
@@ -332,7 +378,7 @@ public static class Program
 		return "typed into " + path;
 	}
 
-	// The active objects, with their labels' text and sprite names.
+	// The active objects, with their labels' text and sprite names; "[tap]" marks those a tap reaches (a component takes OnClick).
 	public static string Show()
 	{
 		var sb = new StringBuilder();
@@ -345,6 +391,7 @@ public static class Program
 	{
 		if (!t.gameObject.activeInHierarchy) return;
 		sb.Append(path);
+		if (EngineHost.Receiver(t.gameObject, "OnClick") != null) sb.Append("  [tap]");
 		foreach (UILabel label in t.GetComponents<UILabel>()) sb.Append("  label: \"").Append(label.text).Append('"');
 		foreach (UISprite sprite in t.GetComponents<UISprite>()) sb.Append("  sprite: ").Append(sprite.spriteName);
 		sb.AppendLine();

@@ -1,4 +1,5 @@
-// Stand-in for Unity's input (UnityEngine): no keyboard; one touch at a time as the host sends it (EngineHost.TouchScreen), also seen as mouse button 0; the gyroscope is a holder.
+// Stand-in for Unity's input (UnityEngine): no keyboard; one touch at a time as the host sends it (EngineHost.TouchScreen: a stroke of
+// points, one a frame, began at the first, moved through the rest, ended a frame after the last), also seen as mouse button 0; the gyroscope is a holder.
 using System;
 using System.Collections.Generic;
 
@@ -27,14 +28,20 @@ namespace UnityEngine
 		static readonly Gyroscope sGyro = new Gyroscope();
 		public static Gyroscope gyro { get { return sGyro; } }
 		public static bool touchSupported { get { return true; } }
-		internal static readonly Queue<Vector2> sQueued = new Queue<Vector2>();
+		internal static readonly Queue<Vector2[]> sQueued = new Queue<Vector2[]>();
 		static TouchPhase? sPhase;
 		static Vector2 sPos;
+		static Vector2[] sStroke;
+		static int sAt;
 		internal static void Clear() { sQueued.Clear(); sPhase = null; }
 		internal static void NextFrame()
 		{
-			if (sPhase == TouchPhase.Began) sPhase = TouchPhase.Ended;
-			else if (sQueued.Count > 0) { sPos = sQueued.Dequeue(); sPhase = TouchPhase.Began; }
+			if (Held)
+			{
+				if (++sAt < sStroke.Length) { sPhase = sStroke[sAt] == sPos ? TouchPhase.Stationary : TouchPhase.Moved; sPos = sStroke[sAt]; }
+				else sPhase = TouchPhase.Ended;
+			}
+			else if (sQueued.Count > 0) { sStroke = sQueued.Dequeue(); sAt = 0; sPos = sStroke[0]; sPhase = TouchPhase.Began; }
 			else sPhase = null;
 		}
 		public static int touchCount { get { return sPhase != null ? 1 : 0; } }
@@ -47,7 +54,8 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get { return new Vector3(sPos.x, sPos.y, 0f); } }
 		public static bool GetKey(KeyCode key) { return false; }
 		public static bool GetKeyDown(KeyCode key) { return false; }
-		public static bool GetMouseButton(int button) { return button == 0 && sPhase == TouchPhase.Began; }
+		static bool Held { get { return sPhase == TouchPhase.Began || sPhase == TouchPhase.Moved || sPhase == TouchPhase.Stationary; } }
+		public static bool GetMouseButton(int button) { return button == 0 && Held; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && sPhase == TouchPhase.Began; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && sPhase == TouchPhase.Ended; }
 	}
