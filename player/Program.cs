@@ -105,8 +105,11 @@ public static class Program
 		new[] { "MenuFunctionBtnCtrl", "BtnHome=UISprite;spriteName=my_footer_home_off", "BtnDeck=UISprite;spriteName=my_footer_deck_off",
 			"BtnStory=UISprite;spriteName=my_footer_story_off", "BtnMusic=UISprite;spriteName=my_footer_music_off", "BtnGacha=UISprite;spriteName=my_footer_gacha_off",
 			"BtnMenu=UISprite;spriteName=my_footer_menu_off", "BtnBackstage=UISprite;spriteName=my_footer_backstage_off" },
-		new[] { "MenuDialogBaseCtrl", "MenuList/ScrollViewPanel/InviteBtn=UIButtonCustom", "MenuList/ScrollViewPanel/CampaignBtn=UIButtonCustom",
-			"MenuList/ScrollViewPanel/HelpBtn=UIButtonCustom", "MenuList/ScrollViewPanel/InquiryBtn=UIButtonCustom", "MenuList/ScrollViewPanel/CastTreeBtn=UIButtonCustom" },
+		MenuDialogButtons(),
+		new[] { "MenuCommonDisp", "Footer/FunctionFrame/BtnHome=UIButtonCustom;onClick=@SetChangeHome", "Footer/FunctionFrame/BtnDeck=UIButtonCustom;onClick=@SetChangeDeckMenu",
+			"Footer/FunctionFrame/BtnStory=UIButtonCustom;onClick=@SetChangeStorySel", "Footer/FunctionFrame/BtnMusic=UIButtonCustom;onClick=@SetChangeMusicSel",
+			"Footer/FunctionFrame/BtnGacha=UIButtonCustom;onClick=@SetChangeGacha", "Footer/FunctionFrame/BtnMenu=UIButtonCustom;onClick=@SetChangeEtcMenu",
+			"Footer/FunctionFrame/BtnBackstage=UIButtonCustom;onClick=@SetChangeBackstage" },
 		new[] { "ContainerSwitchCtrl", "=TweenParam;enabled=false" },
 		new[] { "HelpMainController", "=;FrameObjectS=#1;FrameObjectL=#1", "Dialog=TweenScale;from=0,0,0;enabled=false;onFinished=@OnFinishedScale" },
 		new[] { "DialogCtrl", "=;configDispBtn=[{},{},{},{},{},{},{},{},{},{},{},{}]", "=TweenScale;from=0,0,0;enabled=false;onFinished=@OnFinishedScale" },
@@ -144,6 +147,15 @@ public static class Program
 		new[] { "CharaProfileMainBaseMain", "CharaFrame/CharaTex=TweenPosition", "CharaFrame/CharaTex=TweenPosition;tweenGroup=1",
 			"CharaFrame/NamePlate=TweenPosition", "CharaFrame/NamePlate=TweenPosition;tweenGroup=1" },
 	};
+
+	// The menu dialog's buttons (MenuDialogBaseCtrl keys them by name) and its close button.
+	static string[] MenuDialogButtons()
+	{
+		var l = new List<string> { "MenuDialogBaseCtrl", "CloseBtn=UIButtonCustom;onClick=@OnClickBtnCancel" };
+		foreach (string n in new[] { "Friend", "Profile", "Item", "Shop", "Record", "Album", "Trophy", "Invite", "Campaign", "Help", "Inquiry", "Option", "CastTree" })
+			l.Add("MenuList/ScrollViewPanel/" + n + "Btn=UIButtonCustom;onClick=@OnClickBtn" + n);
+		return l.ToArray();
+	}
 
 	// The card list's footer labels (LABEL_LIST_ID) and first page: seven columns "0".."6" of two thumbnails each (CardListCtrl.UpdateThumbnail).
 	static string[] CardListColumns()

@@ -24,6 +24,12 @@ public class GameFixture
 		LoginUuid = user.lKey != null ? user.lKey.uuid : null;
 	}
 
+	// A tap as the player's `tap` command gives it; the object must be there and active.
+	public static void Tap(string path)
+	{
+		Assert.Equal("tapped " + path, Program.Tap(path));
+	}
+
 	// Runs frames until the condition holds; false when it never did.
 	public static bool RunUntil(Func<bool> done, int maxFrames = 3000)
 	{
