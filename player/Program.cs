@@ -20,7 +20,19 @@ public static class Program
 		new[] { "Title", "TitleController=TitleController", "!TitleController", "TitleController/m_goMainTop=UIButton;onClick=@/TitleController.SetSkipMain",
 			"TitleController/m_goMainNewuserTop=UIButton;onClick=@/TitleController.SetSkipMain",
 			"TitleController/m_downloadDisp=DownloadDispMain;OnStartDownload=@/TitleController.EventOnStartDownload;OnFinishDownload=@/TitleController.EventOnFinishDownload" },
-		new[] { "Menu", "UI Root (2D)/Camera/MenuController=MenuController", "-LoginBonusBase", "-TheaterLayoutMain", "-StampGenerator", "-TheaterBackstageMain" },
+		new[] { "Menu", "UI Root (2D)/Camera/MenuController=MenuController", "-LoginBonusBase", "-TheaterLayoutMain", "-StampGenerator", "-TheaterBackstageMain",
+			"-MenuDialog",
+			"-ShopDialog",
+			"-ProfileLayer",
+			"-HelpLayer",
+			"-WebViewWindow",
+			"-InputDialogBase",
+			"-ErrorDialog",
+			"-FriendBonusBase",
+			"-BannerFrameBase",
+			"-ContaintsBase",
+			"-CommonDialogBase",
+			"-MarkEffectBase" },
 		new[] { "SelRhythm", "MenuCommonDisp=MenuCommonDisp", "UI Root (2D)/SelRhythmMusical=Rhythm.SelRhythmMusicalController",
 			"UI Root (2D)/SelRhythmFriend=Rhythm.SelRhythmFriendContoroller", "UI Root (2D)/SelRhythmCasting=Rhythm.SelRhythmCastingController",
 			"UI Root (2D)/SelMatchingInfo=Rhythm.SelMatchingInfoController", "SelMusicalManager/m_fadePanel=UIPanel;alpha=0",
@@ -109,7 +121,24 @@ public static class Program
 		new[] { "MenuCommonDisp", "Footer/FunctionFrame/BtnHome=UIButtonCustom;onClick=@SetChangeHome", "Footer/FunctionFrame/BtnDeck=UIButtonCustom;onClick=@SetChangeDeckMenu",
 			"Footer/FunctionFrame/BtnStory=UIButtonCustom;onClick=@SetChangeStorySel", "Footer/FunctionFrame/BtnMusic=UIButtonCustom;onClick=@SetChangeMusicSel",
 			"Footer/FunctionFrame/BtnGacha=UIButtonCustom;onClick=@SetChangeGacha", "Footer/FunctionFrame/BtnMenu=UIButtonCustom;onClick=@SetChangeEtcMenu",
-			"Footer/FunctionFrame/BtnBackstage=UIButtonCustom;onClick=@SetChangeBackstage" },
+			"Footer/FunctionFrame/BtnBackstage=UIButtonCustom;onClick=@SetChangeBackstage",
+			"Header/StoneBase=UIButton;onClick=@OpenJewelShopDialog",
+			"MenuDialog=MenuDialogCtrl;OnFinished=@OnFinishedMenu" },
+		new[] { "MenuDialogCtrl", "MenuDialogBase=MenuDialogBaseCtrl", "MenuDialogBase=TweenScale;from=0,0,0;enabled=false;onFinished=@MenuDialogBase.OnFinishedScale,@OnFinishedMenu" },
+		new[] { "MenuHomeMain", "RightAnchor/BoxBtnBase/BtnMail=UIButton;onClick=@/UI Root (2D)/Camera/MenuController.OnClickInformation",
+			"RightAnchor/BoxBtnBase/BtnPresent=UIButton;onClick=@/UI Root (2D)/Camera/MenuController.OnClickPresent",
+			"RightAnchor/BoxBtnBase/BtnBingo=UIButton;onClick=@/UI Root (2D)/Camera/MenuController.OnClickBingo",
+			"RightAnchor/LoopBannerPosBase/LoopBannerBase=LoopBannerBaseCtrl",
+			"RightAnchor/FixEventBannerBase/BannerFrameBase=UIButton;onClick=@RightAnchor/LoopBannerPosBase/LoopBannerBase.OnClickBanner" },
+		new[] { "LoopBannerBaseCtrl", "BannerFrameBase=UIButton;onClick=@OnClickBanner" },
+		new[] { "WebViewWindow", "WebViewFrame/CloseBtn=UIButton;onClick=@Close" },
+		new[] { "LoginBonusBaseMain", "=TweenAlpha;from=0;enabled=false;onFinished=@OnFinishedTween", "=TweenParam;enabled=false;onFinished=@OnFinishedTweenWait" },
+		new[] { "ProfileCtrl", "=TweenAlpha;from=0;enabled=false;onFinished=@OnFinishedAlpha", "ProfilePlaneBase=ProfilePlaneBaseMain",
+			"ProfilePlaneBase/ReturnBtn=UIButtonCustom;onClick=@ProfilePlaneBase.OnClickReturn,@OnClickReturn" },
+		ProfileEditButtons(),
+		new[] { "ProfileInputCtrl", "InputDialog=TweenScale;from=0,0,0;enabled=false;onFinished=@OnFinishedScale",
+			"InputDialog/InputLabel=UIInput;onSubmit=@OnSubmitInput;onChange=@OnChangeInput", "InputDialog/DecideBtn=UIButtonCustom;onClick=@OnClickDecide",
+			"InputDialog/CancelBtn=UIButtonCustom;onClick=@OnClickCancel" },
 		new[] { "ContainerSwitchCtrl", "=TweenParam;enabled=false" },
 		new[] { "HelpMainController", "=;FrameObjectS=#1;FrameObjectL=#1", "Dialog=TweenScale;from=0,0,0;enabled=false;onFinished=@OnFinishedScale" },
 		new[] { "DialogCtrl", "=;configDispBtn=[{},{},{},{},{},{},{},{},{},{},{},{}]", "=TweenScale;from=0,0,0;enabled=false;onFinished=@OnFinishedScale" },
@@ -154,6 +183,19 @@ public static class Program
 		var l = new List<string> { "MenuDialogBaseCtrl", "CloseBtn=UIButtonCustom;onClick=@OnClickBtnCancel" };
 		foreach (string n in new[] { "Friend", "Profile", "Item", "Shop", "Record", "Album", "Trophy", "Invite", "Campaign", "Help", "Inquiry", "Option", "CastTree" })
 			l.Add("MenuList/ScrollViewPanel/" + n + "Btn=UIButtonCustom;onClick=@OnClickBtn" + n);
+		return l.ToArray();
+	}
+
+	// The profile's edit buttons: each plays its child tween, whose end calls OnClickEditBtn (it reads the button from
+	// UITweener.current.transform.parent.name).
+	static string[] ProfileEditButtons()
+	{
+		var l = new List<string> { "ProfilePlaneBaseMain" };
+		foreach (string b in new[] { "ProfileInfoBase/NameBase/NameChangeBtn", "ProfileInfoBase/NameBase/NameCharaChangeBtn", "ProfileInfoBase/EditBase/CommentChangeBtn",
+			"CommentInfoBase/GoMessageEditBase/GoMsgChangeBtn", "CommentInfoBase/WelcomeMessageEditBase/WelcomeMsgChangeBtn" }) {
+			l.Add("InfoFrame/StatusFrame/" + b + "=UIButtonCustom;onClick=@InfoFrame/StatusFrame/" + b + "/Tween.PlayForward");
+			l.Add("InfoFrame/StatusFrame/" + b + "/Tween=TweenScale;enabled=false;onFinished=@OnClickEditBtn");
+		}
 		return l.ToArray();
 	}
 
@@ -245,7 +287,14 @@ public static class Program
 			try {
 				switch (words[0]) {
 				case "tap": Console.WriteLine(Tap(line.Trim().Substring(4).Trim())); break;
-				case "type": Console.WriteLine(Type(words[1], words.Length > 2 ? words[2] : "")); break;
+				case "type": {
+					// The path may hold spaces ("UI Root (2D)/..."): it is the longest start of the rest that names an object.
+					string r = line.Trim().Substring(4).Trim();
+					int i = r.Length;
+					while (i > 0 && GameObject.Find(r.Substring(0, i)) == null) i = r.LastIndexOf(' ', i - 1);
+					Console.WriteLine(i > 0 ? Type(r.Substring(0, i), i < r.Length ? r.Substring(i + 1) : "") : "no input at " + r);
+					break;
+				}
 				case "touch": {
 					string[] a = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 					Touch(new Vector2(float.Parse(a[1]), float.Parse(a[2])), a.Length > 3 ? int.Parse(a[3]) : 1);
