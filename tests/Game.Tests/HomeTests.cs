@@ -4,20 +4,34 @@ using Xunit;
 [Collection("game")]
 public class HomeTests
 {
-	// The home scene: its controller sits under a camera (TheaterMain reads transform.parent.parent.parent's Camera), and the parts
-	// the code turns on later start inactive.
+	internal const string Panel = "UI Root (2D)/Camera/MenuController/m_menuPanel/";
+	const string Disp = Panel + "MenuCommonDisp/";
+
+	// Home as a user reaches it: the Title's tap, then the download dialog's decide when the data is not there yet. The home
+	// scene's controller sits under a camera (TheaterMain reads transform.parent.parent.parent's Camera), and the parts the code
+	// turns on later start inactive.
 	internal static MenuController OpenHome()
 	{
 		Scene.Booted();
+		TitleController title = null;
 		if (!Singleton<UserStatus>.GetInstance().IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN007)) {
-			Program.Open("TutorialSkip");
-			Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Title"));
-			Scene.Booted();
+			Program.Open("TutorialSkip");   // it ends in the Title, which then goes on by itself as after the Title's tap
+			Assert.True(GameFixture.RunUntil(() => (title = Object.FindObjectOfType<TitleController>()) != null));
+		} else {
+			title = Object.FindObjectOfType<TitleController>();
+			if (title == null || Scene.Get<object>(title, "m_step").ToString() != "MAIN") {
+				Program.Open("Title");
+				title = Object.FindObjectOfType<TitleController>();
+			}
+			Assert.True(GameFixture.RunUntil(() => Scene.Get<object>(title, "m_step").ToString() == "MAIN" && title.m_uIMasterController.IsSetupComplete
+				&& title.m_goMainTop.activeInHierarchy && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
+			GameFixture.Tap("TitleController/m_goMainTop");
 		}
-		Program.Open("Menu");
-		MenuController menu = Object.FindObjectOfType<MenuController>();
-		Assert.True(GameFixture.RunUntil(() => Scene.Get<object>(menu, "m_stepHis").ToString() == "HOME_MAIN"
-			&& !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Menu" || Scene.Get<object>(title, "m_step").ToString() == "DATA_DOWNLOAD"));
+		if (Application.loadedLevelName != "Menu") GameFixture.Tap("TitleController/m_downloadDisp/m_loadStartWindow/DialogPanel/InfoDialogBase/DecideBtn");
+		MenuController menu = null;
+		Assert.True(GameFixture.RunUntil(() => (menu = Object.FindObjectOfType<MenuController>()) != null
+			&& Scene.Get<object>(menu, "m_stepHis").ToString() == "HOME_MAIN" && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
 		return menu;
 	}
 
@@ -36,46 +50,62 @@ public class HomeTests
 		Program.Open("Title");
 	}
 
+	// The footer's menu opens the menu dialog, its profile button the profile; the comment's edit button opens the input dialog,
+	// the typed comment is decided and stored; the profile's return and the dialog's close lead back to the home.
 	[Fact]
 	public void ProfileCommentIsEditedAndStored()
 	{
-		OpenHome();
+		MenuController menu = OpenHome();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
-		Object.FindObjectOfType<MenuDialogBaseCtrl>().OnClickBtnProfile();
+		Tap(Disp + "Footer/FunctionFrame/BtnMenu");
+		Tap(Disp + "MenuDialog/MenuDialogBase/MenuList/ScrollViewPanel/ProfileBtn");
 		ProfilePlaneBaseMain plane = null;
 		Assert.True(GameFixture.RunUntil(() => (plane = Object.FindObjectOfType<ProfilePlaneBaseMain>()) != null
-			&& !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
-		Scene.Button(plane, "CommentChangeBtn", plane.OnClickEditBtn);
-		ProfileInputCtrl input = Object.FindObjectOfType<ProfileInputCtrl>();
-		TweenScale dialog = input.transform.Find("InputDialog").GetComponent<TweenScale>();
-		dialog.from = Vector3.zero;   // the scene's dialog scales in from nothing and calls OnFinishedScale when its tween ends
-		EventDelegate.Add(dialog.onFinished, input.OnFinishedScale);
+			&& Scene.Get<object>(plane, "m_inputDlgCtrl") != null && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
+		Tap(Disp + "ProfileLayer/ProfilePlaneBase/InfoFrame/StatusFrame/ProfileInfoBase/EditBase/CommentChangeBtn");
+		ProfileInputCtrl input = Scene.Get<ProfileInputCtrl>(plane, "m_inputDlgCtrl");
+		Assert.True(GameFixture.RunUntil(() => input.gameObject.activeSelf && !Scene.Get<TweenScale>(input, "m_dialogTween").enabled));
 		string comment = "よろしく！" + user.playerBasic.id;
-		UIInput field = input.transform.Find("InputDialog/InputLabel").GetComponent<UIInput>();
-		field.value = comment;
-		input.OnClickDecide();
-		Assert.True(GameFixture.RunUntil(() => user.playerBasic.myselfComment == comment));
+		Assert.Equal("typed into " + Disp + "ProfileLayer/InputDialogBase/InputDialog/InputLabel",
+			Program.Type(Disp + "ProfileLayer/InputDialogBase/InputDialog/InputLabel", comment));
+		Tap(Disp + "ProfileLayer/InputDialogBase/InputDialog/DecideBtn");
+		Assert.True(GameFixture.RunUntil(() => user.playerBasic.myselfComment == comment && !input.gameObject.activeSelf));
+		Tap(Disp + "ProfileLayer/ProfilePlaneBase/ReturnBtn");
+		Assert.True(GameFixture.RunUntil(() => !plane.transform.parent.gameObject.activeSelf));
+		Tap(Disp + "MenuDialog/MenuDialogBase/CloseBtn");
+		Assert.True(GameFixture.RunUntil(() => !menu.GetMenuCommonDisp().transform.Find("MenuDialog").gameObject.activeSelf
+			&& menu.TheaterMode != MenuController.THEATER_MODE.OPEN_ETC_MENU));
 		Program.Open("Title");
+	}
+
+	// A tap once the buttons take taps again (a game button runs its click after its press tween and holds the others meanwhile)
+	// and the object is there.
+	internal static void Tap(string path)
+	{
+		Assert.True(GameFixture.RunUntil(() => !AllBtnControllSystem.IsAllButtonClickCancel && GameObject.Find(path) != null));
+		GameFixture.Tap(path);
 	}
 
 	[Fact]
 	public void FooterButtonChangesTheScene()
 	{
-		MenuController menu = OpenHome();
-		menu.GetMenuCommonDisp().SetChangeDeckMenu();
+		OpenHome();
+		GameFixture.Tap(Disp + "Footer/FunctionFrame/BtnDeck");
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "CardMain"));
 		Program.Open("Title");
 	}
 
+	// The day's first visit: the news opens and its close leads to the login bonus, whose dialog's decide and a tap on the screen
+	// (two while the message is still being written) end it in the theatre's main mode.
 	[Fact]
 	public void HomeTheatreSeatsItsVisitorsAndShowsTheLoginBonus()
 	{
 		EtcScene.NewPlayerWithDeck("劇場の主");
 		MenuController menu = OpenHome();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
-		WebViewWindow news = null;
-		Assert.True(GameFixture.RunUntil(() => (news = Object.FindObjectOfType<WebViewWindow>()) != null && Scene.Get<bool>(news, "isOpenWindow")));
-		news.Close();   // the news the day's first visit opens, closed
+		WebViewWindow news = menu.GetMenuCommonDisp().WebView;
+		Assert.True(GameFixture.RunUntil(() => Scene.Get<bool>(news, "isOpenWindow")));
+		GameFixture.Tap(Disp + "WebViewWindow/WebViewFrame/CloseBtn");
 		Assert.True(GameFixture.RunUntil(() => menu.TheaterMode == MenuController.THEATER_MODE.LOGIN_BONUS));
 		Assert.NotEmpty(user.visitorList);
 		foreach (VisitorData v in user.visitorList) {
@@ -83,8 +113,17 @@ public class HomeTests
 			Assert.True(seat.gameObject.activeInHierarchy);
 		}
 		Transform bonus = menu.transform.Find("m_menuPanel/LoginBonusBase");
-		Assert.True(GameFixture.RunUntil(() => bonus.Find("ContinuousBonusBase/IconBase_" + user.loginBonus.bonusInfoList[0].getIdx + "/MarkEffectBase(Clone)") != null));
-		Assert.Contains("ゲット", bonus.Find("CommonDialogBase/DialogPanel/InfoDialogBase/MsgLabel").GetComponent<UILabel>().text);
+		Assert.NotNull(bonus.Find("ContinuousBonusBase/IconBase_" + user.loginBonus.bonusInfoList[0].getIdx + "/MarkEffectBase(Clone)"));
+		Transform dialog = bonus.Find("CommonDialogBase");
+		Assert.True(GameFixture.RunUntil(() => dialog.gameObject.activeSelf && !dialog.Find("DialogPanel/InfoDialogBase").GetComponent<TweenScale>().enabled));
+		Assert.Contains("ゲット", dialog.Find("DialogPanel/InfoDialogBase/MsgLabel").GetComponent<UILabel>().text);
+		GameFixture.Tap(Panel + "LoginBonusBase/CommonDialogBase/DialogPanel/InfoDialogBase/DecideBtn");
+		CheckTouch touch = menu.GetCheckTouchCtrl();
+		Assert.True(GameFixture.RunUntil(() => !dialog.gameObject.activeSelf && touch.enabled));
+		Program.Touch(new Vector2(320, 480), 1);
+		if (touch.enabled) Program.Touch(new Vector2(320, 480), 1);   // the first showed the message whole; this one closes it
+		Assert.True(GameFixture.RunUntil(() => menu.TheaterMode == MenuController.THEATER_MODE.MAIN));
+		Assert.False(bonus.gameObject.activeSelf);
 		Program.Open("Title");
 	}
 }
