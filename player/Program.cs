@@ -182,12 +182,30 @@ public static class Program
 		l.Add(c + "InfoFrameMain=UISprite");
 		l.Add(c + "InfoFrameSub=UISprite");
 		l.Add(c + "SubPanel=UISprite");
+		l.AddRange(FriendMenuButtons());
 		foreach (string n in new[] { "Left", "Right", "Sub" }) {
 			string b = n == "Sub" ? "SubButton" : n + "Btn";
 			l.Add(c + b + "=UIButtonCustom");
 			l.Add(c + b + "/" + n + "ButtonImage=UISprite");
 			l.Add(c + b + "/" + n + "ButtonLabel=UILabel");
 		}
+		return l.ToArray();
+	}
+
+	// The friend screen's buttons and its window's tween, wired to FriendMainController (the handlers read the button's name); the
+	// list cells' buttons are wired by the code (OnInitCellInfo).
+	static string[] FriendMenuButtons()
+	{
+		const string f = "UI Root (2D)/FriendMenuPanel", m = "@/" + f + ".";
+		var l = new List<string>();
+		foreach (string n in new[] { "TabHave", "TabPending", "TabSearch" }) l.Add(f + "/" + n + "=UIButton;onClick=" + m + "OnClickTab");
+		l.Add(f + "/SearchPanel/BaseSprite/AutoSearchButton=UIButtonCustom;onClick=" + m + "OnClickSearchButton");
+		l.Add(f + "/SearchPanel/BaseSprite/SearchInputPanel/InputSearchButton=UIButtonCustom;onClick=" + m + "OnClickSearchButton");
+		l.Add(f + "/SearchPanel/BaseSprite/PublicIdPanel/CopyButton=UIButtonCustom;onClick=" + m + "OnClickCopyPublicId");
+		l.Add(f + "/ResultPanel/CenterButton=UIButtonCustom;onClick=" + m + "OnClickResultButton");
+		l.Add("-CmnWindowPanel");
+		foreach (string n in new[] { "LeftBtn", "RightBtn", "CenterBtn" }) l.Add(f + "/CmnWindowPanel/BaseSprite/" + n + "=UIButtonCustom;onClick=" + m + "OnClickWindowButton");
+		l.Add(f + "/CmnWindowPanel/BaseSprite=TweenScale;from=0,0,0;enabled=false;onFinished=" + m + "OnFinishedWindowScale");
 		return l.ToArray();
 	}
 
@@ -245,7 +263,7 @@ public static class Program
 			try {
 				switch (words[0]) {
 				case "tap": Console.WriteLine(Tap(line.Trim().Substring(4).Trim())); break;
-				case "type": Console.WriteLine(Type(words[1], words.Length > 2 ? words[2] : "")); break;
+				case "type": Console.WriteLine(TypeLine(line.Trim().Substring(4).Trim())); break;
 				case "touch": {
 					string[] a = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 					Touch(new Vector2(float.Parse(a[1]), float.Parse(a[2])), a.Length > 3 ? int.Parse(a[3]) : 1);
@@ -388,6 +406,16 @@ public static class Program
 		input.value = text;
 		input.Submit();
 		return "typed into " + path;
+	}
+
+	// "PATH TEXT", where the path may hold spaces: the longest leading part that names an object with a UIInput.
+	static string TypeLine(string rest)
+	{
+		for (int i = rest.Length; i > 0; i = rest.LastIndexOf(' ', i - 1)) {
+			GameObject go = GameObject.Find(rest.Substring(0, i));
+			if (go != null && go.GetComponent<UIInput>() != null) return Type(rest.Substring(0, i), i < rest.Length ? rest.Substring(i + 1) : "");
+		}
+		return "no input at " + rest;
 	}
 
 	// The active objects, with their labels' text and sprite names; "[tap]" marks those a tap reaches (a component takes OnClick).
