@@ -20,7 +20,11 @@ public static class Program
 		new[] { "Title", "TitleController=TitleController", "!TitleController", "TitleController/m_goMainTop=UIButton;onClick=@/TitleController.SetSkipMain",
 			"TitleController/m_goMainNewuserTop=UIButton;onClick=@/TitleController.SetSkipMain",
 			"TitleController/m_downloadDisp=DownloadDispMain;OnStartDownload=@/TitleController.EventOnStartDownload;OnFinishDownload=@/TitleController.EventOnFinishDownload" },
-		new[] { "Menu", "UI Root (2D)/Camera/MenuController=MenuController", "-LoginBonusBase", "-TheaterLayoutMain", "-StampGenerator", "-TheaterBackstageMain" },
+		new[] { "Menu", "UI Root (2D)/Camera/MenuController=MenuController", "-LoginBonusBase", "-TheaterLayoutMain", "-StampGenerator", "-TheaterBackstageMain",
+			"UI Root (2D)/Camera/MenuController/m_menuPanel/MiniTutorial=MiniTutorialCtrl;isAutoDestruct=false;isOnEnableSetting=false",
+			"-MiniTutorial", "-DialogBase",
+			"-Menu00Base", "-Menu01Base", "-Menu02Base", "-Menu03Base", "-BlackFillter",
+			"ScrollListBuilderStandAloneController=ScrollListBuilderStandAloneController", "ScrollListBuilderStandAloneController/guardMaskLayer/Mask=UITexture" },
 		new[] { "SelRhythm", "MenuCommonDisp=MenuCommonDisp", "UI Root (2D)/SelRhythmMusical=Rhythm.SelRhythmMusicalController",
 			"UI Root (2D)/SelRhythmFriend=Rhythm.SelRhythmFriendContoroller", "UI Root (2D)/SelRhythmCasting=Rhythm.SelRhythmCastingController",
 			"UI Root (2D)/SelMatchingInfo=Rhythm.SelMatchingInfoController", "SelMusicalManager/m_fadePanel=UIPanel;alpha=0",
@@ -43,7 +47,9 @@ public static class Program
 		new[] { "EventStoryView", "EventStoryViewController=EventStoryViewController", "EventStoryViewController/m_sceneBase=EventStoryView",
 			"-m_sceneBase", "-RewardFrame" },
 		EtcMenu(),
-		new[] { "FriendTheatre", "FriendTheatreController=FriendTheatreController" },
+		new[] { "FriendTheatre", "FriendTheatreController=FriendTheatreController",
+			"FriendTheatreController/sceneMain/MenuPanel/MiniTutorial=MiniTutorialCtrl;startType=THEATER_FRIEND_GO",
+			"-MiniTutorial", "-DialogBase", "-FunctionFriend", "-FunctionOther", "-LayoutFrame", "-SelectFrame", "-TapArea" },
 		new[] { "OldGachaMain", "GachaMainController=GachaMainController" },
 		new[] { "GachaTest", "GachaTestController=GachaTestController" },
 		new[] { "GachaDebug", "GachaDebugController=GachaDebugController" },
@@ -100,6 +106,17 @@ public static class Program
 		new[] { "TabSwitchAction", "=TweenPosition", "=TweenPosition;tweenGroup=1" },
 		new[] { "FadeCtrl2", "=TweenAlpha", "=TweenAlpha;tweenGroup=1" },
 		TheaterSeats(),
+		TheaterMenu(),
+		new[] { "MiniTutorialCtrl", "AllowBtnL=UIButton;onClick=@OnClickScrollL", "AllowBtnR=UIButton;onClick=@OnClickScrollR", "=TweenParam;enabled=false;onFinished=@OnFinishedTween",
+			"DialogScrollPanel/DialogBase=TweenScale;from=0,0,0;onFinished=@OnFinishedClose", "DialogScrollPanel/DialogBase/DecideBtn=UIButton;onClick=@OnClickDecide" },
+		new[] { "FriendTheatreMenuMain", "Footer/FunctionFriend/BtnCheer=UIButton;onClick=@OnClickedCheer", "Footer/FunctionFriend/BtnOtherBase/BtnReturn=UIButton;onClick=@OnClickedReturn",
+			"Footer/FunctionFriend/BtnOtherBase/BtnProfile=UIButton;onClick=@OnClickedProfile", "Footer/FunctionFriend/BtnOtherBase/BtnNextFriend=UIButton;onClick=@OnClickedNextFriend",
+			"Footer/FunctionOther/BtnReturn=UIButton;onClick=@OnClickedReturn", "Footer/FunctionOther/BtnProfile=UIButton;onClick=@OnClickedProfile",
+			"Footer/FunctionOther/BtnOrderFriend=UIButton;onClick=@OnClickedOrderFriend", "m_dispComment=UIButton;onClick=@OnClickedTheatreLook" },
+		new[] { "FriendTheatreStampSelectMain", "=TweenPosition;enabled=false", "LayoutPanel/LayoutFrame=UIButton;onClick=@OnClickIcon", "LayoutPanel/LayoutFrame/AvatorTex/LoadingIcon",
+			"LayoutPanel/LayoutFrame/SelectFrame", "TapArea=UIButton;onClick=@OnClickTapArea" },
+		VisitList("FriendGoListCtrl", "ListFriend", "IconIsCheer"),
+		VisitList("MarkListDialogCtrl", "ListMark", "IconFriend"),
 		VisitorClips(),
 		BackstageDoors(),
 		new[] { "MenuFunctionBtnCtrl", "BtnHome=UISprite;spriteName=my_footer_home_off", "BtnDeck=UISprite;spriteName=my_footer_deck_off",
@@ -217,6 +234,28 @@ public static class Program
 		for (int i = 0; i < 30; i++) l.Add("visitorLines" + i / 10 + "/chair_" + i + "/Visitor_" + i + "=VisitorMain");
 		for (int i = 0; i < 12; i++) l.Add("Avator/Avator_" + i + "=UITexture");
 		return l.ToArray();
+	}
+
+	// The home theatre's menu: its circle opens and closes it (the first item's scale tween ends both ways), and its four items close it
+	// as they hand the theatre on to a mode of MenuController: the layout, the friends' theatres, the visitors' list, the backstage.
+	static string[] TheaterMenu()
+	{
+		const string m = "@/UI Root (2D)/Camera/MenuController.";
+		var l = new List<string> { "TheaterMenuMain", "LeftAnchor/MenuBase=UIButton;onClick=@OnClickMenu",
+			"LeftAnchor/MenuBase/Menu00Base=TweenScale;from=0,0,0;enabled=false;onFinished=@OnOpenFinished" };
+		string[] modes = { "OnClickLayout", "OnClickFriendGo", "OnClickMarkList", "OnClickBackstage" };
+		for (int i = 0; i < modes.Length; i++) l.Add("LeftAnchor/MenuBase/Menu0" + i + "Base=UIButton;onClick=@OnClickMenuChangeMode," + m + modes[i]);
+		return l.ToArray();
+	}
+
+	// The home theatre's lists of theatres to visit (friends', visitors'): a dialog that scales in and out, its close button, and a cell
+	// whose visit button the code wires (OnSettingInitScrollList); the list sits below its panel's origin.
+	static string[] VisitList(string type, string list, string icon)
+	{
+		string c = list + "/ScrollListBuilderBase/Cell/";
+		return new[] { type, "=TweenScale;from=0,0,0;enabled=false;onFinished=@OnFinishedScale", "CloseBtn=UIButtonCustom;onClick=@OnClickBtnCancel",
+			list + "/ScrollListBuilderBase=UnityEngine.Transform;localPosition=0,-40,0", c + "IconTex=UITexture", c + "IconTex/LoadingIcon", c + icon + "=UISprite",
+			c + "LabelName=UILabel", c + "LabelRank=UILabel", c + "LabelMsg=UILabel", c + "VisitBtn=UIButtonCustom" };
 	}
 
 	// The backstage's three doors (BackstageMain: Door_N/Background plays "Open" and "Close"), one frame each.
