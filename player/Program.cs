@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text;
 using UnityEngine;
 
@@ -24,7 +25,10 @@ public static class Program
 			"UI Root (2D)/Camera/MenuController/m_menuPanel/MiniTutorial=MiniTutorialCtrl;isAutoDestruct=false;isOnEnableSetting=false",
 			"-MiniTutorial", "-DialogBase",
 			"-Menu00Base", "-Menu01Base", "-Menu02Base", "-Menu03Base", "-BlackFillter",
-			"ScrollListBuilderStandAloneController=ScrollListBuilderStandAloneController", "ScrollListBuilderStandAloneController/guardMaskLayer/Mask=UITexture" },
+			"ScrollListBuilderStandAloneController=ScrollListBuilderStandAloneController", "ScrollListBuilderStandAloneController/guardMaskLayer/Mask=UITexture",
+			"UI Root (2D)/Camera/MenuController/m_menuPanel/TheaterLayoutMain=LayoutMain",
+			"UI Root (2D)/Camera=UnityEngine.Camera;orthographicSize=568",
+			"-MenuDialog", "-ShopDialog" }.Concat(LayoutPlaces()).ToArray(),
 		new[] { "SelRhythm", "MenuCommonDisp=MenuCommonDisp", "UI Root (2D)/SelRhythmMusical=Rhythm.SelRhythmMusicalController",
 			"UI Root (2D)/SelRhythmFriend=Rhythm.SelRhythmFriendContoroller", "UI Root (2D)/SelRhythmCasting=Rhythm.SelRhythmCastingController",
 			"UI Root (2D)/SelMatchingInfo=Rhythm.SelMatchingInfoController", "SelMusicalManager/m_fadePanel=UIPanel;alpha=0",
@@ -107,6 +111,11 @@ public static class Program
 		new[] { "FadeCtrl2", "=TweenAlpha", "=TweenAlpha;tweenGroup=1" },
 		TheaterSeats(),
 		TheaterMenu(),
+		new[] { "TweenListAction", "=;actionObjList=[{\"name\":\"normal\"},{\"name\":\"rare\"}]", "action=ExtraAction;enabled=false;m_Param={\"workType\":5,\"callbacks\":[]}" },
+		new[] { "FruitGetAction", "=TweenAlpha;enabled=false", "=TweenPosition;tweenGroup=1;enabled=false;onFinished=@OnFinishedGetMove,@OnFinishedGetAction",
+			"=TweenPosition;tweenGroup=5;enabled=false;onFinished=@OnFinishedGetMove,@OnFinishedGetAction", "=TweenPosition;tweenGroup=6;enabled=false;onFinished=@OnFinishedGetMove,@OnFinishedGetAction",
+			"=TweenPosition;tweenGroup=7;enabled=false;onFinished=@OnFinishedGetMove,@OnFinishedGetAction" },
+		Layout(),
 		new[] { "MiniTutorialCtrl", "AllowBtnL=UIButton;onClick=@OnClickScrollL", "AllowBtnR=UIButton;onClick=@OnClickScrollR", "=TweenParam;enabled=false;onFinished=@OnFinishedTween",
 			"DialogScrollPanel/DialogBase=TweenScale;from=0,0,0;onFinished=@OnFinishedClose", "DialogScrollPanel/DialogBase/DecideBtn=UIButton;onClick=@OnClickDecide" },
 		new[] { "FriendTheatreMenuMain", "Footer/FunctionFriend/BtnCheer=UIButton;onClick=@OnClickedCheer", "Footer/FunctionFriend/BtnOtherBase/BtnReturn=UIButton;onClick=@OnClickedReturn",
@@ -129,7 +138,10 @@ public static class Program
 			"Footer/FunctionFrame/BtnBackstage=UIButtonCustom;onClick=@SetChangeBackstage" },
 		new[] { "ContainerSwitchCtrl", "=TweenParam;enabled=false" },
 		new[] { "HelpMainController", "=;FrameObjectS=#1;FrameObjectL=#1", "Dialog=TweenScale;from=0,0,0;enabled=false;onFinished=@OnFinishedScale" },
-		new[] { "DialogCtrl", "=;configDispBtn=[{},{},{},{},{},{},{},{},{},{},{},{}]", "=TweenScale;from=0,0,0;enabled=false;onFinished=@OnFinishedScale" },
+		new[] { "DialogCtrl", "=;configDispBtn=[{},{},{},{},{},{},{},{},{},{},{},{}]", "=TweenScale;from=0,0,0;enabled=false;onFinished=@OnFinishedScale",
+			"BtnDecide=UIButton;onClick=@OnClickBtnDecide", "BtnCancel=UIButton;onClick=@OnClickBtnCancel", "BtnBuyStone=UIButton;onClick=@OnClickBuyStone", "BtnProfile=UIButton;onClick=@OnClickProfile",
+			"BtnFriend=UIButton;onClick=@OnClickFriend", "BtnGoOut=UIButton;onClick=@OnClickGoOut", "BtnGoBackstage=UIButton;onClick=@OnClickGoBackstage",
+			"BtnClose=UIButton;onClick=@OnClickNeutral" },
 		new[] { "StorySceneView", "FadeMask=TweenAlpha;enabled=false" },
 		new[] { "DialogBuilder", "DialogBaseSpr=UISprite", "TitleBaseLabel=UILabel", "MessageBaseLabel=UILabel", "DecideBtnBase=UIButtonCustom",
 			"CancelBtnBase=UIButtonCustom", "CloseBtnBase=UIButtonCustom", "BtnBase=UIButtonCustom", "DispItemBaseSpr=UISprite",
@@ -233,7 +245,19 @@ public static class Program
 		var l = new List<string> { "TheaterMain", "=;visitorLines=#3" };
 		for (int i = 0; i < 30; i++) l.Add("visitorLines" + i / 10 + "/chair_" + i + "/Visitor_" + i + "=VisitorMain");
 		for (int i = 0; i < 12; i++) l.Add("Avator/Avator_" + i + "=UITexture");
+		l.Add("=BoxCollider2D;size=1136,1136");
+		l.Add("=TweenParam;from=1,1,1;to=1.1,1.1,1;style=PingPong");
+		l.Add("=TweenParam;from=1,1,1;to=1,1.05,1;style=PingPong");
+		for (int i = 0; i < 30; i++) l.AddRange(SeatColliders("visitorLines" + i / 10 + "/chair_" + i + "/Visitor_" + i));
 		return l.ToArray();
+	}
+
+	// What DragHitFruit finds under a touch (Physics2D; the Menu scene's UI camera sees the screen in pixels): the stage (TheaterMain)
+	// and, on it, a visitor and the drop grown above the visitor's head (Visitor_N/Fruit). TheaterMain's two pulses scale the drops and
+	// the visitors (UpdateEffectFruit, UpdateEffectVisitor).
+	static string[] SeatColliders(string visitor)
+	{
+		return new[] { visitor + "=BoxCollider2D;size=60,60", visitor + "/Fruit=UnityEngine.Transform;localPosition=0,80,0", visitor + "/Fruit=BoxCollider2D;size=60,60" };
 	}
 
 	// The home theatre's menu: its circle opens and closes it (the first item's scale tween ends both ways), and its four items close it
@@ -258,23 +282,52 @@ public static class Program
 			c + "LabelName=UILabel", c + "LabelRank=UILabel", c + "LabelMsg=UILabel", c + "VisitBtn=UIButtonCustom" };
 	}
 
-	// The backstage's three doors (BackstageMain: Door_N/Background plays "Open" and "Close"), one frame each.
+	// The layout's places for an interior piece on the floor of the home theatre, as LayoutMain shows them (SetDispSelectPlaceBtn):
+	// PlaceA holds the wall places 0-3, PlaceB and PlaceC the floor places 4-7 and 8-11 (LayoutMain.placeMessage); a button's name
+	// ends in its place.
+	static string[] LayoutPlaces()
+	{
+		const string f = "UI Root (2D)/Camera/MenuController/m_menuPanel/TheaterMain/FloorObjects/SelectPlaceBtn/";
+		var l = new List<string> { "-PlaceA", "-PlaceB", "-PlaceC" };
+		for (int i = 0; i < 12; i++) {
+			string p = i < 4 ? "PlaceA" : i < 8 ? "PlaceB" : "PlaceC";
+			l.Add(f + p + "/" + p + "_" + i + "=UIButton;onClick=@/UI Root (2D)/Camera/MenuController/m_menuPanel/TheaterLayoutMain.OnClickedSelectPlaceBtn");
+		}
+		return l.ToArray();
+	}
+
+	// The layout screen: its tabs ("Name_TAB"), the avatar frame its list clones ("avatorFrame_N_IDX"), the filter and page arrows, the
+	// header's decide, cancel and look buttons and the interior panel's next and cancel buttons.
+	static string[] Layout()
+	{
+		var l = new List<string> { "LayoutMain", "AvatorSelect/LayoutPanel/LayoutFrame=UIButton;onClick=@OnDecideAvator", "AvatorSelect/LayoutPanel=TweenParam;enabled=false;onFinished=@OnFinishedScrollTween",
+			"AvatorSelect/CoverPanel/FilterBtn=UIButton;onClick=@OnClickFilterButton", "AvatorSelect/CoverPanel/ArrowBtn_0=UIButton;onClick=@OnClickPageScroll",
+			"AvatorSelect/CoverPanel/ArrowBtn_1=UIButton;onClick=@OnClickPageScroll", "Header/BtnDecide=UIButton;onClick=@OnClickBtnDecide", "Header/BtnCancel=UIButton;onClick=@OnClickBtnCancel",
+			"Header/BtnLook=UIButton;onClick=@OnClickBtnLook", "InteriorInfo/BtnNext=UIButton;onClick=@OnClickBtnNext", "InteriorInfo/BtnCancel=UIButton;onClick=@OnClickBtnCancel" };
+		foreach (string t in new[] { "TabStage_0", "TabWall_1", "TabFloor_2", "TabChair_3", "TabInterior_4" }) l.Add("AvatorSelect/" + t + "=UIButton;onClick=@OnClickTab");
+		return l.ToArray();
+	}
+
+	// The backstage's three doors, a tap on each reaching OnClickDoor (BackstageMain: Door_N/Background plays "Open" and "Close"), one frame each.
 	static string[] BackstageDoors()
 	{
 		var l = new List<string> { "BackstageMain" };
+		for (int i = 0; i < 3; i++) l.Add("Door_" + i + "=UIButton;onClick=@OnClickDoor");
 		for (int i = 0; i < 3; i++)
 			l.Add("Door_" + i + "/Background=NGUISpriteAnimation;animSet=[{\"name\":\"Open\",\"animParam\":[{\"spriteName\":\"theatre_door_open\"}]},{\"name\":\"Close\",\"animParam\":[{\"spriteName\":\"theatre_door_close\"}]}]");
 		return l.ToArray();
 	}
 
-	// A visitor's sprite clips (VisitorMain.PlayAnimation: type_direction_action or type_spin), one frame each.
+	// A visitor's sprite clips (VisitorMain.PlayAnimation: type_direction_action or type_spin), one frame each, and its hit, idle and
+	// drop tweens (tweenGroup 1, 2, 3), the hit's end chaining the idle.
 	static string[] VisitorClips()
 	{
 		var l = new List<string>();
 		foreach (string t in new[] { "a", "b", "c" })
 			foreach (string n in new[] { "angle_idle", "angle_turn", "angle_smile", "angle_get", "back_idle", "back_turn", "back_smile", "back_get", "spin" })
 				l.Add("{\"name\":\"" + t + "_" + n + "\",\"animParam\":[{\"spriteName\":\"" + t + "_" + n + "\"}]}");
-		return new[] { "VisitorMain", "=NGUISpriteAnimation;animSet=[" + string.Join(",", l) + "]" };
+		return new[] { "VisitorMain", "=NGUISpriteAnimation;animSet=[" + string.Join(",", l) + "]",
+			"=TweenScale;tweenGroup=1;enabled=false;onFinished=@OnFinishedHitExecTween", "=TweenScale;tweenGroup=2;enabled=false", "=TweenScale;tweenGroup=3;enabled=false" };
 	}
 
 	public const int Port = 80;

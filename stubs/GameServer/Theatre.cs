@@ -30,6 +30,7 @@ namespace GameServer
 		{
 			EnsureTheatre(owner);
 			var deck = owner.theatreDecks[1];
+			// An interior piece (type 4) goes on the wall or the floor (AvatarData.INTERIOR_WALL 5, INTERIOR_FLOOR 6): position 0 is the wall.
 			Func<int, List<object>> list = t => Avatars().Where(x => x.I("type") == t).Select(x =>
 			{
 				int id = x.I("theatre_avatar_mst_id");
@@ -37,7 +38,7 @@ namespace GameServer
 				int used = new[] { deck.stageId, deck.wallId, deck.floorId, deck.chairId }.Count(v => v == id) + deck.interiorId.Count(v => v == id);
 				return (object)new
 				{
-					id = id, idx = x.I("priority"), name = x.S("name"), price = x.I("price"), assetName = x.S("unityasset"), interiorPlace = t, num = have ? 1 : 0, isOpen = have || x.I("sale_flg") != 0,
+					id = id, idx = x.I("priority"), name = x.S("name"), price = x.I("price"), assetName = x.S("unityasset"), interiorPlace = t == 4 ? (x.I("position") == 0 ? 5 : 6) : t, num = have ? 1 : 0, isOpen = have || x.I("sale_flg") != 0,
 					isNew = have && owner.newAvatars.Contains(id), isSale = x.I("sale_flg") != 0, isBuy = x.I("sale_flg") != 0, unlockText = have ? "" : x.S("text"), unlockId = 0, unlockValue = 0, unlockSubValue = 0,
 					skillName = "", skillText = "", skillType = 0, skillTarget = 0, skillValue = 0, effectId = 0, effectBonus = 0f,
 					seriesName = x.I("series_mst_id") == 0 ? null : Master.Table(1100).Where(r => r.I("series_mst_id") == x.I("series_mst_id")).Select(r => r.S("name")).FirstOrDefault() ?? "", seriesText = "", seriesType = 0, seriesTarget = 0, seriesValue = 0, seriesId = x.I("series_mst_id")
@@ -54,7 +55,7 @@ namespace GameServer
 			return new { theatreDeck = d };
 		}
 
-		// Visitors arrive one per span up to the spectator limit; each one's reward can be harvested a span after it came.
+		// Visitors arrive one per span up to the spectator limit; each one's reward can be harvested a span after it came or was last harvested.
 		static List<VisitorRec> Visitors(Player p)
 		{
 			int now = Now();
@@ -130,7 +131,7 @@ namespace GameServer
 				foreach (var v in Visitors(p).Where(v => idx.Contains(v.index) && Now() >= v.nextHarvestDate).ToList())
 				{
 					Grant(p, v.assetType, v.assetId, v.assetNum);
-					p.visitors.Remove(v);
+					v.lastHarvestDate = Now(); v.nextHarvestDate = v.lastHarvestDate + VISITOR_SPAN;	// the visitor stays in its seat (the client keeps seats by index)
 					Progress(p, "harvest");
 				}
 				return VisitorList(p, p);
