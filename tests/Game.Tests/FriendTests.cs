@@ -6,19 +6,6 @@ using Xunit;
 // The etc. menu scene, reached after the player's data is loaded as the Title loads it.
 static class EtcScene
 {
-	// The friend's theatre opened as the friend lists hand a chosen player on, once its menu shows the friend.
-	public static FriendTheatreMenuMain VisitTheatre(PlayerData.Friend friend)
-	{
-		MenuController.SetFriendTheaterData(new MenuController.FriendTheaterData { friendData = friend });
-		Application.LoadLevel("FriendTheatre");
-		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "FriendTheatre"));
-		FriendTheatreController theatre = Object.FindObjectOfType<FriendTheatreController>();
-		FriendTheatreMenuMain menu = null;
-		Assert.True(GameFixture.RunUntil(() => Scene.Get<object>(theatre, "m_sceneMode").ToString() == "MAIN"
-			&& (menu = Scene.Get<FriendTheatreMenuMain>(theatre, "m_friendTheaterMenu")) != null && Scene.Get<object>(menu, "m_dispHeader") != null));
-		return menu;
-	}
-
 	// The player's data, requested as TitleController does before it leaves for the menus.
 	public static void LoadPlayer()
 	{
@@ -87,45 +74,68 @@ static class EtcScene
 	}
 
 	public static bool Idle(object ctrl) { return Scene.Get<object>(ctrl, "m_connectStatus").ToString() == "NONE" && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting(); }
+
+	// A tap once the buttons take taps again (a UIButtonCustom's click locks them all for a moment, and its handlers run after its own
+	// short tween).
+	public static void TapWhenFree(string path)
+	{
+		Assert.True(GameFixture.RunUntil(() => !AllBtnControllSystem.IsAllButtonClickCancel));
+		GameFixture.Tap(path);
+	}
+
+	// The friend screen, reached from the home as the player does: the footer's menu button, then the menu's friend button.
+	public static FriendMainController OpenFriends()
+	{
+		HomeTests.OpenHome();
+		TapWhenFree(Footer + "BtnMenu");
+		TapWhenFree("UI Root (2D)/Camera/MenuController/m_menuPanel/MenuCommonDisp/MenuDialog/MenuDialogBase/MenuList/ScrollViewPanel/FriendBtn");
+		FriendMainController friends = null;
+		Assert.True(GameFixture.RunUntil(() => (friends = Object.FindObjectOfType<FriendMainController>()) != null && Idle(friends)
+			&& Scene.Get<object>(friends, "m_infoMode").ToString() != "NONE"));
+		return friends;
+	}
+
+	public const string Footer = "UI Root (2D)/Camera/MenuController/m_menuPanel/MenuCommonDisp/Footer/FunctionFrame/";
 }
 
 [Collection("game")]
 public class FriendTests
 {
+	const string F = "UI Root (2D)/FriendMenuPanel/", Cells = F + "InfoPanel/ScrollListBuilder/ScrollListBuilderBase/BuildScrollList/", Window = F + "CmnWindowPanel/BaseSprite/";
+
 	[Fact]
 	public void SearchByIdRequestAndAcceptAFriend()
 	{
 		string otherPublicId = EtcScene.NewPlayerWithDeck("フレンド候補");
 		string otherUuid = PlayerPrefs.GetString("GaiaUserUUID");
 		EtcScene.NewPlayerWithDeck("申請者");
-		EtcScene.Open(EtcMenuMainController.MODE_TYPE.FRIEND);
+		FriendMainController friends = EtcScene.OpenFriends();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
-		FriendMainController friends = Object.FindObjectOfType<FriendMainController>();
-		Assert.True(GameFixture.RunUntil(() => EtcScene.Idle(friends) && Scene.Get<object>(friends, "m_infoMode").ToString() == "HAVE"));
-		Transform panel = friends.transform;
-		Assert.Equal("0 / " + user.playerState.friendMax, panel.Find("Header/HaveBaseSprite/NumLabel").GetComponent<UILabel>().text);
+		Assert.Equal("0 / " + user.playerState.friendMax, Label(F + "Header/HaveBaseSprite/NumLabel"));
 
-		EtcScene.Press("TabSearch", friends.OnClickTab);
-		Assert.True(panel.Find("SearchPanel").gameObject.activeSelf);
+		GameFixture.Tap(F + "TabSearch");
+		Assert.True(friends.transform.Find("SearchPanel").gameObject.activeSelf);
 		// An ID no one has: the ID search fails, the name search finds no one, and the result panel says so.
-		Program.Type("UI Root (2D)/FriendMenuPanel/SearchPanel/BaseSprite/SearchInputPanel/TextInput/Input", "999999999");
-		EtcScene.Press("InputSearchButton", friends.OnClickSearchButton);
-		Assert.True(GameFixture.RunUntil(() => EtcScene.Idle(friends) && user.findFriends != null));
-		Assert.StartsWith("条件に合うユーザーがいませんでした。", panel.Find("ResultPanel/BaseSprite/ResultLabel").GetComponent<UILabel>().text);
+		Assert.StartsWith("typed", Program.Type(F + "SearchPanel/BaseSprite/SearchInputPanel/TextInput/Input", "999999999"));
+		EtcScene.TapWhenFree(F + "SearchPanel/BaseSprite/SearchInputPanel/InputSearchButton");
+		Assert.True(GameFixture.RunUntil(() => EtcScene.Idle(friends) && user.findFriends != null && friends.transform.Find("ResultPanel").gameObject.activeSelf));
+		Assert.StartsWith("条件に合うユーザーがいませんでした。", Label(F + "ResultPanel/BaseSprite/ResultLabel"));
 
-		EtcScene.Press("CenterButton", friends.OnClickResultButton);
-		Program.Type("UI Root (2D)/FriendMenuPanel/SearchPanel/BaseSprite/SearchInputPanel/TextInput/Input", otherPublicId);
-		EtcScene.Press("InputSearchButton", friends.OnClickSearchButton);
-		Assert.True(GameFixture.RunUntil(() => EtcScene.Idle(friends) && user.findFriends != null && user.findFriends.Count == 1));
-		Assert.True(panel.Find("InfoPanel").gameObject.activeSelf);
+		EtcScene.TapWhenFree(F + "ResultPanel/CenterButton");
+		Assert.True(GameFixture.RunUntil(() => friends.transform.Find("SearchPanel").gameObject.activeSelf));
+		Program.Type(F + "SearchPanel/BaseSprite/SearchInputPanel/TextInput/Input", otherPublicId);
+		EtcScene.TapWhenFree(F + "SearchPanel/BaseSprite/SearchInputPanel/InputSearchButton");
+		Assert.True(GameFixture.RunUntil(() => EtcScene.Idle(friends) && user.findFriends != null && user.findFriends.Count == 1 && friends.transform.Find("InfoPanel").gameObject.activeSelf
+			&& Scene.Get<ScrollListBuilder>(friends, "m_scrollView").IsInit));
 		ulong otherId = user.findFriends[0].id;
+		Assert.Equal("フレンド候補", Label(Cells + "0/Cell_0/InfoFrameMain/TitleLabel"));
 
-		ScrollListBuilderObject cell = Scene.Get<ScrollListBuilder>(friends, "m_scrollView").CellListFull[0];
-		EtcScene.Press("RightBtn", () => friends.OnClickFriendButton(cell));
-		Assert.Contains("フレンド候補[-] ", panel.Find("CmnWindowPanel/BaseSprite/DetailLabel").GetComponent<UILabel>().text);
-		EtcScene.Press("RightBtn", friends.OnClickWindowButton);
+		EtcScene.TapWhenFree(Cells + "0/Cell_0/RightBtn");
+		Assert.True(GameFixture.RunUntil(() => Label(Window + "DetailLabel").Contains("フレンド候補[-] ")));
+		EtcScene.TapWhenFree(Window + "RightBtn");
 		Assert.True(GameFixture.RunUntil(() => EtcScene.Idle(friends) && user.orderFriendReq != null));
 		Assert.Equal(OrderData.FRIEND_RESULT.SUCCESS, user.orderFriendReq[0]);
+		Assert.Contains("フレンド申請を送りました。", Label(Window + "DetailLabel"));
 		MonoSingleton<RequestManager>.GetInstance().RequestPlayerRequestFriends(true, true, true);
 		Assert.True(GameFixture.RunUntil(() => !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
 		Assert.Equal(otherId, Assert.Single(user.playerRequestFriends).id);
@@ -134,16 +144,17 @@ public class FriendTests
 		// The other player sees the request under the pending tab and accepts it: both are friends.
 		PlayerPrefs.SetString("GaiaUserUUID", otherUuid);
 		Scene.Reboot();
-		Singleton<EtcMenuData>.GetInstance().currentModeByFriend = FriendMainController.INFO_MODE.PENDING;
-		EtcScene.Open(EtcMenuMainController.MODE_TYPE.FRIEND, false);
+		friends = EtcScene.OpenFriends();
 		user = Singleton<UserStatus>.GetInstance();
-		friends = Object.FindObjectOfType<FriendMainController>();
-		Assert.True(GameFixture.RunUntil(() => EtcScene.Idle(friends) && Scene.Get<object>(friends, "m_infoMode").ToString() == "PENDING"));
+		GameFixture.Tap(F + "TabPending");
+		Assert.True(GameFixture.RunUntil(() => Scene.Get<ScrollListBuilder>(friends, "m_scrollView").IsInit));
 		Assert.Equal(myId, Assert.Single(user.playerAcceptFriends).id);
-		Assert.Equal("1 / 50", friends.transform.Find("Header/PendingBaseSprite/NumLabel").GetComponent<UILabel>().text);
-		cell = Scene.Get<ScrollListBuilder>(friends, "m_scrollView").CellListFull[1];
-		EtcScene.Press("RightBtn", () => friends.OnClickFriendButton(cell));
-		EtcScene.Press("RightBtn", friends.OnClickWindowButton);
+		Assert.Equal("1 / 50", Label(F + "Header/PendingBaseSprite/NumLabel"));
+		string requester = user.playerAcceptFriends[0].name;	// (the way home, TutorialSkip, named the requester anew)
+		Assert.Equal(requester, Label(Cells + "1/Cell_1/InfoFrameMain/TitleLabel"));
+		EtcScene.TapWhenFree(Cells + "1/Cell_1/RightBtn");
+		Assert.True(GameFixture.RunUntil(() => Label(Window + "DetailLabel").Contains(requester + "[-] ")));
+		EtcScene.TapWhenFree(Window + "RightBtn");
 		Assert.True(GameFixture.RunUntil(() => EtcScene.Idle(friends) && user.orderFriendAdmit != null));
 		Assert.Equal(OrderData.FRIEND_RESULT.SUCCESS, user.orderFriendAdmit[0]);
 		Assert.Equal(myId, Assert.Single(user.playerFriends).id);
@@ -163,76 +174,47 @@ public class FriendTests
 		EtcScene.RequestFriend(hostId);
 		EtcScene.AcceptAs(hostUuid, "友達");
 
-		EtcScene.Open(EtcMenuMainController.MODE_TYPE.FRIEND);
+		FriendMainController friends = EtcScene.OpenFriends();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
-		FriendMainController friends = Object.FindObjectOfType<FriendMainController>();
 		ScrollListBuilder list = Scene.Get<ScrollListBuilder>(friends, "m_scrollView");
-		Assert.True(GameFixture.RunUntil(() => EtcScene.Idle(friends) && list.IsInit));
-		Assert.Equal("友達", Label(list.CellListFull[0], "TitleLabel"));
-		EtcScene.Press("TabPending", friends.OnClickTab);
+		Assert.True(GameFixture.RunUntil(() => list.IsInit));
+		Assert.Equal("友達", Label(Cells + "0/Cell_0/InfoFrameMain/TitleLabel"));
+		GameFixture.Tap(F + "TabPending");
 		Assert.Equal("PENDING", Scene.Get<object>(friends, "m_infoMode").ToString());
 		Assert.True(GameFixture.RunUntil(() => list.IsInit));
-		Assert.Equal("申請者2", Label(list.CellListFull[1], "TitleLabel"));
-		EtcScene.Press("LeftBtn", () => friends.OnClickFriendButton(list.CellListFull[1]));
-		EtcScene.Press("RightBtn", friends.OnClickWindowButton);
-		Assert.True(GameFixture.RunUntil(() => EtcScene.Idle(friends)));
+		Assert.Equal("申請者2", Label(Cells + "1/Cell_1/InfoFrameMain/TitleLabel"));
+		EtcScene.TapWhenFree(Cells + "1/Cell_1/LeftBtn");
+		Assert.True(GameFixture.RunUntil(() => Label(Window + "DetailLabel").Contains("拒否しますか？")));
+		EtcScene.TapWhenFree(Window + "RightBtn");
+		Assert.True(GameFixture.RunUntil(() => EtcScene.Idle(friends) && Label(Window + "DetailLabel").Contains("フレンド申請を拒否しました。")));
 		Assert.Empty(user.playerAcceptFriends);
-		Transform detail = friends.transform.Find("CmnWindowPanel/BaseSprite/DetailLabel");
-		Assert.Contains("フレンド申請を拒否しました。", detail.GetComponent<UILabel>().text);
 
-		EtcScene.Press("TabHave", friends.OnClickTab);
-		Assert.True(GameFixture.RunUntil(() => list.IsInit));
-		EtcScene.Press("RightBtn", () => friends.OnClickFriendButton(list.CellListFull[0]));
-		EtcScene.Press("RightBtn", friends.OnClickWindowButton);
+		EtcScene.TapWhenFree(Window + "CenterBtn");
+		GameFixture.Tap(F + "TabHave");
+		Assert.True(GameFixture.RunUntil(() => list.IsInit && EtcScene.Idle(friends)));
+		EtcScene.TapWhenFree(Cells + "0/Cell_0/RightBtn");
+		Assert.True(GameFixture.RunUntil(() => Label(Window + "DetailLabel").Contains("解除しますか？")));
+		EtcScene.TapWhenFree(Window + "RightBtn");
 		Assert.True(GameFixture.RunUntil(() => EtcScene.Idle(friends) && user.orderFriendDel != null));
-		Assert.Contains("フレンドから解除しました。", detail.GetComponent<UILabel>().text);
-		Assert.Equal("0 / " + user.playerState.friendMax, friends.transform.Find("Header/HaveBaseSprite/NumLabel").GetComponent<UILabel>().text);
+		Assert.Contains("フレンドから解除しました。", Label(Window + "DetailLabel"));
+		Assert.Equal("0 / " + user.playerState.friendMax, Label(F + "Header/HaveBaseSprite/NumLabel"));
 		Assert.True(friends.transform.Find("ResultPanel").gameObject.activeSelf);
 
-		EtcScene.Press("CenterButton", friends.OnClickResultButton);
+		EtcScene.TapWhenFree(Window + "CenterBtn");
+		EtcScene.TapWhenFree(F + "ResultPanel/CenterButton");
 		Assert.True(GameFixture.RunUntil(() => EtcScene.Idle(friends) && Scene.Get<object>(friends, "m_infoMode").ToString() == "SEARCH" && list.IsInit));
 		Assert.Contains(user.findFriends, f => f.name == "友達");
 		Assert.DoesNotContain(user.findFriends, f => f.id == (ulong)user.playerBasic.id);
 
-		EtcScene.Press("SubButton", () => friends.OnClickFriendButton(list.CellListFull[0]));
-		Program.Type("UI Root (2D)/FriendMenuPanel/SearchPanel/BaseSprite/SearchInputPanel/TextInput/Input", "");
-		EtcScene.Press("InputSearchButton", friends.OnClickSearchButton);
+		EtcScene.TapWhenFree(Cells + "0/Cell_0/SubButton");
+		Assert.True(GameFixture.RunUntil(() => friends.transform.Find("SearchPanel").gameObject.activeSelf));
+		Program.Type(F + "SearchPanel/BaseSprite/SearchInputPanel/TextInput/Input", "");
+		EtcScene.TapWhenFree(F + "SearchPanel/BaseSprite/SearchInputPanel/InputSearchButton");
+		Assert.True(GameFixture.RunUntil(() => !AllBtnControllSystem.IsAllButtonClickCancel));
 		Assert.False(MonoSingleton<RequestManager>.GetInstance().GetIsRequesting());
 		Assert.True(friends.transform.Find("SearchPanel").gameObject.activeSelf);
 		Program.Open("Title");
 	}
 
-	// A friend visits the other's theatre, opens the cheer stamps, picks the second, taps the stage: once the placed stamp's
-	// animation ends the cheer is sent, and its answer (the leader's words, the gacha points) is shown.
-	[Fact]
-	public void CheerStampIsSentInAFriendsTheatre()
-	{
-		string fanId = EtcScene.NewPlayerWithDeck("応援者");
-		string fanUuid = PlayerPrefs.GetString("GaiaUserUUID");
-		EtcScene.NewPlayerWithDeck("応援される主");
-		EtcScene.RequestFriend(fanId);
-		EtcScene.AcceptAs(fanUuid, "応援される主");
-		UserStatus user = Singleton<UserStatus>.GetInstance();
-		RequestManager r = MonoSingleton<RequestManager>.GetInstance();
-		r.RequestPlayerFriends(true, true, true, true);
-		Assert.True(GameFixture.RunUntil(() => !r.GetIsRequesting()));
-
-		FriendTheatreMenuMain menu = EtcScene.VisitTheatre(Assert.Single(user.playerFriends));
-		menu.OnClickedCheer();
-		FriendTheatreStampSelectMain stamps = Scene.Get<FriendTheatreStampSelectMain>(menu, "m_stampSelectMain");
-		Assert.True(stamps.IsOpen());
-		Transform icon = stamps.transform.Find("LayoutPanel/2");
-		UIButton.current = icon.gameObject.AddComponent<UIButton>();
-		stamps.OnClickIcon();
-		UIButton.current = null;
-		Assert.True(icon.Find("SelectFrame").gameObject.activeSelf);
-		stamps.OnClickTapArea();
-		Assert.Equal(2, stamps.GetSetStampInfo().stampId);
-		Assert.True(GameFixture.RunUntil(() => user.orderCheer != null && menu.transform.Find("CheerAnimation").gameObject.activeSelf));
-		Assert.Equal(user.orderCheer.talkText, menu.transform.Find("CheerAnimation/Comment/Label").GetComponent<UILabel>().text);
-		Assert.Equal("ガチャＰｔを10ＧＥＴ！", string.Concat(new[] { "LabelFront", "LabelNum", "LabelBack" }.Select(n => menu.transform.Find("CheerAnimation/InfoGet/" + n).GetComponent<UILabel>().text)));
-		Program.Open("Title");
-	}
-
-	static string Label(ScrollListBuilderObject cell, string name) { return System.Array.Find(cell.GetComponentsInChildren<UILabel>(true), l => l.name == name).text; }
+	static string Label(string path) { GameObject go = GameObject.Find(path); return go != null ? go.GetComponent<UILabel>().text : ""; }
 }

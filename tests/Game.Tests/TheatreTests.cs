@@ -4,53 +4,70 @@ using Xunit;
 [Collection("game")]
 public class TheatreTests
 {
+	const string M = "UI Root (2D)/Camera/MenuController/m_menuPanel/", Menu = M + "TheaterMenuMain/LeftAnchor/MenuBase",
+		Friend = "FriendTheatreController/sceneMain/MenuPanel/TheaterMenuFriendMain/";
+
+	// Two friends: one opens the home theatre's menu, its friends' theatres, and visits the other's theatre. The visit is recorded; a
+	// cheer stamp picked and placed on the stage is sent once the stamp's animation ends, and its answer (the leader's words, the gacha
+	// points) is shown.
 	[Fact]
-	public void VisitingAFriendsTheatreLoadsItAndRecordsTheVisit()
+	public void FriendsTheatreIsVisitedAndACheerStampSent()
 	{
-		string hostId = EtcScene.NewPlayerWithDeck("劇場の主");
-		EtcScene.NewPlayerWithDeck("訪問者");
-		EtcScene.LoadPlayer();
+		string fanId = EtcScene.NewPlayerWithDeck("応援者");
+		string fanUuid = PlayerPrefs.GetString("GaiaUserUUID");
+		string hostId = EtcScene.NewPlayerWithDeck("応援される主");
+		EtcScene.RequestFriend(fanId);
+		EtcScene.AcceptAs(fanUuid, "応援される主");
+		MenuController menu = TheatreMain();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
+		GameFixture.Tap(Menu);
+		GameFixture.Tap(Menu + "/Menu01Base");
+		string cell = M + "FriendGoListDialog/ListFriend/ScrollListBuilderBase/BuildScrollList/0/Cell_0/";
+		Assert.True(GameFixture.RunUntil(() => GameObject.Find(cell + "VisitBtn") != null && Label(cell + "LabelName") == "応援される主"));
+		EtcScene.TapWhenFree(cell + "VisitBtn");
+		FriendTheatreController theatre = null;
+		Assert.True(GameFixture.RunUntil(() => (theatre = Object.FindObjectOfType<FriendTheatreController>()) != null
+			&& Scene.Get<object>(theatre, "m_sceneMode").ToString() == "MAIN" && GameObject.Find(Friend + "Footer/FunctionFriend/BtnCheer") != null));
+		Assert.Equal("応援される主", Label(Friend + "Header/Title/Name"));
 		RequestManager r = MonoSingleton<RequestManager>.GetInstance();
-		r.RequestFindFriendByPublicId(hostId, true, true, true);
-		Assert.True(GameFixture.RunUntil(() => !r.GetIsRequesting() && user.findFriends != null));
-
-		FriendTheatreMenuMain menu = EtcScene.VisitTheatre(Assert.Single(user.findFriends));
-		Assert.Equal("劇場の主", menu.transform.Find("Header/Title/Name").GetComponent<UILabel>().text);
-
 		user.findFriends = null;
 		r.RequestFindFriendByPublicId(hostId, true, true, true);
 		Assert.True(GameFixture.RunUntil(() => !r.GetIsRequesting() && user.findFriends != null));
 		Assert.True(Assert.Single(user.findFriends).visit);
+
+		GameFixture.Tap(Friend + "Footer/FunctionFriend/BtnCheer");
+		GameFixture.Tap(Friend + "StampSelect/LayoutPanel/2");
+		Assert.True(GameObject.Find(Friend + "StampSelect/LayoutPanel/2/SelectFrame").activeSelf);
+		GameFixture.Tap(Friend + "StampSelect/TapArea");
+		Assert.Equal(2, Object.FindObjectOfType<FriendTheatreStampSelectMain>().GetSetStampInfo().stampId);
+		Assert.True(GameFixture.RunUntil(() => user.orderCheer != null && GameObject.Find(Friend + "CheerAnimation") != null));
+		Assert.Equal(user.orderCheer.talkText, Label(Friend + "CheerAnimation/Comment/Label"));
+		Assert.Equal("ガチャＰｔを10ＧＥＴ！", Label(Friend + "CheerAnimation/InfoGet/LabelFront") + Label(Friend + "CheerAnimation/InfoGet/LabelNum")
+			+ Label(Friend + "CheerAnimation/InfoGet/LabelBack"));
 		Program.Open("Title");
 	}
 
-	// A new player who took today's login bonus opens the home theatre: it goes straight to MAIN, the first visitor's drop is due
-	// at once, grows as fruit, and a swipe over it (as DragHitFruit hands it on) harvests it into the player's EP.
+	// A new player in the home theatre: the first visitor's drop is due at once and grows above the visitor; a touch on it (DragHitFruit
+	// reads the touch) harvests it into the player's EP, and the theatre goes back to MAIN.
 	[Fact]
-	public void DueVisitorDropIsHarvested()
+	public void DueVisitorDropIsHarvestedByATouch()
 	{
 		EtcScene.NewPlayerWithDeck("収穫の主");
+		MenuController menu = TheatreMain();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
-		RequestManager r = MonoSingleton<RequestManager>.GetInstance();
-		r.RequestPlayerLoginBonus(true, true, false);
-		Assert.True(GameFixture.RunUntil(() => !r.GetIsRequesting()));
-		MenuController menu = HomeTests.OpenHome();
-		Assert.True(GameFixture.RunUntil(() => menu.TheaterMode == MenuController.THEATER_MODE.MAIN));
 		VisitorMain visitor = (VisitorMain)Singleton<TheaterComponent>.GetInstance().activeVisitorList[0];
 		Assert.True(GameFixture.RunUntil(() => visitor.IsFruit()));
 		int ep = user.playerState.emotional, gain = visitor.GetVisitorData().assetNum;
-		menu.TheaterMode = MenuController.THEATER_MODE.GET_FRUIT;
-		menu.OrderFruitGetIndexList(visitor.GetVisitorData().index);
-		menu.TheaterMode = MenuController.THEATER_MODE.GET_EFFECT;
-		Assert.True(GameFixture.RunUntil(() => user.playerState.emotional == ep + gain && !r.GetIsRequesting()));
+		Vector3 at = GameObject.Find("UI Root (2D)/Camera").GetComponent<Camera>().WorldToScreenPoint(visitor.transform.Find("Fruit").position);
+		Program.Touch(new Vector2(at.x, at.y), 1);
+		Assert.True(GameFixture.RunUntil(() => user.playerState.emotional == ep + gain && menu.TheaterMode == MenuController.THEATER_MODE.MAIN
+			&& !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
 		Program.Open("Title");
 	}
 
-	// A new player who took today's login bonus, in the home theatre's MAIN.
-	static MenuController TheatreMain(string name)
+	// The current player, who took today's login bonus, in the home theatre's MAIN.
+	static MenuController TheatreMain()
 	{
-		EtcScene.NewPlayerWithDeck(name);
 		RequestManager r = MonoSingleton<RequestManager>.GetInstance();
 		r.RequestPlayerLoginBonus(true, true, false);
 		Assert.True(GameFixture.RunUntil(() => !r.GetIsRequesting()));
@@ -59,73 +76,74 @@ public class TheatreTests
 		return menu;
 	}
 
-	// The layout from the theatre menu: a second plant (one owned, not on sale) is refused with its message; the plant moved from
-	// interior place 0 to 5 is confirmed in the common dialog (its closing tween runs the close callback, back to LAYOUT, then the
-	// positive one, to MAIN), and on leaving LAYOUT_DISPOFF the deck is sent and the server keeps it.
+	// The layout from the theatre menu: the plant (owned once, not on sale) is moved from wall place 0 to 2. Placing a second one first is
+	// refused with its message; the move is confirmed in the common dialog and, on leaving LAYOUT_DISPOFF, the deck is sent and the
+	// server keeps it.
 	[Fact]
 	public void LayoutChangeIsConfirmedAndSaved()
 	{
-		MenuController menu = TheatreMain("配置の主");
+		EtcScene.NewPlayerWithDeck("配置の主");
+		MenuController menu = TheatreMain();
 		RequestManager r = MonoSingleton<RequestManager>.GetInstance();
-		menu.GetTheaterMenuMain().OnClickMenuChangeMode();
-		menu.OnClickLayout();
-		LayoutMain layout = null;
-		Assert.True(GameFixture.RunUntil(() => menu.TheaterMode == MenuController.THEATER_MODE.LAYOUT
-			&& (layout = Object.FindObjectOfType<LayoutMain>()) != null && Scene.Get<object>(layout, "m_avatorObjectList") != null));
-		EtcScene.Press("TabInterior_4", layout.OnClickTab);
-		EtcScene.Press("avatorFrame_0_0", layout.OnDecideAvator);
+		GameFixture.Tap(Menu);
+		GameFixture.Tap(Menu + "/Menu00Base");
+		string layout = M + "TheaterLayoutMain/", places = M + "TheaterMain/FloorObjects/SelectPlaceBtn/PlaceA/PlaceA_", dialog = M + "CmnDialogPanel/CmnDialog/";
+		Assert.True(GameFixture.RunUntil(() => menu.TheaterMode == MenuController.THEATER_MODE.LAYOUT && !r.GetIsRequesting()));
+		GameFixture.Tap(layout + "AvatorSelect/TabInterior_4");
+		Assert.True(GameFixture.RunUntil(() => GameObject.Find(layout + "AvatorSelect/LayoutPanel/avatorFrame_0_0") != null));
+		GameFixture.Tap(layout + "AvatorSelect/LayoutPanel/avatorFrame_0_0");
 		Assert.True(GameFixture.RunUntil(() => menu.TheaterMode == MenuController.THEATER_MODE.LAYOUT_INTERIOR));
-		DialogCtrl dialog = menu.GetDialogCtrl();
-		EtcScene.Press("PlaceB_5", layout.OnClickedSelectPlaceBtn);
+		GameFixture.Tap(places + "2");
 		Assert.True(GameFixture.RunUntil(() => menu.TheaterMode == MenuController.THEATER_MODE.LAYOUT_CHECK));
-		Assert.Equal("このインテリアは非売品です", dialog.transform.Find("LabelTitle").GetComponent<UILabel>().text);
-		dialog.OnClickBtnDecide();
+		Assert.Equal("このインテリアは非売品です", Label(dialog + "LabelTitle"));
+		GameFixture.Tap(dialog + "BtnClose");
 		Assert.True(GameFixture.RunUntil(() => menu.TheaterMode == MenuController.THEATER_MODE.LAYOUT_INTERIOR));
-		EtcScene.Press("PlaceA_0", layout.OnClickedSelectPlaceBtn);
-		EtcScene.Press("PlaceB_5", layout.OnClickedSelectPlaceBtn);
-		layout.OnClickBtnNext();
+		GameFixture.Tap(places + "0");
+		GameFixture.Tap(places + "2");
+		GameFixture.Tap(layout + "InteriorInfo/BtnNext");
 		Assert.True(GameFixture.RunUntil(() => menu.TheaterMode == MenuController.THEATER_MODE.LAYOUT));
-		layout.OnClickBtnDecide();
+		GameFixture.Tap(layout + "Header/BtnDecide");
 		Assert.True(GameFixture.RunUntil(() => menu.TheaterMode == MenuController.THEATER_MODE.LAYOUT_CHECK));
-		Assert.Equal("レイアウト変更", dialog.transform.Find("LabelTitle").GetComponent<UILabel>().text);
-		dialog.OnClickBtnDecide();
+		Assert.Equal("レイアウト変更", Label(dialog + "LabelTitle"));
+		GameFixture.Tap(dialog + "BtnDecide");
 		Assert.True(GameFixture.RunUntil(() => menu.TheaterMode == MenuController.THEATER_MODE.MAIN && !r.GetIsRequesting()));
 
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		user.theatreDeck = null;
 		r.RequestTheatreAvatarDeckData(0, false, true, true);
 		Assert.True(GameFixture.RunUntil(() => !r.GetIsRequesting() && user.theatreDeck != null));
-		Assert.Equal(new[] { 0, 0, 0, 0, 0, user.interiorList[0].id, 0, 0, 0, 0, 0, 0 }, user.theatreDeck.interiorId);
+		Assert.Equal(new[] { 0, 0, user.interiorList[0].id, 0, 0, 0, 0, 0, 0, 0, 0, 0 }, user.theatreDeck.interiorId);
 		Program.Open("Title");
 	}
 
-	// A player past the guided visit goes backstage from the home: once it has faded in, the first tap on a door knocks, the knock's
-	// end opens it with the character's greeting, and a second tap on it takes the player to the gift scene for that character.
+	// A player past the guided visit goes backstage by the home's footer: once it has faded in, the first tap on a door knocks, the
+	// knock's end opens it with the character's greeting, and a second tap on it takes the player to the gift scene for that character.
 	[Fact]
 	public void BackstageDoorKnocksOpenThenLeadsToTheGift()
 	{
-		MenuController menu = TheatreMain("楽屋の主");
+		EtcScene.NewPlayerWithDeck("楽屋の主");
+		TheatreMain();
 		RequestManager r = MonoSingleton<RequestManager>.GetInstance();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		r.RequestOrderUpdateTutorialMain(PlayerData.TutorialMainID.MAIN008, false, true, false);
 		Assert.True(GameFixture.RunUntil(() => !r.GetIsRequesting() && user.IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN008)));
-		menu.OnClickBackstage();
-		BackstageMain backstage = null;
+		EtcScene.TapWhenFree(EtcScene.Footer + "BtnBackstage");
+		MenuController menu = null;
 		Assert.True(GameFixture.RunUntil(() => (menu = Object.FindObjectOfType<MenuController>()) != null
-			&& menu.TheaterMode == MenuController.THEATER_MODE.BACKSTAGE && (backstage = Object.FindObjectOfType<BackstageMain>()) != null
+			&& menu.TheaterMode == MenuController.THEATER_MODE.BACKSTAGE && Object.FindObjectOfType<BackstageMain>() != null
 			&& !Scene.Get<bool>(menu.GetFadeCtrl(), "m_isDisp") && !r.GetIsRequesting()));
-		UIButton.current = backstage.transform.Find("Door_1").GetComponent<UIButton>();
-		backstage.OnClickDoor();
-		Transform comment = Object.FindObjectOfType<BackstageMenuMain>().transform.Find("Comment/NameLabel");
-		Assert.True(GameFixture.RunUntil(() => comment.GetComponent<UILabel>().text != ""));
+		GameFixture.Tap(M + "TheaterBackstageMain/Door_1");
+		string comment = M + "TheaterBackstageMenuMain/Comment/NameLabel";
+		Assert.True(GameFixture.RunUntil(() => Label(comment) != ""));
 		GiftData.GiftChar chara = user.giftCharList[1];
-		Assert.Equal(user.characterList.Find(c => c.characterId == chara.characterId).name, comment.GetComponent<UILabel>().text);
-		Assert.Equal(chara.message, comment.Find("TextLabel").GetComponent<UILabel>().text);
-		backstage.OnClickDoor();
-		UIButton.current = null;
+		Assert.Equal(user.characterList.Find(c => c.characterId == chara.characterId).name, Label(comment));
+		Assert.Equal(chara.message, Label(comment + "/TextLabel"));
+		GameFixture.Tap(M + "TheaterBackstageMain/Door_1");
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "GiftMain"));
 		var charaId = typeof(GiftMainController).GetField("m_GiftCharaID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
 		Assert.Equal(chara.characterId, charaId.GetValue(null));
 		Program.Open("Title");
 	}
+
+	static string Label(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
 }
