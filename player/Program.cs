@@ -28,7 +28,7 @@ public static class Program
 			"ScrollListBuilderStandAloneController=ScrollListBuilderStandAloneController", "ScrollListBuilderStandAloneController/guardMaskLayer/Mask=UITexture",
 			"UI Root (2D)/Camera/MenuController/m_menuPanel/TheaterLayoutMain=LayoutMain",
 			"UI Root (2D)/Camera=UnityEngine.Camera;orthographicSize=568",
-			"-MenuDialog", "-ShopDialog" }.Concat(LayoutPlaces()).ToArray(),
+			"-MenuDialog", "-ShopDialog" }.Concat(LayoutPlaces()).Concat(TheaterMenuItems()).ToArray(),
 		new[] { "SelRhythm", "MenuCommonDisp=MenuCommonDisp", "UI Root (2D)/SelRhythmMusical=Rhythm.SelRhythmMusicalController",
 			"UI Root (2D)/SelRhythmFriend=Rhythm.SelRhythmFriendContoroller", "UI Root (2D)/SelRhythmCasting=Rhythm.SelRhythmCastingController",
 			"UI Root (2D)/SelMatchingInfo=Rhythm.SelMatchingInfoController", "SelMusicalManager/m_fadePanel=UIPanel;alpha=0",
@@ -260,15 +260,21 @@ public static class Program
 		return new[] { visitor + "=BoxCollider2D;size=60,60", visitor + "/Fruit=UnityEngine.Transform;localPosition=0,80,0", visitor + "/Fruit=BoxCollider2D;size=60,60" };
 	}
 
-	// The home theatre's menu: its circle opens and closes it (the first item's scale tween ends both ways), and its four items close it
-	// as they hand the theatre on to a mode of MenuController: the layout, the friends' theatres, the visitors' list, the backstage.
+	// The theatre menu: its circle opens and closes it (the first item's scale tween ends both ways).
 	static string[] TheaterMenu()
 	{
-		const string m = "@/UI Root (2D)/Camera/MenuController.";
-		var l = new List<string> { "TheaterMenuMain", "LeftAnchor/MenuBase=UIButton;onClick=@OnClickMenu",
-			"LeftAnchor/MenuBase/Menu00Base=TweenScale;from=0,0,0;enabled=false;onFinished=@OnOpenFinished" };
+		return new[] { "TheaterMenuMain", "LeftAnchor/MenuBase=UIButton;onClick=@OnClickMenu", "LeftAnchor/MenuBase/Menu00Base=TweenScale;from=0,0,0;enabled=false;onFinished=@OnOpenFinished" };
+	}
+
+	// The home theatre's menu items close the menu as they hand the theatre on to a mode of MenuController: the layout, the friends'
+	// theatres, the visitors' list, the backstage.
+	static string[] TheaterMenuItems()
+	{
+		const string t = "UI Root (2D)/Camera/MenuController/m_menuPanel/TheaterMenuMain";
+		var l = new List<string> { t + "=TheaterMenuMain" };
 		string[] modes = { "OnClickLayout", "OnClickFriendGo", "OnClickMarkList", "OnClickBackstage" };
-		for (int i = 0; i < modes.Length; i++) l.Add("LeftAnchor/MenuBase/Menu0" + i + "Base=UIButton;onClick=@OnClickMenuChangeMode," + m + modes[i]);
+		for (int i = 0; i < modes.Length; i++)
+			l.Add(t + "/LeftAnchor/MenuBase/Menu0" + i + "Base=UIButton;onClick=@/" + t + ".OnClickMenuChangeMode,@/UI Root (2D)/Camera/MenuController." + modes[i]);
 		return l.ToArray();
 	}
 
