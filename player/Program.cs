@@ -288,7 +288,7 @@ public static class Program
 			c + "LabelName=UILabel", c + "LabelRank=UILabel", c + "LabelMsg=UILabel", c + "VisitBtn=UIButtonCustom" };
 	}
 
-	// The layout's places for an interior piece on the floor of the home theatre, as LayoutMain shows them (SetDispSelectPlaceBtn):
+	// The layout's places for an interior piece on the wall or the floor of the home theatre, as LayoutMain shows them (SetDispSelectPlaceBtn):
 	// PlaceA holds the wall places 0-3, PlaceB and PlaceC the floor places 4-7 and 8-11 (LayoutMain.placeMessage); a button's name
 	// ends in its place.
 	static string[] LayoutPlaces()
