@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text;
 using UnityEngine;
 
@@ -21,18 +22,14 @@ public static class Program
 			"TitleController/m_goMainNewuserTop=UIButton;onClick=@/TitleController.SetSkipMain",
 			"TitleController/m_downloadDisp=DownloadDispMain;OnStartDownload=@/TitleController.EventOnStartDownload;OnFinishDownload=@/TitleController.EventOnFinishDownload" },
 		new[] { "Menu", "UI Root (2D)/Camera/MenuController=MenuController", "-LoginBonusBase", "-TheaterLayoutMain", "-StampGenerator", "-TheaterBackstageMain",
-			"-MenuDialog",
-			"-ShopDialog",
-			"-ProfileLayer",
-			"-HelpLayer",
-			"-WebViewWindow",
-			"-InputDialogBase",
-			"-ErrorDialog",
-			"-FriendBonusBase",
-			"-BannerFrameBase",
-			"-ContaintsBase",
-			"-CommonDialogBase",
-			"-MarkEffectBase" },
+			"UI Root (2D)/Camera/MenuController/m_menuPanel/MiniTutorial=MiniTutorialCtrl;isAutoDestruct=false;isOnEnableSetting=false",
+			"-MiniTutorial", "-DialogBase",
+			"-Menu00Base", "-Menu01Base", "-Menu02Base", "-Menu03Base", "-BlackFillter",
+			"ScrollListBuilderStandAloneController=ScrollListBuilderStandAloneController", "ScrollListBuilderStandAloneController/guardMaskLayer/Mask=UITexture",
+			"UI Root (2D)/Camera/MenuController/m_menuPanel/TheaterLayoutMain=LayoutMain",
+			"UI Root (2D)/Camera=UnityEngine.Camera;orthographicSize=568",
+			"-MenuDialog", "-ShopDialog",
+			"-ProfileLayer", "-HelpLayer", "-WebViewWindow", "-InputDialogBase", "-ErrorDialog", "-FriendBonusBase", "-BannerFrameBase", "-ContaintsBase", "-CommonDialogBase", "-MarkEffectBase" }.Concat(LayoutPlaces()).Concat(TheaterMenuItems()).ToArray(),
 		new[] { "SelRhythm", "MenuCommonDisp=MenuCommonDisp", "UI Root (2D)/SelRhythmMusical=Rhythm.SelRhythmMusicalController",
 			"UI Root (2D)/SelRhythmFriend=Rhythm.SelRhythmFriendContoroller", "UI Root (2D)/SelRhythmCasting=Rhythm.SelRhythmCastingController",
 			"UI Root (2D)/SelMatchingInfo=Rhythm.SelMatchingInfoController", "SelMusicalManager/m_fadePanel=UIPanel;alpha=0",
@@ -55,7 +52,9 @@ public static class Program
 		new[] { "EventStoryView", "EventStoryViewController=EventStoryViewController", "EventStoryViewController/m_sceneBase=EventStoryView",
 			"-m_sceneBase", "-RewardFrame" },
 		EtcMenu(),
-		new[] { "FriendTheatre", "FriendTheatreController=FriendTheatreController" },
+		new[] { "FriendTheatre", "FriendTheatreController=FriendTheatreController",
+			"FriendTheatreController/sceneMain/MenuPanel/MiniTutorial=MiniTutorialCtrl;startType=THEATER_FRIEND_GO",
+			"-MiniTutorial", "-DialogBase", "-FunctionFriend", "-FunctionOther", "-LayoutFrame", "-SelectFrame", "-TapArea" },
 		new[] { "OldGachaMain", "GachaMainController=GachaMainController" },
 		new[] { "GachaTest", "GachaTestController=GachaTestController" },
 		new[] { "GachaDebug", "GachaDebugController=GachaDebugController" },
@@ -112,6 +111,22 @@ public static class Program
 		new[] { "TabSwitchAction", "=TweenPosition", "=TweenPosition;tweenGroup=1" },
 		new[] { "FadeCtrl2", "=TweenAlpha", "=TweenAlpha;tweenGroup=1" },
 		TheaterSeats(),
+		TheaterMenu(),
+		new[] { "TweenListAction", "=;actionObjList=[{\"name\":\"normal\"},{\"name\":\"rare\"}]", "action=ExtraAction;enabled=false;m_Param={\"workType\":5,\"callbacks\":[]}" },
+		new[] { "FruitGetAction", "=TweenAlpha;enabled=false", "=TweenPosition;tweenGroup=1;enabled=false;onFinished=@OnFinishedGetMove,@OnFinishedGetAction",
+			"=TweenPosition;tweenGroup=5;enabled=false;onFinished=@OnFinishedGetMove,@OnFinishedGetAction", "=TweenPosition;tweenGroup=6;enabled=false;onFinished=@OnFinishedGetMove,@OnFinishedGetAction",
+			"=TweenPosition;tweenGroup=7;enabled=false;onFinished=@OnFinishedGetMove,@OnFinishedGetAction" },
+		Layout(),
+		new[] { "MiniTutorialCtrl", "AllowBtnL=UIButton;onClick=@OnClickScrollL", "AllowBtnR=UIButton;onClick=@OnClickScrollR", "=TweenParam;enabled=false;onFinished=@OnFinishedTween",
+			"DialogScrollPanel/DialogBase=TweenScale;from=0,0,0;onFinished=@OnFinishedClose", "DialogScrollPanel/DialogBase/DecideBtn=UIButton;onClick=@OnClickDecide" },
+		new[] { "FriendTheatreMenuMain", "Footer/FunctionFriend/BtnCheer=UIButton;onClick=@OnClickedCheer", "Footer/FunctionFriend/BtnOtherBase/BtnReturn=UIButton;onClick=@OnClickedReturn",
+			"Footer/FunctionFriend/BtnOtherBase/BtnProfile=UIButton;onClick=@OnClickedProfile", "Footer/FunctionFriend/BtnOtherBase/BtnNextFriend=UIButton;onClick=@OnClickedNextFriend",
+			"Footer/FunctionOther/BtnReturn=UIButton;onClick=@OnClickedReturn", "Footer/FunctionOther/BtnProfile=UIButton;onClick=@OnClickedProfile",
+			"Footer/FunctionOther/BtnOrderFriend=UIButton;onClick=@OnClickedOrderFriend", "m_dispComment=UIButton;onClick=@OnClickedTheatreLook" },
+		new[] { "FriendTheatreStampSelectMain", "=TweenPosition;enabled=false", "LayoutPanel/LayoutFrame=UIButton;onClick=@OnClickIcon", "LayoutPanel/LayoutFrame/AvatorTex/LoadingIcon",
+			"LayoutPanel/LayoutFrame/SelectFrame", "TapArea=UIButton;onClick=@OnClickTapArea" },
+		VisitList("FriendGoListCtrl", "ListFriend", "IconIsCheer"),
+		VisitList("MarkListDialogCtrl", "ListMark", "IconFriend"),
 		VisitorClips(),
 		BackstageDoors(),
 		new[] { "MenuFunctionBtnCtrl", "BtnHome=UISprite;spriteName=my_footer_home_off", "BtnDeck=UISprite;spriteName=my_footer_deck_off",
@@ -141,7 +156,10 @@ public static class Program
 			"InputDialog/CancelBtn=UIButtonCustom;onClick=@OnClickCancel" },
 		new[] { "ContainerSwitchCtrl", "=TweenParam;enabled=false" },
 		new[] { "HelpMainController", "=;FrameObjectS=#1;FrameObjectL=#1", "Dialog=TweenScale;from=0,0,0;enabled=false;onFinished=@OnFinishedScale" },
-		new[] { "DialogCtrl", "=;configDispBtn=[{},{},{},{},{},{},{},{},{},{},{},{}]", "=TweenScale;from=0,0,0;enabled=false;onFinished=@OnFinishedScale" },
+		new[] { "DialogCtrl", "=;configDispBtn=[{},{},{},{},{},{},{},{},{},{},{},{}]", "=TweenScale;from=0,0,0;enabled=false;onFinished=@OnFinishedScale",
+			"BtnDecide=UIButton;onClick=@OnClickBtnDecide", "BtnCancel=UIButton;onClick=@OnClickBtnCancel", "BtnBuyStone=UIButton;onClick=@OnClickBuyStone", "BtnProfile=UIButton;onClick=@OnClickProfile",
+			"BtnFriend=UIButton;onClick=@OnClickFriend", "BtnGoOut=UIButton;onClick=@OnClickGoOut", "BtnGoBackstage=UIButton;onClick=@OnClickGoBackstage",
+			"BtnClose=UIButton;onClick=@OnClickNeutral" },
 		new[] { "StorySceneView", "FadeMask=TweenAlpha;enabled=false" },
 		new[] { "DialogBuilder", "DialogBaseSpr=UISprite", "TitleBaseLabel=UILabel", "MessageBaseLabel=UILabel", "DecideBtnBase=UIButtonCustom",
 			"CancelBtnBase=UIButtonCustom", "CloseBtnBase=UIButtonCustom", "BtnBase=UIButtonCustom", "DispItemBaseSpr=UISprite",
@@ -224,12 +242,30 @@ public static class Program
 		l.Add(c + "InfoFrameMain=UISprite");
 		l.Add(c + "InfoFrameSub=UISprite");
 		l.Add(c + "SubPanel=UISprite");
+		l.AddRange(FriendMenuButtons());
 		foreach (string n in new[] { "Left", "Right", "Sub" }) {
 			string b = n == "Sub" ? "SubButton" : n + "Btn";
 			l.Add(c + b + "=UIButtonCustom");
 			l.Add(c + b + "/" + n + "ButtonImage=UISprite");
 			l.Add(c + b + "/" + n + "ButtonLabel=UILabel");
 		}
+		return l.ToArray();
+	}
+
+	// The friend screen's buttons and its window's tween, wired to FriendMainController (the handlers read the button's name); the
+	// list cells' buttons are wired by the code (OnInitCellInfo).
+	static string[] FriendMenuButtons()
+	{
+		const string f = "UI Root (2D)/FriendMenuPanel", m = "@/" + f + ".";
+		var l = new List<string>();
+		foreach (string n in new[] { "TabHave", "TabPending", "TabSearch" }) l.Add(f + "/" + n + "=UIButton;onClick=" + m + "OnClickTab");
+		l.Add(f + "/SearchPanel/BaseSprite/AutoSearchButton=UIButtonCustom;onClick=" + m + "OnClickSearchButton");
+		l.Add(f + "/SearchPanel/BaseSprite/SearchInputPanel/InputSearchButton=UIButtonCustom;onClick=" + m + "OnClickSearchButton");
+		l.Add(f + "/SearchPanel/BaseSprite/PublicIdPanel/CopyButton=UIButtonCustom;onClick=" + m + "OnClickCopyPublicId");
+		l.Add(f + "/ResultPanel/CenterButton=UIButtonCustom;onClick=" + m + "OnClickResultButton");
+		l.Add("-CmnWindowPanel");
+		foreach (string n in new[] { "LeftBtn", "RightBtn", "CenterBtn" }) l.Add(f + "/CmnWindowPanel/BaseSprite/" + n + "=UIButtonCustom;onClick=" + m + "OnClickWindowButton");
+		l.Add(f + "/CmnWindowPanel/BaseSprite=TweenScale;from=0,0,0;enabled=false;onFinished=" + m + "OnFinishedWindowScale");
 		return l.ToArray();
 	}
 
@@ -240,26 +276,95 @@ public static class Program
 		var l = new List<string> { "TheaterMain", "=;visitorLines=#3" };
 		for (int i = 0; i < 30; i++) l.Add("visitorLines" + i / 10 + "/chair_" + i + "/Visitor_" + i + "=VisitorMain");
 		for (int i = 0; i < 12; i++) l.Add("Avator/Avator_" + i + "=UITexture");
+		l.Add("=BoxCollider2D;size=1136,1136");
+		l.Add("=TweenParam;from=1,1,1;to=1.1,1.1,1;style=PingPong");
+		l.Add("=TweenParam;from=1,1,1;to=1,1.05,1;style=PingPong");
+		for (int i = 0; i < 30; i++) l.AddRange(SeatColliders("visitorLines" + i / 10 + "/chair_" + i + "/Visitor_" + i));
 		return l.ToArray();
 	}
 
-	// The backstage's three doors (BackstageMain: Door_N/Background plays "Open" and "Close"), one frame each.
+	// What DragHitFruit finds under a touch (Physics2D; the Menu scene's UI camera sees the screen in pixels): the stage (TheaterMain)
+	// and, on it, a visitor and the drop grown above the visitor's head (Visitor_N/Fruit). TheaterMain's two pulses scale the drops and
+	// the visitors (UpdateEffectFruit, UpdateEffectVisitor).
+	static string[] SeatColliders(string visitor)
+	{
+		return new[] { visitor + "=BoxCollider2D;size=60,60", visitor + "/Fruit=UnityEngine.Transform;localPosition=0,80,0", visitor + "/Fruit=BoxCollider2D;size=60,60" };
+	}
+
+	// The theatre menu: its circle opens and closes it (the first item's scale tween ends both ways).
+	static string[] TheaterMenu()
+	{
+		return new[] { "TheaterMenuMain", "LeftAnchor/MenuBase=UIButton;onClick=@OnClickMenu", "LeftAnchor/MenuBase/Menu00Base=TweenScale;from=0,0,0;enabled=false;onFinished=@OnOpenFinished" };
+	}
+
+	// The home theatre's menu items close the menu as they hand the theatre on to a mode of MenuController: the layout, the friends'
+	// theatres, the visitors' list, the backstage.
+	static string[] TheaterMenuItems()
+	{
+		const string t = "UI Root (2D)/Camera/MenuController/m_menuPanel/TheaterMenuMain";
+		var l = new List<string> { t + "=TheaterMenuMain" };
+		string[] modes = { "OnClickLayout", "OnClickFriendGo", "OnClickMarkList", "OnClickBackstage" };
+		for (int i = 0; i < modes.Length; i++)
+			l.Add(t + "/LeftAnchor/MenuBase/Menu0" + i + "Base=UIButton;onClick=@/" + t + ".OnClickMenuChangeMode,@/UI Root (2D)/Camera/MenuController." + modes[i]);
+		return l.ToArray();
+	}
+
+	// The home theatre's lists of theatres to visit (friends', visitors'): a dialog that scales in and out, its close button, and a cell
+	// whose visit button the code wires (OnSettingInitScrollList); the list sits below its panel's origin.
+	static string[] VisitList(string type, string list, string icon)
+	{
+		string c = list + "/ScrollListBuilderBase/Cell/";
+		return new[] { type, "=TweenScale;from=0,0,0;enabled=false;onFinished=@OnFinishedScale", "CloseBtn=UIButtonCustom;onClick=@OnClickBtnCancel",
+			list + "/ScrollListBuilderBase=UnityEngine.Transform;localPosition=0,-40,0", c + "IconTex=UITexture", c + "IconTex/LoadingIcon", c + icon + "=UISprite",
+			c + "LabelName=UILabel", c + "LabelRank=UILabel", c + "LabelMsg=UILabel", c + "VisitBtn=UIButtonCustom" };
+	}
+
+	// The layout's places for an interior piece on the wall or the floor of the home theatre, as LayoutMain shows them (SetDispSelectPlaceBtn):
+	// PlaceA holds the wall places 0-3, PlaceB and PlaceC the floor places 4-7 and 8-11 (LayoutMain.placeMessage); a button's name
+	// ends in its place.
+	static string[] LayoutPlaces()
+	{
+		const string f = "UI Root (2D)/Camera/MenuController/m_menuPanel/TheaterMain/FloorObjects/SelectPlaceBtn/";
+		var l = new List<string> { "-PlaceA", "-PlaceB", "-PlaceC" };
+		for (int i = 0; i < 12; i++) {
+			string p = i < 4 ? "PlaceA" : i < 8 ? "PlaceB" : "PlaceC";
+			l.Add(f + p + "/" + p + "_" + i + "=UIButton;onClick=@/UI Root (2D)/Camera/MenuController/m_menuPanel/TheaterLayoutMain.OnClickedSelectPlaceBtn");
+		}
+		return l.ToArray();
+	}
+
+	// The layout screen: its tabs ("Name_TAB"), the avatar frame its list clones ("avatorFrame_N_IDX"), the filter and page arrows, the
+	// header's decide, cancel and look buttons and the interior panel's next and cancel buttons.
+	static string[] Layout()
+	{
+		var l = new List<string> { "LayoutMain", "AvatorSelect/LayoutPanel/LayoutFrame=UIButton;onClick=@OnDecideAvator", "AvatorSelect/LayoutPanel=TweenParam;enabled=false;onFinished=@OnFinishedScrollTween",
+			"AvatorSelect/CoverPanel/FilterBtn=UIButton;onClick=@OnClickFilterButton", "AvatorSelect/CoverPanel/ArrowBtn_0=UIButton;onClick=@OnClickPageScroll",
+			"AvatorSelect/CoverPanel/ArrowBtn_1=UIButton;onClick=@OnClickPageScroll", "Header/BtnDecide=UIButton;onClick=@OnClickBtnDecide", "Header/BtnCancel=UIButton;onClick=@OnClickBtnCancel",
+			"Header/BtnLook=UIButton;onClick=@OnClickBtnLook", "InteriorInfo/BtnNext=UIButton;onClick=@OnClickBtnNext", "InteriorInfo/BtnCancel=UIButton;onClick=@OnClickBtnCancel" };
+		foreach (string t in new[] { "TabStage_0", "TabWall_1", "TabFloor_2", "TabChair_3", "TabInterior_4" }) l.Add("AvatorSelect/" + t + "=UIButton;onClick=@OnClickTab");
+		return l.ToArray();
+	}
+
+	// The backstage's three doors, a tap on each reaching OnClickDoor (BackstageMain: Door_N/Background plays "Open" and "Close"), one frame each.
 	static string[] BackstageDoors()
 	{
 		var l = new List<string> { "BackstageMain" };
+		for (int i = 0; i < 3; i++) l.Add("Door_" + i + "=UIButton;onClick=@OnClickDoor");
 		for (int i = 0; i < 3; i++)
 			l.Add("Door_" + i + "/Background=NGUISpriteAnimation;animSet=[{\"name\":\"Open\",\"animParam\":[{\"spriteName\":\"theatre_door_open\"}]},{\"name\":\"Close\",\"animParam\":[{\"spriteName\":\"theatre_door_close\"}]}]");
 		return l.ToArray();
 	}
 
-	// A visitor's sprite clips (VisitorMain.PlayAnimation: type_direction_action or type_spin), one frame each.
+	// A visitor's sprite clips (VisitorMain.PlayAnimation: type_direction_action or type_spin), one frame each, and its hit, idle and
+	// drop tweens (tweenGroup 1, 2, 3), the hit's end chaining the idle.
 	static string[] VisitorClips()
 	{
 		var l = new List<string>();
 		foreach (string t in new[] { "a", "b", "c" })
 			foreach (string n in new[] { "angle_idle", "angle_turn", "angle_smile", "angle_get", "back_idle", "back_turn", "back_smile", "back_get", "spin" })
 				l.Add("{\"name\":\"" + t + "_" + n + "\",\"animParam\":[{\"spriteName\":\"" + t + "_" + n + "\"}]}");
-		return new[] { "VisitorMain", "=NGUISpriteAnimation;animSet=[" + string.Join(",", l) + "]" };
+		return new[] { "VisitorMain", "=NGUISpriteAnimation;animSet=[" + string.Join(",", l) + "]",
+			"=TweenScale;tweenGroup=1;enabled=false;onFinished=@OnFinishedHitExecTween", "=TweenScale;tweenGroup=2;enabled=false", "=TweenScale;tweenGroup=3;enabled=false" };
 	}
 
 	public const int Port = 80;
@@ -287,14 +392,7 @@ public static class Program
 			try {
 				switch (words[0]) {
 				case "tap": Console.WriteLine(Tap(line.Trim().Substring(4).Trim())); break;
-				case "type": {
-					// The path may hold spaces ("UI Root (2D)/..."): it is the longest start of the rest that names an object.
-					string r = line.Trim().Substring(4).Trim();
-					int i = r.Length;
-					while (i > 0 && GameObject.Find(r.Substring(0, i)) == null) i = r.LastIndexOf(' ', i - 1);
-					Console.WriteLine(i > 0 ? Type(r.Substring(0, i), i < r.Length ? r.Substring(i + 1) : "") : "no input at " + r);
-					break;
-				}
+				case "type": Console.WriteLine(TypeLine(line.Trim().Substring(4).Trim())); break;
 				case "touch": {
 					string[] a = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 					Touch(new Vector2(float.Parse(a[1]), float.Parse(a[2])), a.Length > 3 ? int.Parse(a[3]) : 1);
@@ -437,6 +535,16 @@ public static class Program
 		input.value = text;
 		input.Submit();
 		return "typed into " + path;
+	}
+
+	// "PATH TEXT", where the path may hold spaces: the longest leading part that names an object with a UIInput.
+	static string TypeLine(string rest)
+	{
+		for (int i = rest.Length; i > 0; i = rest.LastIndexOf(' ', i - 1)) {
+			GameObject go = GameObject.Find(rest.Substring(0, i));
+			if (go != null && go.GetComponent<UIInput>() != null) return Type(rest.Substring(0, i), i < rest.Length ? rest.Substring(i + 1) : "");
+		}
+		return "no input at " + rest;
 	}
 
 	// The active objects, with their labels' text and sprite names; "[tap]" marks those a tap reaches (a component takes OnClick).
