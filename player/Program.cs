@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text;
 using UnityEngine;
 
@@ -32,11 +33,11 @@ public static class Program
 			"UI Root/GameGui/rhythm_start_skill/rhythm_start_skill_l/base/cala=AdxSoundPlay", "UI Root/GameGui/rhythm_start_skill/rhythm_start_skill_l/base/cala/cala_eff=AdxSoundPlay",
 			"UI Root/GameGui/rhythm_start_skill/rhythm_start_skill_l/base/cala/cala_eff=AdxSoundPlay" },
 		new[] { "RhythmTest", "RhythmTestController=Rhythm.RhythmTestController", "!Drop-down List",
-			"RhythmTestController/PanelPopup0/PopupMenu=UIPopupList;items=[\"EASY\",\"NORMAL\",\"HARD\"];mSelectedItem=EASY", "RhythmTestController/PanelPopup1/PopupMenu=UIPopupList;items=[\"FULL\",\"A\",\"B\",\"C\"];mSelectedItem=FULL",
-			"RhythmTestController/PanelPopup2/PopupMenu=UIPopupList;items=[\"00\"];mSelectedItem=00", "RhythmTestController/PanelPopup3/PopupMenu=UIPopupList;items=[\"1\"];mSelectedItem=1",
-			"RhythmTestController/PanelPopup4/PopupMenu=UIPopupList;items=[\"1\",\"2\",\"3\"];mSelectedItem=1",
+			"RhythmTestController/PanelPopup0/PopupMenu=UIPopupList;items=[\"EASY\",\"NORMAL\",\"HARD\"];mSelectedItem=EASY;onChange=@/RhythmTestController.OnValueChangePopup", "RhythmTestController/PanelPopup1/PopupMenu=UIPopupList;items=[\"FULL\",\"A\",\"B\",\"C\"];mSelectedItem=FULL;onChange=@/RhythmTestController.OnValueChangePopup",
+			"RhythmTestController/PanelPopup2/PopupMenu=UIPopupList;items=[\"00\"];mSelectedItem=00;onChange=@/RhythmTestController.OnValueChangePopup", "RhythmTestController/PanelPopup3/PopupMenu=UIPopupList;items=[\"1\"];mSelectedItem=1;onChange=@/RhythmTestController.OnValueChangePopup",
+			"RhythmTestController/PanelPopup4/PopupMenu=UIPopupList;items=[\"1\",\"2\",\"3\"];mSelectedItem=1;onChange=@/RhythmTestController.OnValueChangePopup",
 			"RhythmTestController/ComboList/Combo1/EditBase/Label=UILabel;text=50", "RhythmTestController/ComboList/Combo2/EditBase/Label=UILabel;text=100",
-			"RhythmTestController/ComboList/Combo3/EditBase/Label=UILabel;text=150", "RhythmTestController/ComboList/Combo4/EditBase/Label=UILabel;text=200" },
+			"RhythmTestController/ComboList/Combo3/EditBase/Label=UILabel;text=150", "RhythmTestController/ComboList/Combo4/EditBase/Label=UILabel;text=200" }.Concat(RhythmTestButtons()).ToArray(),
 		new[] { "EventAllTop", "EventAllTopController=EventAllTopController" },
 		new[] { "EventAllRanking", "EventAllRankingController=EventAllRankingController", "-sceneMain" },
 		new[] { "EventReward", "EventRewardController=EventRewardController" },
@@ -45,8 +46,9 @@ public static class Program
 		EtcMenu(),
 		new[] { "FriendTheatre", "FriendTheatreController=FriendTheatreController" },
 		new[] { "OldGachaMain", "GachaMainController=GachaMainController" },
-		new[] { "GachaTest", "GachaTestController=GachaTestController" },
-		new[] { "GachaDebug", "GachaDebugController=GachaDebugController" },
+		GachaTest(),
+		new[] { "GachaDebug", "GachaDebugController=GachaDebugController", "GachaDebugController/Sprite/Popup List Num=UIPopupList;items=[\"10\",\"100\",\"1000\"];mSelectedItem=10",
+			"GachaDebugController/Sprite/BtnStart=UIButton;onClick=@/GachaDebugController.StartDebug", "GachaDebugController/Sprite/BtnClose=UIButton;onClick=@/GachaDebugController.CloseWindow" },
 		new[] { "CardMain", "CardMainController=CardMainController", "CardMainPanel/DeckMainListBase=DeckMainListBase;DialogCtrl=/UI Root (2D)/CardDialog" },
 		new[] { "StoryMain", "StoryMainController=StoryMainController", "-RewardFrame" },
 		new[] { "MiniDramaTest", "MiniDramaTestController=MiniDramaTestController" },
@@ -82,12 +84,20 @@ public static class Program
 		new[] { "TutorialStory2", "TutorialStory2Controller=TutorialStory2Controller", "TutorialStory2Main=TutorialStory2Main" },
 		new[] { "TutorialMenu", "TutorialMenuController=TutorialMenuController", "TutorialMenuBaseMain=TutorialMenuBaseMain" },
 		new[] { "TutorialSkip", "TutorialSkip=TutorialSkip" },
-		new[] { "SoundTest", "SoundTestController=SoundTestController" },
+		SoundTest(),
 		new[] { "Sample", "SampleController=SampleController" },
 		new[] { "NetworkTest", "NetworkTest=NetworkTest;deleteClientMaster=false" },
 		new[] { "AssetbundleTest", "AssetbundleTest=AssetbundleTest" },
 		new[] { "DevGUI", "DevGUI=DevGUI", "DevGUIAsset=DevGUIAsset", "DevGUIMusic=DevGUIMusic" },
 		new[] { "AppLogGUI", "AppLogGUI=AppLogGUI" },
+		new[] { "Adv", "AdvController=AdvController", "AdvController/BtnSkip=UIButton;onClick=@/AdvController.SetSkip" },
+		SoundTest2(),
+		new[] { "StorySceneTest", "StorySceneTest=StorySceneTest" },
+		new[] { "Test", "TestController=TestController", "-sceneMain" },
+		new[] { "UIBase", "MenuCommonDisp=MenuCommonDisp", "UI Root (2D)/UIBaseController=UIBaseController" },
+		new[] { "NewSceneBase", "NewSceneBaseController=NewSceneBaseController", "-m_sceneBase" },
+		new[] { "ScrollListBuilder", "ScrollListBuilderController=ScrollListBuilderController", "-sceneMain" },
+		new[] { "EventRewardMain", "MenuCommonDisp=MenuCommonDisp", "UI Root (2D)/EventRewardMainController=EventRewardMainController" },
 	};
 
 	// What the prefabs of the game's own components hold that their code reaches by name (EngineHost.RegisterContent).
@@ -111,7 +121,7 @@ public static class Program
 			"Footer/FunctionFrame/BtnGacha=UIButtonCustom;onClick=@SetChangeGacha", "Footer/FunctionFrame/BtnMenu=UIButtonCustom;onClick=@SetChangeEtcMenu",
 			"Footer/FunctionFrame/BtnBackstage=UIButtonCustom;onClick=@SetChangeBackstage" },
 		new[] { "ContainerSwitchCtrl", "=TweenParam;enabled=false" },
-		new[] { "HelpMainController", "=;FrameObjectS=#1;FrameObjectL=#1", "Dialog=TweenScale;from=0,0,0;enabled=false;onFinished=@OnFinishedScale" },
+		HelpWindow(),
 		new[] { "DialogCtrl", "=;configDispBtn=[{},{},{},{},{},{},{},{},{},{},{},{}]", "=TweenScale;from=0,0,0;enabled=false;onFinished=@OnFinishedScale" },
 		new[] { "StorySceneView", "FadeMask=TweenAlpha;enabled=false" },
 		new[] { "DialogBuilder", "DialogBaseSpr=UISprite", "TitleBaseLabel=UILabel", "MessageBaseLabel=UILabel", "DecideBtnBase=UIButtonCustom",
@@ -144,6 +154,17 @@ public static class Program
 		new[] { "AwakeMainTopBase", "=;ResultLabelList=#4;BaseLabelList=#5;OtherLabelList=#5" },
 		new[] { "CardDialogCtrl", "=;configDispBtn=[{},{},{},{},{},{},{},{},{},{}]" },
 		new[] { "CardDetailDisp", "=;LabelList=#23" },
+		ProfileLayer(),
+		new[] { "WebViewWindow", "WebViewFrame/CloseBtn=UIButtonCustom;onClick=@Close" },
+		new[] { "ProfileInputCtrl", "InputDialog=TweenScale;from=0,0,0;enabled=false;onFinished=@OnFinishedScale",
+			"InputDialog/InputLabel=UIInput;onSubmit=@OnSubmitInput;onChange=@OnChangeInput", "InputDialog/DecideBtn=UIButtonCustom;onClick=@OnClickDecide",
+			"InputDialog/CancelBtn=UIButtonCustom;onClick=@OnClickCancel", "-ErrorDialog" },
+		new[] { "MenuSoundSetting", "=;SliderBGM=ScrollBar0;SliderSE=ScrollBar1;SliderVoice=ScrollBar2", "ScrollBar1/TestBtn=UIButtonCustom;onClick=@OnClickTestSound",
+			"ScrollBar2/TestBtn=UIButtonCustom;onClick=@OnClickTestSound" },
+		new[] { "SimpleDialogCtrl", "ContainerBtn/BtnOrg0=UIButtonCustom;onClick=@OnClickButton", "ContainerBtn/BtnOrg1=UIButtonCustom;onClick=@OnClickButton",
+			"ContainerBtn/BtnOrg2=UIButtonCustom;onClick=@OnClickButton", "CloseBtn=UIButtonCustom;onClick=@OnClickCloseButton" },
+		new[] { "SampleMain", "BtnChangeSub=UIButtonCustom;onClick=@PressChangeSubMode", "BtnSubMenu=UIButtonCustom;onClick=@PressOpenSubMenuList",
+			"SubMenuListBase/BtnClose=UIButtonCustom;onClick=@PressCloseSubMenuList", "-SubMenuListBase", "-GuardMask" },
 		new[] { "CharaProfileMainBaseMain", "CharaFrame/CharaTex=TweenPosition", "CharaFrame/CharaTex=TweenPosition;tweenGroup=1",
 			"CharaFrame/NamePlate=TweenPosition", "CharaFrame/NamePlate=TweenPosition;tweenGroup=1" },
 	};
@@ -170,10 +191,11 @@ public static class Program
 	static string[] EtcMenu()
 	{
 		var l = new List<string> { "EtcMenu", "MenuCommonDisp=MenuCommonDisp", "UI Root (2D)/EtcMenuMain=EtcMenuMainController",
-			"UI Root (2D)/OptionMenuPanel=OptionMenuController;m_switchCtr=SpriteSwitchBase0/Switch,SpriteSwitchBase1/Switch,SpriteSwitchBase2/Switch,SpriteSwitchBase3/Switch,SpriteSwitchBase4/Switch",
+			"UI Root (2D)/OptionMenuPanel=OptionMenuController;m_optionWindow=m_optionWindow0,m_optionWindow1;m_switchCtr=m_optionWindow0/SpriteSwitchBase0/Switch,m_optionWindow0/SpriteSwitchBase1/Switch,m_optionWindow1/SpriteSwitchBase2/Switch,m_optionWindow1/SpriteSwitchBase3/Switch,m_optionWindow1/SpriteSwitchBase4/Switch",
 			"UI Root (2D)/FriendMenuPanel=FriendMainController", "ScrollListBuilderStandAloneController=ScrollListBuilderStandAloneController",
 			"ScrollListBuilderStandAloneController/guardMaskLayer/Mask=UITexture", "UI Root (2D)/FriendMenuPanel/InfoPanel/ScrollListBuilder/ScrollListBuilderBase=UnityEngine.Transform;localPosition=0,-40,0",
 			"-OptionMenuPanel", "-FriendMenuPanel" };
+		l.AddRange(OptionButtons());
 		const string c = "UI Root (2D)/FriendMenuPanel/InfoPanel/ScrollListBuilder/ScrollListBuilderBase/Cell/";
 		foreach (string n in new[] { "RankLabel", "TitleLabel", "DetailLabel", "RimitLabel", "LabelMainCharaLevel" }) l.Add(c + "InfoFrameMain/" + n + "=UILabel");
 		foreach (string n in new[] { "SpriteNew", "SpriteMainCharaPanel" }) l.Add(c + "InfoFrameMain/" + n + "=UISprite");
@@ -187,6 +209,104 @@ public static class Program
 			l.Add(c + b + "=UIButtonCustom");
 			l.Add(c + b + "/" + n + "ButtonImage=UISprite");
 			l.Add(c + b + "/" + n + "ButtonLabel=UILabel");
+		}
+		return l.ToArray();
+	}
+
+	// The sound test's buttons: seven tests, and each panel's play and cursor buttons (the handlers read the panel's name).
+	static string[] SoundTest()
+	{
+		var l = new List<string> { "SoundTest", "SoundTestController=SoundTestController" };
+		for (int i = 1; i <= 7; i++) l.Add("SoundTestController/BtnTest" + i + "=UIButton;onClick=@/SoundTestController.OnClickTest" + (i > 1 ? i.ToString() : ""));
+		foreach (string p in new[] { "_PanelSE", "_PanelVoice", "_PanelBGM" }) {
+			l.Add("SoundTestController/" + p + "/BtnPlay=UIButton;onClick=@/SoundTestController.OnClickPlay");
+			l.Add("SoundTestController/" + p + "/BtnCursor=UIButton;onClick=@/SoundTestController.OnClickCursor");
+		}
+		return l.ToArray();
+	}
+
+	// The second sound test: the archive list (its entries the code makes and wires), the cue list (entries named by index), the
+	// server popup and the buttons; the lists and the loading mask start hidden.
+	static string[] SoundTest2()
+	{
+		const string c = "SoundTest2Controller/", at = "=UIButton;onClick=@/SoundTest2Controller.";
+		var l = new List<string> { "SoundTest2", c.TrimEnd('/') + "=SoundTest2Controller;m_FileSelectListGrid=m_FileSelectList/Grid;BaseWrapContent=m_SESelectList/Panel/WrapContent",
+			c + "m_popupListIP=UIPopupList;items=[\"intra\",\"intra2\",\"cloud\",\"QA\"];mSelectedItem=intra", c + "BtnFileList" + at + "OnClickDispCpkFileList",
+			c + "BtnSetting" + at + "OnClickSettingCpk", c + "BtnSeList" + at + "OnClickDispSeList", c + "BtnClear" + at + "OnClickClearSeList",
+			c + "BtnPlay" + at + "OnClickPlay", c + "BtnStop" + at + "OnClickStop", c + "BtnCursorL" + at + "OnClickCursorL", c + "BtnCursorR" + at + "OnClickCursorR",
+			c + "m_SESelectList/BtnClose" + at + "OnClickCloseSeList", c + "m_SESelectList/ScrollBar=UIScrollBar;onChange=@/SoundTest2Controller.OnValueChangeScroll",
+			"-m_FileSelectList", "-m_SESelectList", "-m_maskObj" };
+		for (int i = 0; i < 8; i++) l.Add(c + "m_SESelectList/Panel/WrapContent/" + i + at + "OnClickSeList");
+		return l.ToArray();
+	}
+
+	// The gacha effect test: six popups (rarity, board, flip effect, spotlight, panels, gacha type) and its two buttons.
+	static string[] GachaTest()
+	{
+		const string m = "GachaTestController/Menu/";
+		return new[] { "GachaTest", "GachaTestController=GachaTestController;m_popupList=Menu/Rarity,Menu/Board,Menu/Mekuri,Menu/Spot,Menu/Num,Menu/Type",
+			m + "Rarity=UIPopupList;items=[\"UR\",\"SR\",\"R\",\"N&R\",\"N\",\"Random\"];mSelectedItem=UR", m + "Board=UIPopupList;items=[\"Board-ON\",\"Board-OFF\"];mSelectedItem=Board-OFF",
+			m + "Mekuri=UIPopupList;items=[\"0\",\"1\",\"2\"];mSelectedItem=0", m + "Spot=UIPopupList;items=[\"Spot-ON\",\"Spot-OFF\"];mSelectedItem=Spot-OFF",
+			m + "Num=UIPopupList;items=[\"1\",\"5\",\"10\"];mSelectedItem=1", m + "Type=UIPopupList;items=[\"Free\",\"Jewel\"];mSelectedItem=Free",
+			m + "BtnGacha=UIButton;onClick=@/GachaTestController.StartGacha", m + "BtnNewCast=UIButton;onClick=@/GachaTestController.StartNewCast" };
+	}
+
+	// The rhythm test's bars and their step buttons (the handler reads the button's and its bar's names), start, the two info buttons,
+	// the camera start-time buttons, the combo border inputs and the lead character popup of the option dialog.
+	static string[] RhythmTestButtons()
+	{
+		const string r = "RhythmTestController/", at = "=UIButton;onClick=@/RhythmTestController.";
+		var l = new List<string> { r + "ButtonPlay" + at + "OnClickStartTest", r + "ButtonInfo" + at + "OnClickInfo", r + "ButtonInfo2" + at + "OnClickInfo2",
+			r + "ScrollBarRamdom/ButtonRamdom" + at + "OnClickScrollCursor",
+			r + "DialogPanelSimple2/Dialog/ContainerOption/PopupMainChara=UIPopupList;items=[\"-\",\"1\",\"2\",\"3\",\"4\",\"5\",\"6\",\"7\"]ByMainChara" };
+		foreach (string b in new[] { "ScrollBarOffset", "ScrollBarStartTime", "ScrollBarRamdom" }) {
+			l.Add(r + b + "=UIScrollBar;onChange=@/RhythmTestController.OnValueChangeScroll");
+			foreach (string n in new[] { "ButtonL", "ButtonR", "ButtonClear" }) l.Add(r + b + "/" + n + at + "OnClickScrollCursor");
+		}
+		foreach (string n in new[] { "ButtonA", "ButtonB", "ButtonC" }) l.Add(r + "ContainerFrameSet/" + n + at + "OnClickFrameSet");
+		for (int i = 1; i <= 4; i++) l.Add(r + "ComboList/Combo" + i + "/EditBase=UIInput;onChange=@/RhythmTestController.OnChangePresentText");
+		return l.ToArray();
+	}
+
+	// The options' two windows (sound and notices; the musical's effects) switched by their tabs, and their buttons: a reset button in
+	// "DialogN" (N: what it resets, OnClickReset), the effects' rows "SpriteSwitchBaseN" that explain themselves (OnClickInfoFrame).
+	static string[] OptionButtons()
+	{
+		const string o = "UI Root (2D)/OptionMenuPanel/", at = "=UIButtonCustom;onClick=@/UI Root (2D)/OptionMenuPanel.";
+		var l = new List<string> { o + "PanelTab/ContainerTabs=TabButtonManager;m_tabSwitchActionList=TabSound,TabMusical",
+			o + "m_optionWindow0/Dialog1/ResetBtn" + at + "OnClickReset", o + "m_optionWindow1/Dialog0/ResetBtn" + at + "OnClickReset",
+			o + "m_optionWindow1/EffectOffBtn" + at + "OnClickEffectOff", o + "m_optionWindow1/TimingBtn" + at + "OnClickTiming" };
+		for (int i = 2; i < 5; i++) l.Add(o + "m_optionWindow1/SpriteSwitchBase" + i + "=UIButton;onClick=@/UI Root (2D)/OptionMenuPanel.OnClickInfoFrame");
+		return l.ToArray();
+	}
+
+	// The help window: its frames are copies of the two templates it holds (inactive; a frame's tap opens it, its inner button shows only
+	// where the page has a button_action), a frame's open and close run on its TweenParam, its close button and scroll bar.
+	static string[] HelpWindow()
+	{
+		return new[] { "HelpMainController", "=;FrameObjectS=Templates/FrameS;FrameObjectL=Templates/FrameL", "Templates/FrameS/InfoFrame=UIButton;onClick=@OnClickHelpButton",
+			"Templates/FrameS/InfoFrame/InfoBtn=UIButtonCustom;onClick=@OnClickInternalButton", "-Templates", "-Templates/FrameS/InfoFrame/InfoBtn",
+			"=TweenParam;enabled=false;onFinished=@OnFinishedTween", "Dialog=TweenScale;from=0,0,0;enabled=false;onFinished=@OnFinishedScale",
+			"Dialog/CloseBtn=UIButtonCustom;onClick=@CloseWindow", "Dialog/ScrollBar=UIScrollBar;onChange=@OnValueChangeScroll" };
+	}
+
+	// The profile layer: its fade (closing it at 0), its return button (the plane's tabs back to the first, then the fade out), the tabs, the
+	// panels' fades, and the edit buttons, whose press tween names the field to edit (OnClickEditBtn reads UITweener.current's parent).
+	static string[] ProfileLayer()
+	{
+		var l = new List<string> { "ProfileCtrl", "=TweenAlpha;from=0;enabled=false;onFinished=@OnFinishedAlpha", "ProfilePlaneBase=ProfilePlaneBaseMain",
+			"ProfilePlaneBase/ReturnBtn=UIButtonCustom;onClick=@ProfilePlaneBase.OnClickReturn,@OnClickReturn", "-InputDialogBase", "-ConnectGuardMask" };
+		const string p = "ProfilePlaneBase/InfoFrame/", b = "=UIButtonCustom;onClick=@ProfilePlaneBase/";
+		foreach (string t in new[] { "ProfileTab", "CommentTab", "InviteTab" }) l.Add(p + "TabFrame/" + t + "=UIButton;onClick=@ProfilePlaneBase.OnClickTab");
+		foreach (string t in new[] { "ProfileInfo", "CommentInfo", "Invite" })	// the first panel fades out forward, the others in; they start hidden
+			l.Add(p + "StatusFrame/" + (t == "Invite" ? "InviteBase" : t + "Base") + "=TweenAlpha;" + (t == "ProfileInfo" ? "from=1;to=0" : "from=0;to=1")
+				+ ";enabled=false;onFinished=@ProfilePlaneBase.OnFinishedAlpha" + t);
+		l.Add("-" + p + "StatusFrame/CommentInfoBase");
+		l.Add("-" + p + "StatusFrame/InviteBase");
+		foreach (string e in new[] { "ProfileInfoBase/NameBase/NameChangeBtn", "ProfileInfoBase/NameBase/NameCharaChangeBtn", "ProfileInfoBase/EditBase/CommentChangeBtn",
+			"CommentInfoBase/GoMessageEditBase/GoMsgChangeBtn", "CommentInfoBase/WelcomeMessageEditBase/WelcomeMsgChangeBtn" }) {
+			l.Add(p + "StatusFrame/" + e + b + "InfoFrame/StatusFrame/" + e + "/Tween.PlayForward");
+			l.Add(p + "StatusFrame/" + e + "/Tween=TweenScale;enabled=false;onFinished=@ProfilePlaneBase.OnClickEditBtn");
 		}
 		return l.ToArray();
 	}
@@ -332,7 +452,7 @@ public static class Program
 	// A click on the object at PATH, as NGUI's UICamera sends it.
 	public static string Tap(string path)
 	{
-		GameObject go = GameObject.Find(path);
+		GameObject go = Find(path);
 		if (go == null || !go.activeInHierarchy) return "no active object at " + path;
 		Notify(go, "OnPress", true);
 		Notify(go, "OnPress", false);
@@ -362,7 +482,7 @@ public static class Program
 	// A swipe over the screen from one point to another in ten frames; with PATH, also NGUI's press, drags and release on the object there.
 	public static string Swipe(Vector2 from, Vector2 to, string path)
 	{
-		GameObject go = path == null ? null : GameObject.Find(path);
+		GameObject go = path == null ? null : Find(path);
 		if (path != null && (go == null || !go.activeInHierarchy)) return "no active object at " + path;
 		var stroke = new Vector2[10];
 		for (int i = 0; i < stroke.Length; i++) stroke[i] = Vector2.Lerp(from, to, i / 9f);
@@ -381,7 +501,7 @@ public static class Program
 	// A UIInput's value, then submit.
 	public static string Type(string path, string text)
 	{
-		GameObject go = GameObject.Find(path);
+		GameObject go = Find(path);
 		UIInput[] inputs = go != null ? go.GetComponents<UIInput>() : new UIInput[0];
 		if (inputs.Length == 0) return "no input at " + path;
 		UIInput input = inputs[0];
@@ -390,26 +510,49 @@ public static class Program
 		return "typed into " + path;
 	}
 
-	// The active objects, with their labels' text and sprite names; "[tap]" marks those a tap reaches (a component takes OnClick).
+	// The active objects, with their labels' text, sprite names, bars', toggles' and popups' values; "[tap]" marks those a tap reaches (a component takes OnClick).
 	public static string Show()
 	{
 		var sb = new StringBuilder();
-		foreach (GameObject root in EngineHost.Roots) Show(root.transform, root.name, sb);
+		var seen = new Dictionary<string, int>();
+		foreach (GameObject root in EngineHost.Roots) Show(root.transform, root.name, sb, seen);
 		if (EngineHost.GUITexts.Count > 0) sb.Append("gui: ").AppendLine(string.Join(" | ", EngineHost.GUITexts));
 		return sb.ToString();
 	}
 
-	static void Show(Transform t, string path, StringBuilder sb)
+	static void Show(Transform t, string path, StringBuilder sb, Dictionary<string, int> seen)
 	{
 		if (!t.gameObject.activeInHierarchy) return;
+		seen[path] = seen.TryGetValue(path, out int n) ? n + 1 : 1;
 		sb.Append(path);
+		if (n > 0) sb.Append(" #").Append(n + 1);	// another object at the same path (copies of one template keep its name)
 		if (EngineHost.Receiver(t.gameObject, "OnClick") != null) sb.Append("  [tap]");
 		foreach (UILabel label in t.GetComponents<UILabel>()) sb.Append("  label: \"").Append(label.text).Append('"');
 		foreach (UISprite sprite in t.GetComponents<UISprite>()) sb.Append("  sprite: ").Append(sprite.spriteName);
+		foreach (UIProgressBar bar in t.GetComponents<UIProgressBar>()) sb.Append("  value: ").Append(bar.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
+		foreach (UIToggle toggle in t.GetComponents<UIToggle>()) sb.Append("  checked: ").Append(toggle.value);
+		foreach (UIPopupList popup in t.GetComponents<UIPopupList>()) sb.Append("  selected: ").Append(popup.value);
 		sb.AppendLine();
 		for (int i = 0; i < t.childCount; i++) {
 			Transform c = t.GetChild(i);
-			Show(c, path + "/" + c.name, sb);
+			Show(c, path + "/" + c.name, sb, seen);
 		}
+	}
+
+	// The object at PATH; "PATH #N": the Nth active object at that path, in the order show lists them.
+	static GameObject Find(string path)
+	{
+		int k = path.LastIndexOf(" #");
+		if (k < 0 || !int.TryParse(path.Substring(k + 2), out int n)) return GameObject.Find(path);
+		foreach (GameObject root in EngineHost.Roots) { GameObject g = Nth(root.transform, root.name, path.Substring(0, k), ref n); if (g != null) return g; }
+		return null;
+	}
+
+	static GameObject Nth(Transform t, string path, string want, ref int n)
+	{
+		if (!t.gameObject.activeInHierarchy) return null;
+		if (path == want && --n == 0) return t.gameObject;
+		for (int i = 0; i < t.childCount; i++) { GameObject g = Nth(t.GetChild(i), path + "/" + t.GetChild(i).name, want, ref n); if (g != null) return g; }
+		return null;
 	}
 }

@@ -21,6 +21,7 @@ namespace GameServer
 		static void Masters()
 		{
 			Add("common/get_master_recode", c => { var p = c.P; return Master.Recode(c.Int("master_mst_id")); });
+			AddInt("arpg/MasterData/load", c => Master.Columns(c.Str("t"), c.Longs("i"), c.Str("k", "id")));
 		}
 	}
 
@@ -49,6 +50,17 @@ namespace GameServer
 			var t = Tables[id.ToString()]?["rows"] as JsonArray;
 			if (t == null) return Enumerable.Empty<Row>();
 			return t.OfType<JsonObject>().Select(o => new Row(o)).ToList();
+		}
+
+		// arpg/MasterData/load: a server table (a language table such as lang_adv_jp) as its columns "k" and rows "v" of strings, all of
+		// them or those with the ids asked for, in that order; a table it does not hold answers 1 (no table).
+		public static object Columns(string table, List<long> ids, string idKey)
+		{
+			List<Row> rows = Rows(table).ToList();
+			if (rows.Count == 0) throw new ApiError(1, "no table " + table);
+			List<string> keys = rows.SelectMany(r => r.O.Select(p => p.Key)).Distinct().ToList();
+			if (ids.Count > 0) rows = ids.Select(i => rows.FirstOrDefault(r => r.I(idKey) == i)).Where(r => r != null).ToList();
+			return new { k = keys, v = rows.Select(r => keys.Select(k => r.O.ContainsKey(k) ? r.S(k) : null).ToList()).ToList() };
 		}
 
 		public static int Revision { get { return root["version_mst_revision"]?.GetValue<int>() ?? 1; } }

@@ -461,9 +461,15 @@ public class UIPopupList : UIWidgetContainer
 	void SetOpen(bool open)
 	{
 		mOpen = open;
-		if (open && mChild == null) { mChild = new GameObject("Drop-down List"); mChild.transform.SetParent(transform, false); }
+		if (open && mChild == null)
+		{
+			mChild = new GameObject("Drop-down List"); mChild.transform.SetParent(transform, false);
+			foreach (string item in items) { var it = new GameObject(item); it.transform.SetParent(mChild.transform, false); it.AddComponent<UILabel>().text = item; it.AddComponent<Entry>().popup = this; }
+		}
 		else if (!open && mChild != null) { Destroy(mChild); mChild = null; }
 	}
+	// An item of the open list (an object named as it): a click on it selects it and closes the list.
+	class Entry : MonoBehaviour { public UIPopupList popup; void OnClick() { popup.value = name; popup.Close(); } }
 }
 
 public class UIInput : MonoBehaviour
