@@ -92,7 +92,7 @@ public static class Program
 		new[] { "AppLogGUI", "AppLogGUI=AppLogGUI" },
 		new[] { "Adv", "AdvController=AdvController", "AdvController/BtnSkip=UIButton;onClick=@/AdvController.SetSkip" },
 		SoundTest2(),
-		new[] { "StorySceneTest", "StorySceneTest=StorySceneTest" },
+		new[] { "StorySceneTest", "StorySceneTest=StorySceneTest;LoadAsset=Live2D/script_notfound" },
 		new[] { "Test", "TestController=TestController", "-sceneMain" },
 		new[] { "UIBase", "MenuCommonDisp=MenuCommonDisp", "UI Root (2D)/UIBaseController=UIBaseController" },
 		new[] { "NewSceneBase", "NewSceneBaseController=NewSceneBaseController", "-m_sceneBase" },
@@ -105,7 +105,7 @@ public static class Program
 		new[] { "DispTweenCtrl", "=TweenPosition", "=TweenPosition;tweenGroup=1" },
 		new[] { "CommonDialogCtrl", "DialogPanel/InfoDialogBase/DecideBtn=UIButton;onClick=@DialogPanel/InfoDialogBase/DecideBtn/Tween.PlayForward",
 			"DialogPanel/InfoDialogBase/DecideBtn/Tween=TweenScale;enabled=false;onFinished=@Close" },
-		new[] { "GachaAnimeController", "=;m_animePrefab=#3" },
+		new[] { "GachaAnimeController", "=;m_animePrefab=#3", "m_skipButton=UIButton;onClick=@RequestSkip" },
 		new[] { "GachaShowResultAll", "=;RareTexture=#3" },
 		new[] { "TabSwitchAction", "=TweenPosition", "=TweenPosition;tweenGroup=1" },
 		new[] { "FadeCtrl2", "=TweenAlpha", "=TweenAlpha;tweenGroup=1" },
@@ -258,13 +258,13 @@ public static class Program
 		const string r = "RhythmTestController/", at = "=UIButton;onClick=@/RhythmTestController.";
 		var l = new List<string> { r + "ButtonPlay" + at + "OnClickStartTest", r + "ButtonInfo" + at + "OnClickInfo", r + "ButtonInfo2" + at + "OnClickInfo2",
 			r + "ScrollBarRamdom/ButtonRamdom" + at + "OnClickScrollCursor",
-			r + "DialogPanelSimple2/Dialog/ContainerOption/PopupMainChara=UIPopupList;items=[\"-\",\"1\",\"2\",\"3\",\"4\",\"5\",\"6\",\"7\"]ByMainChara" };
+			r + "DialogPanelSimple2/Dialog/ContainerOption/PopupMainChara=UIPopupList;items=[\"-\",\"1\",\"2\",\"3\",\"4\",\"5\",\"6\",\"7\"];onChange=@/RhythmTestController.OnValueChangePopupByMainChara" };
 		foreach (string b in new[] { "ScrollBarOffset", "ScrollBarStartTime", "ScrollBarRamdom" }) {
 			l.Add(r + b + "=UIScrollBar;onChange=@/RhythmTestController.OnValueChangeScroll");
 			foreach (string n in new[] { "ButtonL", "ButtonR", "ButtonClear" }) l.Add(r + b + "/" + n + at + "OnClickScrollCursor");
 		}
 		foreach (string n in new[] { "ButtonA", "ButtonB", "ButtonC" }) l.Add(r + "ContainerFrameSet/" + n + at + "OnClickFrameSet");
-		for (int i = 1; i <= 4; i++) l.Add(r + "ComboList/Combo" + i + "/EditBase=UIInput;onChange=@/RhythmTestController.OnChangePresentText");
+		for (int i = 1; i <= 4; i++) l.Add(r + "ComboList/Combo" + i + "/EditBase=UIInput;label=Label;onChange=@/RhythmTestController.OnChangePresentText");
 		return l.ToArray();
 	}
 
@@ -280,21 +280,23 @@ public static class Program
 		return l.ToArray();
 	}
 
-	// The help window: its frames are copies of the two templates it holds (inactive; a frame's tap opens it, its inner button shows only
+	// The help window: its frames are copies of the two templates it holds (inactive; a page's frame clips it to its closed height, a
+	// frame's tap opens it, its inner button shows only
 	// where the page has a button_action), a frame's open and close run on its TweenParam, its close button and scroll bar.
 	static string[] HelpWindow()
 	{
-		return new[] { "HelpMainController", "=;FrameObjectS=Templates/FrameS;FrameObjectL=Templates/FrameL", "Templates/FrameS/InfoFrame=UIButton;onClick=@OnClickHelpButton",
+		return new[] { "HelpMainController", "=;FrameObjectS=Templates/FrameS;FrameObjectL=Templates/FrameL", "Templates/FrameS=UIPanel;mClipping=SoftClip;mClipRange=0,0,920,44",
+			"Templates/FrameS/InfoFrame=UIButton;onClick=@OnClickHelpButton",
 			"Templates/FrameS/InfoFrame/InfoBtn=UIButtonCustom;onClick=@OnClickInternalButton", "-Templates", "-Templates/FrameS/InfoFrame/InfoBtn",
 			"=TweenParam;enabled=false;onFinished=@OnFinishedTween", "Dialog=TweenScale;from=0,0,0;enabled=false;onFinished=@OnFinishedScale",
 			"Dialog/CloseBtn=UIButtonCustom;onClick=@CloseWindow", "Dialog/ScrollBar=UIScrollBar;onChange=@OnValueChangeScroll" };
 	}
 
-	// The profile layer: its fade (closing it at 0), its return button (the plane's tabs back to the first, then the fade out), the tabs, the
+	// The profile layer (hidden until opened): its fade (closing it at 0), its return button (the plane's tabs back to the first, then the fade out), the tabs, the
 	// panels' fades, and the edit buttons, whose press tween names the field to edit (OnClickEditBtn reads UITweener.current's parent).
 	static string[] ProfileLayer()
 	{
-		var l = new List<string> { "ProfileCtrl", "=TweenAlpha;from=0;enabled=false;onFinished=@OnFinishedAlpha", "ProfilePlaneBase=ProfilePlaneBaseMain",
+		var l = new List<string> { "ProfileCtrl", "-", "=TweenAlpha;from=0;enabled=false;onFinished=@OnFinishedAlpha", "ProfilePlaneBase=ProfilePlaneBaseMain",
 			"ProfilePlaneBase/ReturnBtn=UIButtonCustom;onClick=@ProfilePlaneBase.OnClickReturn,@OnClickReturn", "-InputDialogBase", "-ConnectGuardMask" };
 		const string p = "ProfilePlaneBase/InfoFrame/", b = "=UIButtonCustom;onClick=@ProfilePlaneBase/";
 		foreach (string t in new[] { "ProfileTab", "CommentTab", "InviteTab" }) l.Add(p + "TabFrame/" + t + "=UIButton;onClick=@ProfilePlaneBase.OnClickTab");
@@ -356,6 +358,10 @@ public static class Program
 		if (scene != "Boot") {
 			// Another scene opens once Boot has logged in and the Title has synced the masters and waits for its tap.
 			for (int i = 0; i < 3000 && !TitleReady(); i++) Frames(1);
+			// The player's data, as the Title requests it before it leaves for the menus (the screens read it).
+			RequestManager r = MonoSingleton<RequestManager>.GetInstance();
+			r.RequestPlayerState(true, true, true, true); r.RequestCharacterDataList(true, true, true); r.RequestCardList(true, true, true); r.RequestGetDeckList(true, true, true);
+			for (int i = 0; i < 3000 && r.GetIsRequesting(); i++) Frames(1);
 			Open(scene);
 		}
 		string line;

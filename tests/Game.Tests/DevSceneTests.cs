@@ -15,7 +15,7 @@ public class DevSceneTests
 		Assert.True(GameFixture.RunUntil(() => main.gameObject.activeSelf));
 		Assert.False(sub.gameObject.activeSelf);
 
-		main.PressChangeSubMode();
+		OptionTests.TapWhenFree("SamplePanel/SampleMain/BtnChangeSub");
 		Assert.True(GameFixture.RunUntil(() => sub.gameObject.activeSelf && !main.gameObject.activeSelf));
 		Assert.Equal(SampleController.MODE.SAMPLE_SUB, sample.Mode);
 		Program.Open("Title");
@@ -77,6 +77,64 @@ public class DevSceneTests
 		PressGUI("ログ確認");
 		PressGUI("CLEAR");
 		Assert.Empty(Singleton<AppLog>.GetInstance().LogList);
+		Program.Open("Title");
+	}
+
+	// The adventure screen: its script is the lang_adv_jp table the server holds, a line typed out with its speaker; a tap on the
+	// screen goes to the next line, the skip button ends it and hides the message window.
+	[Fact]
+	public void AdvScreenPlaysTheServersScriptAndSkips()
+	{
+		Scene.Booted();
+		Program.Open("Adv");
+		const string mes = "AdvController/MesWindow/";
+		Assert.True(GameFixture.RunUntil(() => GameObject.Find(mes + "Cursor") != null));
+		Assert.Equal("ようこそ、夢色劇場へ。", GameObject.Find(mes + "MessageStr").GetComponent<UILabel>().text);
+		Assert.Equal("支配人", GameObject.Find(mes + "NameFrame/NameStr").GetComponent<UILabel>().text);
+		GameFixture.Tap("AdvController");
+		Assert.True(GameFixture.RunUntil(() => GameObject.Find(mes + "MessageStr").GetComponent<UILabel>().text == "さあ、幕を上げよう。"));
+		GameFixture.Tap("AdvController/BtnSkip");
+		Assert.True(GameFixture.RunUntil(() => Object.FindObjectOfType<AdvController>().isEnd && GameObject.Find("AdvController/BtnSkip") == null
+			&& GameObject.Find(mes.TrimEnd('/')).transform.localScale == Vector3.zero));
+		Program.Open("Title");
+	}
+
+	// The gacha effect test: a rarity picked from its popup's list, the draw button plays the effect; the player's swipe peels the
+	// sheet and the effect runs to its end, which shows the menu again.
+	[Fact]
+	public void GachaEffectTestPlaysTheChosenDraw()
+	{
+		Scene.Booted();
+		Program.Open("GachaTest");
+		const string menu = "GachaTestController/Menu/";
+		GameFixture.Tap(menu + "Rarity");
+		GameFixture.Tap(menu + "Rarity/Drop-down List/SR");
+		Assert.Equal("SR", GameObject.Find(menu + "Rarity").GetComponent<UIPopupList>().value);
+		GameFixture.Tap(menu + "BtnGacha");
+		Assert.True(GameFixture.RunUntil(() => GameObject.Find("GachaTestController/Menu") == null));
+		GachaGrindAnimeController grind = Object.FindObjectOfType<GachaGrindAnimeController>();
+		Assert.True(GameFixture.RunUntil(() => Scene.Get<int>(grind, "m_step") == 2));
+		Program.Swipe(new Vector2(100, 100), new Vector2(400, 100), "GachaTestController/m_animeCtrl/m_gachaAnimeCtrl");
+		Assert.True(GameFixture.RunUntil(() => GameObject.Find("GachaTestController/Menu") != null));
+		Program.Open("Title");
+	}
+
+	// Screens of their own that load what they show: each shows its main once its requests end; the common menu's return button of
+	// the UI base screen goes to the menu scene.
+	[Fact]
+	public void ScreensOfTheirOwnShowTheirMainOnceLoaded()
+	{
+		EtcScene.LoadPlayer();
+		foreach (var (scene, main) in new[] { ("Test", "TestController/sceneMain"), ("NewSceneBase", "NewSceneBaseController/m_sceneBase"),
+			("ScrollListBuilder", "ScrollListBuilderController/sceneMain") }) {
+			Program.Open(scene);
+			Assert.True(GameFixture.RunUntil(() => GameObject.Find(main) != null && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()), scene);
+		}
+		Program.Open("UIBase");
+		const string back = "MenuCommonDisp/LeftAnchor/BtnReturnBase/ButtonReturn";
+		Assert.True(GameFixture.RunUntil(() => GameObject.Find(back) != null && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
+		OptionTests.TapWhenFree(back);
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Menu"));
 		Program.Open("Title");
 	}
 

@@ -4,87 +4,145 @@ using Xunit;
 [Collection("game")]
 public class OptionTests
 {
+	const string Home = "UI Root (2D)/Camera/MenuController/m_menuPanel/MenuCommonDisp/", Options = "UI Root (2D)/OptionMenuPanel/";
+
+	// A tap once the buttons take taps again: a button's handler runs when its press tween ends, and all buttons ignore taps until
+	// a moment after (UIButtonCustom, AllBtnControllSystem).
+	internal static void TapWhenFree(string path)
+	{
+		Assert.True(GameFixture.RunUntil(() => !AllBtnControllSystem.IsAllButtonClickCancel));
+		GameFixture.Tap(path);
+	}
+
+	// Home's footer menu button, then a button of the menu dialog.
+	static void FromMenu(string button, System.Action atHome = null)
+	{
+		HomeTests.OpenHome();
+		atHome?.Invoke();
+		TapWhenFree(Home + "Footer/FunctionFrame/BtnMenu");
+		TapWhenFree(Home + "MenuDialog/MenuDialogBase/MenuList/ScrollViewPanel/" + button);
+	}
+
+	static void OpenOptions()
+	{
+		FromMenu("OptionBtn");
+		// Ready once its tabs have started: the first tab's window shows, with the effects' explanation.
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "EtcMenu" && GameObject.Find(Options + "m_labelEffectInfo")?.GetComponent<UILabel>().text.Length > 0));
+	}
+
+	static void LeaveForHome()
+	{
+		TapWhenFree("MenuCommonDisp/Footer/FunctionFrame/BtnHome");
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Menu"));
+	}
+
+	// A swipe left over the BGM bar (40 of its 100 units) and a tap on the SE mute switch reach the sound manager at once, and
+	// leaving the options stores them.
 	[Fact]
 	public void VolumesAreAppliedAndSavedWhenTheOptionsAreLeft()
 	{
-		EtcScene.Open(EtcMenuMainController.MODE_TYPE.OPTION);
-		MenuSoundSetting sound = Object.FindObjectOfType<MenuSoundSetting>();
-		Assert.True(GameFixture.RunUntil(() => sound.gameObject.activeInHierarchy && sound.SliderBGM.onChange.Count > 0));
+		OpenOptions();
 		AdxSoundManager adx = AdxSoundManager.GetInstance();
-		Assert.Equal(adx.m_volumeBGM, sound.SliderBGM.value);
-		Program.Frames(2);
+		const string volume = Options + "m_optionWindow0/VolumeContainer/";
+		float before = adx.m_volumeBGM;
+		bool muted = adx.m_muteSE;
+		Assert.Equal(before, GameObject.Find(volume + "ScrollBar0").GetComponent<UISlider>().value);
 
-		sound.SliderBGM.value = 0.3f;
-		sound.ToggleSE.value = true;
-		Assert.Equal(0.3f, adx.m_volumeBGM);
-		Assert.Equal(0.3f, CriAtom.GetCategoryVolume(AdxSoundManager.CategoryName[(int)AdxSoundManager.CueSheetType.BGM]));
-		Assert.True(adx.m_muteSE);
-		Assert.Equal(0f, CriAtom.GetCategoryVolume(AdxSoundManager.CategoryName[(int)AdxSoundManager.CueSheetType.COMMON_SE]));
+		Assert.Equal("swiped " + volume + "ScrollBar0", Program.Swipe(new Vector2(300, 200), new Vector2(260, 200), volume + "ScrollBar0"));
+		GameFixture.Tap(volume + "ToggleSE");
+		float want = Mathf.Clamp01(before - 0.4f);
+		Assert.Equal(want, adx.m_volumeBGM, 3);
+		Assert.Equal(want, CriAtom.GetCategoryVolume(AdxSoundManager.CategoryName[(int)AdxSoundManager.CueSheetType.BGM]), 3);
+		Assert.Equal(!muted, adx.m_muteSE);
 
-		Object.FindObjectOfType<EtcMenuMainController>().OnClickRetrunButton();
-		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Menu"));
-		Assert.Equal(0.3f, PlayerPrefs.GetFloat("ADXSoundVolumeBGM"));
-		Assert.Equal(1, PlayerPrefs.GetInt("ADXSoundMuteSE"));
-
+		LeaveForHome();
+		Assert.Equal(want, PlayerPrefs.GetFloat("ADXSoundVolumeBGM"), 3);
+		Assert.Equal(muted ? 0 : 1, PlayerPrefs.GetInt("ADXSoundMuteSE"));
 		adx.SetVolumeByDefault();
 		adx.SaveVolume();
 		Program.Open("Title");
 	}
 
+	// The effects tab: a tap on the effects switch slides it off and shows its explanation (the musical's quality turns low); the
+	// effects' reset asks first and turns it back on; a switch turned off is stored when the options are left.
 	[Fact]
-	public void ProfileNameIsEditedAndAnEmptyNameKeepsTheOldOne()
-	{
-		EtcScene.NewPlayerWithDeck("元の名前");
-		EtcScene.Open(EtcMenuMainController.MODE_TYPE.OPTION);
-		UserStatus user = Singleton<UserStatus>.GetInstance();
-		ProfileCtrl profile = Scene.Get<ProfileCtrl>(Object.FindObjectOfType<MenuCommonDisp>(), "m_profileCtrl");
-		profile.Setting();
-		Transform plane = profile.transform.Find("ProfilePlaneBase");
-		UILabel name = plane.Find("InfoFrame/StatusFrame/ProfileInfoBase/NameBase/NameLabel").GetComponent<UILabel>();
-		Assert.True(GameFixture.RunUntil(() => name.text == "元の名前" && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
-
-		Edit(plane, "新しい名前");
-		Assert.Equal("新しい名前", name.text);
-		Assert.Equal("新しい名前", user.playerBasic.name);
-		Edit(plane, "　 ");
-		Assert.Equal("新しい名前", user.playerBasic.name);
-		Program.Open("Title");
-	}
-
-	// A tap on the effects switch slides it off and shows its explanation: the musical's quality turns low, and leaving the
-	// options stores it.
-	[Fact]
-	public void RhythmEffectSwitchIsStored()
+	public void RhythmEffectSwitchesTurnOffAndTheResetTurnsThemBackOn()
 	{
 		OptionMenuData data = Singleton<OptionMenuData>.GetInstance();
 		data.SetByDefault(2);
-		EtcScene.Open(EtcMenuMainController.MODE_TYPE.OPTION);
-		OptionMenuController options = Object.FindObjectOfType<OptionMenuController>();
-		ContainerSwitchCtrl sw = options.m_switchCtr[4];
+		data.SaveData();
+		OpenOptions();
+		GameFixture.Tap(Options + "PanelTab/ContainerTabs/TabMusical");
+		const string effects = Options + "m_optionWindow1/";
+		ContainerSwitchCtrl sw = GameObject.Find(effects + "SpriteSwitchBase4/Switch").GetComponent<ContainerSwitchCtrl>();
 		Assert.True(GameFixture.RunUntil(() => sw.valueSw && sw.onChange.Count > 0));
-		Program.Tap("UI Root (2D)/OptionMenuPanel/SpriteSwitchBase4/Switch/mBG");
+		GameFixture.Tap(effects + "SpriteSwitchBase4/Switch/mBG");
 		Assert.True(GameFixture.RunUntil(() => !sw.IsTweenEnable));
 		Assert.False(sw.valueSw);
 		Assert.Equal(OptionMenuData.RhythmQuality.LOW, data.typeRhythmQuality);
-		Assert.StartsWith("【エフェクト表示】をOFFにすると", options.m_labelEffectInfo.text);
-		Object.FindObjectOfType<EtcMenuMainController>().OnClickRetrunButton();
-		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Menu"));
-		Assert.Equal(0, PlayerPrefs.GetInt("OptionRhythmEffect3"));
+		Assert.StartsWith("【エフェクト表示】をOFFにすると", GameObject.Find(Options + "m_labelEffectInfo").GetComponent<UILabel>().text);
+
+		TapWhenFree(effects + "Dialog0/ResetBtn");
+		Assert.True(GameFixture.RunUntil(() => GameObject.Find("DialogPanelSimple/Dialog/LabelTitle")?.GetComponent<UILabel>().text == "設定リセットの確認"));
+		TapWhenFree("DialogPanelSimple/Dialog/ContainerBtn/1");
+		Assert.True(GameFixture.RunUntil(() => sw.valueSw && GameObject.Find("DialogPanelSimple/Dialog") == null));
+		Assert.Equal(OptionMenuData.RhythmQuality.HIGH, data.typeRhythmQuality);
+
+		ContainerSwitchCtrl skill = GameObject.Find(effects + "SpriteSwitchBase3/Switch").GetComponent<ContainerSwitchCtrl>();
+		GameFixture.Tap(effects + "SpriteSwitchBase3/Switch/mBG");
+		Assert.True(GameFixture.RunUntil(() => !skill.IsTweenEnable && !skill.valueSw));
+		LeaveForHome();
+		Assert.Equal(0, PlayerPrefs.GetInt("OptionRhythmEffect2"));
+		Assert.Equal(1, PlayerPrefs.GetInt("OptionRhythmEffect3"));
 		data.SetByDefault(2);
 		data.SaveData();
 		Program.Open("Title");
 	}
 
-	// The menu's help button: the help layer opens the help window, which reads the help pages from the downloaded data and
-	// lists them, the licence page showing the licence text the app ships; closing it lets taps through again.
+	// The menu's profile: the name's edit button, the typed name and the decide button rename the player (the header follows); a
+	// name of spaces only keeps the old one.
 	[Fact]
-	public void HelpPagesAreListed()
+	public void ProfileNameIsEditedAndAnEmptyNameKeepsTheOldOne()
 	{
-		EtcScene.Open(EtcMenuMainController.MODE_TYPE.OPTION);
-		StoryTests.DramaBound();
-		MenuDialogCtrl menu = Scene.Get<MenuDialogCtrl>(Object.FindObjectOfType<MenuCommonDisp>(), "m_menuDialog");
-		menu.gameObject.SetActive(true);
-		menu.transform.Find("MenuDialogBase").GetComponent<MenuDialogBaseCtrl>().OnClickBtnHelp();
+		FromMenu("ProfileBtn");
+		UserStatus user = Singleton<UserStatus>.GetInstance();
+		UILabel name = null;
+		Assert.True(GameFixture.RunUntil(() => (name = GameObject.Find(Profile + "ProfilePlaneBase/InfoFrame/StatusFrame/ProfileInfoBase/NameBase/NameLabel")?.GetComponent<UILabel>()) != null
+			&& name.text == user.playerBasic.name));
+		string renamed = user.playerBasic.name == "新しい名前" ? "次の名前" : "新しい名前";
+
+		EditName(renamed);
+		Assert.Equal(renamed, name.text);
+		Assert.Equal(renamed, user.playerBasic.name);
+		Assert.Equal(renamed, GameObject.Find(Home + "Header/NameBase/LabelName").GetComponent<UILabel>().text);
+		EditName("　 ");
+		Assert.Equal(renamed, name.text);
+		Assert.Equal(renamed, user.playerBasic.name);
+		Program.Open("Title");
+	}
+
+	const string Profile = Home + "ProfileLayer/";
+
+	// The edit button's press (its tween ends and names the field), the input dialog scaled in, the typed text, the decide button.
+	static void EditName(string text)
+	{
+		TapWhenFree(Profile + "ProfilePlaneBase/InfoFrame/StatusFrame/ProfileInfoBase/NameBase/NameChangeBtn");
+		TweenScale dialog = null;
+		Assert.True(GameFixture.RunUntil(() => (dialog = GameObject.Find(Profile + "InputDialogBase/InputDialog")?.GetComponent<TweenScale>()) != null && !dialog.enabled));
+		Assert.Equal("typed into " + Profile + "InputDialogBase/InputDialog/InputLabel", Program.Type(Profile + "InputDialogBase/InputDialog/InputLabel", text));
+		TapWhenFree(Profile + "InputDialogBase/InputDialog/DecideBtn");
+		ProfilePlaneBaseMain plane = GameObject.Find(Profile + "ProfilePlaneBase").GetComponent<ProfilePlaneBaseMain>();
+		// Back in its edit mode once the name's request has ended.
+		Assert.True(GameFixture.RunUntil(() => GameObject.Find(Profile + "InputDialogBase") == null && Scene.Get<object>(plane, "m_mode").ToString() == "EDIT"));
+	}
+
+	// The menu's help button: the help window reads the help pages from the downloaded data and lists them; a page's tap opens it,
+	// the licence page's button shows the licence file the app ships in the web view, whose close button returns to the help; the
+	// help's close button lets taps through again.
+	[Fact]
+	public void HelpPagesAreListedAndOpen()
+	{
+		FromMenu("HelpBtn", () => StoryTests.DramaBound());
 		HelpMainController help = null;
 		Assert.True(GameFixture.RunUntil(() => (help = Object.FindObjectOfType<HelpMainController>()) != null && Scene.Get<bool>(help, "m_isJsonLoad")));
 		var frames = Scene.Get<System.Collections.IList>(help, "m_targetInfoList");
@@ -92,28 +150,20 @@ public class OptionTests
 		Assert.Equal("遊び方", Scene.Get<UILabel>(frames[0], "infoTitle").text);
 		Assert.Equal("ライセンス", Scene.Get<UILabel>(frames[3], "infoTitle").text);
 		Assert.EndsWith("DotNetZip (Ionic.Zlib): Microsoft Public License (Ms-PL)", Scene.Get<UILabel>(frames[3], "infoLabel").text);
-		help.CloseWindow();
+
+		const string list = Home + "HelpLayer/prefabObj(Clone)/Dialog/PanelInfoFrameList/";
+		GameFixture.Tap(list + "FrameS(Clone)/InfoFrame #3");
+		TweenParam open = help.GetComponent<TweenParam>();
+		Assert.True(GameFixture.RunUntil(() => !open.enabled && Scene.Get<UISprite>(frames[3], "frameSprite").height > 54));
+		TapWhenFree(list + "FrameS(Clone)/InfoFrame/InfoBtn");
+		WebViewWindow web = null;
+		Assert.True(GameFixture.RunUntil(() => (web = GameObject.Find(Home + "WebViewWindow")?.GetComponent<WebViewWindow>()) != null && Scene.Get<bool>(web, "isOpenWindow")));
+		Assert.Equal("html/oss.txt", Scene.Get<string>(web, "open_url"));
+		TapWhenFree(Home + "WebViewWindow/WebViewFrame/CloseBtn");
+		Assert.True(GameFixture.RunUntil(() => !web.gameObject.activeSelf));
+		TapWhenFree(Home + "HelpLayer/prefabObj(Clone)/Dialog/CloseBtn");
 		Assert.True(GameFixture.RunUntil(() => !help.gameObject.activeSelf));
 		Assert.False(Scene.Get<bool>(DorviTra.GetInstance(), "isTapInvalid"));
 		Program.Open("Title");
 	}
-
-	// The name's edit button, typed text, the decide button; the dialog's tween (scale 0 to 1) calls back as the scene wires it.
-	static void Edit(Transform plane, string text)
-	{
-		ProfilePlaneBaseMain main = plane.GetComponent<ProfilePlaneBaseMain>();
-		UITweener.current = plane.Find("InfoFrame/StatusFrame/ProfileInfoBase/NameBase/NameChangeBtn/Tween").gameObject.AddComponent<TweenScale>();
-		main.OnClickEditBtn();
-		UITweener.current = null;
-		ProfileInputCtrl input = Scene.Get<ProfileInputCtrl>(main, "m_inputDlgCtrl");
-		TweenScale tween = Scene.Get<TweenScale>(input, "m_dialogTween");
-		if (tween.onFinished.Count == 0) { tween.from = Vector3.zero; EventDelegate.Add(tween.onFinished, input.OnFinishedScale); }
-		Assert.True(GameFixture.RunUntil(() => !tween.enabled));
-		Program.Type(Path(input.transform) + "/InputDialog/InputLabel", text);
-		input.OnClickDecide();
-		Assert.True(GameFixture.RunUntil(() => !input.gameObject.activeSelf && Scene.Get<object>(main, "m_mode").ToString() == "EDIT"
-			&& !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
-	}
-
-	static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
 }

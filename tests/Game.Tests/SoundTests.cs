@@ -13,16 +13,13 @@ public class SoundTests
 		r.RequestMusicalList(true, true, true);
 		Assert.True(GameFixture.RunUntil(() => !r.GetIsRequesting() && Singleton<UserStatus>.GetInstance().musicalGameDataList.Count > 0));
 		Program.Open("SoundTest");
-		SoundTestController test = Object.FindObjectOfType<SoundTestController>();
 		AdxSoundManager adx = AdxSoundManager.GetInstance();
 		Assert.True(GameFixture.RunUntil(() => adx.IsReady && !r.GetIsRequesting()));
 
-		test.OnClickTest();
-		Program.Frames(2);
-		Assert.Equal("bgm_drama_basic01", adx.GetCurrentBgmName());
-		test.OnClickTest();
-		Program.Frames(2);
-		Assert.Equal("bgm_home01", adx.GetCurrentBgmName());
+		GameFixture.Tap("SoundTestController/BtnTest1");
+		Assert.True(GameFixture.RunUntil(() => adx.GetCurrentBgmName() == "bgm_drama_basic01"));
+		GameFixture.Tap("SoundTestController/BtnTest1");
+		Assert.True(GameFixture.RunUntil(() => adx.GetCurrentBgmName() == "bgm_home01"));
 		Program.Open("Title");
 	}
 }
