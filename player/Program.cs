@@ -1,6 +1,6 @@
 // The start: does the Unity player's part. It starts the game server stand-in on 127.0.0.1:80, keeps the scene
 // list (scene name -> root classes), opens Boot (or --scene NAME), runs frames and reads typed commands:
-// tap PATH, type PATH TEXT, touch X Y [FRAMES], swipe X1 Y1 X2 Y2 [PATH], frames N, show, quit.
+// tap PATH, type PATH TEXT, touch X Y [FRAMES], swipe X1 Y1 X2 Y2 [PATH], frames N, show, quit (PATH #N: the Nth object show lists there).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -281,8 +281,8 @@ public static class Program
 	}
 
 	// The help window: its frames are copies of the two templates it holds (inactive; a page's frame clips it to its closed height, a
-	// frame's tap opens it, its inner button shows only
-	// where the page has a button_action), a frame's open and close run on its TweenParam, its close button and scroll bar.
+	// tap on it opens it, its inner button shows only where the page has a button_action), a frame's opening runs on its TweenParam;
+	// its close button and scroll bar.
 	static string[] HelpWindow()
 	{
 		return new[] { "HelpMainController", "=;FrameObjectS=Templates/FrameS;FrameObjectL=Templates/FrameL", "Templates/FrameS=UIPanel;mClipping=SoftClip;mClipRange=0,0,920,44",
@@ -292,8 +292,9 @@ public static class Program
 			"Dialog/CloseBtn=UIButtonCustom;onClick=@CloseWindow", "Dialog/ScrollBar=UIScrollBar;onChange=@OnValueChangeScroll" };
 	}
 
-	// The profile layer (hidden until opened): its fade (closing it at 0), its return button (the plane's tabs back to the first, then the fade out), the tabs, the
-	// panels' fades, and the edit buttons, whose press tween names the field to edit (OnClickEditBtn reads UITweener.current's parent).
+	// The profile layer (hidden until opened): its fade (closing it at 0), its return button (the plane's tabs back to the first, then
+	// the fade out), the tabs, the panels' fades, and the edit buttons, whose press tween names the field to edit (OnClickEditBtn reads
+	// UITweener.current's parent).
 	static string[] ProfileLayer()
 	{
 		var l = new List<string> { "ProfileCtrl", "-", "=TweenAlpha;from=0;enabled=false;onFinished=@OnFinishedAlpha", "ProfilePlaneBase=ProfilePlaneBaseMain",
@@ -516,7 +517,8 @@ public static class Program
 		return "typed into " + path;
 	}
 
-	// The active objects, with their labels' text, sprite names, bars', toggles' and popups' values; "[tap]" marks those a tap reaches (a component takes OnClick).
+	// The active objects, with their labels' text, sprite names, bars', toggles' and popups' values; "[tap]" marks those a tap reaches
+	// (a component takes OnClick); a second object at a path already listed shows as "PATH #2" (and so on), the form Find takes.
 	public static string Show()
 	{
 		var sb = new StringBuilder();

@@ -18,7 +18,7 @@ public class DevSceneTests
 		OptionTests.TapWhenFree("SamplePanel/SampleMain/BtnChangeSub");
 		Assert.True(GameFixture.RunUntil(() => sub.gameObject.activeSelf && !main.gameObject.activeSelf));
 		Assert.Equal(SampleController.MODE.SAMPLE_SUB, sample.Mode);
-		Program.Open("Title");
+		OptionTests.Done();
 	}
 
 	static void PressGUI(string text) { EngineHost.PressGUI(text); Program.Frames(1); }
@@ -135,7 +135,7 @@ public class DevSceneTests
 		Assert.True(GameFixture.RunUntil(() => GameObject.Find(back) != null && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
 		OptionTests.TapWhenFree(back);
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Menu"));
-		Program.Open("Title");
+		OptionTests.Done();
 	}
 
 	// A developer parameter read from the server's configdev table.

@@ -10,8 +10,17 @@ public class OptionTests
 	// a moment after (UIButtonCustom, AllBtnControllSystem).
 	internal static void TapWhenFree(string path)
 	{
-		Assert.True(GameFixture.RunUntil(() => !AllBtnControllSystem.IsAllButtonClickCancel));
+		Free();
 		GameFixture.Tap(path);
+	}
+
+	static void Free() { Assert.True(GameFixture.RunUntil(() => !AllBtnControllSystem.IsAllButtonClickCancel)); }
+
+	// The end of a test that tapped: the buttons take taps again (a restart would leave them locked), then the Title.
+	internal static void Done()
+	{
+		Free();
+		Program.Open("Title");
 	}
 
 	// Home's footer menu button, then a button of the menu dialog.
@@ -60,7 +69,7 @@ public class OptionTests
 		Assert.Equal(muted ? 0 : 1, PlayerPrefs.GetInt("ADXSoundMuteSE"));
 		adx.SetVolumeByDefault();
 		adx.SaveVolume();
-		Program.Open("Title");
+		Done();
 	}
 
 	// The effects tab: a tap on the effects switch slides it off and shows its explanation (the musical's quality turns low); the
@@ -96,7 +105,7 @@ public class OptionTests
 		Assert.Equal(1, PlayerPrefs.GetInt("OptionRhythmEffect3"));
 		data.SetByDefault(2);
 		data.SaveData();
-		Program.Open("Title");
+		Done();
 	}
 
 	// The menu's profile: the name's edit button, the typed name and the decide button rename the player (the header follows); a
@@ -104,12 +113,13 @@ public class OptionTests
 	[Fact]
 	public void ProfileNameIsEditedAndAnEmptyNameKeepsTheOldOne()
 	{
+		EtcScene.NewPlayerWithDeck("元の名前");	// a player with the starter unit, so a leader card (the profile shows it)
 		FromMenu("ProfileBtn");
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		UILabel name = null;
 		Assert.True(GameFixture.RunUntil(() => (name = GameObject.Find(Profile + "ProfilePlaneBase/InfoFrame/StatusFrame/ProfileInfoBase/NameBase/NameLabel")?.GetComponent<UILabel>()) != null
 			&& name.text == user.playerBasic.name));
-		string renamed = user.playerBasic.name == "新しい名前" ? "次の名前" : "新しい名前";
+		const string renamed = "新しい名前";
 
 		EditName(renamed);
 		Assert.Equal(renamed, name.text);
@@ -118,7 +128,7 @@ public class OptionTests
 		EditName("　 ");
 		Assert.Equal(renamed, name.text);
 		Assert.Equal(renamed, user.playerBasic.name);
-		Program.Open("Title");
+		Done();
 	}
 
 	const string Profile = Home + "ProfileLayer/";
@@ -164,6 +174,6 @@ public class OptionTests
 		TapWhenFree(Home + "HelpLayer/prefabObj(Clone)/Dialog/CloseBtn");
 		Assert.True(GameFixture.RunUntil(() => !help.gameObject.activeSelf));
 		Assert.False(Scene.Get<bool>(DorviTra.GetInstance(), "isTapInvalid"));
-		Program.Open("Title");
+		Done();
 	}
 }
