@@ -319,12 +319,16 @@ public static class Program
 		if (boot != null) boot.IPAddrType = Boot.IPADDR.Local;
 	}
 
-	// Runs frames; game time runs at most four times ahead of real time, so the code's own timeouts hold.
+	// Runs frames; game time runs at most four times ahead of real time, so the code's own timeouts hold. Real time the game
+	// lagged behind (waiting for the next command, slow frames) is not caught up in a burst: that would run out those timeouts
+	// (e.g. the HTTP connector's 15 game seconds) while a request is on its way.
+	static double behind;
 	public static void Frames(int n)
 	{
 		for (int i = 0; i < n; i++) {
-			double ahead = Time.time / 4.0 - clock.Elapsed.TotalSeconds;
+			double ahead = Time.time / 4.0 - (clock.Elapsed.TotalSeconds - behind);
 			if (ahead > 0) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(ahead));
+			else behind -= ahead;
 			EngineHost.Frame();
 		}
 	}
