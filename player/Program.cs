@@ -245,7 +245,14 @@ public static class Program
 			try {
 				switch (words[0]) {
 				case "tap": Console.WriteLine(Tap(line.Trim().Substring(4).Trim())); break;
-				case "type": Console.WriteLine(Type(words[1], words.Length > 2 ? words[2] : "")); break;
+				case "type": {
+					// The path is the shortest start of the line, up to a space, that names an input (paths may hold spaces: "UI Root (2D)/...").
+					string rest = line.Trim().Substring(4).Trim();
+					int cut = rest.IndexOf(' ');
+					while (cut > 0 && (GameObject.Find(rest.Substring(0, cut))?.GetComponents<UIInput>().Length ?? 0) == 0) cut = rest.IndexOf(' ', cut + 1);
+					Console.WriteLine(cut > 0 ? Type(rest.Substring(0, cut), rest.Substring(cut + 1)) : Type(rest, ""));
+					break;
+				}
 				case "touch": {
 					string[] a = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 					Touch(new Vector2(float.Parse(a[1]), float.Parse(a[2])), a.Length > 3 ? int.Parse(a[3]) : 1);
