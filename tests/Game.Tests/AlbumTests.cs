@@ -5,20 +5,34 @@ using Xunit;
 [Collection("game")]
 public class AlbumTests
 {
+	// The menu's album button: owned cards counted among all cards; an owned card's thumbnail opens its detail, the detail's arrow
+	// steps to the next owned card and its close button closes it.
 	[Fact]
-	public void AlbumCountsOwnedCardsAmongAllCards()
+	public void AlbumCountsOwnedCardsAndShowsAnOwnedCardsDetail()
 	{
-		Jobs13.Ready();
+		Jobs13.OpenFromMenu("AlbumBtn", "Album");
 		UserStatus user = Singleton<UserStatus>.GetInstance();
-		MonoSingleton<RequestManager>.GetInstance().RequestCardList(true);
-		Program.Open("Album");
 		var ctrl = Object.FindObjectOfType<AlbumController>();
 		Assert.True(GameFixture.RunUntil(() => Jobs13.Step(ctrl) == "ALBUM_MAIN" && ctrl.m_albumBase.gameObject.activeInHierarchy));
 
 		Assert.Equal(Singleton<MasterStatus>.GetInstance().GetCardMstList.Count, user.cardPictorialList.Count);
 		foreach (CardData owned in user.cardStock) Assert.True(user.cardPictorialList.Single(c => c.mstId == owned.mstId).totalNum > 0);
-		int open = user.cardPictorialList.Count(c => c.totalNum > 0);
-		Assert.True(open < user.cardPictorialList.Count);
-		Assert.Equal(open + "/" + user.cardPictorialList.Count, ctrl.m_albumBase.Find("ThumbnailBase/TitleBase/CompBase/NumLabel").GetComponent<UILabel>().text);
+		var open = user.cardPictorialList.Where(c => c.totalNum > 0).OrderBy(c => c.mstId).ToList();
+		Assert.True(open.Count < user.cardPictorialList.Count);
+		Assert.Equal(open.Count + "/" + user.cardPictorialList.Count, ctrl.m_albumBase.Find("ThumbnailBase/TitleBase/CompBase/NumLabel").GetComponent<UILabel>().text);
+
+		// The album lists cards by number, three to a frame: the first owned card's thumbnail.
+		var all = user.cardPictorialList.OrderBy(c => c.mstId).ToList();
+		int at = all.IndexOf(open[0]);
+		Jobs13.Tap("AlbumController/m_albumBase/ThumbnailBase/ThumbnailPanel/" + at / 3 + "/Thumbnail_" + at % 3);
+		const string Detail = "UI Root (2D)/Camera/CardDetailDispPrefab(Clone)/";
+		CardDetailDisp detail = null;
+		Assert.True(GameFixture.RunUntil(() => (detail = GameObject.Find(Detail.TrimEnd('/'))?.GetComponent<CardDetailDisp>()) != null));
+		Assert.Equal(open[0].mstId, detail.DispCardData.mstId);
+		Assert.Equal(open[0].nameMain, detail.transform.Find("LabelList0").GetComponent<UILabel>().text);
+		Jobs13.Tap(Detail + "BtnArrowRight");
+		Assert.True(GameFixture.RunUntil(() => detail.DispCardData.mstId == open[1].mstId));
+		Jobs13.Tap(Detail + "BtnClose");
+		Assert.True(GameFixture.RunUntil(() => detail == null));
 	}
 }

@@ -34,115 +34,167 @@ public static class Jobs13
 		return ids;
 	}
 
-	// A tap on the shown dialog's button N (its handler as the dialog's prefab wires it), then its close.
+	// A tap on the shown dialog's button N (wired in the dialog's prefab), then its close.
 	public static void Press(SimpleDialogCtrl dialog, int n)
 	{
 		Transform box = dialog.transform.Find("ContainerBtn");
-		UIButtonCustom b = Enumerable.Range(0, box.childCount).Select(box.GetChild).First(t => t.name == n.ToString() && t.gameObject.activeSelf).GetComponent<UIButtonCustom>();
-		if (!b.onClick.Exists(e => e.methodName == "OnClickButton")) EventDelegate.Add(b.onClick, new EventDelegate(dialog, "OnClickButton"));
-		Assert.True(GameFixture.RunUntil(() => !AllBtnControllSystem.IsAllButtonClickCancel));
-		Assert.StartsWith("tapped", Program.Tap("UI Root (2D)/DialogPanelSimple/Dialog/ContainerBtn/" + n));
+		Transform b = Enumerable.Range(0, box.childCount).Select(box.GetChild).First(t => t.name == n.ToString() && t.gameObject.activeSelf);
+		Tap(PathOf(b));
 		Assert.True(GameFixture.RunUntil(() => !dialog.gameObject.activeSelf, 300));
 	}
 
 	public static string Step(Object ctrl) { return ctrl.GetType().GetField("m_step", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ctrl).ToString(); }
+
+	// A tap as the player gives it, once the last button's click no longer blocks all buttons (AllBtnControllSystem).
+	public static void Tap(string path)
+	{
+		Assert.True(GameFixture.RunUntil(() => !AllBtnControllSystem.IsAllButtonClickCancel));
+		GameFixture.Tap(path);
+	}
+
+	public static string PathOf(Component c) { Transform t = c.transform; return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+
+	public const string HomeMenu = "UI Root (2D)/Camera/MenuController/m_menuPanel/MenuCommonDisp/";
+
+	// Home, then the footer's team button: the card menu once its data is in.
+	public static CardMainController OpenCardMain()
+	{
+		HomeTests.OpenHome();
+		Tap(HomeMenu + "Footer/FunctionFrame/BtnDeck");
+		CardMainController ctrl = null;
+		Assert.True(GameFixture.RunUntil(() => (ctrl = Object.FindObjectOfType<CardMainController>()) != null && Step(ctrl) == "MAIN"
+			&& ctrl.cardMainClass.CardMainListBase.activeInHierarchy && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
+		return ctrl;
+	}
+
+	// Home, then the footer's menu and the menu dialog's button (FriendBtn, RecordBtn, AlbumBtn, CastTreeBtn, ...): that scene.
+	public static void OpenFromMenu(string button, string scene)
+	{
+		HomeTests.OpenHome();
+		Tap(HomeMenu + "Footer/FunctionFrame/BtnMenu");
+		Tap(HomeMenu + "MenuDialog/MenuDialogBase/MenuList/ScrollViewPanel/" + button);
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == scene));
+	}
 }
 
 [Collection("game")]
 public class CardTests
 {
-	[Fact]
-	public void CardMenuOpensTheCastListOfOwnedCards()
-	{
-		Jobs13.Ready();
-		UserStatus user = Singleton<UserStatus>.GetInstance();
-		Program.Open("CardMain");
-		var ctrl = Object.FindObjectOfType<CardMainController>();
-		Assert.True(GameFixture.RunUntil(() => Jobs13.Step(ctrl) == "MAIN"));
-		Assert.NotEmpty(user.cardStock);
-		Assert.Equal(7, user.playerDecks.Count);
-
-		// Lesson with the base kept from an earlier pick and no partner: the decide button says a partner is missing.
-		user.castingMergBaseCardDataId = user.cardStock[0].dataId;
-		ctrl.cardMainClass.PressOpenMergShow();
-		MergMainTopBase top = null;
-		Assert.True(GameFixture.RunUntil(() => Jobs13.Step(ctrl) == "MERG_MAIN" && (top = Object.FindObjectOfType<MergMainTopBase>()) != null, 600));
-		Assert.Equal(user.cardStock[0].levelNum.ToString(), top.LabelList[0].text);
-		top.OnClickDecide();
-		var dialog = (SimpleDialogCtrl)typeof(MergMainTopBase).GetField("mDialogCtrl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(top);
-		Assert.Equal("レッスン相手を選択してください。", dialog.transform.Find("LabelMsg").GetComponent<UILabel>().text);
-
-		ctrl.SetReturn();
-		Assert.True(GameFixture.RunUntil(() => Jobs13.Step(ctrl) == "MAIN", 600));
-		ctrl.cardMainClass.PressOpenTableShow();
-		Assert.True(GameFixture.RunUntil(() => Jobs13.Step(ctrl) == "TABLE_SHOW" && ctrl.cardMainClass.CardTableBase.activeInHierarchy, 600));
-		Transform header = ctrl.cardMainClass.CardTableBase.transform.Find("HeaderFrame");
-		Assert.Equal("キャスト一覧", header.Find("TitleLabelFrame/Label").GetComponent<UILabel>().text);
-		Assert.Equal("パフォーマンス", header.Find("SortPanel/ButtonContainer/MainButton/ButtonImage/ButtonLabel").GetComponent<UILabel>().text);
-	}
-
-	static CardMainController Open()
-	{
-		Program.Open("CardMain");
-		var ctrl = Object.FindObjectOfType<CardMainController>();
-		Assert.True(GameFixture.RunUntil(() => Jobs13.Step(ctrl) == "MAIN"));
-		return ctrl;
-	}
+	const string Menu = "CardMainPanel/CardMain/CardMainListBase/CardMainList/";
+	const string Footer = "CardMainPanel/CardMain/CardTableBase/FooterFrame/";
+	const string Detail = "UI Root (2D)/Camera/CardDetailDispPrefab(Clone)/";
 
 	static bool Shows(CardMainController ctrl, string step, GameObject screen) { return Jobs13.Step(ctrl) == step && screen.activeInHierarchy && !ctrl.cardMainClass.GuardMask.activeSelf; }
 
-	// A tap on the card's thumbnail in the list (its button's handler).
+	// The controller has settled on a step: its requests have ended (the connector gives up on one after 15 game seconds, well
+	// inside RunUntil's frames) and the screen is shown.
+	static bool Settled(CardMainController ctrl, string step, GameObject screen)
+	{
+		return ctrl.Mode.ToString() == step && Shows(ctrl, step, screen) && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting();
+	}
+
+	// A tap on the card's thumbnail in the list.
 	static void Pick(CardMainController ctrl, ulong id)
 	{
-		ctrl.cardMainClass.CardTableBase.GetComponentsInChildren<CardThumbnail>().First(t => t.ThumbnailCardData != null && t.ThumbnailCardData.dataId == id).PressSelectThumbnail();
+		Jobs13.Tap(Jobs13.PathOf(ctrl.cardMainClass.CardTableBase.GetComponentsInChildren<CardThumbnail>().First(t => t.ThumbnailCardData != null && t.ThumbnailCardData.dataId == id)));
+	}
+
+	[Fact]
+	public void CardMenuFromHomeSortsTheCastListAndALessonWantsAPartner()
+	{
+		UserStatus user = Singleton<UserStatus>.GetInstance();
+		user.castingMergBaseCardDataId = 0;   // no lesson base kept from an earlier visit
+		var ctrl = Jobs13.OpenCardMain();
+		CardMain main = ctrl.cardMainClass;
+		Assert.NotEmpty(user.cardStock);
+		Assert.Equal(7, user.playerDecks.Count);
+
+		// Lesson: a base picked, then the decide button without a partner says a partner is missing.
+		Jobs13.Tap(Menu + "CardOptFrame2");
+		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "MERG_BASE_TOP", main.CardTableBase)));
+		CardData baseCard = user.GetCardData(user.playerDecks[0].cardList[0].cardDataId);
+		Pick(ctrl, baseCard.dataId);
+		Jobs13.Tap(Footer + "SettingMergChgBaseFrame/BtnDecide");
+		var top = main.MergMainTopBase.GetComponent<MergMainTopBase>();
+		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "MERG_MAIN", main.MergMainTopBase)));
+		Assert.Equal(baseCard.levelNum.ToString(), top.LabelList[0].text);
+		Jobs13.Tap("CardMainPanel/CardMain/MergMainTopBase/TriangleDecideBtn/DisableButton");
+		var dialog = (SimpleDialogCtrl)typeof(MergMainTopBase).GetField("mDialogCtrl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(top);
+		Assert.True(GameFixture.RunUntil(() => dialog.gameObject.activeSelf));
+		Assert.Equal("レッスン相手を選択してください。", dialog.transform.Find("LabelMsg").GetComponent<UILabel>().text);
+		Jobs13.Press(dialog, 0);
+
+		// Back to the menu, then the cast list: sorted by performance, then by the sort window's cast level, in rising order.
+		Jobs13.Tap("CardMainPanel/MenuCommonDisp/LeftAnchor/BtnReturnBase/ButtonReturn");
+		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "MAIN", main.CardMainListBase)));
+		Jobs13.Tap(Menu + "CardOptFrame4");
+		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "TABLE_SHOW", main.CardTableBase)));
+		Transform header = main.CardTableBase.transform.Find("HeaderFrame");
+		Assert.Equal("キャスト一覧", header.Find("TitleLabelFrame/Label").GetComponent<UILabel>().text);
+		const string Sort = "CardMainPanel/CardMain/CardTableBase/HeaderFrame/SortPanel/";
+		UILabel sortLabel = header.Find("SortPanel/ButtonContainer/MainButton/ButtonImage/ButtonLabel").GetComponent<UILabel>();
+		Assert.Equal("パフォーマンス", sortLabel.text);
+		Jobs13.Tap(Sort + "ButtonContainer/MainButton");
+		Jobs13.Tap(Sort + "CmnWindowPanel/BaseSprite/SortContainer/SortBtn8");
+		Assert.True(GameFixture.RunUntil(() => sortLabel.text == "キャストLv"));
+		Jobs13.Tap("CardMainPanel/CardMain/CardTableBase/SortModeFrame/Container");
+		Assert.True(GameFixture.RunUntil(() => main.CardTableBase.transform.Find("SortModeFrame/Container/_Label").GetComponent<UILabel>().text == "昇順"));
+		List<int> levels = main.CardTableBase.GetComponentsInChildren<CardThumbnail>().OrderBy(t => int.Parse(t.name)).Select(t => t.ThumbnailCardData.levelNum).ToList();
+		Assert.Equal(levels.OrderBy(l => l), levels);
 	}
 
 	[Fact]
 	public void ProtectedCardIsNotSoldAndAnUnprotectedOneIs()
 	{
-		var rm = Jobs13.Ready();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
+		var ctrl = Jobs13.OpenCardMain();
 		var ids = Jobs13.Give(10001, 40001);
 		ulong spare = ids[0];
-		var ctrl = Open();
-		ctrl.cardMainClass.PressOpenTableShow();
-		Assert.True(GameFixture.RunUntil(() => Shows(ctrl, "TABLE_SHOW", ctrl.cardMainClass.CardTableBase), 600));
+		Jobs13.Tap(Menu + "CardOptFrame4");
+		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "TABLE_SHOW", ctrl.cardMainClass.CardTableBase)));
 		var dialog = Scene.Get<SimpleDialogCtrl>(ctrl, "m_simpleDialogCtrl");
 		UILabel msg = dialog.transform.Find("LabelMsg").GetComponent<UILabel>();
+		CardDetailDisp detail = null;
+		bool DetailOpen() { return (detail = GameObject.Find(Detail.TrimEnd('/'))?.GetComponent<CardDetailDisp>()) != null && detail.gameObject.activeInHierarchy; }
 
 		// An awakened card is set to play in its look from before the awakening: asked first, then kept by the server.
 		Pick(ctrl, ids[1]);
-		var detail = Object.FindObjectOfType<CardDetailDisp>();
-		detail.OnPressSpecial();
+		Assert.True(GameFixture.RunUntil(DetailOpen));
+		Jobs13.Tap(Detail + "CastOption/SpecialBtn");
+		Assert.True(GameFixture.RunUntil(() => dialog.gameObject.activeSelf));
 		Jobs13.Press(dialog, 1);
-		Assert.True(GameFixture.RunUntil(() => ctrl.Mode == CardMainController.MODE.TABLE_SHOW && !rm.GetIsRequesting() && user.GetCardData(ids[1]).showType == 1, 600));
-		detail.OnPressDecide();
+		Assert.True(GameFixture.RunUntil(() => user.GetCardData(ids[1]).showType == 1 && Settled(ctrl, "TABLE_SHOW", ctrl.cardMainClass.CardTableBase)));
+		Jobs13.Tap(Detail + "BtnClose");
 		Assert.True(GameFixture.RunUntil(() => detail == null));
 
+		// Protect the spare: the server keeps the flag; then the sale is refused with the code's message.
 		Pick(ctrl, spare);
-		detail = Object.FindObjectOfType<CardDetailDisp>();
-
-		// Protect it: the server keeps the flag; then the sale is refused with the code's message.
-		detail.OnPressLock();
-		Assert.True(GameFixture.RunUntil(() => ctrl.Mode == CardMainController.MODE.TABLE_SHOW && !rm.GetIsRequesting() && user.GetCardData(spare).isLock == 1, 600));
-		detail.OnPressBuy();
+		Assert.True(GameFixture.RunUntil(DetailOpen));
+		Jobs13.Tap(Detail + "CastOption/LockBtn");
+		Assert.True(GameFixture.RunUntil(() => user.GetCardData(spare).isLock == 1 && Settled(ctrl, "TABLE_SHOW", ctrl.cardMainClass.CardTableBase)));
+		Jobs13.Tap(Detail + "CastOption/BuyBtn");
+		Assert.True(GameFixture.RunUntil(() => dialog.gameObject.activeSelf));
 		Assert.Equal("お気に入りのキャストは退団できません", msg.text);
 		Jobs13.Press(dialog, 0);
 		Assert.NotNull(user.GetCardData(spare));
 
 		// Unprotected, the sale asks first; OK sells it for its price in gacha points.
 		int points = user.playerState.gacha + user.GetCardData(spare).price;
-		detail.OnPressLock();
-		Assert.True(GameFixture.RunUntil(() => ctrl.Mode == CardMainController.MODE.TABLE_SHOW && !rm.GetIsRequesting() && user.GetCardData(spare).isLock == 0, 600));
-		detail.OnPressBuy();
+		Jobs13.Tap(Detail + "CastOption/LockBtn");
+		Assert.True(GameFixture.RunUntil(() => user.GetCardData(spare).isLock == 0 && Settled(ctrl, "TABLE_SHOW", ctrl.cardMainClass.CardTableBase)));
+		Jobs13.Tap(Detail + "CastOption/BuyBtn");
+		Assert.True(GameFixture.RunUntil(() => dialog.gameObject.activeSelf));
 		Assert.Equal("退団確認", dialog.transform.Find("LabelTitle").GetComponent<UILabel>().text);
 		Jobs13.Press(dialog, 1);
-		Assert.True(GameFixture.RunUntil(() => user.GetCardData(spare) == null && !rm.GetIsRequesting() && detail == null, 600));
+		Assert.True(GameFixture.RunUntil(() => detail == null && Settled(ctrl, "TABLE_SHOW", ctrl.cardMainClass.CardTableBase)));
+		Assert.Null(user.GetCardData(spare));
 		Assert.Equal(points, user.playerState.gacha);
 
 		// A card in a team is refused too.
 		Pick(ctrl, user.playerDecks[0].cardList[1].cardDataId);
-		Object.FindObjectOfType<CardDetailDisp>().OnPressBuy();
+		Assert.True(GameFixture.RunUntil(DetailOpen));
+		Jobs13.Tap(Detail + "CastOption/BuyBtn");
+		Assert.True(GameFixture.RunUntil(() => dialog.gameObject.activeSelf));
 		Assert.Equal("チームに入れているキャストは退団できません", msg.text);
 		Jobs13.Press(dialog, 0);
 	}
@@ -150,117 +202,115 @@ public class CardTests
 	[Fact]
 	public void LessonRaisesTheBaseAsTheLessonScreenForetold()
 	{
-		Jobs13.Ready();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
-		var mats = Jobs13.Give(10002, 10003);
 		user.castingMergBaseCardDataId = 0;
-		var ctrl = Open();
+		var ctrl = Jobs13.OpenCardMain();
+		var mats = Jobs13.Give(10002, 10003);
 		CardMain main = ctrl.cardMainClass;
-		main.PressOpenMergShow();
-		Assert.True(GameFixture.RunUntil(() => Shows(ctrl, "MERG_BASE_TOP", main.CardTableBase), 600));
+		Jobs13.Tap(Menu + "CardOptFrame2");
+		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "MERG_BASE_TOP", main.CardTableBase)));
 		ulong baseId = user.playerDecks[0].cardList[0].cardDataId;
 		CardData before = user.GetCardData(baseId);
 		Pick(ctrl, baseId);
-		main.CardListCtrl.PressCardDecide();
+		Jobs13.Tap(Footer + "SettingMergChgBaseFrame/BtnDecide");
 		var top = main.MergMainTopBase.GetComponent<MergMainTopBase>();
-		Assert.True(GameFixture.RunUntil(() => Shows(ctrl, "MERG_MAIN", main.MergMainTopBase), 600));
+		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "MERG_MAIN", main.MergMainTopBase)));
 		// An empty partner slot opens the partner list; two partners, then back to the lesson screen.
-		top.onPressCardThumbnail(0, null);
-		Assert.True(GameFixture.RunUntil(() => Shows(ctrl, "MERG_MATERIAL_SELECT", main.CardTableBase), 600));
+		Jobs13.Tap("CardMainPanel/CardMain/MergMainTopBase/ThumbnailListBase/0");
+		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "MERG_MATERIAL_SELECT", main.CardTableBase)));
 		// A card in a team is no partner: its tap is ignored.
 		foreach (ulong m in mats.Append(user.playerDecks[0].cardList[1].cardDataId)) Pick(ctrl, m);
-		main.CardListCtrl.PressCardDecide();
-		Assert.True(GameFixture.RunUntil(() => Shows(ctrl, "MERG_MAIN", main.MergMainTopBase), 600));
+		Jobs13.Tap(Footer + "SettingMergChgTgtFrame/BtnDecide");
+		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "MERG_MAIN", main.MergMainTopBase)));
 		Assert.Equal(mats, top.SelectMaterialDataIds);
 		string foretold = top.LvUpNumber[0].spriteName;
 
-		// The animation's white fade ends in the result (its prefab wires the fade's finish).
-		var anim = main.MergMainAnimBase.GetComponent<MergMainAnimBase>();
-		EventDelegate.Add(anim.whiteFillter.onFinished, anim.OnFinishedFadeToResult);
-		top.OnClickDecide();
-		Assert.True(GameFixture.RunUntil(() => Shows(ctrl, "MERG_RESULT", main.ResultBase), 900));
+		// The lesson's animation ends in a white fade, whose finish shows the result.
+		Jobs13.Tap("CardMainPanel/CardMain/MergMainTopBase/TriangleDecideBtn/EnableButton");
+		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "MERG_RESULT", main.ResultBase)));
 		CardData after = user.GetCardData(baseId);
 		Assert.Equal("cast_num_" + (after.levelNum - before.levelNum), foretold);
 		Assert.Equal(user.orderMerg.afterCard.expNum, after.expNum);
 		Assert.All(mats, m => Assert.Null(user.GetCardData(m)));
 	}
 
-	// The team screen on team i (its scroll bar's change handler), then the controller back on the team top.
-	static void Page(DeckMainListBase list, int i) { list.ScrollBar.value = i / 6f; list.onValueChangeDeckScrollBar(); }
-	static void Close(CardDialogCtrl dialog, System.Action button) { button(); Assert.True(GameFixture.RunUntil(() => !dialog.gameObject.activeSelf, 300)); }
-	static bool Top(CardMainController ctrl) { return ctrl.Mode == CardMainController.MODE.DECK_MAIN && Shows(ctrl, "DECK_MAIN", ctrl.cardMainClass.DeckMainListBase) && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting(); }
-
 	[Fact]
 	public void TeamsAreRenamedFilledMadeMainResetAndCast()
 	{
-		Jobs13.Ready();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
-		var ctrl = Open();
+		var ctrl = Jobs13.OpenCardMain();
 		CardMain main = ctrl.cardMainClass;
-		main.PressOpenDeckMain();
-		Assert.True(GameFixture.RunUntil(() => Top(ctrl), 600));
+		Jobs13.Tap(Menu + "CardOptFrame1");
+		bool Top() { return Settled(ctrl, "DECK_MAIN", main.DeckMainListBase) && !ctrl.dialogCtrl.gameObject.activeSelf; }
+		Assert.True(GameFixture.RunUntil(Top));
 		var list = main.DeckMainListBase.GetComponent<DeckMainListBase>();
 		CardDialogCtrl dialog = ctrl.dialogCtrl;
+		UILabel msg = dialog.transform.Find("LabelMsg").GetComponent<UILabel>();
+		const string Team = "CardMainPanel/DeckMainListBase/", Dialog = "UI Root (2D)/CardDialog/";
 		var first = list.cardDeckFrameList[0].GetComponent<CardDeckFrame>();
 		var starters = user.playerDecks[0].cardList.Select(d => d.cardDataId).ToList();
+		void Page(string arrow, int to) { Jobs13.Tap(Team + arrow); Assert.True(GameFixture.RunUntil(() => list.DeckSelectIndex == to && !list.isMovingScrollView)); }
+		void Open(string button) { Jobs13.Tap(button); Assert.True(GameFixture.RunUntil(() => dialog.gameObject.activeSelf)); }
 
-		// Rename the main team: the typed name is kept and shown.
-		first.PressOpenDeckRename();
-		dialog.GetInputTextUI().value = "チームA";
-		Close(dialog, dialog.OnClickBtnDecide);
-		Assert.True(GameFixture.RunUntil(() => Top(ctrl) && user.playerDecks[0].name == "チームA", 600));
+		// Rename the main team: a name over eight letters is refused with the code's message, the typed name is kept and shown.
+		Open(Team + "DeckMainList/0/NameLabelFrame");
+		Assert.StartsWith("typed", Program.Type(Dialog + "InputText", "ながいなまえのチーム"));
+		Jobs13.Tap(Dialog + "BtnDecide");
+		Assert.True(GameFixture.RunUntil(() => msg.text == "\nチーム名は８文字以内で設定してください。" && dialog.gameObject.activeSelf));
+		Assert.StartsWith("typed", Program.Type(Dialog + "InputText", "チームA"));
+		Jobs13.Tap(Dialog + "BtnDecide");
+		Assert.True(GameFixture.RunUntil(() => Top() && user.playerDecks[0].name == "チームA"));
 		Assert.Equal("チームA", first.NameLabelFrame.transform.Find("LabelName").GetComponent<UILabel>().text);
 		// The main team can't be reset.
-		list.onPressResetCasting();
-		Assert.Equal("\nメインチームのため、リセットできません。", dialog.transform.Find("LabelMsg").GetComponent<UILabel>().text);
-		Close(dialog, dialog.OnClickBtnDecide);
+		Open(Team + "ButtonListFrame/ResetLabelFrame");
+		Assert.Equal("\nメインチームのため、リセットできません。", msg.text);
+		Jobs13.Tap(Dialog + "BtnDecide");
+		Assert.True(GameFixture.RunUntil(Top));
 
 		// Team 2: recommended cast by music, then made the main team.
-		Page(list, 1);
-		list.onPressAutoCasting();
-		Close(dialog, dialog.OnClickMusic);
-		Assert.True(GameFixture.RunUntil(() => Top(ctrl) && user.playerDecks[1].isEnableDeckByRhythm, 600));
-		list.onPressSelectMainCasting();
-		Close(dialog, dialog.OnClickBtnDecide);
-		Assert.True(GameFixture.RunUntil(() => Top(ctrl) && user.playerDecks[1].mainFlg == DeckData.TYPE.MAIN && user.playerDecks[0].mainFlg != DeckData.TYPE.MAIN, 600));
+		Page("BtnArrowRight", 1);
+		Open(Team + "ButtonListFrame/AutoLabelFrame");
+		Jobs13.Tap(Dialog + "DeckAutoBtnFrame/BtnMusic");
+		Assert.True(GameFixture.RunUntil(() => Top() && user.playerDecks[1].isEnableDeckByRhythm));
+		Open(Team + "ButtonListFrame/SelectMainLabelFrame");
+		Jobs13.Tap(Dialog + "BtnDecide");
+		Assert.True(GameFixture.RunUntil(() => Top() && user.playerDecks[1].mainFlg == DeckData.TYPE.MAIN));
+		Assert.NotEqual(DeckData.TYPE.MAIN, user.playerDecks[0].mainFlg);
 
 		// Team 1, no longer main: reset, then cast again card by card (an empty team opens the multiple pick), and made main again.
-		Page(list, 0);
-		list.onPressResetCasting();
-		Close(dialog, dialog.OnClickBtnDecide);
-		Assert.True(GameFixture.RunUntil(() => Top(ctrl) && user.playerDecks[0].cardList.All(d => d.cardDataId == 0), 600));
-		list.onPressCardThumbnail(0, null);
-		Assert.True(GameFixture.RunUntil(() => Shows(ctrl, "DECK_CASTING_MULTIPLE", main.CardTableBase), 600));
+		Page("BtnArrowLeft", 0);
+		Open(Team + "ButtonListFrame/ResetLabelFrame");
+		Jobs13.Tap(Dialog + "BtnDecide");
+		Assert.True(GameFixture.RunUntil(() => Top() && user.playerDecks[0].cardList.All(d => d.cardDataId == 0)));
+		Jobs13.Tap(Team + "DeckMainList/0/CastFrame/0");
+		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "DECK_CASTING_MULTIPLE", main.CardTableBase)));
 		foreach (ulong id in starters) Pick(ctrl, id);
-		main.CardListCtrl.PressCardDecide();
-		Assert.True(GameFixture.RunUntil(() => Top(ctrl) && user.playerDecks[0].isEnableDeckByRhythm, 600));
+		Jobs13.Tap(Footer + "SettingDeckChgFrame/BtnDecide");
+		Assert.True(GameFixture.RunUntil(() => Top() && user.playerDecks[0].isEnableDeckByRhythm));
 		Assert.Equal(starters, user.playerDecks[0].cardList.Select(d => d.cardDataId));
-		list.onPressSelectMainCasting();
-		Close(dialog, dialog.OnClickBtnDecide);
-		Assert.True(GameFixture.RunUntil(() => Top(ctrl) && user.playerDecks[0].mainFlg == DeckData.TYPE.MAIN, 600));
+		Open(Team + "ButtonListFrame/SelectMainLabelFrame");
+		Jobs13.Tap(Dialog + "BtnDecide");
+		Assert.True(GameFixture.RunUntil(() => Top() && user.playerDecks[0].mainFlg == DeckData.TYPE.MAIN));
 	}
 
 	[Fact]
 	public void TwoCopiesAwakenIntoTheAwakenedCard()
 	{
-		Jobs13.Ready();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
+		var ctrl = Jobs13.OpenCardMain();
 		var ids = Jobs13.Give(30001, 30001);
-		var ctrl = Open();
 		CardMain main = ctrl.cardMainClass;
-		main.PressOpenAwakeShow();
-		Assert.True(GameFixture.RunUntil(() => Shows(ctrl, "AWAKE_BASE_TOP", main.CardTableBase), 600));
+		Jobs13.Tap(Menu + "CardOptFrame3");
+		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "AWAKE_BASE_TOP", main.CardTableBase)));
 		Pick(ctrl, ids[0]);
-		main.CardListCtrl.PressCardDecide();
+		Jobs13.Tap(Footer + "SettingAwakeChgBaseFrame/BtnDecide");
 		// The lesson screen takes the other copy as the partner.
 		var top = main.AwakeMainTopBase.GetComponent<AwakeMainTopBase>();
-		Assert.True(GameFixture.RunUntil(() => Shows(ctrl, "AWAKE_MAIN", main.AwakeMainTopBase), 600));
+		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "AWAKE_MAIN", main.AwakeMainTopBase)));
 		Assert.Equal(ids[1], top.SelectMaterialDataId);
 
-		var anim = main.AwakeMainAnimBase.GetComponent<AwakeMainAnimBase>();
-		EventDelegate.Add(anim.whiteFillter.onFinished, anim.OnFinishedFadeToResult);
-		top.OnClickDecide();
-		Assert.True(GameFixture.RunUntil(() => Shows(ctrl, "AWAKE_RESULT", main.ResultBase), 900));
+		Jobs13.Tap("CardMainPanel/CardMain/AwakeMainTopBase/TriangleDecideBtn/EnableButton");
+		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "AWAKE_RESULT", main.ResultBase)));
 		Assert.Equal("メイクアップ結果", main.ResultBase.transform.Find("HeaderFrame/TitleFrame/NameLabel").GetComponent<UILabel>().text);
 		Assert.Equal(40001, user.GetCardData(user.orderAwake.afterCard.dataId).mstId);
 		Assert.All(ids, id => Assert.Null(user.GetCardData(id)));

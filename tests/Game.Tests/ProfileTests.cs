@@ -5,14 +5,16 @@ using Xunit;
 [Collection("game")]
 public class ProfileTests
 {
+	// The menu's record button: each character's profile and record; the theatre's chibi cast is set on another character's page,
+	// and the one already set is refused with the code's message.
 	[Fact]
-	public void CharaProfileShowsEachCharactersProfileAndRecord()
+	public void CharaProfileShowsEachCharactersProfileAndRecordAndSetsTheChibiCast()
 	{
-		Jobs13.Ready();
+		Jobs13.OpenFromMenu("RecordBtn", "CharaProfile");
 		UserStatus user = Singleton<UserStatus>.GetInstance();
-		Program.Open("CharaProfile");
 		var ctrl = Object.FindObjectOfType<CharaProfileController>();
-		Assert.True(GameFixture.RunUntil(() => Jobs13.Step(ctrl) == "MAIN" && ctrl.m_sceneBase.gameObject.activeInHierarchy));
+		Assert.True(GameFixture.RunUntil(() => Jobs13.Step(ctrl) == "MAIN" && ctrl.m_sceneBase.gameObject.activeInHierarchy
+			&& !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
 
 		Transform frames = ctrl.m_sceneBase.Find("CharaProfileMain/ProfileInfoFrame/ScrollPanel");
 		for (int i = 0; i < 7; i++) {
@@ -23,5 +25,23 @@ public class ProfileTests
 			var cards = user.cardPictorialList.Where(c => c.characterId == i + 1).ToList();
 			Assert.Equal(cards.Count(c => c.totalNum > 0) + "／" + cards.Count, f.Find("RecordInfoBase/InfoBase/CastGetBase/TitleSpr/TextLabel").GetComponent<UILabel>().text);
 		}
+
+		const string Main = "CharaProfileController/m_sceneBase/CharaProfileMain/";
+		Transform info = ctrl.m_sceneBase.Find("CharaProfileMain/CommonDialogBase/DialogPanel/InfoDialogBase");
+		UILabel title = info.Find("TitleLabel").GetComponent<UILabel>();
+		var main = ctrl.m_sceneBase.Find("CharaProfileMain").GetComponent<CharaProfileMainBaseMain>();
+		var pager = frames.GetComponent<ScrollViewLoopCtrl>();
+		void Next(int page) { Jobs13.Tap(Main + "ProfileInfoFrame/AllowBtnR"); Assert.True(GameFixture.RunUntil(() => Scene.Get<int>(main, "m_nowPage") == page && !pager.IsWorking())); }
+		int leader = user.playerState.leaderCharacter;
+		for (int page = 1; page < leader; page++) Next(page);
+		Jobs13.Tap(Main + "CharaFrame/NamePlate/MiniCastBtn");
+		Assert.True(GameFixture.RunUntil(() => title.text == "劇場ちびキャス設定不可"));
+		Assert.Equal("現在このキャストが劇場のちびキャスです", info.Find("MsgLabel").GetComponent<UILabel>().text);
+		Jobs13.Tap(Main + "CommonDialogBase/DialogPanel/InfoDialogBase/DecideBtn");
+		int next = leader % 7 + 1;
+		Next(next - 1);
+		Jobs13.Tap(Main + "CharaFrame/NamePlate/MiniCastBtn");
+		Assert.True(GameFixture.RunUntil(() => title.text == "劇場ちびキャスに設定" && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
+		Assert.Equal(next, user.playerState.leaderCharacter);
 	}
 }

@@ -4,6 +4,8 @@ using Xunit;
 [Collection("game")]
 public class TrophyTests
 {
+	// Opened as its scene: nothing in the game navigates to it (the menu's trophy button, MenuDialogBaseCtrl.OnClickBtnTrophy, is
+	// empty, and no code asks for MenuCommonDisp.LEVEL_ID.TROPHY).
 	[Fact]
 	public void TrophyScreenShowsEachPlateAtZeroOfOne()
 	{
