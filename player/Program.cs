@@ -59,11 +59,15 @@ public static class Program
 		GachaTest(),
 		new[] { "GachaDebug", "GachaDebugController=GachaDebugController", "GachaDebugController/Sprite/Popup List Num=UIPopupList;items=[\"10\",\"100\",\"1000\"];mSelectedItem=10",
 			"GachaDebugController/Sprite/BtnStart=UIButton;onClick=@/GachaDebugController.StartDebug", "GachaDebugController/Sprite/BtnClose=UIButton;onClick=@/GachaDebugController.CloseWindow" },
-		new[] { "CardMain", "CardMainController=CardMainController", "CardMainPanel/DeckMainListBase=DeckMainListBase;DialogCtrl=/UI Root (2D)/CardDialog" },
+		new[] { "CardMain", "CardMainController=CardMainController", "CardMainPanel/DeckMainListBase=DeckMainListBase;DialogCtrl=/UI Root (2D)/CardDialog",
+			"CardMainPanel/DeckMainListBase/DeckMainList=UIPanel;clipping=SoftClip;baseClipRegion={\"x\":0,\"y\":0,\"z\":1156,\"w\":640}",
+			"CardMainPanel/DeckMainListBase/DeckMainList=UIScrollView;horizontalScrollBar=/CardMainPanel/DeckMainListBase/ScrollBar" },
 		new[] { "StoryMain", "StoryMainController=StoryMainController", "-RewardFrame" },
 		new[] { "MiniDramaTest", "MiniDramaTestController=MiniDramaTestController" },
-		new[] { "Album", "AlbumController=AlbumController", "AlbumController/m_albumBase=AlbumBaseMain",
-			"AlbumController/m_albumBase/ThumbnailBase=ThumbnailBaseMain", "-m_albumBase" },
+		new[] { "Album", "AlbumController=AlbumController", "AlbumController/m_albumBase=AlbumBaseMain;CardDetailDispPrefab=%",
+			"AlbumController/m_albumBase/ThumbnailBase=ThumbnailBaseMain", "-m_albumBase",
+			"AlbumController/m_albumBase/MenuCommonDisp/LeftAnchor/BtnReturnBase/ButtonReturn=UIButtonCustom;onClick=@/AlbumController.SetReturn",
+			"-ThumbnailFrame", "-Thumbnail_0", "-Thumbnail_1", "-Thumbnail_2" },
 		new[] { "Trophy", "TrophyController=TrophyController" },
 		new[] { "GoodsShop", "GoodsShopController=GoodsShopController", "GoodsShopController/m_goodsBase/GoodsShopMainBase=GoodsShopMainBaseMain",
 			"GoodsShopController/m_goodsBase/GoodsShopMainBase/RimitedBase/BaseFrame/ItemBase/BgBase/ClipPanel=ScrollViewLoopCtrl;cellWidth=546", "-ContainsBase",
@@ -85,7 +89,8 @@ public static class Program
 			"PresentBoxSceneController/sceneMain/CardListPanel=PresentBoxCardList", "-sceneMain" },
 		new[] { "GiftMain", "GiftMainController=GiftMainController" },
 		new[] { "BingoCardMain", "BingoCardMainController=BingoCardMainController" },
-		new[] { "CastTree", "CastTreeController=CastTreeController", "CastTreeController/sceneMain/CastTreeBase=CastTreeBaseMain", "-sceneMain" },
+		new[] { "CastTree", "CastTreeController=CastTreeController", "CastTreeController/sceneMain=CastTreeBaseMain", "-sceneMain",
+			"CastTreeController/sceneMain/MenuCommonDispPanel/MenuCommonDisp/LeftAnchor/BtnReturnBase/ButtonReturn=UIButtonCustom;onClick=@/CastTreeController.OnClickReturn" },
 		new[] { "TutorialNameEntry", "TutorialNameEntryController=TutorialNameEntryController", "TutorialNameEntryMain=TutorialNameEntryMain" },
 		new[] { "TutorialCastSelectOnly", "TutorialCastSelectController=TutorialCastSelectController;startMode=SELECT", "TutorialCastSelectBaseMain=TutorialCastSelectBaseMain" },
 		new[] { "TutorialCastGachaOnly", "TutorialCastSelectController=TutorialCastSelectController;startMode=GACHA", "TutorialCastSelectBaseMain=TutorialCastSelectBaseMain",
@@ -176,23 +181,47 @@ public static class Program
 			"ScrollListBuilder/Cell/UserCell=UISprite", "ScrollListBuilder/Cell/FavoriteCell=UISprite", "ScrollListBuilder/Cell/FavoriteRankingSpr=UISprite",
 			"ScrollListBuilder/Cell/FavoriteNameLabel=UILabel", "ScrollListBuilder/Cell/FavoriteCharaSpr=UISprite", "ScrollListBuilder/Cell/FavoriteDetailBtn=UIButtonCustom", "ScrollListBuilder=ScrollListBuilder" },
 		new[] { "CharaPtRankingMain", "TitleLabel=UILabel", "CharaTex=UITexture", "InfoLabel=UILabel", "_Label=UILabel", "ScrollListBuilder=ScrollListBuilder" },
-		new[] { "SortPanelController", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn0=UIButtonCustom", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn1=UIButtonCustom",
-			"CmnWindowPanel/BaseSprite/SortContainer/SortBtn2=UIButtonCustom", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn3=UIButtonCustom",
-			"CmnWindowPanel/BaseSprite/SortContainer/SortBtn4=UIButtonCustom", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn5=UIButtonCustom",
-			"CmnWindowPanel/BaseSprite/SortContainer/SortBtn6=UIButtonCustom", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn7=UIButtonCustom",
-			"CmnWindowPanel/BaseSprite/SortContainer/SortBtn8=UIButtonCustom", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn9=UIButtonCustom",
-			"CmnWindowPanel/BaseSprite/SortContainer/SortBtn10=UIButtonCustom", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn11=UIButtonCustom" },
+		new[] { "SortPanelController", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn0=UIButtonCustom;onClick=@OnClickSortButton", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn1=UIButtonCustom;onClick=@OnClickSortButton",
+			"CmnWindowPanel/BaseSprite/SortContainer/SortBtn2=UIButtonCustom;onClick=@OnClickSortButton", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn3=UIButtonCustom;onClick=@OnClickSortButton",
+			"CmnWindowPanel/BaseSprite/SortContainer/SortBtn4=UIButtonCustom;onClick=@OnClickSortButton", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn5=UIButtonCustom;onClick=@OnClickSortButton",
+			"CmnWindowPanel/BaseSprite/SortContainer/SortBtn6=UIButtonCustom;onClick=@OnClickSortButton", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn7=UIButtonCustom;onClick=@OnClickSortButton",
+			"CmnWindowPanel/BaseSprite/SortContainer/SortBtn8=UIButtonCustom;onClick=@OnClickSortButton", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn9=UIButtonCustom;onClick=@OnClickSortButton",
+			"CmnWindowPanel/BaseSprite/SortContainer/SortBtn10=UIButtonCustom;onClick=@OnClickSortButton", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn11=UIButtonCustom;onClick=@OnClickSortButton",
+			"ButtonContainer/MainButton=UIButtonCustom;onClick=@OnClickMainButton", "ButtonContainer/SubButton=UIButtonCustom;onClick=@OnClickMainButton",
+			"CmnWindowPanel/BaseSprite=TweenScale;from=0,0,0;enabled=false;onFinished=@OnFinishedWindowScale", "CmnWindowPanel/DialogGuardMask=UIButtonCustom;onClick=@OnClickExitButton" },
 		new[] { "CardMain", "=;DeckMainListBase=/CardMainPanel/DeckMainListBase", "CardTableBase/HeaderFrame/SortPanel=SortPanelController",
-			"MergMainTopBase=MergMainTopBase;LabelList=#6;ThumbList=#10;GaugeExpList=#2;LvUpNumber=#2" },
+			"MergMainTopBase=MergMainTopBase;LabelList=#6;ThumbList=ThumbnailListBase/0,ThumbnailListBase/1,ThumbnailListBase/2,ThumbnailListBase/3,ThumbnailListBase/4,ThumbnailListBase/5,ThumbnailListBase/6,ThumbnailListBase/7,ThumbnailListBase/8,ThumbnailListBase/9;ThumbnailBase=10;GaugeExpList=#2;LvUpNumber=#2",
+			"CardMainListBase/CardMainList/CardOptFrame1=UIButtonCustom;onClick=@PressOpenDeckMain", "CardMainListBase/CardMainList/CardOptFrame2=UIButtonCustom;onClick=@PressOpenMergShow",
+			"CardMainListBase/CardMainList/CardOptFrame3=UIButtonCustom;onClick=@PressOpenAwakeShow", "CardMainListBase/CardMainList/CardOptFrame4=UIButtonCustom;onClick=@PressOpenTableShow" },
 		CardListColumns(),
 		new[] { "DeckMainListBase", "=;LeaderSkillLabel=#2", "PagePositionParent/0=UISprite", "PagePositionParent/1=UISprite", "PagePositionParent/2=UISprite",
-			"PagePositionParent/3=UISprite", "PagePositionParent/4=UISprite", "PagePositionParent/5=UISprite", "PagePositionParent/6=UISprite" },
-		new[] { "CardDeckFrame", "=;CastFramePrefab=#2" },
+			"PagePositionParent/3=UISprite", "PagePositionParent/4=UISprite", "PagePositionParent/5=UISprite", "PagePositionParent/6=UISprite",
+			"ButtonListFrame/SelectMainLabelFrame=UIButtonCustom;onClick=@onPressSelectMainCasting", "ButtonListFrame/ResetLabelFrame=UIButtonCustom;onClick=@onPressResetCasting",
+			"ButtonListFrame/AutoLabelFrame=UIButtonCustom;onClick=@onPressAutoCasting", "ButtonListFrame/PositionLabelFrame=UIButtonCustom;onClick=@onPressPositionChange",
+			"BtnArrowLeft=UIButtonCustom;onClick=@PressOpenDeckChange", "BtnArrowRight=UIButtonCustom;onClick=@PressOpenDeckChange", "ScrollBar=UIScrollBar;value=0;onChange=@onValueChangeDeckScrollBar" },
+		new[] { "CardDeckFrame", "=;CastFramePrefab=#2", "NameLabelFrame=UIButtonCustom;onClick=@PressOpenDeckRename" },
+		new[] { "DeckExchangeBase", "=;LeaderSkillLabel=#2", "BtnDecide=UIButtonCustom;onClick=@OnPressDecide", "BtnCancel=UIButtonCustom;onClick=@OnPressCancel" },
+		new[] { "CardThumbnail", "=UIButtonCustom;onClick=@PressSelectThumbnail;onLongPress=@HoldSelectThumbnail" },
 		new[] { "ResultBase", "=;GaugeExpList=#2" },
-		new[] { "MergMainAnimBase", "=;particle=#2;animateMngr=#2" },
-		new[] { "AwakeMainTopBase", "=;ResultLabelList=#4;BaseLabelList=#5;OtherLabelList=#5" },
-		new[] { "CardDialogCtrl", "=;configDispBtn=[{},{},{},{},{},{},{},{},{},{}]" },
-		new[] { "CardDetailDisp", "=;LabelList=#23" },
+		new[] { "MergMainAnimBase", "=;particle=#2;animateMngr=#2", "whiteFillter=TweenAlpha;enabled=false;onFinished=@OnFinishedFadeToResult" },
+		new[] { "AwakeMainAnimBase", "whiteFillter=TweenAlpha;enabled=false;onFinished=@OnFinishedFadeToResult" },
+		new[] { "MergMainTopBase", "TriangleDecideBtn/EnableButton=UIButtonCustom;onClick=@OnClickDecide", "TriangleDecideBtn/DisableButton=UIButtonCustom;onClick=@OnClickDecide",
+			"AutoSelectBtn=UIButtonCustom;onClick=@OnClickAutoSelect", "BaseChangeBtn=UIButtonCustom;onClick=@OnClickBaseChange", "MakeUpBtn=UIButtonCustom;onClick=@OnClickToMakeUp" },
+		new[] { "AwakeMainTopBase", "=;ResultLabelList=#4;BaseLabelList=#5;OtherLabelList=#5",
+			"=;ThumbnailBase=0;ThumbnailTgt=1;ThumbnailResult=2", "TriangleDecideBtn/EnableButton=UIButtonCustom;onClick=@OnClickDecide",
+			"TriangleDecideBtn/DisableButton=UIButtonCustom;onClick=@OnClickDecide", "MergBtn=UIButtonCustom;onClick=@OnClickToMerg" },
+		new[] { "CardDialogCtrl", "=;configDispBtn=[{},{},{},{},{},{},{},{},{},{}]",
+			"BtnDecide=UIButtonCustom;onClick=@OnClickBtnDecide", "BtnCancel=UIButtonCustom;onClick=@OnClickBtnCancel", "BtnMoveScene=UIButtonCustom;onClick=@OnClickMoveScene",
+			"DeckAutoBtnFrame/BtnMaximam=UIButtonCustom;onClick=@OnClickBtnDecide", "DeckAutoBtnFrame/BtnMusic=UIButtonCustom;onClick=@OnClickMusic",
+			"DeckAutoBtnFrame/BtnDance=UIButtonCustom;onClick=@OnClickDance", "DeckAutoBtnFrame/BtnStory=UIButtonCustom;onClick=@OnClickStory",
+			"DeckAutoBtnFrame/BtnCancel=UIButtonCustom;onClick=@OnClickBtnCancel", "InputText=UIInput;onChange=@OnChangeText" },
+		new[] { "SimpleDialogCtrl", "ContainerBtn/BtnOrg0=UIButtonCustom;onClick=@OnClickButton", "ContainerBtn/BtnOrg1=UIButtonCustom;onClick=@OnClickButton",
+			"ContainerBtn/BtnOrg2=UIButtonCustom;onClick=@OnClickButton", "CloseBtn=UIButtonCustom;onClick=@OnClickCloseButton" },
+		new[] { "CardDetailDisp", "=;LabelList=#23",
+			"CastOption/BuyBtn=UIButtonCustom;onClick=@OnPressBuy", "CastOption/LockBtn=UIButtonCustom;onClick=@OnPressLock", "CastOption/SpecialBtn=UIButtonCustom;onClick=@OnPressSpecial",
+			"BtnClose=UIButtonCustom;onClick=@OnPressDecide", "MainFrame/CardFrame/Card=UIButtonCustom;onClick=@OnClickCard",
+			"BtnArrowLeft=UIButton;onClick=@OnClickCursor", "BtnArrowRight=UIButton;onClick=@OnClickCursor",
+			"TabButtonMng=TabButtonManager;m_firstSelectIndex=-1;m_tabSwitchActionList=TabNormal,TabAwake,TabMax" },
 		ProfileLayer(),
 		new[] { "WebViewWindow", "WebViewFrame/CloseBtn=UIButtonCustom;onClick=@Close" },
 		new[] { "ProfileInputCtrl", "InputDialog=TweenScale;from=0,0,0;enabled=false;onFinished=@OnFinishedScale",
@@ -200,12 +229,22 @@ public static class Program
 			"InputDialog/CancelBtn=UIButtonCustom;onClick=@OnClickCancel", "-ErrorDialog" },
 		new[] { "MenuSoundSetting", "=;SliderBGM=ScrollBar0;SliderSE=ScrollBar1;SliderVoice=ScrollBar2", "ScrollBar1/TestBtn=UIButtonCustom;onClick=@OnClickTestSound",
 			"ScrollBar2/TestBtn=UIButtonCustom;onClick=@OnClickTestSound" },
-		new[] { "SimpleDialogCtrl", "ContainerBtn/BtnOrg0=UIButtonCustom;onClick=@OnClickButton", "ContainerBtn/BtnOrg1=UIButtonCustom;onClick=@OnClickButton",
-			"ContainerBtn/BtnOrg2=UIButtonCustom;onClick=@OnClickButton", "CloseBtn=UIButtonCustom;onClick=@OnClickCloseButton" },
 		new[] { "SampleMain", "BtnChangeSub=UIButtonCustom;onClick=@PressChangeSubMode", "BtnSubMenu=UIButtonCustom;onClick=@PressOpenSubMenuList",
 			"SubMenuListBase/BtnClose=UIButtonCustom;onClick=@PressCloseSubMenuList", "-SubMenuListBase", "-GuardMask" },
 		new[] { "CharaProfileMainBaseMain", "CharaFrame/CharaTex=TweenPosition", "CharaFrame/CharaTex=TweenPosition;tweenGroup=1",
-			"CharaFrame/NamePlate=TweenPosition", "CharaFrame/NamePlate=TweenPosition;tweenGroup=1" },
+			"CharaFrame/NamePlate=TweenPosition", "CharaFrame/NamePlate=TweenPosition;tweenGroup=1",
+			"ProfileInfoFrame/TabFrame/ProfileTab=UIButton;onClick=@OnClickTab", "ProfileInfoFrame/TabFrame/RecordTab=UIButton;onClick=@OnClickTab",
+			"ProfileInfoFrame/ScrollPanel=ScrollViewLoopCtrl", "ProfileInfoFrame/AllowBtnL=UIButton;onClick=@ProfileInfoFrame/ScrollPanel.OnClickPageScrollBack",
+			"ProfileInfoFrame/AllowBtnR=UIButton;onClick=@ProfileInfoFrame/ScrollPanel.OnClickPageScrollNext",
+			"CharaFrame/NamePlate/MiniCastBtn=UIButtonCustom;onClick=@OnClickDecideMiniCast" },
+		new[] { "ThumbnailBaseMain", "=TweenParam;enabled=false;onFinished=@OnFinishedScrollTween", "AllowBtnLeft=UIButton;onClick=@OnClickScrollBtnL",
+			"AllowBtnRight=UIButton;onClick=@OnClickScrollBtnR", "SortModeBtn=UIButton;onClick=@OnValueChangeSortButton",
+			"ThumbnailPanel/ThumbnailFrame/Thumbnail_0=UIButton;onClick=@OnClickThumbnail", "ThumbnailPanel/ThumbnailFrame/Thumbnail_1=UIButton;onClick=@OnClickThumbnail",
+			"ThumbnailPanel/ThumbnailFrame/Thumbnail_2=UIButton;onClick=@OnClickThumbnail" },
+		new[] { "CastTreeBaseMain", "CastTreePanel/DecideBtn=UIButtonCustom;onClick=@OnClickFooterButton", "MedalNumBtn=UIButtonCustom;onClick=@OnClickShowMedalNum",
+			"RewardSnapshotPanel/CloseBtn=UIButtonCustom;onClick=@OnClickSnapshotPanelClose", "RewardJacketPanel/CloseBtn=UIButtonCustom;onClick=@OnClickJacketPanelClose" },
+		new[] { "FolderTreeCtrl", "OffsetBase/BackLayer/CellBase/CellBtnBase=UIButtonCustom;onClick=@OnTapCell",
+			"OffsetBase/BackLayer/CellBase/OpenSpr=UIButtonCustom;onClick=@OnTapCellOpen" },
 	};
 
 	// The menu dialog's buttons (MenuDialogBaseCtrl keys them by name) and its close button.
@@ -222,6 +261,14 @@ public static class Program
 	{
 		var l = new List<string> { "CardListCtrl", "=;DeckChgLabelList=#15;AwakeChgBaseLabelList=#15;MergChgBaseLabelList=#15;MergChgTgtLabelList=#15;TableShowLabelList=#15;BuyMultipleLabelList=#15;GaugeExpList=#2;LvUpNumber=#2" };
 		for (int i = 0; i < 7; i++) l.Add("CardListTable/Container/" + i + "=ThumbnailContainer;mCardThumbnail=#2");
+		// Each mode's footer frame holds its decide button (DecideBtnList by CardListCtrl.MODE); the sort order button, the page arrows.
+		string[] frames = { "SettingTableShowFrame", "SettingDeckChgFrame", "SettingDeckChgFrame", "SettingMergChgBaseFrame", "SettingMergChgTgtFrame",
+			"SettingAwakeChgBaseFrame", "SettingAwakeChgBaseFrame", "SettingBuyChgBaseFrame", "SettingTableShowFrame", "SettingTableShowFrame" };
+		l.Add("=;DecideBtnList=" + string.Join(",", Array.ConvertAll(frames, f => "FooterFrame/" + f + "/BtnDecide")));
+		foreach (string f in new HashSet<string>(frames)) l.Add("FooterFrame/" + f + "/BtnDecide=UIButtonCustom;onClick=@PressCardDecide");
+		l.Add("SortModeFrame/Container=UIButtonCustom;onClick=@PressSortModeChange");
+		l.Add("BtnArrowLeft=UIButtonCustom;onClick=@PressPageChange");
+		l.Add("BtnArrowRight=UIButtonCustom;onClick=@PressPageChange");
 		return l.ToArray();
 	}
 
@@ -572,12 +619,16 @@ public static class Program
 		if (boot != null) boot.IPAddrType = Boot.IPADDR.Local;
 	}
 
-	// Runs frames; game time runs at most four times ahead of real time, so the code's own timeouts hold.
+	// Runs frames; game time runs at most four times ahead of real time, so the code's own timeouts hold. Real time the game
+	// lagged behind (waiting for the next command, slow frames) is not caught up in a burst: that would run out those timeouts
+	// (e.g. the HTTP connector's 15 game seconds) while a request is on its way.
+	static double behind;
 	public static void Frames(int n)
 	{
 		for (int i = 0; i < n; i++) {
-			double ahead = Time.time / 4.0 - clock.Elapsed.TotalSeconds;
+			double ahead = Time.time / 4.0 - (clock.Elapsed.TotalSeconds - behind);
 			if (ahead > 0) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(ahead));
+			else behind -= ahead;
 			EngineHost.Frame();
 		}
 	}
