@@ -106,6 +106,15 @@ namespace GameServer
 					int len = notes.Count == 0 ? 2000 : notes[notes.Count - 1].hitTime + notes[notes.Count - 1].holdTime + 2000;
 					songMs[hca] = Math.Max(len, songMs.TryGetValue(hca, out int had) ? had : 0);
 				}
+				// The rhythm tutorial's group (its CPK is a tutorial download): the charts RhythmController's scenario plays, three
+				// taps 1 s apart (m_900111), three holds of 1 s, 2 s apart (m_900121), a run of six on one panel 0.4 s apart (m_900131).
+				if (group == 9001)
+					foreach (var (asset, count, gap, hold) in new[] { ("900111", 3, 1000, 0), ("900121", 3, 2000, 1000), ("900131", 6, 400, 0) })
+					{
+						var notes = Enumerable.Range(0, count).Select(n => new { panelIndex = asset == "900131" ? 1 : n + 1, hitTime = 3000 + n * gap, includeTime = 1500, holdTime = hold, isSync = 0, rowIndex = n + 1 }).ToList();
+						Entry(zip, "music/m_" + asset + ".json", Encoding.UTF8.GetBytes(System.Text.Json.JsonSerializer.Serialize(new { musicData = notes })));
+						songMs["hca/m_900101_hca.hca"] = Math.Max(notes[count - 1].hitTime + hold + 2000, songMs.TryGetValue("hca/m_900101_hca.hca", out int had) ? had : 0);
+					}
 				foreach (var kv in songMs) Entry(zip, kv.Key, Hca(kv.Value));
 				Entry(zip, "massage/" + group + "_massage.json", Encoding.UTF8.GetBytes("[]"));
 			}
