@@ -485,7 +485,9 @@ public class TutorialCastSelectBaseMain : MonoBehaviour
         m_mainCharaId = TutorialCastSelectController.decideMainCastId;
 
         EventDelegate.Set(m_checkTouch.GetDelegate(), this.OnClickText);
-        m_checkTouch.enabled = true;
+        // Touch stays off until the first casting message opens (MSG_SHOW turns it on): a tap during the fade-in would be
+        // taken for the gacha message's and end in its fade-out, which has no gacha result here.
+        m_checkTouch.enabled = false;
 
         m_castingBaseMain.gameObject.SetActive(true);
 
