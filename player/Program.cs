@@ -17,20 +17,22 @@ public static class Program
 	// GameObject.Find never makes as a placeholder.
 	public static readonly string[][] Scenes = {
 		new[] { "Boot", "Boot=Boot" },
-		new[] { "Title", "TitleController=TitleController", "!TitleController", "TitleController/m_goMainTop=UIButton;onClick=@/TitleController.SetSkipMain",
-			"TitleController/m_goMainNewuserTop=UIButton;onClick=@/TitleController.SetSkipMain",
-			"TitleController/m_downloadDisp=DownloadDispMain;OnStartDownload=@/TitleController.EventOnStartDownload;OnFinishDownload=@/TitleController.EventOnFinishDownload" },
+		Title(),
 		new[] { "Menu", "UI Root (2D)/Camera/MenuController=MenuController", "-LoginBonusBase", "-TheaterLayoutMain", "-StampGenerator", "-TheaterBackstageMain" },
 		new[] { "SelRhythm", "MenuCommonDisp=MenuCommonDisp", "UI Root (2D)/SelRhythmMusical=Rhythm.SelRhythmMusicalController",
 			"UI Root (2D)/SelRhythmFriend=Rhythm.SelRhythmFriendContoroller", "UI Root (2D)/SelRhythmCasting=Rhythm.SelRhythmCastingController",
 			"UI Root (2D)/SelMatchingInfo=Rhythm.SelMatchingInfoController", "SelMusicalManager/m_fadePanel=UIPanel;alpha=0",
-			"SelMusicalManager/m_miniTutorialCtrl=MiniTutorialCtrl;isAutoDestruct=false", "-m_miniTutorialCtrl", "SelMusicalManager=Rhythm.SelMusicalManager" },
+			"SelMusicalManager/m_miniTutorialCtrl=MiniTutorialCtrl;isAutoDestruct=false", "-m_miniTutorialCtrl", "SelMusicalManager=Rhythm.SelMusicalManager",
+			"UI Root (2D)/SelRhythmMusical/ContainerSelector/ContainerCurrentBar/_SpriteCurrentBar/SpriteDirricultyPanel/ButtonDifficulty=UIButtonCustom;onClick=@/UI Root (2D)/SelRhythmMusical.ButtonChangeDifficulty",
+			"UI Root (2D)/SelRhythmMusical/ContainerSelector/ContainerCurrentBar/_SpriteCurrentBar/SpriteDirricultyPanel/ContainerMenuSub/SpritePartPanel0=UIButtonCustom;onClick=@/UI Root (2D)/SelRhythmMusical.ButtonDecideMusical",
+			"UI Root (2D)/SelRhythmCasting/PanelButton/TriangleDecideBtn=UIButton;onClick=@/UI Root (2D)/SelRhythmCasting.ButtonDecideCasting" },
 		new[] { "Rhythm", "UI Root/DialogPanelSimple", "UI Root/GameGui/TensionBonus/rhythm_tensionbonus_anim", "RhythmController=Rhythm.RhythmController",
 			"Panels/PEx0=Rhythm.RhythmPanelController;PanelIndex=0", "Panels/PEx1=Rhythm.RhythmPanelController;PanelIndex=1", "Panels/PEx2=Rhythm.RhythmPanelController;PanelIndex=2",
 			"Panels/PEx3=Rhythm.RhythmPanelController;PanelIndex=3", "Panels/PEx4=Rhythm.RhythmPanelController;PanelIndex=4", "Panels/PEx5=Rhythm.RhythmPanelController;PanelIndex=5",
 			"Panels/PEx6=Rhythm.RhythmPanelController;PanelIndex=6", "Panels/PEx7=Rhythm.RhythmPanelController;PanelIndex=7",
 			"UI Root/GameGui/rhythm_start_skill/rhythm_start_skill_l/base/cala=AdxSoundPlay", "UI Root/GameGui/rhythm_start_skill/rhythm_start_skill_l/base/cala/cala_eff=AdxSoundPlay",
-			"UI Root/GameGui/rhythm_start_skill/rhythm_start_skill_l/base/cala/cala_eff=AdxSoundPlay" },
+			"UI Root/GameGui/rhythm_start_skill/rhythm_start_skill_l/base/cala/cala_eff=AdxSoundPlay",
+			"TutorialGui/CharacterMessageWindow=UIButton;onClick=@/RhythmController.OnClickTutorialPanel", "UI Root/TapFallThrough=TapFallThrough" },
 		new[] { "RhythmTest", "RhythmTestController=Rhythm.RhythmTestController", "!Drop-down List",
 			"RhythmTestController/PanelPopup0/PopupMenu=UIPopupList;items=[\"EASY\",\"NORMAL\",\"HARD\"];mSelectedItem=EASY", "RhythmTestController/PanelPopup1/PopupMenu=UIPopupList;items=[\"FULL\",\"A\",\"B\",\"C\"];mSelectedItem=FULL",
 			"RhythmTestController/PanelPopup2/PopupMenu=UIPopupList;items=[\"00\"];mSelectedItem=00", "RhythmTestController/PanelPopup3/PopupMenu=UIPopupList;items=[\"1\"];mSelectedItem=1",
@@ -74,13 +76,16 @@ public static class Program
 		new[] { "GiftMain", "GiftMainController=GiftMainController" },
 		new[] { "BingoCardMain", "BingoCardMainController=BingoCardMainController" },
 		new[] { "CastTree", "CastTreeController=CastTreeController", "CastTreeController/sceneMain/CastTreeBase=CastTreeBaseMain", "-sceneMain" },
-		new[] { "TutorialNameEntry", "TutorialNameEntryController=TutorialNameEntryController", "TutorialNameEntryMain=TutorialNameEntryMain" },
-		new[] { "TutorialCastSelectOnly", "TutorialCastSelectController=TutorialCastSelectController;startMode=SELECT", "TutorialCastSelectBaseMain=TutorialCastSelectBaseMain" },
+		new[] { "TutorialNameEntry", "TutorialNameEntryController=TutorialNameEntryController", "TutorialNameEntryMain=TutorialNameEntryMain", "-NameEntryBase" },
+		new[] { "TutorialCastSelectOnly", "TutorialCastSelectController=TutorialCastSelectController;startMode=SELECT", "TutorialCastSelectBaseMain=TutorialCastSelectBaseMain",
+			"TutorialCastSelectBaseMain/TutorialCastSelectMainBase/SelectMain/DetailBtn=UIButton;onClick=@/TutorialCastSelectBaseMain.OnClickCastDetail",
+			"TutorialCastSelectBaseMain/TutorialCastSelectMainBase/DetailMain/GUIPanel/DecideBtn=UIButton;onClick=@/TutorialCastSelectBaseMain.OnClickCastDecide", "-guardMask" },
 		new[] { "TutorialCastGachaOnly", "TutorialCastSelectController=TutorialCastSelectController;startMode=GACHA", "TutorialCastSelectBaseMain=TutorialCastSelectBaseMain",
 			"TutorialCastSelectBaseMain/GachaAnimeBase=GachaAnimeBase", "-GachaAnimeBase" },
 		new[] { "TutorialCastDeckOnly", "TutorialCastSelectController=TutorialCastSelectController;startMode=DECK", "TutorialCastSelectBaseMain=TutorialCastSelectBaseMain" },
 		new[] { "TutorialStory2", "TutorialStory2Controller=TutorialStory2Controller", "TutorialStory2Main=TutorialStory2Main" },
-		new[] { "TutorialMenu", "TutorialMenuController=TutorialMenuController", "TutorialMenuBaseMain=TutorialMenuBaseMain" },
+		new[] { "TutorialMenu", "TutorialMenuController=TutorialMenuController", "TutorialMenuBaseMain=TutorialMenuBaseMain",
+			"TutorialMenuBaseMain/FrontPanel/SkipBtn=UIButton;onClick=@/TutorialMenuBaseMain.OnClickSkip" },
 		new[] { "TutorialSkip", "TutorialSkip=TutorialSkip" },
 		new[] { "SoundTest", "SoundTestController=SoundTestController" },
 		new[] { "Sample", "SampleController=SampleController" },
@@ -114,6 +119,22 @@ public static class Program
 		new[] { "HelpMainController", "=;FrameObjectS=#1;FrameObjectL=#1", "Dialog=TweenScale;from=0,0,0;enabled=false;onFinished=@OnFinishedScale" },
 		new[] { "DialogCtrl", "=;configDispBtn=[{},{},{},{},{},{},{},{},{},{},{},{}]", "=TweenScale;from=0,0,0;enabled=false;onFinished=@OnFinishedScale" },
 		new[] { "StorySceneView", "FadeMask=TweenAlpha;enabled=false" },
+		new[] { "SimpleDialogCtrl", "ContainerBtn/BtnOrg0=UIButtonCustom;onClick=@OnClickButton", "ContainerBtn/BtnOrg1=UIButtonCustom;onClick=@OnClickButton",
+			"ContainerBtn/BtnOrg2=UIButtonCustom;onClick=@OnClickButton", "CloseBtn=UIButtonCustom;onClick=@OnClickCloseButton" },
+		new[] { "Rhythm.RhythmGuiRewardController", "WindowSpRewardLR/SpriteBase/ButtonOk=UIButton;onClick=@ClickOkButton" },
+		new[] { "SelFriendPanelController", "ButtonFriend=UIButtonCustom;onClick=@/UI Root (2D)/SelRhythmFriend.ButtonDecideFriend" },
+		new[] { "SystemDialogBase", "m_tweenScale=TweenScale;enabled=false;onFinished=@OnFinishedTween" },
+		new[] { "SystemDialogController", "=;m_DecideBtn=m_DialogCtrl/InfoDialogBase/DecideBtn;m_Decide1Btn=m_DialogCtrl/InfoDialogBase/Decide1Btn;m_Decide2Btn=m_DialogCtrl/InfoDialogBase/Decide2Btn"
+				+ ";m_DecideBtnLabel=m_DialogCtrl/InfoDialogBase/DecideBtn/Label;m_Decide1BtnLabel=m_DialogCtrl/InfoDialogBase/Decide1Btn/Label;m_Decide2BtnLabel=m_DialogCtrl/InfoDialogBase/Decide2Btn/Label",
+			"m_DialogCtrl/InfoDialogBase/DecideBtn=UIButton;onClick=@m_DialogCtrl/InfoDialogBase/DecideBtn/Tween.PlayForward",
+			"m_DialogCtrl/InfoDialogBase/DecideBtn/Tween=TweenScale;enabled=false;onFinished=@m_DialogCtrl.Close",
+			"m_DialogCtrl/InfoDialogBase/Decide1Btn=UIButton;onClick=@m_DialogCtrl/InfoDialogBase/Decide1Btn/Tween.PlayForward",
+			"m_DialogCtrl/InfoDialogBase/Decide1Btn/Tween=TweenScale;enabled=false;onFinished=@m_DialogCtrl.Close",
+			"m_DialogCtrl/InfoDialogBase/Decide2Btn=UIButton;onClick=@m_DialogCtrl/InfoDialogBase/Decide2Btn/Tween.PlayForward",
+			"m_DialogCtrl/InfoDialogBase/Decide2Btn/Tween=TweenScale;enabled=false;onFinished=@m_DialogCtrl.Close" },
+		new[] { "WebViewWindow", "WebViewFrame/CloseBtn=UIButton;onClick=@Close" },
+		new[] { "MaskLayerCtrl", "Middle=UITexture", "Up=UITexture", "Down=UITexture", "Left=UITexture", "Right=UITexture" },
+		new[] { "StorySceneMain", "TapArea=UIButton;onClick=@TapTextArea", "SkipBtn=UIButton;onClick=@PressSkipMode" },
 		new[] { "DialogBuilder", "DialogBaseSpr=UISprite", "TitleBaseLabel=UILabel", "MessageBaseLabel=UILabel", "DecideBtnBase=UIButtonCustom",
 			"CancelBtnBase=UIButtonCustom", "CloseBtnBase=UIButtonCustom", "BtnBase=UIButtonCustom", "DispItemBaseSpr=UISprite",
 			"DispItemNameLabel=UILabel", "DispItemIconTex=UITexture" },
@@ -147,6 +168,31 @@ public static class Program
 		new[] { "CharaProfileMainBaseMain", "CharaFrame/CharaTex=TweenPosition", "CharaFrame/CharaTex=TweenPosition;tweenGroup=1",
 			"CharaFrame/NamePlate=TweenPosition", "CharaFrame/NamePlate=TweenPosition;tweenGroup=1" },
 	};
+
+	// The Title: its tap, the download dialog's delegates, the buttons beside the tap (take-over, take-over input, terms, clean
+	// cache) and its dialogs (held inactive until opened). A dialog button's click plays its child tween, whose end closes the
+	// dialog: SystemDialogBase reads the button's name from the tween's parent, then runs the dialog's close callback.
+	static string[] Title()
+	{
+		const string t = "TitleController/";
+		var l = new List<string> { "Title", "TitleController=TitleController", "!TitleController", t + "m_goMainTop=UIButton;onClick=@/TitleController.SetSkipMain",
+			t + "m_goMainNewuserTop=UIButton;onClick=@/TitleController.SetSkipMain",
+			t + "m_downloadDisp=DownloadDispMain;OnStartDownload=@/TitleController.EventOnStartDownload;OnFinishDownload=@/TitleController.EventOnFinishDownload",
+			t + "m_goMainBtns/TakeoverBtn=UIButton;onClick=@/TitleController.OnClickTakeover", t + "m_goMainBtns/TakeoverInputBtn=UIButton;onClick=@/TitleController.OnClickTakeoverInput",
+			t + "m_goMainBtns/TermsBtn=UIButton;onClick=@/TitleController.OnClickOpenTerms", t + "m_goMainBtns/CleanCacheBtn=UIButton;onClick=@/TitleController.OnClickCleanCache",
+			t + "m_TakeoverIssue/InfoDialogBase/IDTextBase/CopyBtn=UIButton;onClick=@/TitleController.OnClickCopyID",
+			t + "m_TakeoverIssue/InfoDialogBase/PassTextBase/CopyBtn=UIButton;onClick=@/TitleController.OnClickCopyPASS",
+			t + "m_TakeoverInput/InfoDialogBase/IDInput=UIInput", t + "m_TakeoverInput/InfoDialogBase/PassInput=UIInput", "-m_TitleDialogBase", "-m_webview", "-m_TakeoverMigrated" };
+		foreach (var (dialog, buttons) in new[] { ("m_TakeoverSelect", "IssueBtn,InputBtn,CloseBtn"), ("m_TakeoverIssue", "RetryBtn,CloseBtn"),
+			("m_TakeoverInput", "DecideBtn,CloseBtn"), ("m_TakeoverFinish", "DecideBtn"), ("m_CleanCache", "DecideBtn,CancelBtn") }) {
+			foreach (string b in buttons.Split(',')) {
+				l.Add(t + dialog + "/InfoDialogBase/" + b + "=UIButton;onClick=@Tween.PlayForward");
+				l.Add(t + dialog + "/InfoDialogBase/" + b + "/Tween=TweenScale;enabled=false;onFinished=@/" + t + dialog + ".Close");
+			}
+			l.Add("-" + dialog);
+		}
+		return l.ToArray();
+	}
 
 	// The menu dialog's buttons (MenuDialogBaseCtrl keys them by name) and its close button.
 	static string[] MenuDialogButtons()
@@ -198,6 +244,7 @@ public static class Program
 		var l = new List<string> { "TheaterMain", "=;visitorLines=#3" };
 		for (int i = 0; i < 30; i++) l.Add("visitorLines" + i / 10 + "/chair_" + i + "/Visitor_" + i + "=VisitorMain");
 		for (int i = 0; i < 12; i++) l.Add("Avator/Avator_" + i + "=UITexture");
+		l.AddRange(new[] { "=TweenParam;from=1,1,1;to=1,1,1", "=TweenParam;from=1,1,1;to=1,1,1" });	// the fruits' and the visitors' scale (m_tweenParams[0], [1])
 		return l.ToArray();
 	}
 
@@ -275,6 +322,9 @@ public static class Program
 	// The server stand-in (its record kept in serverFile, if given), the scene list and where PlayerPrefs live.
 	public static void Setup(string dataPath, string serverFile = null)
 	{
+		// The server stand-in and the client's HTTP share this process's thread pool: enough threads from the start that a burst
+		// of requests (a master update beside asset loads) is not left waiting past the client's timeouts while the pool grows.
+		System.Threading.ThreadPool.SetMinThreads(32, 32);
 		if (!serverStarted) {
 			GameServer.Server.Start(Port, serverFile);
 			EngineHost.SceneLoaded += OnSceneLoaded;
@@ -350,13 +400,17 @@ public static class Program
 		UICamera.currentTouch = null;
 	}
 
-	// A touch on the screen at a point, held for a number of frames (the game reads it from Input), then those frames run.
+	// A touch on the screen at a point, held for a number of frames (the game reads it from Input; NGUI gives the press of a
+	// touch that lands on no widget to its fall-through object), then those frames run.
 	public static void Touch(Vector2 at, int frames)
 	{
 		var stroke = new Vector2[Math.Max(1, frames)];
 		Array.Fill(stroke, at);
+		GameObject fall = UICamera.fallThrough;
+		if (fall != null) Notify(fall, "OnPress", true);
 		EngineHost.TouchScreen(stroke);
 		Frames(stroke.Length + 1);
+		if (fall != null) Notify(fall, "OnPress", false);
 	}
 
 	// A swipe over the screen from one point to another in ten frames; with PATH, also NGUI's press, drags and release on the object there.
