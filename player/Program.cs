@@ -84,7 +84,7 @@ public static class Program
 			"TutorialCastSelectBaseMain/GachaAnimeBase=GachaAnimeBase", "-GachaAnimeBase" },
 		new[] { "TutorialCastDeckOnly", "TutorialCastSelectController=TutorialCastSelectController;startMode=DECK", "TutorialCastSelectBaseMain=TutorialCastSelectBaseMain" },
 		new[] { "TutorialStory2", "TutorialStory2Controller=TutorialStory2Controller", "TutorialStory2Main=TutorialStory2Main" },
-		new[] { "TutorialMenu", "TutorialMenuController=TutorialMenuController", "TutorialMenuBaseMain=TutorialMenuBaseMain",
+		new[] { "TutorialMenu", "TutorialMenuController=TutorialMenuController", "TutorialMenuController=CheckTouch;enabled=false", "TutorialMenuBaseMain=TutorialMenuBaseMain",
 			"TutorialMenuBaseMain/FrontPanel/SkipBtn=UIButton;onClick=@/TutorialMenuBaseMain.OnClickSkip" },
 		new[] { "TutorialSkip", "TutorialSkip=TutorialSkip" },
 		new[] { "SoundTest", "SoundTestController=SoundTestController" },
