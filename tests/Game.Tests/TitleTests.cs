@@ -25,6 +25,10 @@ static class Scene
 		UITweener.current = null;
 	}
 
+	// An object a player sees at that path (the player's `show` lists it), and a tap on it once it shows.
+	public static bool Shown(string path) { GameObject g = GameObject.Find(path); return g != null && g.activeInHierarchy; }
+	public static void TapShown(string path) { Assert.True(GameFixture.RunUntil(() => Shown(path)), path); GameFixture.Tap(path); }
+
 	public static T Get<T>(object o, string field) { return (T)o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o); }
 
 	// The game's own restart (RequestManager.SetSceneBoot, run inside a frame as a button would, from a settled Title), back to
@@ -62,6 +66,9 @@ static class Scene
 [Collection("game")]
 public class TitleTests
 {
+	const string T = "TitleController/", Download = T + "m_downloadDisp/m_loadStartWindow/DialogPanel/InfoDialogBase/DecideBtn";
+
+	// A new player's tap on the Title: the download dialog (the tutorial's data), then the player's record and the first tutorial scene.
 	[Fact]
 	public void TapOnTitleLoadsThePlayerAndStartsTheTutorial()
 	{
@@ -72,13 +79,9 @@ public class TitleTests
 		Assert.True(title.m_goMainNewuserTop.activeSelf);
 		Assert.NotNull(Singleton<MasterStatus>.GetInstance().versionMasterList);
 
-		title.SetSkipMain();
-		DownloadDispMain download = title.m_downloadDisp;
-		download.OnStartDownload = new EventDelegate(title, "EventOnStartDownload");
-		download.OnFinishDownload = new EventDelegate(title, "EventOnFinishDownload");
-		Assert.True(GameFixture.RunUntil(() => download.gameObject.activeSelf && download.m_loadStartWindow.gameObject.activeSelf));
-		Scene.Press(download.m_loadStartWindow, "DecideBtn");
-
+		GameFixture.Tap(T + "m_goMainNewuserTop");
+		Assert.True(GameFixture.RunUntil(() => Scene.Shown(Download) || Application.loadedLevelName != "Title"));
+		if (Scene.Shown(Download)) GameFixture.Tap(Download);	// (the data is already on the device when another test fetched it)
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "TutorialNameEntry"
 			&& !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
 		Assert.NotNull(user.playerState);
@@ -94,31 +97,59 @@ public class TitleTests
 		TitleController title = Scene.TitleReady();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		PlayerPrefs.DeleteKey("TAKEOVER_DATA_TIME");
-		title.OnClickTakeover();
-		Scene.Press(title.m_TakeoverSelect, "IssueBtn");
-		Transform info = title.m_TakeoverIssue.transform.Find("InfoDialogBase");
-		Assert.True(GameFixture.RunUntil(() => title.m_TakeoverIssue.gameObject.activeSelf && user.playerTakeOver != null
-			&& info.Find("IDTextBase/Label").GetComponent<UILabel>().text != ""));
+		const string issue = T + "m_TakeoverIssue/InfoDialogBase/", input = T + "m_TakeoverInput/InfoDialogBase/";
+		GameFixture.Tap(T + "m_goMainBtns/TakeoverBtn");
+		Scene.TapShown(T + "m_TakeoverSelect/InfoDialogBase/IssueBtn");
+		Assert.True(GameFixture.RunUntil(() => Scene.Shown(issue + "CloseBtn") && user.playerTakeOver != null && Label(issue + "IDTextBase/Label") != ""));
 		string id = user.playerBasic.publicId.ToString();
-		Assert.Equal(id, info.Find("IDTextBase/Label").GetComponent<UILabel>().text);
-		Assert.Equal(user.playerTakeOver.password, info.Find("PassTextBase/Label").GetComponent<UILabel>().text);
-		Assert.StartsWith("[000000]有効期限 [ff0000]", info.Find("MsgLabel").GetComponent<UILabel>().text);
-		Scene.Press(title.m_TakeoverIssue, "CloseBtn");
+		Assert.Equal(id, Label(issue + "IDTextBase/Label"));
+		Assert.Equal(user.playerTakeOver.password, Label(issue + "PassTextBase/Label"));
+		Assert.StartsWith("[000000]有効期限 [ff0000]", Label(issue + "MsgLabel"));
+		GameFixture.Tap(issue + "PassTextBase/CopyBtn");
+		Assert.Equal(user.playerTakeOver.password, CopyClipBoardPlugin.ClipBoard);
+		GameFixture.Tap(issue + "CloseBtn");
 		Assert.True(GameFixture.RunUntil(() => !title.m_TitleDialogBase.activeSelf));
 
-		title.OnClickTakeoverInput();
-		Scene.Press(title.m_TakeoverInput, "DecideBtn");
-		Assert.True(GameFixture.RunUntil(() => Scene.Get<bool>(title.m_TakeoverInput, "m_isOpen")));
-		Program.Type("TitleController/m_TakeoverInput/InfoDialogBase/IDInput", id);
-		Program.Type("TitleController/m_TakeoverInput/InfoDialogBase/PassInput", user.playerTakeOver.password + "9");
-		Scene.Press(title.m_TakeoverInput, "DecideBtn");
+		GameFixture.Tap(T + "m_goMainBtns/TakeoverInputBtn");
+		Assert.True(GameFixture.RunUntil(() => Scene.Shown(input + "DecideBtn")));
+		Assert.Equal("typed into " + input + "IDInput", Program.Type(input + "IDInput", id));
+		Program.Type(input + "PassInput", user.playerTakeOver.password + "9");
+		GameFixture.Tap(input + "DecideBtn");
 		SystemDialogController dialog = SystemDialogController.GetInstance();
 		Assert.True(GameFixture.RunUntil(() => dialog.IsActiveDialog()));
 		Assert.Equal("IDまたはパスワードが違います。", dialog.m_DialogMsgLabel.text);
-		Scene.Press(dialog.m_DialogCtrl, "Decide1Btn");
+		Scene.TapShown("SystemDialogController/m_DialogCtrl/InfoDialogBase/Decide1Btn");	// 再入力
 		Assert.True(GameFixture.RunUntil(() => !dialog.IsActiveDialog() && Scene.Get<bool>(title.m_TakeoverInput, "m_isOpen")));
-		Scene.Press(title.m_TakeoverInput, "CloseBtn");
+		Scene.TapShown(input + "CloseBtn");
 		Assert.True(GameFixture.RunUntil(() => !title.m_TitleDialogBase.activeSelf));
+	}
+
+	[Fact]
+	public void TermsOpenInTheWebViewAndItsButtonClosesIt()
+	{
+		TitleController title = Scene.TitleReady();
+		GameFixture.Tap(T + "m_goMainBtns/TermsBtn");
+		Assert.True(GameFixture.RunUntil(() => Scene.Get<bool>(title.m_webview, "isOpenWindow")));
+		Assert.Equal("http://terms.example/sp/rule/", Scene.Get<string>(title.m_webview, "open_url"));
+		GameFixture.Tap(T + "m_webview/WebViewFrame/CloseBtn");
+		Assert.True(GameFixture.RunUntil(() => !title.m_webview.gameObject.activeSelf));
+	}
+
+	// The clean cache's decide drops the downloads and the masters, then its notice's button restarts the game.
+	[Fact]
+	public void CleanCacheDropsTheDataAndRestarts()
+	{
+		Scene.TitleReady();
+		GameFixture.Tap(T + "m_goMainBtns/CleanCacheBtn");
+		Scene.TapShown(T + "m_CleanCache/InfoDialogBase/DecideBtn");
+		SystemDialogController dialog = SystemDialogController.GetInstance();
+		Assert.True(GameFixture.RunUntil(() => dialog.IsActiveDialog()));
+		Assert.Equal("データ再構築のため、再起動します。", dialog.m_DialogMsgLabel.text);
+		Assert.Null(Singleton<MasterStatus>.GetInstance().versionMasterList);
+		Assert.Empty(System.IO.Directory.GetFiles(CriWare.installTargetPath, "*.cpk"));
+		Scene.TapShown("SystemDialogController/m_DialogCtrl/InfoDialogBase/DecideBtn");	// 再起動
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Boot"));
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Title" && Singleton<MasterStatus>.GetInstance().versionMasterList != null));
 	}
 
 	[Fact]
@@ -126,14 +157,19 @@ public class TitleTests
 	{
 		Scene.TitleReady();
 		GameServer.Server.SetMaintenance(true);
+		TitleController title;
 		try {
 			Program.Open("Title");
-			TitleController title = Object.FindObjectOfType<TitleController>();
-			Assert.True(GameFixture.RunUntil(() => title.IsOpenMentenanceWeb()));
+			title = Object.FindObjectOfType<TitleController>();
+			Assert.True(GameFixture.RunUntil(() => title.IsOpenMentenanceWeb() && Scene.Get<bool>(title.m_webview, "isOpenWindow")));
 			Assert.Equal("contents/web/maintenance.html", Scene.Get<string>(title.m_webview, "open_url"));
 		} finally {
 			GameServer.Server.SetMaintenance(false);
 		}
-		Scene.Reboot(Object.FindObjectOfType<TitleController>(), "CloseMentenanceWeb");
+		GameFixture.Tap(T + "m_webview/WebViewFrame/CloseBtn");	// closing the page restarts the game
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Boot"));
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Title" && Singleton<UserStatus>.GetInstance().playerBasic != null));
 	}
+
+	static string Label(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
 }

@@ -1,110 +1,226 @@
+using System;
+using Rhythm;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 [Collection("game")]
 public class TutorialTests
 {
+	const string Name = "TutorialNameEntryMain/NameEntryBase/nameInput", NameDecide = "TutorialNameEntryController/m_dialogCtrl/DialogPanel/InfoDialogBase/DecideBtn",
+		Text = "TutorialGui/CharacterMessageWindow", Bar = "UI Root (2D)/SelRhythmMusical/ContainerSelector/ContainerCurrentBar/_SpriteCurrentBar/SpriteDirricultyPanel/";
+	static readonly Vector2 Screen = new Vector2(100, 100);
+
+	// A new player's first start on the Title (to the name entry), then, for a later step, a come-back with the server at that
+	// step as for a player who left there (past the cast choice: with the team and leader it makes): the Title's start opens the
+	// step's scene through the game's own navigation, after the download dialog when the tutorial's data is not on the device.
+	static UserStatus StartAt(PlayerData.TutorialMainID step, string scene)
+	{
+		Scene.Booted();
+		PlayerPrefs.DeleteKey("GaiaUserUUID");
+		TitleStart();
+		if (step != PlayerData.TutorialMainID.MAIN001) {
+			Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "TutorialNameEntry" && Idle()));
+			RequestManager r = MonoSingleton<RequestManager>.GetInstance();
+			if (step >= PlayerData.TutorialMainID.MAIN005) {
+				r.RequestOrderCreateCardDeck(1, true, true, false);
+				r.RequestOrderSetLeaderChar(1, true, true, false);
+			}
+			r.RequestOrderUpdateTutorialMain(step, false, true, false);
+			TitleStart();
+		}
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == scene && Idle()));
+		return Singleton<UserStatus>.GetInstance();
+	}
+
+	static void TitleStart()
+	{
+		TitleController title = Scene.TitleReady();
+		const string download = "TitleController/m_downloadDisp/m_loadStartWindow/DialogPanel/InfoDialogBase/DecideBtn";
+		GameFixture.Tap(title.m_goMainTop.activeSelf ? "TitleController/m_goMainTop" : "TitleController/m_goMainNewuserTop");
+		Assert.True(GameFixture.RunUntil(() => Scene.Shown(download) || Application.loadedLevelName != "Title"));
+		if (Scene.Shown(download)) GameFixture.Tap(download);
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName != "Title"));
+	}
+
+	static bool Idle() { return !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting(false); }
+
+	static string Label(string path) { return Scene.Shown(path) ? GameObject.Find(path).GetComponent<UILabel>().text : null; }
+
+	// A player going on at a user's pace until `done`: each of `taps` that shows is tapped, if none (or with `touch`) the screen is
+	// touched.
+	static void GoOn(Func<bool> done, params string[] taps) { GoOn(done, false, taps); }
+
+	static void GoOn(Func<bool> done, bool touch, params string[] taps)
+	{
+		for (int i = 0; i < 300 && !done(); i++) {
+			string[] shown = Array.FindAll(taps, Scene.Shown);
+			foreach (string tap in shown) GameFixture.Tap(tap);
+			if (shown.Length == 0 || touch) Program.Touch(Screen, 1);
+			Program.Frames(90);
+		}
+		Assert.True(done());
+	}
+
+	// The first story (a tap on its text, then its skip), a touch past the message, then the name: an empty one offers the suggested
+	// name, an NG word is refused with the word marked, and a good one is stored before the rhythm practice.
 	[Fact]
 	public void NameEntryStoresTheNameAndRefusesAnNgWord()
 	{
-		Scene.Booted();
-		Program.Open("TutorialNameEntry");
-		UserStatus user = Singleton<UserStatus>.GetInstance();
-		TutorialNameEntryMain main = Object.FindObjectOfType<TutorialNameEntryMain>();
-		TutorialNameEntryController controller = Object.FindObjectOfType<TutorialNameEntryController>();
-		Assert.True(GameFixture.RunUntil(() => Scene.Get<object>(controller, "m_stepHis").ToString() == "MAIN", 600));
-		main.OnFinishedFirstDrama();   // the first story's end (its script is not served)
-		NameEntryBase entry = Scene.Get<NameEntryBase>(main, "m_nameEntryBase");
-		Assert.True(GameFixture.RunUntil(() => entry.gameObject.activeSelf && Scene.Get<object>(main, "m_step").ToString() == "MSG_WAIT"));
+		UserStatus user = StartAt(PlayerData.TutorialMainID.MAIN001, "TutorialNameEntry");
+		const string story = "TutorialNameEntryMain/StoryScenePrefab/", text = story + "m_StorySceneView/TextAreaAnim";
+		Assert.True(GameFixture.RunUntil(() => Label(text) == "[ffffff]第1話"));
+		GameFixture.Tap(story + "TapArea");
+		Assert.True(GameFixture.RunUntil(() => Label(text) != "[ffffff]第1話"));
+		GameFixture.Tap(story + "SkipBtn");
+		Assert.True(GameFixture.RunUntil(() => Scene.Shown("TutorialNameEntryMain/CharacterMessageWindow/CommonMessageWindow/Cursor")));
+		Program.Touch(Screen, 1);
 
-		Program.Type("TutorialNameEntryMain/NameEntryBase/nameInput", "あほな人");
+		TutorialNameEntryController controller = Object.FindObjectOfType<TutorialNameEntryController>();
 		Transform confirm = controller.GetDialogCtrl().transform.Find("DialogPanel/InfoDialogBase/MsgLabel");
+		Program.Type(Name, "");
+		string suggested = GameObject.Find(Name).GetComponent<UIInput>().defaultText;
+		Assert.Equal(suggested + "　さん\nでよろしいですか？", confirm.GetComponent<UILabel>().text);
+
+		Program.Type(Name, "あほな人");
 		Assert.Equal("あほな人　さん\nでよろしいですか？", confirm.GetComponent<UILabel>().text);
-		Scene.Press(controller.GetDialogCtrl(), "DecideBtn");
-		Assert.True(GameFixture.RunUntil(() => controller.GetErrorCtrl().gameObject.activeSelf));
-		Assert.Equal("[000000][ff0000]あほ[-]な人　さん",
-			controller.GetErrorCtrl().transform.Find("DialogPanel/InfoDialogBase/MsgLabel").GetComponent<UILabel>().text);
+		Scene.TapShown(NameDecide);
+		const string error = "TutorialNameEntryController/m_errorCtrl/DialogPanel/InfoDialogBase/";
+		Assert.True(GameFixture.RunUntil(() => Scene.Shown(error + "DecideBtn")));
+		Assert.Equal("[000000][ff0000]あほ[-]な人　さん", Label(error + "MsgLabel"));
+		GameFixture.Tap(error + "DecideBtn");
+		Assert.True(GameFixture.RunUntil(() => !Scene.Shown(error + "DecideBtn") && !Scene.Shown(NameDecide)));
 		Assert.NotEqual("あほな人", user.playerBasic.name);
 
-		Program.Type("TutorialNameEntryMain/NameEntryBase/nameInput", "響也の友");
-		Scene.Press(controller.GetDialogCtrl(), "DecideBtn");
+		Program.Type(Name, "響也の友");
+		Scene.TapShown(NameDecide);
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Rhythm"));
 		Assert.Equal("響也の友", user.playerBasic.name);
 		Assert.Equal("響也の友", user.playerBasic.nameReal);
-		Program.Open("Title");
 	}
 
+	// The rhythm practice goes on by taps on its text; a player who misses every note takes the retry dialog's 先に進む.
 	[Fact]
-	public void CastSelectSetsTheChosenLeaderAndGoesToTheCastGacha()
+	public void RhythmPracticeGoesOnByTextTapsAndTheRetryDialog()
 	{
+		UserStatus user = StartAt(PlayerData.TutorialMainID.MAIN002, "Rhythm");
+		const string next = "RhythmController/m_dialogCtrl/ContainerBtn/1";
+		GoOn(() => Label(next + "/ButtonImage/ButtonLabel") == "先に進む", Text);
+		Assert.Equal("もう一度タップ練習を行いますか？", Label("RhythmController/m_dialogCtrl/LabelMsg").Split('\n')[0]);
+		GoOn(() => Application.loadedLevelName == "TutorialStory2", next, Text);
+		Assert.True(GameFixture.RunUntil(Idle));
+		Assert.True(user.IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN003));
+	}
+
+	// Story 2 with the story's auto switch on: its script (md_0102 from the drama CPK) plays to its end without a tap, and hands on
+	// to the cast select.
+	[Fact]
+	public void Story2PlaysOnAutoAndGoesToTheCastSelect()
+	{
+		PlayerPrefs.DeleteKey("OptionStoryAutoPlay");
 		Scene.Booted();
-		Program.Open("TutorialCastSelectOnly");
+		PlayerPrefs.DeleteKey("GaiaUserUUID");
+		TitleStart();
+		const string story = "TutorialNameEntryMain/StoryScenePrefab/";
+		// The switch is set in the first story; it holds for the next story.
+		Assert.True(GameFixture.RunUntil(() => Label(story + "m_StorySceneView/TextAreaAnim") == "[ffffff]第1話"));
+		GameFixture.Tap(story + "AutoPlayToggleSw/mBG");
+		Assert.True(GameFixture.RunUntil(() => PlayerPrefs.GetInt("OptionStoryAutoPlay", 0) == 1));
+		MonoSingleton<RequestManager>.GetInstance().RequestOrderUpdateTutorialMain(PlayerData.TutorialMainID.MAIN003, false, true, false);
+		TitleStart();
+		const string text = "TutorialStory2Main/StoryScenePrefab/m_StorySceneView/TextAreaAnim";
+		Assert.True(GameFixture.RunUntil(() => Label(text) == "[ffffff]第2話"));
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "TutorialCastSelectOnly" && Idle(), 6000));
+		Assert.True(Singleton<UserStatus>.GetInstance().IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN004));
+		PlayerPrefs.DeleteKey("OptionStoryAutoPlay");
+	}
+
+	// The cast: the chosen cast's detail and decide set the leader and make the team; the gacha's sheet is peeled (a swipe), its
+	// seven cards are the team's, and touches go on through the team's messages to the music select.
+	[Fact]
+	public void CastSelectGachaAndTeamGoToTheMusicSelect()
+	{
+		UserStatus user = StartAt(PlayerData.TutorialMainID.MAIN004, "TutorialCastSelectOnly");
+		const string main = "TutorialCastSelectBaseMain/TutorialCastSelectMainBase/";
 		TutorialCastSelectController controller = Object.FindObjectOfType<TutorialCastSelectController>();
-		TutorialCastSelectBaseMain main = Object.FindObjectOfType<TutorialCastSelectBaseMain>();
-		Assert.True(GameFixture.RunUntil(() => controller.GetFadeCtrl() != null && !Scene.Get<bool>(controller.GetFadeCtrl(), "m_isDisp")));
-		main.OnClickCastDecide();
-		Scene.Press(controller.GetDialogCtrl(), "DecideBtn");
+		Assert.True(GameFixture.RunUntil(() => controller.GetFadeCtrl() != null && !Scene.Get<bool>(controller.GetFadeCtrl(), "m_isDisp")));	// the screen faded in
+		Scene.TapShown(main + "SelectMain/DetailBtn");
+		Scene.TapShown(main + "DetailMain/GUIPanel/DecideBtn");
+		Scene.TapShown("CommonDialogBase/DialogPanel/InfoDialogBase/DecideBtn");
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "TutorialCastGachaOnly"));
 		Assert.Equal(1, TutorialCastSelectController.decideMainCastId);
-		Assert.Equal(1, Singleton<UserStatus>.GetInstance().playerState.leaderCharacter);
-		Program.Open("Title");
-	}
+		Assert.Equal(1, user.playerState.leaderCharacter);
 
-	[Fact]
-	public void CastGachaShowsTheDecksCardsAndGoesToTheDeck()
-	{
-		Scene.Booted();
-		Program.Open("TutorialCastGachaOnly");
-		// The player peels the sheet; the starter set's result shows the team's seven cards, then a tap past its message goes on.
-		Jobs12.Peel();
+		GachaGrindAnimeController grind = null;
+		GoOn(() => (grind = Object.FindObjectOfType<GachaGrindAnimeController>()) != null && Scene.Get<int>(grind, "m_step") == 2);
+		string sheet = "TutorialCastSelectBaseMain/GachaAnimeBase/m_animeCtrl/" + grind.name;
+		Assert.Equal("swiped " + sheet, Program.Swipe(new Vector2(100, 100), new Vector2(400, 100), sheet));
 		GachaShowResultAll all = null;
 		Assert.True(GameFixture.RunUntil(() => (all = Object.FindObjectOfType<GachaShowResultAll>()) != null && all.animateMngr[0].gameObject.activeSelf));
-		Assert.Equal(7, System.Array.FindAll(all.animateMngr, a => a.gameObject.activeSelf).Length);
-		for (int i = 0; i < 10 && Application.loadedLevelName == "TutorialCastGachaOnly"; i++) { EngineHost.TouchScreen(new Vector2(100, 100)); Program.Frames(120); }
-		Assert.Equal("TutorialCastDeckOnly", Application.loadedLevelName);
-		Program.Open("Title");
+		Assert.Equal(7, Array.FindAll(all.animateMngr, a => a.gameObject.activeSelf).Length);
+		GoOn(() => Application.loadedLevelName == "TutorialCastDeckOnly");
+		GoOn(() => Application.loadedLevelName == "SelRhythm");
+		Assert.True(GameFixture.RunUntil(Idle));
+		Assert.True(user.IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN005));
 	}
 
+	// The tutorial's music select: its messages (touches), the difficulty button (to HARD and back), Part A, the friend, the team's
+	// decide and 本番に挑む!; the play (no note hit) with its texts, then the result, the reward's OK and texts lead to the tutorial menu.
 	[Fact]
-	public void Story2PlaysItsScriptAndGoesToTheCastSelect()
+	public void TutorialMusicalIsChosenPlayedAndLeadsToTheTutorialMenu()
 	{
-		Scene.Booted();
-		AdxFileManager files = AdxFileManager.GetInstance();
-		// The drama CPK as the Title's start downloads and binds it (the bind is asked again until the download has landed).
-		if (!files.IsExsitCpkFile("drama")) {
-			files.UpdateStageTable();
-			files.StartDownLoadCpkListMaster(AdxFileManager.STAGE.TUTORIAL);
-			Assert.True(GameFixture.RunUntil(() => {
-				if (files.IsFinishInstallCpkFileAll() && files.IsBindCpkFileAll() && !files.IsExsitCpkFile("drama"))
-					files.BindCpkListMaster(AdxFileManager.STAGE.TUTORIAL);
-				return files.IsBindCpkFileAll() && files.IsExsitCpkFile("drama");
-			}, 6000));
+		UserStatus user = StartAt(PlayerData.TutorialMainID.MAIN005, "SelRhythm");
+		SelRhythmTutorialContoroller tutorial = Object.FindObjectOfType<SelRhythmTutorialContoroller>();
+		SelRhythmMusicalController list = Object.FindObjectOfType<SelRhythmMusicalController>();
+		// Messages are read (touches) until the tutorial points at its next button.
+		void ReadTo(string step, string tutorialStep)
+		{
+			GoOn(() => Scene.Get<object>(list, "m_step").ToString() == step && Scene.Get<object>(list, "m_tutorialStep").ToString() == tutorialStep && !tutorial.isMsgWindowActive);
 		}
-		Program.Open("TutorialStory2");
-		// Story 2's script (md_0102 from the drama CPK) shows its first line; taps play it to its end, which hands on to the cast select.
-		const string text = "TutorialStory2Main/StoryScenePrefab/m_StorySceneView/TextAreaAnim";
-		Assert.True(GameFixture.RunUntil(() => GameObject.Find(text) != null && GameObject.Find(text).GetComponent<UILabel>().text == "[ffffff]第2話"));
-		StorySceneMain main = Object.FindObjectOfType<StorySceneMain>();
-		for (int i = 0; i < 10 && Application.loadedLevelName == "TutorialStory2"; i++) { main.TapTextArea(); Program.Frames(120); }
-		Assert.Equal("TutorialCastSelectOnly", Application.loadedLevelName);
-		Assert.True(GameFixture.RunUntil(Jobs12.Idle));
-		Assert.True(Singleton<UserStatus>.GetInstance().IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN004));
-		Program.Open("Title");
+		// A button takes a tap once it shows, takes clicks (its collider on) and no other click holds all buttons.
+		void TapButton(string path)
+		{
+			Assert.True(GameFixture.RunUntil(() => !AllBtnControllSystem.IsAllButtonClickCancel && Scene.Shown(path) && GameObject.Find(path).GetComponent<UIButtonCustom>().isEnabled));
+			GameFixture.Tap(path);
+		}
+		ReadTo("TUTORIAL_WAIT", "EXPLAN_DIFFICULT");
+		TapButton(Bar + "ButtonDifficulty");
+		TapButton(Bar + "ButtonDifficulty");
+		ReadTo("POLLING", "SELECT_PARTS");
+		Assert.Equal("EASY", Label(Bar + "ContainerMenuSub/LabelDifficultyRank"));
+		TapButton(Bar + "ContainerMenuSub/SpritePartPanel0");
+		const string friend = "UI Root (2D)/SelRhythmFriend/SelFriendList/Scroll View/m_FriendPanel(Clone)/ButtonFriend";
+		GoOn(() => Scene.Shown(friend) && !tutorial.isMsgWindowActive);
+		TapButton(friend);
+		var casting = Scene.Get<SelRhythmCastingController>(Object.FindObjectOfType<SelMusicalManager>(), "m_selRhythmCasting");
+		GoOn(() => Scene.Get<int>(casting, "m_tutorialStep") == 2);	// its messages read, the decide button pointed at
+		GameFixture.Tap("UI Root (2D)/SelRhythmCasting/PanelButton/TriangleDecideBtn");
+		TapButton("SelMusicalManager/m_cmnDialog/ContainerBtn/1");	// 本番に挑む!
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Rhythm"));
+		int played = RhythmRamData.GetInstance().playMusicalId;
+		Assert.Equal(MusicalData.Segment.PART_A, user.GetMusicalGameData(played).mm_segment);
+		Assert.Equal(0, user.GetMusicalGameData(played).md_totalPlayNum);
+
+		RhythmController rhythm = Object.FindObjectOfType<RhythmController>();
+		GoOn(() => Scene.Get<object>(rhythm, "_m_step").ToString() == "PLAYING", Text);
+		Assert.True(GameFixture.RunUntil(() => Object.FindObjectOfType<RhythmGuiGameResultController>()?.effectStep == 18, 9000));
+		GoOn(() => Application.loadedLevelName == "TutorialMenu", true, "UI Root/RewardGui/WindowSpRewardLR/SpriteBase/ButtonOk", Text);
+		Assert.True(GameFixture.RunUntil(Idle));
+		Assert.True(user.IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN006));
+		Assert.Equal(1, user.GetMusicalGameData(played).md_totalPlayNum);
 	}
 
+	// The tutorial menu goes on by touches; its skip ends the tutorial, and the Title's start goes on to Home.
 	[Fact]
-	public void TutorialMenuAdvancesOnTapsAndItsSkipEndsTheTutorial()
+	public void TutorialMenuGoesOnByTouchesAndItsSkipEndsTheTutorialAtHome()
 	{
-		Scene.Booted();
-		Program.Open("TutorialMenu");
+		UserStatus user = StartAt(PlayerData.TutorialMainID.MAIN006, "TutorialMenu");
 		TutorialMenuBaseMain main = Object.FindObjectOfType<TutorialMenuBaseMain>();
-		Assert.True(GameFixture.RunUntil(() => Scene.Get<int>(main, "m_messageCount") == 1, 600));
-		for (int i = 0; i < 6 && Scene.Get<int>(main, "m_messageCount") == 1; i++) { EngineHost.TouchScreen(new Vector2(100, 100)); Program.Frames(60); }
-		Assert.Equal(2, Scene.Get<int>(main, "m_messageCount"));
-
-		main.OnClickSkip();
+		GoOn(() => Scene.Get<int>(main, "m_messageCount") == 2);
+		GameFixture.Tap("TutorialMenuBaseMain/FrontPanel/SkipBtn");
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Title"));
-		Assert.True(Singleton<UserStatus>.GetInstance().IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN007));
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Menu" && Idle()));
+		Assert.True(user.IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN007));
 	}
 
 	[Fact]
