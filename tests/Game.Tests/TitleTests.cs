@@ -129,10 +129,10 @@ public class TitleTests
 	{
 		TitleController title = Scene.TitleReady();
 		GameFixture.Tap(T + "m_goMainBtns/TermsBtn");
-		Assert.True(GameFixture.RunUntil(() => Scene.Get<bool>(title.m_webview, "isOpenWindow")));
-		Assert.Equal("http://terms.example/sp/rule/", Scene.Get<string>(title.m_webview, "open_url"));
+		Assert.True(GameFixture.RunUntil(() => Object.FindObjectOfType<WebViewObject>() != null));
+		Assert.Equal("http://terms.example/sp/rule/", Object.FindObjectOfType<WebViewObject>().url);
 		GameFixture.Tap(T + "m_webview/WebViewFrame/CloseBtn");
-		Assert.True(GameFixture.RunUntil(() => !title.m_webview.gameObject.activeSelf));
+		Assert.True(GameFixture.RunUntil(() => !title.m_webview.gameObject.activeSelf && Object.FindObjectOfType<WebViewObject>() == null));
 	}
 
 	// The clean cache's decide drops the downloads and the masters, then its notice's button restarts the game.
@@ -161,7 +161,7 @@ public class TitleTests
 		try {
 			Program.Open("Title");
 			title = Object.FindObjectOfType<TitleController>();
-			Assert.True(GameFixture.RunUntil(() => title.IsOpenMentenanceWeb() && Scene.Get<bool>(title.m_webview, "isOpenWindow")));
+			Assert.True(GameFixture.RunUntil(() => title.IsOpenMentenanceWeb() && Object.FindObjectOfType<WebViewObject>() != null));
 			Assert.Equal("contents/web/maintenance.html", Scene.Get<string>(title.m_webview, "open_url"));
 		} finally {
 			GameServer.Server.SetMaintenance(false);
@@ -169,6 +169,7 @@ public class TitleTests
 		GameFixture.Tap(T + "m_webview/WebViewFrame/CloseBtn");	// closing the page restarts the game
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Boot"));
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Title" && Singleton<UserStatus>.GetInstance().playerBasic != null));
+		Assert.Null(Object.FindObjectOfType<WebViewObject>());
 	}
 
 	static string Label(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
