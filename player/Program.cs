@@ -24,13 +24,23 @@ public static class Program
 		new[] { "SelRhythm", "MenuCommonDisp=MenuCommonDisp", "UI Root (2D)/SelRhythmMusical=Rhythm.SelRhythmMusicalController",
 			"UI Root (2D)/SelRhythmFriend=Rhythm.SelRhythmFriendContoroller", "UI Root (2D)/SelRhythmCasting=Rhythm.SelRhythmCastingController",
 			"UI Root (2D)/SelMatchingInfo=Rhythm.SelMatchingInfoController", "SelMusicalManager/m_fadePanel=UIPanel;alpha=0",
-			"SelMusicalManager/m_miniTutorialCtrl=MiniTutorialCtrl;isAutoDestruct=false", "-m_miniTutorialCtrl", "SelMusicalManager=Rhythm.SelMusicalManager" },
-		new[] { "Rhythm", "UI Root/DialogPanelSimple", "UI Root/GameGui/TensionBonus/rhythm_tensionbonus_anim", "RhythmController=Rhythm.RhythmController",
+			"SelMusicalManager/m_miniTutorialCtrl=MiniTutorialCtrl;isAutoDestruct=false;isOnEnableSetting=false", "-m_miniTutorialCtrl",
+			"DownloadDisp=DownloadDispMain;OnStartDownload=@/SelMusicalManager.StartDownload;OnFinishDownload=@/SelMusicalManager.FinishDownload", "SelMusicalManager=Rhythm.SelMusicalManager",
+			"UI Root (2D)/SelRhythmFriend/SelFriendList=Rhythm.SelFriendListController;m_onClick=@/UI Root (2D)/SelRhythmFriend.ButtonDecideFriend;m_onLongPress=@/UI Root (2D)/SelRhythmFriend.OnLongPressFrientPanel" },
+		new[] { "Rhythm", "Main Camera=UnityEngine.Camera;orthographicSize=568", "Main Camera=UnityEngine.Transform;localPosition=0,0,-10", "UI Root/DialogPanelSimple",
+			"UI Root/Camera=UICamera", "UI Root/Camera=TapFallThrough", "UI Root/GameGui/TensionBonus/rhythm_tensionbonus_anim", "RhythmController=Rhythm.RhythmController",
 			"Panels/PEx0=Rhythm.RhythmPanelController;PanelIndex=0", "Panels/PEx1=Rhythm.RhythmPanelController;PanelIndex=1", "Panels/PEx2=Rhythm.RhythmPanelController;PanelIndex=2",
 			"Panels/PEx3=Rhythm.RhythmPanelController;PanelIndex=3", "Panels/PEx4=Rhythm.RhythmPanelController;PanelIndex=4", "Panels/PEx5=Rhythm.RhythmPanelController;PanelIndex=5",
 			"Panels/PEx6=Rhythm.RhythmPanelController;PanelIndex=6", "Panels/PEx7=Rhythm.RhythmPanelController;PanelIndex=7",
 			"UI Root/GameGui/rhythm_start_skill/rhythm_start_skill_l/base/cala=AdxSoundPlay", "UI Root/GameGui/rhythm_start_skill/rhythm_start_skill_l/base/cala/cala_eff=AdxSoundPlay",
-			"UI Root/GameGui/rhythm_start_skill/rhythm_start_skill_l/base/cala/cala_eff=AdxSoundPlay" },
+			"UI Root/GameGui/rhythm_start_skill/rhythm_start_skill_l/base/cala/cala_eff=AdxSoundPlay",
+			// The lanes, as the touch command reaches them: the main camera (10 in front, 568 high: a screen point is world x-320, y-568)
+			// and each panel's place and size (its hit area is its mesh's unit square): lanes 0-3 at screen (80|240|400|560, 200),
+			// lanes 4-7 at (80|240|400|560, 400), 150 pixels square.
+			"Panels/PEx0=UnityEngine.Transform;localPosition=-240,-368,0;localScale=150,150,1", "Panels/PEx1=UnityEngine.Transform;localPosition=-80,-368,0;localScale=150,150,1",
+			"Panels/PEx2=UnityEngine.Transform;localPosition=80,-368,0;localScale=150,150,1", "Panels/PEx3=UnityEngine.Transform;localPosition=240,-368,0;localScale=150,150,1",
+			"Panels/PEx4=UnityEngine.Transform;localPosition=-240,-168,0;localScale=150,150,1", "Panels/PEx5=UnityEngine.Transform;localPosition=-80,-168,0;localScale=150,150,1",
+			"Panels/PEx6=UnityEngine.Transform;localPosition=80,-168,0;localScale=150,150,1", "Panels/PEx7=UnityEngine.Transform;localPosition=240,-168,0;localScale=150,150,1" },
 		new[] { "RhythmTest", "RhythmTestController=Rhythm.RhythmTestController", "!Drop-down List",
 			"RhythmTestController/PanelPopup0/PopupMenu=UIPopupList;items=[\"EASY\",\"NORMAL\",\"HARD\"];mSelectedItem=EASY", "RhythmTestController/PanelPopup1/PopupMenu=UIPopupList;items=[\"FULL\",\"A\",\"B\",\"C\"];mSelectedItem=FULL",
 			"RhythmTestController/PanelPopup2/PopupMenu=UIPopupList;items=[\"00\"];mSelectedItem=00", "RhythmTestController/PanelPopup3/PopupMenu=UIPopupList;items=[\"1\"];mSelectedItem=1",
@@ -111,6 +121,20 @@ public static class Program
 			"Footer/FunctionFrame/BtnGacha=UIButtonCustom;onClick=@SetChangeGacha", "Footer/FunctionFrame/BtnMenu=UIButtonCustom;onClick=@SetChangeEtcMenu",
 			"Footer/FunctionFrame/BtnBackstage=UIButtonCustom;onClick=@SetChangeBackstage" },
 		new[] { "ContainerSwitchCtrl", "=TweenParam;enabled=false" },
+		new[] { "MiniTutorialCtrl", "=TweenParam;enabled=false;onFinished=@OnFinishedTween", "-AllowBtnL", "-AllowBtnR", "AllowBtnL=UIButton;onClick=@OnClickScrollL", "AllowBtnR=UIButton;onClick=@OnClickScrollR",
+			"-DialogScrollPanel/DialogBase", "-DialogScrollPanel/DialogBase/DecideBtn", "-DialogScrollPanel/DialogBase/PageBase",
+			"DialogScrollPanel/DialogBase=TweenScale;from=0,0,0;onFinished=@OnFinishedClose", "DialogScrollPanel/DialogBase/DecideBtn=UIButton;onClick=@OnClickDecide" },
+		new[] { "SimpleDialogCtrl", "ContainerBtn/BtnOrg0=UIButtonCustom;onClick=@OnClickButton", "ContainerBtn/BtnOrg1=UIButtonCustom;onClick=@OnClickButton",
+			"ContainerBtn/BtnOrg2=UIButtonCustom;onClick=@OnClickButton", "CloseBtn=UIButtonCustom;onClick=@OnClickCloseButton" },
+		SelRhythmMusicalButtons(),
+		new[] { "Rhythm.SelRhythmCastingController", "PanelButton/TriangleDecideBtn=UIButtonCustom;onClick=@ButtonDecideCasting" },
+		new[] { "Rhythm.RhythmGuiGameResultController", "WindowRankUp/ButtonOk=UIButtonCustom;onClick=@ClickOkButton" },
+		new[] { "Rhythm.RhythmGuiRewardController", "WindowSpRewardLR/SpriteBase/ButtonOk=UIButtonCustom;onClick=@ClickOkButton" },
+		new[] { "Rhythm.RhythmGuiRequestFriendController", "_SpriteBase/ButtonExit=UIButtonCustom;onClick=@OnClickCancelReturn", "_SpriteBase/ButtonRestart=UIButtonCustom;onClick=@OnClickOkReturn",
+			"CmnWindowPanel/BaseSprite/CenterBtn=UIButtonCustom;onClick=@OnClickResultOK" },
+		new[] { "Rhythm.SelRhythmRewardController", "SpriteWindow/DecideBtn=UIButtonCustom;onClick=@OnClickBtnDecide" },
+		new[] { "Rhythm.RhythmTestController", "ButtonPlay=UIButton;onClick=@OnClickStartTest", "ScrollBarOffset=UIScrollBar;onChange=@OnValueChangeScroll",
+			"ScrollBarStartTime=UIScrollBar;onChange=@OnValueChangeScroll", "ScrollBarRamdom=UIScrollBar;onChange=@OnValueChangeScroll" },
 		new[] { "HelpMainController", "=;FrameObjectS=#1;FrameObjectL=#1", "Dialog=TweenScale;from=0,0,0;enabled=false;onFinished=@OnFinishedScale" },
 		new[] { "DialogCtrl", "=;configDispBtn=[{},{},{},{},{},{},{},{},{},{},{},{}]", "=TweenScale;from=0,0,0;enabled=false;onFinished=@OnFinishedScale" },
 		new[] { "StorySceneView", "FadeMask=TweenAlpha;enabled=false" },
@@ -136,7 +160,7 @@ public static class Program
 		new[] { "CardMain", "=;DeckMainListBase=/CardMainPanel/DeckMainListBase", "CardTableBase/HeaderFrame/SortPanel=SortPanelController",
 			"MergMainTopBase=MergMainTopBase;LabelList=#6;ThumbList=#10;GaugeExpList=#2;LvUpNumber=#2" },
 		CardListColumns(),
-		new[] { "DeckMainListBase", "=;LeaderSkillLabel=#2", "PagePositionParent/0=UISprite", "PagePositionParent/1=UISprite", "PagePositionParent/2=UISprite",
+		new[] { "DeckMainListBase", "=;LeaderSkillLabel=#2", "ScrollBar=UIScrollBar;mValue=0;onChange=@onValueChangeDeckScrollBar", "PagePositionParent/0=UISprite", "PagePositionParent/1=UISprite", "PagePositionParent/2=UISprite",
 			"PagePositionParent/3=UISprite", "PagePositionParent/4=UISprite", "PagePositionParent/5=UISprite", "PagePositionParent/6=UISprite" },
 		new[] { "CardDeckFrame", "=;CastFramePrefab=#2" },
 		new[] { "ResultBase", "=;GaugeExpList=#2" },
@@ -154,6 +178,20 @@ public static class Program
 		var l = new List<string> { "MenuDialogBaseCtrl", "CloseBtn=UIButtonCustom;onClick=@OnClickBtnCancel" };
 		foreach (string n in new[] { "Friend", "Profile", "Item", "Shop", "Record", "Album", "Trophy", "Invite", "Campaign", "Help", "Inquiry", "Option", "CastTree" })
 			l.Add("MenuList/ScrollViewPanel/" + n + "Btn=UIButtonCustom;onClick=@OnClickBtn" + n);
+		return l.ToArray();
+	}
+
+	// The music select's buttons: the part panels and the event play start the chosen part (the code reads the button's name), the
+	// download, the rewards and ranking, the difficulty, the mode and the drum's cursors (ButtonCursorU/D by name).
+	static string[] SelRhythmMusicalButtons()
+	{
+		const string bar = "ContainerSelector/ContainerCurrentBar/_SpriteCurrentBar/SpriteDirricultyPanel/";
+		var l = new List<string> { "Rhythm.SelRhythmMusicalController", bar + "ContainerMenuSub/ButtonDownLoad=UIButtonCustom;onClick=@OnClickDownloadButton",
+			bar + "ContainerMenuSub/ButtonEventPlay3=UIButtonCustom;onClick=@ButtonDecideMusical", bar + "ContainerMenuSub/ButtonReward_5=UIButtonCustom;onClick=@ButtonOpenRewardWindow",
+			bar + "ButtonDifficulty=UIButtonCustom;onClick=@ButtonChangeDifficulty", "ButtonMode=UIButtonCustom;onClick=@ButtonChangeMode",
+			"ContainerSelector/ContainerCursor/ContainerCursorU/ButtonCursorU=UIButtonCustom;onClick=@ButtonUDCursor",
+			"ContainerSelector/ContainerCursor/ContainerCursorD/ButtonCursorD=UIButtonCustom;onClick=@ButtonUDCursor" };
+		for (int i = 0; i < 4; i++) l.Add(bar + "ContainerMenuSub/SpritePartPanel" + i + "=UIButtonCustom;onClick=@ButtonDecideMusical");
 		return l.ToArray();
 	}
 

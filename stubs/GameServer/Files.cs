@@ -88,7 +88,7 @@ namespace GameServer
 		}
 
 		// A musical group's CPK: per perform row of the group a chart music/m_<unityasset>.json of note_max notes (3 s on, 0.4 s
-		// apart, panels from a Random seeded by the perform id), and massage/<group>_massage.json with no solo lines.
+		// apart, panels in an order shuffled by the perform id), and massage/<group>_massage.json with no solo lines.
 		static byte[] RhythmCpk(int group)
 		{
 			var ms = new MemoryStream();
@@ -97,8 +97,11 @@ namespace GameServer
 				var songMs = new System.Collections.Generic.SortedDictionary<string, int>();
 				foreach (var r in Master.Table(60000).Where(x => x.I("perform_publicly_mst_id") / 100 == group))
 				{
+					// Each eight notes visit the eight panels once, in an order shuffled by the perform id: a panel shows at most three
+					// notes at a time (RhythmPanelController's chips), so no lane holds more notes than it can show.
 					var rnd = new Random(r.I("perform_publicly_mst_id"));
-					var notes = Enumerable.Range(0, r.I("note_max", 200)).Select(n => new { panelIndex = rnd.Next(8), hitTime = 3000 + n * 400, includeTime = 1500, holdTime = 0, isSync = 0, rowIndex = n + 1 }).ToList();
+					int[] lanes = Enumerable.Range(0, 8).OrderBy(_ => rnd.Next()).ToArray();
+					var notes = Enumerable.Range(0, r.I("note_max", 200)).Select(n => new { panelIndex = lanes[n % 8], hitTime = 3000 + n * 400, includeTime = 1500, holdTime = 0, isSync = 0, rowIndex = n + 1 }).ToList();
 					string pre = "m_" + r.S("unityasset");
 					Entry(zip, "music/" + pre + ".json", Encoding.UTF8.GetBytes(System.Text.Json.JsonSerializer.Serialize(new { musicData = notes })));
 					// The song (RhythmSoundController.MakeSoundFileName, version 0): one a group and segment, playing 2 s past its last note.

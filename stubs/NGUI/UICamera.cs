@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UICamera and UIEventListener: event state (current touch, hovered/selected object, scheme) and message delivery by SendMessage; no screen input or raycasts (nothing is drawn).
+// Stand-in for NGUI's UICamera and UIEventListener: event state (current touch, hovered/selected object, scheme) and message delivery by SendMessage; no raycasts (nothing is drawn): a screen touch goes to fallThrough.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -184,6 +184,14 @@ public class UICamera : MonoBehaviour
 			t.pressed = null;
 			t.dragged = null;
 		}
+	}
+
+	// A touch on the screen (as the game reads it from Input) hits no widget here, nothing being drawn: its press and release go to fallThrough.
+	void Update()
+	{
+		if (this != eventHandler || fallThrough == null || Input.touchCount == 0) return;
+		TouchPhase p = Input.GetTouch(0).phase;
+		if (p == TouchPhase.Began || p == TouchPhase.Ended) Notify(fallThrough, "OnPress", p == TouchPhase.Began);
 	}
 
 	protected virtual void Awake() { }

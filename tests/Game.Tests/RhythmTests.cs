@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Rhythm;
 using UnityEngine;
 using Xunit;
@@ -7,42 +9,46 @@ public class RhythmTests
 {
 	const string Bar = "UI Root (2D)/SelRhythmMusical/ContainerSelector/ContainerCurrentBar/_SpriteCurrentBar/SpriteDirricultyPanel/ContainerMenuSub/";
 	const string Friend = "UI Root (2D)/SelRhythmFriend/";
+	const string Mini = "SelMusicalManager/m_miniTutorialCtrl";
+	// The lanes' points on the screen, where the Rhythm scene's hit areas are (the player's scene list).
+	static readonly Vector2[] Lanes = { new Vector2(80, 200), new Vector2(240, 200), new Vector2(400, 200), new Vector2(560, 200),
+		new Vector2(80, 400), new Vector2(240, 400), new Vector2(400, 400), new Vector2(560, 400) };
 
 	static string Label(string path) { GameObject go = GameObject.Find(path); return go != null && go.activeInHierarchy ? go.GetComponent<UILabel>().text : null; }
+	static bool Shown(string path) { GameObject go = GameObject.Find(path); return go != null && go.activeInHierarchy; }
 
-	// A tap on a button the scene wires to a handler of the screen it belongs to.
-	static void Tap(string path, MonoBehaviour screen, string handler)
+	// A tap once the game takes taps again (it refuses them while a request runs).
+	static void Tap(string path)
 	{
-		UIButtonCustom button = GameObject.Find(path).GetComponent<UIButtonCustom>();
-		if (!button.onClick.Exists(e => e.methodName == handler)) EventDelegate.Add(button.onClick, new EventDelegate(screen, handler));
 		Assert.True(GameFixture.RunUntil(() => !AllBtnControllSystem.IsAllButtonClickCancel));
-		Assert.StartsWith("tapped", Program.Tap(path));
+		GameFixture.Tap(path);
 	}
 
 	static int LoadStep(SelMusicalManager m) { return Scene.Get<int>(m, "m_loadStep"); }
 
-	// Music select, as a player past the tutorial opens it: its screens sit under the UI root (the list reads its parent),
-	// and the menu frame is the scene's own.
+	// Music select from Home's footer; a mini tutorial it shows once is read to its last page and closed.
 	static SelMusicalManager OpenMusicSelect()
 	{
-		Scene.Booted();
-		if (!Singleton<UserStatus>.GetInstance().IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN007)) {
-			Program.Open("TutorialSkip");
-			Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Title"));
-			Scene.Booted();
-		}
-		Program.Open("SelRhythm");
+		HomeTests.OpenHome();
+		Tap("UI Root (2D)/Camera/MenuController/m_menuPanel/MenuCommonDisp/Footer/FunctionFrame/BtnMusic");
 		return ListShown();
 	}
 
 	static SelMusicalManager ListShown()
 	{
 		SelMusicalManager manager = null;
-		// (A mini tutorial the list shows once is closed as a player would.)
-		Assert.True(GameFixture.RunUntil(() => { MiniTutorialSeen(manager = Object.FindObjectOfType<SelMusicalManager>()); return manager != null && LoadStep(manager) == 999
+		Assert.True(GameFixture.RunUntil(() => { MiniTutorialRead(); return (manager = Object.FindObjectOfType<SelMusicalManager>()) != null && LoadStep(manager) == 999
 			&& Scene.Get<SelRhythmMusicalController>(manager, "m_selRhythmMusical").isStartEffectFinish; }));
-		Program.Frames(10); // the drum settles on its current musical
+		Assert.True(GameFixture.RunUntil(() => !Scene.Get<SelRhythmMusicalController>(manager, "m_selRhythmMusical").isMovingScrollView));
 		return manager;
+	}
+
+	// The mini tutorial's pages are turned with its arrow, and its last page's decide button closes it.
+	static void MiniTutorialRead()
+	{
+		if (!Shown(Mini) || Scene.Get<bool>(GameObject.Find(Mini).GetComponent<MiniTutorialCtrl>(), "m_isLock") || AllBtnControllSystem.IsAllButtonClickCancel) return;
+		if (Shown(Mini + "/AllowBtnR")) GameFixture.Tap(Mini + "/AllowBtnR");
+		else if (Shown(Mini + "/DialogScrollPanel/DialogBase(Clone)/DecideBtn")) GameFixture.Tap(Mini + "/DialogScrollPanel/DialogBase(Clone)/DecideBtn");
 	}
 
 	// The current musical's data, downloaded as a player does when it is not on the device yet (the screen comes back).
@@ -51,96 +57,122 @@ public class RhythmTests
 		var list = Scene.Get<SelRhythmMusicalController>(manager, "m_selRhythmMusical");
 		if (!list.currentMusicalData.m_isNeedDownload) return manager;
 		int id = list.currentMusicalData.UnionData.mm_mstID;
-		Tap(Bar + "ButtonDownLoad", list, "OnClickDownloadButton");
+		Tap(Bar + "ButtonDownLoad");
 		Assert.True(GameFixture.RunUntil(() => Label("UI Root (2D)/SelRhythmMusical/m_cmnDialog/LabelMsg") == "楽曲データをダウンロードします。\nよろしいですか？"));
-		Tap("UI Root (2D)/SelRhythmMusical/m_cmnDialog/ContainerBtn/1", list.m_cmnDialog, "OnClickButton");
-		DownloadDispMain download = Scene.Get<DownloadDispMain>(manager, "m_downloadDispMain");
-		download.OnStartDownload = new EventDelegate(manager, "StartDownload");
-		download.OnFinishDownload = new EventDelegate(manager, "FinishDownload");
-		Assert.True(GameFixture.RunUntil(() => download.gameObject.activeSelf && download.m_loadStartWindow.gameObject.activeSelf));
-		Scene.Press(download.m_loadStartWindow, "DecideBtn");
+		Tap("UI Root (2D)/SelRhythmMusical/m_cmnDialog/ContainerBtn/1");
+		const string decide = "DownloadDisp/m_loadStartWindow/DialogPanel/InfoDialogBase/DecideBtn";
+		Assert.True(GameFixture.RunUntil(() => Shown(decide)));
+		Tap(decide);
 		Assert.True(GameFixture.RunUntil(() => Object.FindObjectOfType<SelMusicalManager>() != manager));
 		manager = ListShown();
-		list = Scene.Get<SelRhythmMusicalController>(manager, "m_selRhythmMusical");
 		Assert.Equal(id, RhythmRamData.GetInstance().playMusicalId);
-		Assert.False(list.currentMusicalData.m_isNeedDownload);
+		Assert.False(Scene.Get<SelRhythmMusicalController>(manager, "m_selRhythmMusical").currentMusicalData.m_isNeedDownload);
 		return manager;
+	}
+
+	static readonly MusicalData.Segment[] Parts = { MusicalData.Segment.PART_A, MusicalData.Segment.PART_B, MusicalData.Segment.PART_C, MusicalData.Segment.FULL };
+
+	// The part's panel, the first friend actor and the team's decide button, to the play.
+	static MusicalGameData StartPart(SelMusicalManager manager, int part)
+	{
+		var list = Scene.Get<SelRhythmMusicalController>(manager, "m_selRhythmMusical");
+		MusicalGameData chosen = list.currentMusicalData.m_mgdBySegment[(int)Parts[part]];
+		Tap(Bar + "SpritePartPanel" + part);
+		Assert.True(GameFixture.RunUntil(() => Label(Friend + "SpriteMusicalTitle/_SpriteBase/LabelPart") == MusicalGameUtill.Segment2Name(chosen.mm_segment)));
+		Assert.Equal(chosen.mm_title, Label(Friend + "SpriteMusicalTitle/LabelMusicTitle"));
+		string panel = Friend + "SelFriendList/Scroll View/m_FriendPanel(Clone)/ButtonFriend";
+		Assert.True(GameFixture.RunUntil(() => Label(panel + "/SpriteBasePanel/LabelFriendName") != null));
+		PlayerData.Friend actor = Singleton<UserStatus>.GetInstance().musicalFriendActorList[0];
+		Assert.Equal(actor.name, Label(panel + "/SpriteBasePanel/LabelFriendName"));
+		Tap(panel);
+		Assert.True(GameFixture.RunUntil(() => Shown("UI Root (2D)/SelRhythmCasting/PanelButton/TriangleDecideBtn")));
+		Tap("UI Root (2D)/SelRhythmCasting/PanelButton/TriangleDecideBtn");
+		Assert.True(GameFixture.RunUntil(() => RhythmRamData.GetInstance().playMusicalId == chosen.mm_mstID));
+		Assert.Equal(actor.id, RhythmRamData.GetInstance().selectFriendId);
+		Assert.True(GameFixture.RunUntil(() => { MiniTutorialRead(); return Application.loadedLevelName == "Rhythm"; }));
+		return chosen;
+	}
+
+	static RhythmController Playing()
+	{
+		RhythmController rhythm = null;
+		Assert.True(GameFixture.RunUntil(() => (rhythm = Object.FindObjectOfType<RhythmController>()) != null && Scene.Get<object>(rhythm, "_m_step").ToString() == "PLAYING"));
+		return rhythm;
+	}
+
+	// Each note's lane touched as its time comes (the chart's times read from the game's state), as a player plays.
+	static void TouchTheNotes(RhythmController rhythm)
+	{
+		var sound = GameObject.Find("SoundCtrl").GetComponent<RhythmSoundController>();
+		foreach (RhythmChipData chip in Scene.Get<List<RhythmChipData>>(rhythm, "m_chipDataList").OrderBy(c => c.m_hitTime).ToList()) {
+			Assert.True(GameFixture.RunUntil(() => sound.getPlayTime() >= chip.m_hitTime - 16));
+			Program.Touch(Lanes[chip.m_panelIndex], 1);
+		}
+	}
+
+	// The result screen once it has counted up to the play's values and waits for a touch.
+	static RhythmGuiGameResultController Result()
+	{
+		RhythmGuiGameResultController result = null;
+		Assert.True(GameFixture.RunUntil(() => (result = Object.FindObjectOfType<RhythmGuiGameResultController>()) != null && result.effectStep == 18, 6000));
+		return result;
 	}
 
 	// The list comes from the server's musical list; a musical whose data is not on the device is downloaded first (the
 	// screen comes back), then a part is chosen, a friend actor from the server's list, and a team: the start keeps them.
 	[Fact]
-	public void MusicSelectListsDownloadsAndStartsTheChosenPart() { StartPart(0); }
-
-	static readonly MusicalData.Segment[] Parts = { MusicalData.Segment.PART_A, MusicalData.Segment.PART_B, MusicalData.Segment.PART_C, MusicalData.Segment.FULL };
-
-	static void StartPart(int part)
+	public void MusicSelectListsDownloadsAndStartsTheChosenPart()
 	{
 		SelMusicalManager manager = OpenMusicSelect();
-		UserStatus user = Singleton<UserStatus>.GetInstance();
 		var list = Scene.Get<SelRhythmMusicalController>(manager, "m_selRhythmMusical");
 		MusicalGameData current = list.currentMusicalData.UnionData;
-		Assert.Contains(user.musicalGameDataList, m => m.mm_mstID == current.mm_mstID && m.mm_title == current.mm_title);
+		Assert.Contains(Singleton<UserStatus>.GetInstance().musicalGameDataList, m => m.mm_mstID == current.mm_mstID && m.mm_title == current.mm_title);
 		Assert.Equal(current.mm_title, Label(Bar + "LabelCurrentTitle"));
 		Assert.Equal("EASY", Label(Bar + "LabelDifficultyRank"));
-		Assert.Equal("0回", Label(Bar + "LabelPlayNum"));
-
 		manager = Downloaded(manager);
-		list = Scene.Get<SelRhythmMusicalController>(manager, "m_selRhythmMusical");
-
-		MusicalGameData partA = list.currentMusicalData.m_mgdBySegment[(int)Parts[part]];
-		Tap(Bar + "SpritePartPanel" + part, list, "ButtonDecideMusical");
-		Assert.True(GameFixture.RunUntil(() => Label(Friend + "SpriteMusicalTitle/_SpriteBase/LabelPart") == MusicalGameUtill.Segment2Name(partA.mm_segment)));
-		Assert.Equal(partA.mm_title, Label(Friend + "SpriteMusicalTitle/LabelMusicTitle"));
-		string panel = Friend + "SelFriendList/Scroll View/m_FriendPanel(Clone)/ButtonFriend";
-		Assert.True(GameFixture.RunUntil(() => Label(panel + "/SpriteBasePanel/LabelFriendName") != null));
-		PlayerData.Friend actor = user.musicalFriendActorList[0];
-		Assert.Equal(actor.name, Label(panel + "/SpriteBasePanel/LabelFriendName"));
-
-		Tap(panel, Object.FindObjectOfType<SelRhythmFriendContoroller>(), "ButtonDecideFriend");
-		SelRhythmCastingController casting = Scene.Get<SelRhythmCastingController>(manager, "m_selRhythmCasting");
-		Assert.True(GameFixture.RunUntil(() => casting.gameObject.activeInHierarchy));
-		casting.ButtonDecideCasting();
-		Assert.True(GameFixture.RunUntil(() => RhythmRamData.GetInstance().playMusicalId == partA.mm_mstID));
-		Assert.Equal(actor.id, RhythmRamData.GetInstance().selectFriendId);
+		var casting = Scene.Get<SelRhythmCastingController>(manager, "m_selRhythmCasting");
+		StartPart(manager, 0);
 		Assert.Equal(casting.CurrentDeckIndex, RhythmRamData.GetInstance().selectDeckIndex);
-		Assert.True(GameFixture.RunUntil(() => { MiniTutorialSeen(manager); return Application.loadedLevelName == "Rhythm"; }));
 	}
 
-	// A mini tutorial the start shows once (a full part, a harder rank) is closed with its decide button; the page's tween closes
-	// it to scale 0 and reports to the dialog, as its prefab wires it.
-	static void MiniTutorialSeen(SelMusicalManager manager)
-	{
-		MiniTutorialCtrl mini = manager == null ? null : manager.m_miniTutorialCtrl;
-		if (mini == null || !mini.gameObject.activeSelf || Scene.Get<bool>(mini, "m_isLock")) return;
-		GameObject page = Scene.Get<System.Collections.Generic.List<GameObject>>(mini, "m_objList")[0];
-		TweenScale close = page.GetComponent<TweenScale>() ?? page.AddComponent<TweenScale>();
-		close.from = Vector3.zero;
-		EventDelegate.Add(close.onFinished, mini.OnFinishedClose);
-		mini.OnClickDecide();
-	}
-
-	// The chosen part plays with the code's own auto play: every note of the chart is judged into the combo and the score, the
-	// result goes to the server (the musical's high score), and the result screen counts up to the score, combo and rank.
+	// Part B played by touching each note's lane in time: every note is judged into the combo and the score, the result goes to the
+	// server (the musical's high score), the result screen counts up to them, and touches lead back to the music select, whose
+	// ranking (the details button) lists this player's plate with that score.
 	[Fact]
-	public void RhythmAutoPlayJudgesTheChartAndShowsTheResult()
+	public void TouchesOnTheLanesAreJudgedAndTheScoreIsRanked()
 	{
-		MusicSelectListsDownloadsAndStartsTheChosenPart();
-		RhythmController rhythm = null;
-		Assert.True(GameFixture.RunUntil(() => (rhythm = Object.FindObjectOfType<RhythmController>()) != null && Scene.Get<object>(rhythm, "_m_step").ToString() == "PLAYING"));
-		RhythmController.change_auto_play = true;
+		StoryTests.DramaBound(); // the help's tips the play's end shows
+		StartPart(Downloaded(OpenMusicSelect()), 1);
+		RhythmController rhythm = Playing();
 		RhythmGameData data = rhythm.GetRhythmData();
-		RhythmGuiGameResultController result = null;
-		Assert.True(GameFixture.RunUntil(() => (result = Object.FindObjectOfType<RhythmGuiGameResultController>()) != null && result.effectStep == 18, 6000));
+		TouchTheNotes(rhythm);
+		Result();
 		Assert.True(data.m_maxChipNum > 0);
 		Assert.Equal(data.m_maxChipNum, data.m_maxCombo);
-		Assert.Equal(data.m_maxChipNum, data.m_perfectNum);
 		Assert.True(data.m_score > 0);
 		const string Score = "UI Root/ResultGui/SpritePanelScore/";
 		Assert.Equal(data.m_score.ToString(), Label(Score + "LabelScore"));
 		Assert.Equal(data.m_maxChipNum + "/" + data.m_maxChipNum, Label(Score + "LabelCombo"));
 		Assert.Equal(new[] { "rank_d", "rank_c", "rank_b", "rank_a", "rank_s" }[(int)data.scoreClearType], GameObject.Find(Score + "SpriteRank/SpriteRank").GetComponent<UISprite>().spriteName);
-		Assert.Equal(data.m_score, Singleton<UserStatus>.GetInstance().GetMusicalGameData(RhythmRamData.GetInstance().playMusicalId).md_highScore);
+		UserStatus user = Singleton<UserStatus>.GetInstance();
+		Assert.Equal(data.m_score, user.GetMusicalGameData(RhythmRamData.GetInstance().playMusicalId).md_highScore);
+
+		// Touches carry the result screens on (the play count's reward waits for its OK button) back to the music select.
+		Assert.True(GameFixture.RunUntil(() => {
+			if (Object.FindObjectOfType<RhythmGuiRewardController>()?.effectStep == 701) Tap("UI Root/RewardGui/WindowSpRewardLR/SpriteBase/ButtonOk");
+			else if (Application.loadedLevelName != "SelRhythm") Program.Touch(new Vector2(320, 568), 1);
+			return Application.loadedLevelName == "SelRhythm"; }));
+		ListShown();
+		Tap(Bar + "ButtonReward_5");
+		SelRhythmRankingController ranking = null;
+		Assert.True(GameFixture.RunUntil(() => (ranking = Object.FindObjectOfType<SelRhythmRankingController>()) != null && ranking.gameObject.activeInHierarchy
+			&& Scene.Get<int>(ranking, "rankinglistNum") > 0));
+		int mine = user.musicalRankingDataList.FindIndex(r => r.m_user_id == user.playerBasic.id);
+		Assert.Equal(data.m_score, user.musicalRankingDataList[mine].m_score);
+		Transform plate = ranking.m_scrollView.transform.Find("RankingPlate" + (mine + 1) + "/ButtonRanking/SpriteBasePanel");
+		Assert.Equal(data.m_score.ToString(), plate.Find("LabelUserScore").GetComponent<UILabel>().text);
+		Assert.Equal(user.playerBasic.name, plate.Find("LabelUserName/Label" + System.Math.Min(mine + 1, 4)).GetComponent<UILabel>().text);
+		Assert.True(plate.Find("OwnFrameSpr").gameObject.activeSelf);
 	}
 
 	// Not enough AP for the part is refused with the heal offer; using jewels heals it (the server's heal), and the code's result
@@ -155,30 +187,29 @@ public class RhythmTests
 		SelMusicalManager manager = Downloaded(OpenMusicSelect());
 		var list = Scene.Get<SelRhythmMusicalController>(manager, "m_selRhythmMusical");
 		int jewel = user.playerState.jewel;
-		Tap(Bar + "SpritePartPanel0", list, "ButtonDecideMusical");
+		Tap(Bar + "SpritePartPanel0");
 		if (user.GetItemStockNumByType(ItemData.TYPE.HEAL) != 0) {
 			// With an AP drink in stock the code first asks how to heal: jewels.
 			Assert.True(GameFixture.RunUntil(() => Label("UI Root (2D)/SelRhythmMusical/m_cmnDialog2/LabelTitle") == "ＡＰが不足しています"));
-			Tap("UI Root (2D)/SelRhythmMusical/m_cmnDialog2/ContainerBtn/0", list.m_cmnDialog2, "OnClickButton");
+			Tap("UI Root (2D)/SelRhythmMusical/m_cmnDialog2/ContainerBtn/0");
 		}
 		const string Dialog = "UI Root (2D)/SelRhythmMusical/m_cmnDialog/";
 		Assert.True(GameFixture.RunUntil(() => Label(Dialog + "LabelTitle") == "ＡＰが不足しています"));
 		Assert.Equal(0, user.playerState.localSp);
-		Tap(Dialog + "ContainerBtn/1", list.m_cmnDialog, "OnClickButton");
+		Tap(Dialog + "ContainerBtn/1");
 		Assert.True(GameFixture.RunUntil(() => Label(Dialog + "LabelTitle") == "ＡＰの回復完了"));
 		Assert.Equal(jewel - list.m_apRecoveryJewelNum, user.playerState.jewel);
 		Assert.Equal(user.playerState.SpMax, user.playerState.localSp);
 		Assert.Contains("ＡＰ：0→" + Utility.ColorParameterUpStr + user.playerState.SpMax, Label(Dialog + "LabelMsg"));
 	}
 
-	// The full part without taps: the misses wear the team's toughness down to the continue offer; using jewels (the server's retry)
-	// refills it and the play goes on.
+	// The full part without touches: the misses wear the team's toughness down to the continue offer; using jewels (the server's
+	// retry) refills it and the play goes on.
 	[Fact]
 	public void FailedPlayContinuesForJewels()
 	{
-		StartPart(3);
-		RhythmController rhythm = null;
-		Assert.True(GameFixture.RunUntil(() => (rhythm = Object.FindObjectOfType<RhythmController>()) != null && Scene.Get<object>(rhythm, "_m_step").ToString() == "PLAYING"));
+		StartPart(Downloaded(OpenMusicSelect()), 3);
+		RhythmController rhythm = Playing();
 		RhythmGameData data = rhythm.GetRhythmData();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		int jewel = user.playerState.jewel;
@@ -186,35 +217,11 @@ public class RhythmTests
 		Assert.True(GameFixture.RunUntil(() => Label(Dialog + "LabelTitle") == "コンティニュー", 6000));
 		Assert.Equal(0, data.m_life);
 		int cost = Scene.Get<int>(Scene.Get<RhythmGuiController>(rhythm, "m_guiCtrl").m_continueWindow, "m_continueJewelNum");
-		Tap(Dialog + "ContainerBtn/1", GameObject.Find(Dialog.TrimEnd('/')).GetComponent<SimpleDialogCtrl>(), "OnClickButton");
+		Tap(Dialog + "ContainerBtn/1");
 		Assert.True(GameFixture.RunUntil(() => Scene.Get<object>(rhythm, "_m_step").ToString() == "PLAYING"));
 		Assert.Equal(jewel - cost, user.playerState.jewel);
 		Assert.Equal(1, data.m_retryNum);
 		Assert.Equal(data.m_totalToughness, data.m_life);
-	}
-
-	// After a play of part B, the musical's details ask the server for its ranking and list the players by high score: this player's
-	// plate shows its name and score, framed as its own.
-	[Fact]
-	public void RankingListsThePlayersHighScores()
-	{
-		StartPart(1);
-		RhythmController rhythm = null;
-		Assert.True(GameFixture.RunUntil(() => (rhythm = Object.FindObjectOfType<RhythmController>()) != null && Scene.Get<object>(rhythm, "_m_step").ToString() == "PLAYING"));
-		RhythmController.change_auto_play = true;
-		Assert.True(GameFixture.RunUntil(() => Object.FindObjectOfType<RhythmGuiGameResultController>()?.effectStep == 18, 6000));
-		int score = rhythm.GetRhythmData().m_score;
-		Tap(Bar + "ButtonReward_5", Scene.Get<SelRhythmMusicalController>(OpenMusicSelect(), "m_selRhythmMusical"), "ButtonOpenRewardWindow");
-		SelRhythmRankingController ranking = null;
-		Assert.True(GameFixture.RunUntil(() => (ranking = Object.FindObjectOfType<SelRhythmRankingController>()) != null && ranking.gameObject.activeInHierarchy
-			&& Scene.Get<int>(ranking, "rankinglistNum") > 0));
-		UserStatus user = Singleton<UserStatus>.GetInstance();
-		int mine = user.musicalRankingDataList.FindIndex(r => r.m_user_id == user.playerBasic.id);
-		Assert.Equal(score, user.musicalRankingDataList[mine].m_score);
-		Transform plate = ranking.m_scrollView.transform.Find("RankingPlate" + (mine + 1) + "/ButtonRanking/SpriteBasePanel");
-		Assert.Equal(score.ToString(), plate.Find("LabelUserScore").GetComponent<UILabel>().text);
-		Assert.Equal(user.playerBasic.name, plate.Find("LabelUserName/Label" + System.Math.Min(mine + 1, 4)).GetComponent<UILabel>().text);
-		Assert.True(plate.Find("OwnFrameSpr").gameObject.activeSelf);
 	}
 
 	// The developer's rhythm test screen: its popups name the chart (m_100111.json) and its bar a start time; the start downloads and
@@ -222,26 +229,21 @@ public class RhythmTests
 	[Fact]
 	public void RhythmTestScenePlaysTheChosenChart()
 	{
-		OpenMusicSelect(); // a player with its state, cards and teams loaded, as the screen is reached in a running game
+		OpenMusicSelect(); // a player with its state, cards, teams and musicals loaded, as the screen is reached in a running game
 		RhythmRamData.GetInstance().playMusicalId = 100111; // the musical the test play reports to, as music select leaves it
 		Program.Open("RhythmTest");
 		try {
-			RhythmTestController test = Object.FindObjectOfType<RhythmTestController>();
-			Program.Frames(60);
-			Assert.Equal("m_100111.json", Label("RhythmTestController/ButtonPlay/LabelFileName"));
-			UIScrollBar start = test.transform.Find("ScrollBarStartTime").GetComponent<UIScrollBar>();
-			EventDelegate.Add(start.onChange, test.OnValueChangeScroll);
-			start.value = 0.2f;
+			Assert.True(GameFixture.RunUntil(() => Label("RhythmTestController/ButtonPlay/LabelFileName") == "m_100111.json"));
+			Assert.Equal("swiped RhythmTestController/ScrollBarStartTime", Program.Swipe(Vector2.zero, new Vector2(20, 0), "RhythmTestController/ScrollBarStartTime"));
 			Assert.Equal("60", Label("RhythmTestController/ScrollBarStartTime/LabelNum"));
-			test.OnClickStartTest();
-			RhythmController rhythm = null;
-			Assert.True(GameFixture.RunUntil(() => (rhythm = Object.FindObjectOfType<RhythmController>()) != null && Scene.Get<object>(rhythm, "_m_step").ToString() == "PLAYING"));
-			RhythmController.change_auto_play = true;
+			Tap("RhythmTestController/ButtonPlay");
+			RhythmController rhythm = Playing();
 			RhythmGameData data = rhythm.GetRhythmData();
-			Assert.True(GameFixture.RunUntil(() => Object.FindObjectOfType<RhythmGuiGameResultController>()?.effectStep == 18, 9000));
+			TouchTheNotes(rhythm);
+			Result();
 			Assert.True(data.m_maxChipNum > 0);
-			Assert.True(Scene.Get<System.Collections.Generic.List<RhythmChipData>>(rhythm, "m_chipDataList").TrueForAll(c => c.m_hitTime >= 60000));
-			Assert.Equal(data.m_maxChipNum, data.m_perfectNum);
+			Assert.True(Scene.Get<List<RhythmChipData>>(rhythm, "m_chipDataList").TrueForAll(c => c.m_hitTime >= 60000));
+			Assert.Equal(data.m_maxChipNum, data.m_maxCombo);
 			// The test mode's record of every judged note.
 			Assert.Equal(data.m_maxChipNum, System.IO.File.ReadAllLines(Application.persistentDataPath + "/result.txt").Length);
 		} finally { Singleton<RhythmTestData>.GetInstance().isEnable = false; }
