@@ -20,7 +20,12 @@ public static class Program
 		new[] { "Title", "TitleController=TitleController", "!TitleController", "TitleController/m_goMainTop=UIButton;onClick=@/TitleController.SetSkipMain",
 			"TitleController/m_goMainNewuserTop=UIButton;onClick=@/TitleController.SetSkipMain",
 			"TitleController/m_downloadDisp=DownloadDispMain;OnStartDownload=@/TitleController.EventOnStartDownload;OnFinishDownload=@/TitleController.EventOnFinishDownload" },
-		new[] { "Menu", "UI Root (2D)/Camera/MenuController=MenuController", "-LoginBonusBase", "-TheaterLayoutMain", "-StampGenerator", "-TheaterBackstageMain" },
+		new[] { "Menu", "UI Root (2D)/Camera/MenuController=MenuController", "-LoginBonusBase", "-TheaterLayoutMain", "-StampGenerator", "-TheaterBackstageMain",
+			// Home's fixed event banner (LoopBannerBaseCtrl names it by its banner's index and opens the event from it).
+			"UI Root (2D)/Camera/MenuController/m_menuPanel/MenuHomeMain/RightAnchor/LoopBannerPosBase/LoopBannerBase=LoopBannerBaseCtrl",
+			"UI Root (2D)/Camera/MenuController/m_menuPanel/MenuHomeMain/RightAnchor/FixEventBannerBase/BannerFrameBase=UIButton;onClick=@/UI Root (2D)/Camera/MenuController/m_menuPanel/MenuHomeMain/RightAnchor/LoopBannerPosBase/LoopBannerBase.OnClickBanner",
+			// Home's bingo button.
+			"UI Root (2D)/Camera/MenuController/m_menuPanel/MenuHomeMain/RightAnchor/BoxBtnBase/BtnBingo=UIButton;onClick=@/UI Root (2D)/Camera/MenuController.OnClickBingo" },
 		new[] { "SelRhythm", "MenuCommonDisp=MenuCommonDisp", "UI Root (2D)/SelRhythmMusical=Rhythm.SelRhythmMusicalController",
 			"UI Root (2D)/SelRhythmFriend=Rhythm.SelRhythmFriendContoroller", "UI Root (2D)/SelRhythmCasting=Rhythm.SelRhythmCastingController",
 			"UI Root (2D)/SelMatchingInfo=Rhythm.SelMatchingInfoController", "SelMusicalManager/m_fadePanel=UIPanel;alpha=0",
@@ -47,7 +52,12 @@ public static class Program
 			"RhythmTestController/PanelPopup4/PopupMenu=UIPopupList;items=[\"1\",\"2\",\"3\"];mSelectedItem=1",
 			"RhythmTestController/ComboList/Combo1/EditBase/Label=UILabel;text=50", "RhythmTestController/ComboList/Combo2/EditBase/Label=UILabel;text=100",
 			"RhythmTestController/ComboList/Combo3/EditBase/Label=UILabel;text=150", "RhythmTestController/ComboList/Combo4/EditBase/Label=UILabel;text=200" },
-		new[] { "EventAllTop", "EventAllTopController=EventAllTopController" },
+		new[] { "EventAllTop", "EventAllTopController=EventAllTopController", "EventAllTopController/sceneMain/TypeDramaBase=TypeDramaBase", "-TypeDramaBase",
+			"EventAllTopController/sceneMain/TypeDramaBase/TopPanel/RankingBtn=UIButtonCustom;onClick=@/EventAllTopController.OnClickRanking",
+			"EventAllTopController/sceneMain/TypeDramaBase/TopPanel/MenuCheckRewardBtn=UIButtonCustom;onClick=@/EventAllTopController.OnClickReward",
+			"EventAllTopController/sceneMain/TypeDramaBase/TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/RewardBtn=UIButtonCustom;onClick=@/EventAllTopController.OnClickReward",
+			"EventAllTopController/sceneMain/TypeDramaBase/TopPanel/StartPerformBtn=UIButtonCustom;onClick=@/EventAllTopController.OnClickStartPerform",
+			"EventAllTopController/sceneMain/TypeDramaBase/TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/BtnBingo=UIButton;onClick=@/EventAllTopController.OnClickBingo" },
 		new[] { "EventAllRanking", "EventAllRankingController=EventAllRankingController", "-sceneMain" },
 		new[] { "EventReward", "EventRewardController=EventRewardController" },
 		new[] { "EventStoryView", "EventStoryViewController=EventStoryViewController", "EventStoryViewController/m_sceneBase=EventStoryView",
@@ -82,7 +92,10 @@ public static class Program
 			"PresentBoxSceneController/sceneMain/PresentBoxListPanel=PresentBoxListMain", "PresentBoxSceneController/sceneMain/CardNewbiePanel=SystemTreeCtrlBase",
 			"PresentBoxSceneController/sceneMain/CardListPanel=PresentBoxCardList", "-sceneMain" },
 		new[] { "GiftMain", "GiftMainController=GiftMainController" },
-		new[] { "BingoCardMain", "BingoCardMainController=BingoCardMainController" },
+		new[] { "BingoCardMain", "BingoCardMainController=BingoCardMainController", "BingoCardMainController/m_detailInfo=CommonDialogCtrl",
+			"BingoCardMainController/m_detailInfo/cancelBtn=UIButton;onClick=@/BingoCardMainController/m_detailInfo.Close",
+			"BingoCardMainController/m_detailInfo/cancelBtn2=UIButton;onClick=@/BingoCardMainController/m_detailInfo.Close",
+			"BingoCardMainController/m_detailInfo/decideBtn=UIButton;onClick=@/BingoCardMainController/m_detailInfo.OnClickDetailPositive" },
 		new[] { "CastTree", "CastTreeController=CastTreeController", "CastTreeController/sceneMain/CastTreeBase=CastTreeBaseMain", "-sceneMain" },
 		new[] { "TutorialNameEntry", "TutorialNameEntryController=TutorialNameEntryController", "TutorialNameEntryMain=TutorialNameEntryMain" },
 		new[] { "TutorialCastSelectOnly", "TutorialCastSelectController=TutorialCastSelectController;startMode=SELECT", "TutorialCastSelectBaseMain=TutorialCastSelectBaseMain" },
@@ -138,12 +151,17 @@ public static class Program
 		new[] { "HelpMainController", "=;FrameObjectS=#1;FrameObjectL=#1", "Dialog=TweenScale;from=0,0,0;enabled=false;onFinished=@OnFinishedScale" },
 		new[] { "DialogCtrl", "=;configDispBtn=[{},{},{},{},{},{},{},{},{},{},{},{}]", "=TweenScale;from=0,0,0;enabled=false;onFinished=@OnFinishedScale" },
 		new[] { "StorySceneView", "FadeMask=TweenAlpha;enabled=false" },
+		new[] { "StorySceneMain", "m_StorySceneView/TextAreaBase=UIButton;onClick=@TapTextArea", "MenuBtn=UIButton;onClick=@PressOpenSubMenuList", "SkipBtn=UIButton;onClick=@PressSkipMode",
+			"AutoBtn=UIButton;onClick=@PressAutoMode", "-SubMenuListBase", "SubMenuListBase/SkipBtn=UIButton;onClick=@PressSkipMode",
+			"SubMenuListBase/CloseBtn=UIButton;onClick=@PressCloseSubMenuList", "RewardFrame/DecideBtn=UIButton;onClick=@CloseRewardWindow",
+			"-ResultFrame", "ResultFrame/DecideBtn=UIButton;onClick=@CloseResultWindow" },
 		new[] { "DialogBuilder", "DialogBaseSpr=UISprite", "TitleBaseLabel=UILabel", "MessageBaseLabel=UILabel", "DecideBtnBase=UIButtonCustom",
 			"CancelBtnBase=UIButtonCustom", "CloseBtnBase=UIButtonCustom", "BtnBase=UIButtonCustom", "DispItemBaseSpr=UISprite",
 			"DispItemNameLabel=UILabel", "DispItemIconTex=UITexture" },
 		new[] { "PresentBoxListMain", "PresentTab=UIButton", "HistoryTab=UIButton", "ScrollListBuilderBase=ScrollListBuilder", "PresentBadgeSpr=UISprite",
 			"PresentBadgeLabel=UILabel", "NoItemInfoLabel=UILabel", "ScrollListBuilderBase/Cell/IconTex=UITexture", "ScrollListBuilderBase/Cell/TitleLabel=UILabel",
 			"ScrollListBuilderBase/Cell/DetailLabel=UILabel", "ScrollListBuilderBase/Cell/ReceiveLabel=UILabel", "ScrollListBuilderBase/Cell/ReceiveBtn=UIButtonCustom" },
+		TypeDramaParts(),
 		new[] { "EventAllRankingBase", "DramaPtRankingPanel=DramaPtRankingMain", "ScorePtRankingPanel=ScorePtRankingMain", "CharaPtRankingPanel=CharaPtRankingMain",
 			"FavoritePtRankingPanel=FavoritePtRankingMain", "VotePtRankingPanel=VotePtRankingMain" },
 		new[] { "DramaPtRankingMain", "InfoLabel=UILabel", "_Label=UILabel", "ScrollListBuilder=ScrollListBuilder" },
@@ -182,7 +200,7 @@ public static class Program
 	}
 
 	// The music select's buttons: the part panels and the event play start the chosen part (the code reads the button's name), the
-	// download, the rewards and ranking, the difficulty, the mode and the drum's cursors (ButtonCursorU/D by name).
+	// download, the rewards and ranking, the difficulty, the mode, the drum's cursors (ButtonCursorU/D by name) and the event's banner.
 	static string[] SelRhythmMusicalButtons()
 	{
 		const string bar = "ContainerSelector/ContainerCurrentBar/_SpriteCurrentBar/SpriteDirricultyPanel/";
@@ -190,8 +208,27 @@ public static class Program
 			bar + "ContainerMenuSub/ButtonEventPlay3=UIButtonCustom;onClick=@ButtonDecideMusical", bar + "ContainerMenuSub/ButtonReward_5=UIButtonCustom;onClick=@ButtonOpenRewardWindow",
 			bar + "ButtonDifficulty=UIButtonCustom;onClick=@ButtonChangeDifficulty", "ButtonMode=UIButtonCustom;onClick=@ButtonChangeMode",
 			"ContainerSelector/ContainerCursor/ContainerCursorU/ButtonCursorU=UIButtonCustom;onClick=@ButtonUDCursor",
-			"ContainerSelector/ContainerCursor/ContainerCursorD/ButtonCursorD=UIButtonCustom;onClick=@ButtonUDCursor" };
+			"ContainerSelector/ContainerCursor/ContainerCursorD/ButtonCursorD=UIButtonCustom;onClick=@ButtonUDCursor", "EventBannerFrame/EventBanner=UIButton;onClick=@ButtonEventBanner" };
 		for (int i = 0; i < 4; i++) l.Add(bar + "ContainerMenuSub/SpritePartPanel" + i + "=UIButtonCustom;onClick=@ButtonDecideMusical");
+		return l.ToArray();
+	}
+
+	// The drama event's top (its parts found by name, ComponentCtrl): the top panel with the points, the next reward and the next drama,
+	// and the drama select panel whose cell (a template for each drama) opens its drama.
+	static string[] TypeDramaParts()
+	{
+		const string top = "TopPanel/", tgt = top + "TargetEvPtBase/TargetEvPtBaseSpr/", next = top + "StartDramaBase/", cell = "SelectPanel/ScrollPanel/CellBase/";
+		var l = new List<string> { "TypeDramaBase", "TopPanel=UIPanel", top + "NumTotalEvPtLabel=UILabel", top + "NumRankingLabel=UILabel", top + "RankingBaseSpr=UISprite",
+			top + "RewardInfoTex=UITexture", top + "TargetEvPtBase=SystemSearchObject", tgt + "NumTargetEvPtLabel=UILabel", tgt + "RewardTex=UITexture",
+			tgt + "RewardNameLabel=UILabel", tgt + "RewardNumLabel=UILabel", tgt + "CompleteBaseSpr=UISprite", top + "StartDramaBase=SystemSearchObject",
+			next + "NameNextDramaLabel=UILabel", next + "NumNextDramaEvPtLabel=UILabel", next + "NumAllClearLabel=UILabel", next + "ClearBaseSpr=UISprite",
+			next + "StartDramaBtn=UIButtonCustom;onClick=@OnClickStartDrama", "SelectPanel=UIPanel;alpha=0", "SelectPanel/ScrollPanel=UIPanel", "SelectPanel/ScrollPanel=UIScrollView",
+			"SelectPanel/ReturnBtn=UIButtonCustom;onClick=@OnClickReturn", "SelectPanel/AllowBtnL=UIPanel", "SelectPanel/AllowBtnL/Btn=UIButtonCustom;onClick=@OnClickScrollLeft",
+			"SelectPanel/AllowBtnR=UIPanel", "SelectPanel/AllowBtnR/Btn=UIButtonCustom;onClick=@OnClickScrollRight", "-" + cell.TrimEnd('/') };
+		foreach (string n in new[] { "LineSpr", "UnknownBaseSpr", "LockIconSpr", "NewIconSpr" }) l.Add(cell + n + "=UISprite");
+		foreach (string n in new[] { "UnknownInfoLabel", "UnknownTitleLabel", "TitleDramaNameLabel", "DramaNameBase/DramaNameLabel" }) l.Add(cell + n + "=UILabel");
+		l.Add(cell + "OpenDramaBtn=UIButtonCustom;onClick=@OnClickOpenDrama");
+		foreach (string n in new[] { "OpenDramaBtnSpr=UISprite", "OpenDramaBtnSepalatorSpr=UISprite", "OpenDramaBtnLabel=UILabel", "OpenDramaBtnTitleLabel=UILabel" }) l.Add(cell + "OpenDramaBtn/" + n);
 		return l.ToArray();
 	}
 

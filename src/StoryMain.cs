@@ -7,7 +7,7 @@ using UnityEngine;
 /// once, RestMainEpList has the main episode list built again the next time the screen shows,
 /// SetEnd closes the screen for a story, and GetIsReturn tells whether a return leaves the
 /// list (only from its top). A kind chosen at the top sets the controller's list mode and lists
-/// its episodes from UserStatus.dramaList; an episode chosen there is started
+/// its episodes from UserStatus.dramaList (an unread one marked NEW); an episode chosen there is started
 /// (RequestOrderStartStory) and handed to the controller's story scene.
 /// </summary>
 public class StoryMain : MonoBehaviour
@@ -101,7 +101,13 @@ public class StoryMain : MonoBehaviour
 			if (e.Value.id == 0) continue;
 			DramaData.STORY_TYPE type = e.Key;
 			int id = e.Value.id;
-			AddButton(m_goEpList, DramaData.GetScriptFileName(type, id), e.Value.title, go => StartStory(type, id));
+			GameObject button = AddButton(m_goEpList, DramaData.GetScriptFileName(type, id), e.Value.title, go => StartStory(type, id));
+			// An episode not read yet carries the NEW mark (the read count as the list request answered it).
+			if (!e.Value.alRead) {
+				GameObject mark = NGUITools.AddChild(button);
+				mark.name = "New";
+				mark.AddComponent<UISprite>().spriteName = "cmn_new_icon";
+			}
 		}
 		m_controller.Mode = mode;
 	}

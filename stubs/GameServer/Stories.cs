@@ -111,16 +111,21 @@ namespace GameServer
 				var list = contents.Select((x, i) =>
 				{
 					var st = i < stories.Count ? stories[i] : null;
-					bool clear = st != null && p.storyReads.ContainsKey(st.I("story_mst_id"));
+					bool read = st != null && p.storyReads.ContainsKey(st.I("story_mst_id"));
+					// Open (clearFlg) once its terms are met: the event points, and a story read where the terms name one (3013).
+					var terms = Master.Table(120010).FirstOrDefault(t => t.I("terms_mst_id") == x.I("clear_terms_mst_id"));
+					bool clear = terms == null || p.eventPoint >= terms.I("value_1") && (terms.I("type_2") != 3013 || p.storyReads.ContainsKey(terms.I("value_2")));
 					var rw = Master.Table(120008).FirstOrDefault(r => r.I("id") == x.I("clear_reward_mst_id"));
 					return new
 					{
 						name = st == null ? "" : st.S("title"), contentsId = x.I("id"), termsText = "イベントポイントを集めよう",
 						assets = rw == null ? new List<object>() : new List<object> { Asset(rw.I("asset_type_1"), rw.I("asset_id_1"), rw.I("asset_num_1")) },
-						rewardSendFlg = clear, clearFlg = clear, newFlg = !clear
+						rewardSendFlg = read, clearFlg = clear, newFlg = !read
 					};
 				}).ToList();
-				return new { contents = list, completeReward = new List<object> { Asset(Assets.MONEY, 0, 50) }, completeFlg = list.Count > 0 && list.All(x => x.clearFlg) };
+				// The ending's reward once every story is read.
+				bool done = list.Count > 0 && list.All(x => !x.newFlg);
+				return new { contents = list, completeReward = done ? new List<object> { Asset(Assets.MONEY, 0, 50) } : null, completeFlg = done };
 			});
 
 			Add("backstage/update_backstage_status", c =>

@@ -27,7 +27,7 @@ public class RhythmTests
 	static int LoadStep(SelMusicalManager m) { return Scene.Get<int>(m, "m_loadStep"); }
 
 	// Music select from Home's footer; a mini tutorial it shows once is read to its last page and closed.
-	static SelMusicalManager OpenMusicSelect()
+	internal static SelMusicalManager OpenMusicSelect()
 	{
 		HomeTests.OpenHome();
 		Tap("UI Root (2D)/Camera/MenuController/m_menuPanel/MenuCommonDisp/Footer/FunctionFrame/BtnMusic");

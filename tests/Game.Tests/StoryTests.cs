@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -39,88 +40,74 @@ public class StoryTests
 		// A line is done when it waits for a tap (its cursor shows).
 		System.Func<string, bool> waiting = text => GameObject.Find(msg + "CursorBase") != null && GameObject.Find(msg + "CommonMsgLabel").GetComponent<UILabel>().text == text;
 		Assert.True(GameFixture.RunUntil(() => waiting("ようこそ！")));
-		EngineHost.TouchScreen(Vector2.zero);
+		Program.Touch(Vector2.zero, 1);
 		Assert.True(GameFixture.RunUntil(() => waiting("[FA5064]ミニドラマ[FFFFFF]のテストです。")));
-		EngineHost.TouchScreen(Vector2.zero);
+		Program.Touch(Vector2.zero, 1);
 		var main = Object.FindObjectOfType<MiniDramaTestController>().sceneMain;
 		Assert.True(GameFixture.RunUntil(() => !main.gameObject.activeSelf));
 	}
 
-	// An event story (as the event top's drama cell starts it): its script comes from the drama CPK that the
-	// title binds, it plays scene by scene a tap a scene, and its end reports the story read to the server.
-	[Fact]
-	public void EventStoryPlaysItsScriptAndIsReportedRead()
+	static bool Shown(string path) { GameObject go = GameObject.Find(path); return go != null && go.activeInHierarchy; }
+
+	// A tap once the game takes taps again (it refuses them while a request runs).
+	internal static void Tap(string path)
 	{
-		UserStatus user = DramaBound();
-		EventStoryViewController.StoryType = DramaData.STORY_TYPE.EVENT;
-		EventStoryViewController.StoryID = 901;
-		Program.Open("EventStoryView");
-		const string story = "EventStoryViewController/m_sceneBase/StoryScenePrefab";
-		const string text = story + "/m_StorySceneView/TextAreaAnim";
-		Assert.True(GameFixture.RunUntil(() => GameObject.Find(text) != null && GameObject.Find(text).GetComponent<UILabel>().text == "[ffffff]イベント前編"));
-		var main = GameObject.Find(story).GetComponent<StorySceneMain>();
-		var view = GameObject.Find(story + "/m_StorySceneView").GetComponent<StorySceneView>();
-		Assert.Single(view.TextLogDataList);
-		main.TapTextArea();
-		Assert.True(GameFixture.RunUntil(() => view.TextLogDataList.Count == 2 && !view.isTextActive()));
-		main.TapTextArea();
-		// The first read's reward window (its reward as the start request answered it), closed by its button.
-		Assert.True(GameFixture.RunUntil(() => GameObject.Find(story + "/RewardFrame") != null));
-		Assert.Equal("夢石×10", GameObject.Find(story + "/RewardFrame/ItemFrame/Name").GetComponent<UILabel>().text);
-		var before = user.orderDramaFinish;
-		main.CloseRewardWindow();
-		Assert.True(GameFixture.RunUntil(() => user.orderDramaFinish != before && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting(false)));
-		Assert.Equal(1, user.orderDramaFinish.readNum);
+		Assert.True(GameFixture.RunUntil(() => !AllBtnControllSystem.IsAllButtonClickCancel));
+		GameFixture.Tap(path);
 	}
 
-	// The drama screen requests the story lists and then shows its list screen: main chapters and the
-	// running event's stories as the server holds them.
-	[Fact]
-	public void StoryScreenLoadsTheStoryLists()
+	const string List = "StoryMainController/m_storyMain/";
+
+	// The drama screen from a footer (Home's, or the drama screen's own), its main drama list opened.
+	static StoryMainController OpenMainList(string footer)
 	{
-		UserStatus user = Singleton<UserStatus>.GetInstance();
-		Assert.True(GameFixture.RunUntil(() => user.sKey != null && user.playerBasic != null
-			&& Singleton<MasterStatus>.GetInstance().GetEventMasterInternalList().ContainsKey("EVENT_MANAGER")));
-		Program.Open("StoryMain");
-		var ctrl = Object.FindObjectOfType<StoryMainController>();
-		Assert.True(GameFixture.RunUntil(() => ctrl.m_storyMain.gameObject.activeSelf && user.dramaList != null));
-		Assert.Equal(StoryMainController.MODE.story_MAIN, ctrl.Mode);
-		Assert.Equal("第1章", user.dramaList.MainDrama[0].text);
-		Assert.Equal("第1話", user.dramaList.MainDrama[0].Episode[0].title);
-		Assert.Equal(new[] { 901, 902 }, user.dramaList.EventDrama[0].Episode.ConvertAll(e => e.id));
+		Tap(footer + "/Footer/FunctionFrame/BtnStory");
+		StoryMainController ctrl = null;
+		Assert.True(GameFixture.RunUntil(() => Shown(List + "Top/Main") && (ctrl = Object.FindObjectOfType<StoryMainController>()) != null));
+		Tap(List + "Top/Main");
+		Assert.True(GameFixture.RunUntil(() => Shown(List + "EpList") && ctrl.Mode == StoryMainController.MODE.story_MAIN));
+		return ctrl;
 	}
 
-	// A story chosen in the drama list: the kind sets the list mode, the episode is started on the server and its script
-	// plays in the list screen's story scene; its end reports the read and hands back to the list.
+	// From Home's footer the drama screen lists the main chapters' episodes as the server holds them, an unread one marked NEW. One
+	// chosen is started on the server and plays, a tap or auto turning its pages; its first read's reward window closes with its button, the end reports
+	// the read, and the list comes back; opened again, it lists the episode read.
 	[Fact]
 	public void StoryChosenInTheListPlaysAndReturnsToTheList()
 	{
 		UserStatus user = DramaBound();
-		Program.Open("StoryMain");
-		var ctrl = Object.FindObjectOfType<StoryMainController>();
-		const string list = "StoryMainController/m_storyMain/";
-		Assert.True(GameFixture.RunUntil(() => GameObject.Find(list + "Top/Main") != null));
-		Program.Tap(list + "Top/Main");
-		UILabel title = GameObject.Find("StoryMainPanel/MenuCommonDisp/LeftAnchor/TitleFrameBase/TitleFrame/TitleLabel").GetComponent<UILabel>();
-		Assert.True(GameFixture.RunUntil(() => GameObject.Find(list + "EpList/md_0101") != null && title.text == "メインドラマ"
-			&& ctrl.Mode == StoryMainController.MODE.story_MAIN));
-		Assert.Equal("第1話", GameObject.Find(list + "EpList/md_0101").GetComponent<UILabel>().text);
+		HomeTests.OpenHome();
+		StoryMainController ctrl = OpenMainList("UI Root (2D)/Camera/MenuController/m_menuPanel/MenuCommonDisp");
+		Assert.Equal("メインドラマ", GameObject.Find("StoryMainPanel/MenuCommonDisp/LeftAnchor/TitleFrameBase/TitleFrame/TitleLabel").GetComponent<UILabel>().text);
+		DramaData.EpisodeData ep = user.dramaList.MainDrama.SelectMany(c => c.Episode).First(e => e.id != 0 && !e.alRead);
+		string path = List + "EpList/" + DramaData.GetScriptFileName(DramaData.STORY_TYPE.MAIN, ep.id);
+		Assert.Equal(ep.title, GameObject.Find(path).GetComponent<UILabel>().text);
+		Assert.True(Shown(path + "/New"));
+		Tap(path);
+		const string scene = "StoryMainController/m_storyScene/";
+		Assert.True(GameFixture.RunUntil(() => Shown(scene + "m_StorySceneView/TextAreaAnim") && GameObject.Find(scene + "m_StorySceneView/TextAreaAnim").GetComponent<UILabel>().text == "[ffffff]" + ep.title));
+		var view = ctrl.m_storyScene.m_StorySceneView;
 		var before = user.orderDramaFinish;
-		Program.Tap(list + "EpList/md_0101");
-		const string text = "StoryMainController/m_storyScene/m_StorySceneView/TextAreaAnim";
-		Assert.True(GameFixture.RunUntil(() => GameObject.Find(text) != null && GameObject.Find(text).GetComponent<UILabel>().text == "[ffffff]第1話"));
-		Assert.False(ctrl.m_storyMain.gameObject.activeSelf);
-		for (int i = 0; i < 4 && ctrl.m_storyScene.gameObject.activeSelf; i++) { ctrl.m_storyScene.TapTextArea(); Program.Frames(120); ctrl.m_storyScene.CloseRewardWindow(); }
+		// A tap on the text, once the page is typed, turns it; auto turns the next ones by itself, up to the reward window.
+		Assert.True(GameFixture.RunUntil(() => !view.isTextActive()));
+		Tap(scene + "m_StorySceneView/TextAreaBase");
+		Assert.True(GameFixture.RunUntil(() => view.TextLogDataList.Count == 2));
+		Tap(scene + "AutoBtn");
+		Assert.True(GameFixture.RunUntil(() => Shown(scene + "RewardFrame/DecideBtn")));
+		Assert.Equal("夢石×10", GameObject.Find(scene + "RewardFrame/ItemFrame/Name").GetComponent<UILabel>().text);
+		Tap(scene + "RewardFrame/DecideBtn");
 		Assert.True(GameFixture.RunUntil(() => ctrl.m_storyMain.gameObject.activeSelf && user.orderDramaFinish != before));
 		Assert.Equal(user.orderDramaStart.readNum + 1, user.orderDramaFinish.readNum);
-		Assert.Equal(StoryMainController.MODE.story_MAIN, ctrl.Mode);
-		Assert.NotNull(GameObject.Find(list + "EpList/md_0101"));
+		Assert.True(Shown(path));
+		OpenMainList("StoryMainPanel/MenuCommonDisp");
+		Assert.True(Shown(path));
+		Assert.False(Shown(path + "/New"));
 	}
 
-	// Playback with characters: "chara" rows place them left, centre and right, a "vo" row plays its cue on the speaker;
-	// auto play turns the page by itself once text and voice are done, and skip runs to the end at speed.
+	// Playback with characters: "chara" rows place them left, centre and right, a "vo" row plays its cue on the speaker; the skip
+	// button runs to the end at speed.
 	[Fact]
-	public void PlaybackPlacesCharactersAndAutoAndSkipRunToTheEnd()
+	public void PlaybackPlacesCharactersAndSkipRunsToTheEnd()
 	{
 		Scene.Booted();
 		Program.Open("Sample");
@@ -138,9 +125,7 @@ public class StoryTests
 		for (int i = 0; i < 3; i++)
 			Assert.Equal(new Vector3(289 * (i - 1), 0, 0), view.L2DPanel.transform.Find("L2DCanvas_" + names[i]).localPosition);
 
-		main.PressAutoMode();
-		Assert.True(GameFixture.RunUntil(() => view.TextLogDataList.Count == 2, 1200));
-		main.PressSkipMode();
+		Tap("SampleController/StoryPlay/SkipBtn");
 		Assert.True(GameFixture.RunUntil(() => ended, 300));
 		Assert.Equal(4, view.TextLogDataList.Count);
 		Assert.Equal(1f, Time.timeScale);
