@@ -46,6 +46,9 @@ public class RhythmTests
 	// The mini tutorial's pages are turned with its arrow, and its last page's decide button closes it.
 	static void MiniTutorialRead()
 	{
+		// (A musical opened or a goal reached, shown as the list opens, is closed with its button.)
+		foreach (string dialog in new[] { "UI Root (2D)/SelRhythmMusical/OpenMusicalDialog/Dialog/DecideBtn", "UI Root (2D)/MainQuestClearDialog/Dialog/BtnDecide" })
+			if (Shown(dialog) && !AllBtnControllSystem.IsAllButtonClickCancel) GameFixture.Tap(dialog);
 		if (!Shown(Mini) || Scene.Get<bool>(GameObject.Find(Mini).GetComponent<MiniTutorialCtrl>(), "m_isLock") || AllBtnControllSystem.IsAllButtonClickCancel) return;
 		if (Shown(Mini + "/AllowBtnR")) GameFixture.Tap(Mini + "/AllowBtnR");
 		else if (Shown(Mini + "/DialogScrollPanel/DialogBase(Clone)/DecideBtn")) GameFixture.Tap(Mini + "/DialogScrollPanel/DialogBase(Clone)/DecideBtn");
@@ -118,6 +121,26 @@ public class RhythmTests
 		return result;
 	}
 
+	// Touches carry the result screens on back to the music select; a window that waits for its button (a rank up, a play count's
+	// reward, an event reward or goal, a love level, the friend request, here declined) gets it.
+	static readonly string[] ResultDialogs = { "Dialogs/RewardDialog/Dialog/DecideBtn", "Dialogs/MainQuestClearDialog/Dialog/BtnDecide",
+		"Dialogs/OpenInteriorDialog/Dialog/DecideBtn", "UI Root/CloseToYouGui/m_dialog/ContainerBtn/0", "UI Root/RewardGui/m_dialog/ContainerBtn/0" };
+
+	static void BackToMusicSelect()
+	{
+		Assert.True(GameFixture.RunUntil(() => {
+			if (Application.loadedLevelName == "SelRhythm") return true;
+			if (AllBtnControllSystem.IsAllButtonClickCancel) return false;
+			string dialog = ResultDialogs.FirstOrDefault(Shown);
+			var friend = Object.FindObjectOfType<RhythmGuiRequestFriendController>();
+			if (Object.FindObjectOfType<RhythmGuiGameResultController>()?.effectStep == 1601) GameFixture.Tap("UI Root/ResultGui/WindowRankUp/ButtonOk");
+			else if (Object.FindObjectOfType<RhythmGuiRewardController>()?.effectStep == 701) GameFixture.Tap("UI Root/RewardGui/WindowSpRewardLR/SpriteBase/ButtonOk");
+			else if (dialog != null) GameFixture.Tap(dialog);
+			else if (friend != null && Scene.Get<int>(friend, "effectStep") == 4) GameFixture.Tap("UI Root/RequestFriendGui/_SpriteBase/ButtonExit");
+			else Program.Touch(new Vector2(320, 568), 1);
+			return false; }));
+	}
+
 	// The list comes from the server's musical list; a musical whose data is not on the device is downloaded first (the
 	// screen comes back), then a part is chosen, a friend actor from the server's list, and a team: the start keeps them.
 	[Fact]
@@ -157,11 +180,7 @@ public class RhythmTests
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		Assert.Equal(data.m_score, user.GetMusicalGameData(RhythmRamData.GetInstance().playMusicalId).md_highScore);
 
-		// Touches carry the result screens on (the play count's reward waits for its OK button) back to the music select.
-		Assert.True(GameFixture.RunUntil(() => {
-			if (Object.FindObjectOfType<RhythmGuiRewardController>()?.effectStep == 701) Tap("UI Root/RewardGui/WindowSpRewardLR/SpriteBase/ButtonOk");
-			else if (Application.loadedLevelName != "SelRhythm") Program.Touch(new Vector2(320, 568), 1);
-			return Application.loadedLevelName == "SelRhythm"; }));
+		BackToMusicSelect();
 		ListShown();
 		Tap(Bar + "ButtonReward_5");
 		SelRhythmRankingController ranking = null;

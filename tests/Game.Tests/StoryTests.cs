@@ -18,9 +18,10 @@ public class StoryTests
 			files.UpdateStageTable();
 			files.StartDownLoadCpkListMaster(AdxFileManager.STAGE.TUTORIAL);
 			Assert.True(GameFixture.RunUntil(() => files.IsFinishInstallCpkFileAll()));
-			files.BindCpkListMaster(AdxFileManager.STAGE.TUTORIAL);
-			Assert.True(GameFixture.RunUntil(() => files.IsBindCpkFileAll() && files.IsExsitCpkFile("drama")));
 		}
+		// (Bound again if a restart's stage table update has unbound it.)
+		files.BindCpkListMaster(AdxFileManager.STAGE.TUTORIAL);
+		Assert.True(GameFixture.RunUntil(() => files.IsBindCpkFileAll() && files.IsExsitCpkFile("drama")));
 		return user;
 	}
 
