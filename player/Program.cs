@@ -31,24 +31,36 @@ public static class Program
 		new[] { "SelRhythm", "MenuCommonDisp=MenuCommonDisp", "UI Root (2D)/SelRhythmMusical=Rhythm.SelRhythmMusicalController",
 			"UI Root (2D)/SelRhythmFriend=Rhythm.SelRhythmFriendContoroller", "UI Root (2D)/SelRhythmCasting=Rhythm.SelRhythmCastingController",
 			"UI Root (2D)/SelMatchingInfo=Rhythm.SelMatchingInfoController", "SelMusicalManager/m_fadePanel=UIPanel;alpha=0",
-			"SelMusicalManager/m_miniTutorialCtrl=MiniTutorialCtrl;isAutoDestruct=false", "-m_miniTutorialCtrl", "SelMusicalManager=Rhythm.SelMusicalManager",
-			"UI Root (2D)/SelRhythmMusical/ContainerSelector/ContainerCurrentBar/_SpriteCurrentBar/SpriteDirricultyPanel/ButtonDifficulty=UIButtonCustom;onClick=@/UI Root (2D)/SelRhythmMusical.ButtonChangeDifficulty",
-			"UI Root (2D)/SelRhythmMusical/ContainerSelector/ContainerCurrentBar/_SpriteCurrentBar/SpriteDirricultyPanel/ContainerMenuSub/SpritePartPanel0=UIButtonCustom;onClick=@/UI Root (2D)/SelRhythmMusical.ButtonDecideMusical",
-			"UI Root (2D)/SelRhythmCasting/PanelButton/TriangleDecideBtn=UIButton;onClick=@/UI Root (2D)/SelRhythmCasting.ButtonDecideCasting" },
-		new[] { "Rhythm", "UI Root/DialogPanelSimple", "UI Root/GameGui/TensionBonus/rhythm_tensionbonus_anim", "RhythmController=Rhythm.RhythmController",
+			"SelMusicalManager/m_miniTutorialCtrl=MiniTutorialCtrl;isAutoDestruct=false;isOnEnableSetting=false", "-m_miniTutorialCtrl",
+			"DownloadDisp=DownloadDispMain;OnStartDownload=@/SelMusicalManager.StartDownload;OnFinishDownload=@/SelMusicalManager.FinishDownload", "SelMusicalManager=Rhythm.SelMusicalManager",
+			"UI Root (2D)/SelRhythmFriend/SelFriendList=Rhythm.SelFriendListController;m_onClick=@/UI Root (2D)/SelRhythmFriend.ButtonDecideFriend;m_onLongPress=@/UI Root (2D)/SelRhythmFriend.OnLongPressFrientPanel" },
+		new[] { "Rhythm", "Main Camera=UnityEngine.Camera;orthographicSize=568", "Main Camera=UnityEngine.Transform;localPosition=0,0,-10", "UI Root/DialogPanelSimple",
+			"UI Root/Camera=UICamera", "UI Root/Camera=TapFallThrough", "UI Root/GameGui/TensionBonus/rhythm_tensionbonus_anim", "RhythmController=Rhythm.RhythmController",
 			"Panels/PEx0=Rhythm.RhythmPanelController;PanelIndex=0", "Panels/PEx1=Rhythm.RhythmPanelController;PanelIndex=1", "Panels/PEx2=Rhythm.RhythmPanelController;PanelIndex=2",
 			"Panels/PEx3=Rhythm.RhythmPanelController;PanelIndex=3", "Panels/PEx4=Rhythm.RhythmPanelController;PanelIndex=4", "Panels/PEx5=Rhythm.RhythmPanelController;PanelIndex=5",
 			"Panels/PEx6=Rhythm.RhythmPanelController;PanelIndex=6", "Panels/PEx7=Rhythm.RhythmPanelController;PanelIndex=7",
 			"UI Root/GameGui/rhythm_start_skill/rhythm_start_skill_l/base/cala=AdxSoundPlay", "UI Root/GameGui/rhythm_start_skill/rhythm_start_skill_l/base/cala/cala_eff=AdxSoundPlay",
 			"UI Root/GameGui/rhythm_start_skill/rhythm_start_skill_l/base/cala/cala_eff=AdxSoundPlay",
-			"TutorialGui/CharacterMessageWindow=UIButton;onClick=@/RhythmController.OnClickTutorialPanel", "UI Root/TapFallThrough=TapFallThrough" },
+			"TutorialGui/CharacterMessageWindow=UIButton;onClick=@/RhythmController.OnClickTutorialPanel",
+			// The lanes, as the touch command reaches them: the main camera (10 in front, 568 high: a screen point is world x-320, y-568)
+			// and each panel's place and size (its hit area is its mesh's unit square): lanes 0-3 at screen (80|240|400|560, 200),
+			// lanes 4-7 at (80|240|400|560, 400), 150 pixels square.
+			"Panels/PEx0=UnityEngine.Transform;localPosition=-240,-368,0;localScale=150,150,1", "Panels/PEx1=UnityEngine.Transform;localPosition=-80,-368,0;localScale=150,150,1",
+			"Panels/PEx2=UnityEngine.Transform;localPosition=80,-368,0;localScale=150,150,1", "Panels/PEx3=UnityEngine.Transform;localPosition=240,-368,0;localScale=150,150,1",
+			"Panels/PEx4=UnityEngine.Transform;localPosition=-240,-168,0;localScale=150,150,1", "Panels/PEx5=UnityEngine.Transform;localPosition=-80,-168,0;localScale=150,150,1",
+			"Panels/PEx6=UnityEngine.Transform;localPosition=80,-168,0;localScale=150,150,1", "Panels/PEx7=UnityEngine.Transform;localPosition=240,-168,0;localScale=150,150,1" },
 		new[] { "RhythmTest", "RhythmTestController=Rhythm.RhythmTestController", "!Drop-down List",
 			"RhythmTestController/PanelPopup0/PopupMenu=UIPopupList;items=[\"EASY\",\"NORMAL\",\"HARD\"];mSelectedItem=EASY;onChange=@/RhythmTestController.OnValueChangePopup", "RhythmTestController/PanelPopup1/PopupMenu=UIPopupList;items=[\"FULL\",\"A\",\"B\",\"C\"];mSelectedItem=FULL;onChange=@/RhythmTestController.OnValueChangePopup",
 			"RhythmTestController/PanelPopup2/PopupMenu=UIPopupList;items=[\"00\"];mSelectedItem=00;onChange=@/RhythmTestController.OnValueChangePopup", "RhythmTestController/PanelPopup3/PopupMenu=UIPopupList;items=[\"1\"];mSelectedItem=1;onChange=@/RhythmTestController.OnValueChangePopup",
 			"RhythmTestController/PanelPopup4/PopupMenu=UIPopupList;items=[\"1\",\"2\",\"3\"];mSelectedItem=1;onChange=@/RhythmTestController.OnValueChangePopup",
 			"RhythmTestController/ComboList/Combo1/EditBase/Label=UILabel;text=50", "RhythmTestController/ComboList/Combo2/EditBase/Label=UILabel;text=100",
 			"RhythmTestController/ComboList/Combo3/EditBase/Label=UILabel;text=150", "RhythmTestController/ComboList/Combo4/EditBase/Label=UILabel;text=200" }.Concat(RhythmTestButtons()).ToArray(),
-		new[] { "EventAllTop", "EventAllTopController=EventAllTopController" },
+		new[] { "EventAllTop", "EventAllTopController=EventAllTopController", "EventAllTopController/sceneMain/TypeDramaBase=TypeDramaBase", "-TypeDramaBase",
+			"EventAllTopController/sceneMain/TypeDramaBase/TopPanel/RankingBtn=UIButtonCustom;onClick=@/EventAllTopController.OnClickRanking",
+			"EventAllTopController/sceneMain/TypeDramaBase/TopPanel/MenuCheckRewardBtn=UIButtonCustom;onClick=@/EventAllTopController.OnClickReward",
+			"EventAllTopController/sceneMain/TypeDramaBase/TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/RewardBtn=UIButtonCustom;onClick=@/EventAllTopController.OnClickReward",
+			"EventAllTopController/sceneMain/TypeDramaBase/TopPanel/StartPerformBtn=UIButtonCustom;onClick=@/EventAllTopController.OnClickStartPerform",
+			"EventAllTopController/sceneMain/TypeDramaBase/TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/BtnBingo=UIButton;onClick=@/EventAllTopController.OnClickBingo" },
 		new[] { "EventAllRanking", "EventAllRankingController=EventAllRankingController", "-sceneMain" },
 		new[] { "EventReward", "EventRewardController=EventRewardController" },
 		new[] { "EventStoryView", "EventStoryViewController=EventStoryViewController", "EventStoryViewController/m_sceneBase=EventStoryView",
@@ -90,7 +102,10 @@ public static class Program
 			"PresentBoxSceneController/sceneMain/PresentBoxListPanel=PresentBoxListMain", "PresentBoxSceneController/sceneMain/CardNewbiePanel=SystemTreeCtrlBase",
 			"PresentBoxSceneController/sceneMain/CardListPanel=PresentBoxCardList", "-sceneMain" },
 		new[] { "GiftMain", "GiftMainController=GiftMainController" },
-		new[] { "BingoCardMain", "BingoCardMainController=BingoCardMainController" },
+		new[] { "BingoCardMain", "BingoCardMainController=BingoCardMainController", "BingoCardMainController/m_detailInfo=CommonDialogCtrl",
+			"BingoCardMainController/m_detailInfo/cancelBtn=UIButton;onClick=@/BingoCardMainController/m_detailInfo.Close",
+			"BingoCardMainController/m_detailInfo/cancelBtn2=UIButton;onClick=@/BingoCardMainController/m_detailInfo.Close",
+			"BingoCardMainController/m_detailInfo/decideBtn=UIButton;onClick=@/BingoCardMainController/m_detailInfo.OnClickDetailPositive" },
 		new[] { "CastTree", "CastTreeController=CastTreeController", "CastTreeController/sceneMain=CastTreeBaseMain", "-sceneMain",
 			"CastTreeController/sceneMain/MenuCommonDispPanel/MenuCommonDisp/LeftAnchor/BtnReturnBase/ButtonReturn=UIButtonCustom;onClick=@/CastTreeController.OnClickReturn" },
 		new[] { "TutorialNameEntry", "TutorialNameEntryController=TutorialNameEntryController", "TutorialNameEntryMain=TutorialNameEntryMain", "-NameEntryBase" },
@@ -136,8 +151,6 @@ public static class Program
 			"=TweenPosition;tweenGroup=5;enabled=false;onFinished=@OnFinishedGetMove,@OnFinishedGetAction", "=TweenPosition;tweenGroup=6;enabled=false;onFinished=@OnFinishedGetMove,@OnFinishedGetAction",
 			"=TweenPosition;tweenGroup=7;enabled=false;onFinished=@OnFinishedGetMove,@OnFinishedGetAction" },
 		Layout(),
-		new[] { "MiniTutorialCtrl", "AllowBtnL=UIButton;onClick=@OnClickScrollL", "AllowBtnR=UIButton;onClick=@OnClickScrollR", "=TweenParam;enabled=false;onFinished=@OnFinishedTween",
-			"DialogScrollPanel/DialogBase=TweenScale;from=0,0,0;onFinished=@OnFinishedClose", "DialogScrollPanel/DialogBase/DecideBtn=UIButton;onClick=@OnClickDecide" },
 		new[] { "FriendTheatreMenuMain", "Footer/FunctionFriend/BtnCheer=UIButton;onClick=@OnClickedCheer", "Footer/FunctionFriend/BtnOtherBase/BtnReturn=UIButton;onClick=@OnClickedReturn",
 			"Footer/FunctionFriend/BtnOtherBase/BtnProfile=UIButton;onClick=@OnClickedProfile", "Footer/FunctionFriend/BtnOtherBase/BtnNextFriend=UIButton;onClick=@OnClickedNextFriend",
 			"Footer/FunctionOther/BtnReturn=UIButton;onClick=@OnClickedReturn", "Footer/FunctionOther/BtnProfile=UIButton;onClick=@OnClickedProfile",
@@ -186,13 +199,31 @@ public static class Program
 			"m_DialogCtrl/InfoDialogBase/Decide2Btn/Tween=TweenScale;enabled=false;onFinished=@m_DialogCtrl.Close" },
 		new[] { "WebViewWindow", "WebViewFrame/CloseBtn=UIButton;onClick=@Close" },
 		new[] { "MaskLayerCtrl", "Middle=UITexture", "Up=UITexture", "Down=UITexture", "Left=UITexture", "Right=UITexture" },
-		new[] { "StorySceneMain", "TapArea=UIButton;onClick=@TapTextArea", "SkipBtn=UIButton;onClick=@PressSkipMode" },
+		new[] { "MiniTutorialCtrl", "=TweenParam;enabled=false;onFinished=@OnFinishedTween", "-AllowBtnL", "-AllowBtnR", "AllowBtnL=UIButton;onClick=@OnClickScrollL", "AllowBtnR=UIButton;onClick=@OnClickScrollR",
+			"-DialogScrollPanel/DialogBase", "-DialogScrollPanel/DialogBase/DecideBtn", "-DialogScrollPanel/DialogBase/PageBase",
+			"DialogScrollPanel/DialogBase=TweenScale;from=0,0,0;onFinished=@OnFinishedClose", "DialogScrollPanel/DialogBase/DecideBtn=UIButtonCustom;onClick=@OnClickDecide" },
+		SelRhythmMusicalButtons(),
+		new[] { "Rhythm.SelRhythmCastingController", "PanelButton/TriangleDecideBtn=UIButtonCustom;onClick=@ButtonDecideCasting" },
+		new[] { "Rhythm.RhythmGuiGameResultController", "WindowRankUp/ButtonOk=UIButtonCustom;onClick=@ClickOkButton" },
+		new[] { "Rhythm.RhythmGuiRequestFriendController", "_SpriteBase/ButtonExit=UIButtonCustom;onClick=@OnClickCancelReturn", "_SpriteBase/ButtonRestart=UIButtonCustom;onClick=@OnClickOkReturn",
+			"CmnWindowPanel/BaseSprite/CenterBtn=UIButtonCustom;onClick=@OnClickResultOK" },
+		new[] { "RhythmRewardDialogController", "Dialog/DecideBtn=UIButtonCustom;onClick=@OnClickBtnDecide" },
+		new[] { "MainQuestClearDialogController", "Dialog/BtnDecide=UIButtonCustom;onClick=@OnClickBtnDecide", "Dialog/BtnClose=UIButtonCustom;onClick=@OnClickBtnRefresh",
+			"Dialog/BtnMoveDrama=UIButtonCustom;onClick=@OnClickBtnMoveDrama" },
+		new[] { "OpenMusicalDialogController", "Dialog/DecideBtn=UIButtonCustom;onClick=@OnClickBtnDecide" },
+		new[] { "OpenInteriorDialogController", "Dialog/DecideBtn=UIButtonCustom;onClick=@OnClickBtnDecide" },
+		new[] { "Rhythm.SelRhythmRewardController", "SpriteWindow/DecideBtn=UIButtonCustom;onClick=@OnClickBtnDecide" },
+		new[] { "StorySceneMain", "m_StorySceneView/TextAreaBase=UIButton;onClick=@TapTextArea", "MenuBtn=UIButton;onClick=@PressOpenSubMenuList", "SkipBtn=UIButton;onClick=@PressSkipMode",
+			"AutoBtn=UIButton;onClick=@PressAutoMode", "-SubMenuListBase", "SubMenuListBase/SkipBtn=UIButton;onClick=@PressSkipMode",
+			"SubMenuListBase/CloseBtn=UIButton;onClick=@PressCloseSubMenuList", "RewardFrame/DecideBtn=UIButton;onClick=@CloseRewardWindow",
+			"-ResultFrame", "ResultFrame/DecideBtn=UIButton;onClick=@CloseResultWindow" },
 		new[] { "DialogBuilder", "DialogBaseSpr=UISprite", "TitleBaseLabel=UILabel", "MessageBaseLabel=UILabel", "DecideBtnBase=UIButtonCustom",
 			"CancelBtnBase=UIButtonCustom", "CloseBtnBase=UIButtonCustom", "BtnBase=UIButtonCustom", "DispItemBaseSpr=UISprite",
 			"DispItemNameLabel=UILabel", "DispItemIconTex=UITexture" },
 		new[] { "PresentBoxListMain", "PresentTab=UIButton", "HistoryTab=UIButton", "ScrollListBuilderBase=ScrollListBuilder", "PresentBadgeSpr=UISprite",
 			"PresentBadgeLabel=UILabel", "NoItemInfoLabel=UILabel", "ScrollListBuilderBase/Cell/IconTex=UITexture", "ScrollListBuilderBase/Cell/TitleLabel=UILabel",
 			"ScrollListBuilderBase/Cell/DetailLabel=UILabel", "ScrollListBuilderBase/Cell/ReceiveLabel=UILabel", "ScrollListBuilderBase/Cell/ReceiveBtn=UIButtonCustom" },
+		TypeDramaParts(),
 		new[] { "EventAllRankingBase", "DramaPtRankingPanel=DramaPtRankingMain", "ScorePtRankingPanel=ScorePtRankingMain", "CharaPtRankingPanel=CharaPtRankingMain",
 			"FavoritePtRankingPanel=FavoritePtRankingMain", "VotePtRankingPanel=VotePtRankingMain" },
 		new[] { "DramaPtRankingMain", "InfoLabel=UILabel", "_Label=UILabel", "ScrollListBuilder=ScrollListBuilder" },
@@ -296,6 +327,39 @@ public static class Program
 		var l = new List<string> { "MenuDialogBaseCtrl", "CloseBtn=UIButtonCustom;onClick=@OnClickBtnCancel" };
 		foreach (string n in new[] { "Friend", "Profile", "Item", "Shop", "Record", "Album", "Trophy", "Invite", "Campaign", "Help", "Inquiry", "Option", "CastTree" })
 			l.Add("MenuList/ScrollViewPanel/" + n + "Btn=UIButtonCustom;onClick=@OnClickBtn" + n);
+		return l.ToArray();
+	}
+
+	// The music select's buttons: the part panels and the event play start the chosen part (the code reads the button's name), the
+	// download, the rewards and ranking, the difficulty, the mode, the drum's cursors (ButtonCursorU/D by name) and the event's banner.
+	static string[] SelRhythmMusicalButtons()
+	{
+		const string bar = "ContainerSelector/ContainerCurrentBar/_SpriteCurrentBar/SpriteDirricultyPanel/";
+		var l = new List<string> { "Rhythm.SelRhythmMusicalController", bar + "ContainerMenuSub/ButtonDownLoad=UIButtonCustom;onClick=@OnClickDownloadButton",
+			bar + "ContainerMenuSub/ButtonEventPlay3=UIButtonCustom;onClick=@ButtonDecideMusical", bar + "ContainerMenuSub/ButtonReward_5=UIButtonCustom;onClick=@ButtonOpenRewardWindow",
+			bar + "ButtonDifficulty=UIButtonCustom;onClick=@ButtonChangeDifficulty", "ButtonMode=UIButtonCustom;onClick=@ButtonChangeMode",
+			"ContainerSelector/ContainerCursor/ContainerCursorU/ButtonCursorU=UIButtonCustom;onClick=@ButtonUDCursor",
+			"ContainerSelector/ContainerCursor/ContainerCursorD/ButtonCursorD=UIButtonCustom;onClick=@ButtonUDCursor", "EventBannerFrame/EventBanner=UIButton;onClick=@ButtonEventBanner" };
+		for (int i = 0; i < 4; i++) l.Add(bar + "ContainerMenuSub/SpritePartPanel" + i + "=UIButtonCustom;onClick=@ButtonDecideMusical");
+		return l.ToArray();
+	}
+
+	// The drama event's top (its parts found by name, ComponentCtrl): the top panel with the points, the next reward and the next drama,
+	// and the drama select panel whose cell (a template for each drama) opens its drama.
+	static string[] TypeDramaParts()
+	{
+		const string top = "TopPanel/", tgt = top + "TargetEvPtBase/TargetEvPtBaseSpr/", next = top + "StartDramaBase/", cell = "SelectPanel/ScrollPanel/CellBase/";
+		var l = new List<string> { "TypeDramaBase", "TopPanel=UIPanel", top + "NumTotalEvPtLabel=UILabel", top + "NumRankingLabel=UILabel", top + "RankingBaseSpr=UISprite",
+			top + "RewardInfoTex=UITexture", top + "TargetEvPtBase=SystemSearchObject", tgt + "NumTargetEvPtLabel=UILabel", tgt + "RewardTex=UITexture",
+			tgt + "RewardNameLabel=UILabel", tgt + "RewardNumLabel=UILabel", tgt + "CompleteBaseSpr=UISprite", top + "StartDramaBase=SystemSearchObject",
+			next + "NameNextDramaLabel=UILabel", next + "NumNextDramaEvPtLabel=UILabel", next + "NumAllClearLabel=UILabel", next + "ClearBaseSpr=UISprite",
+			next + "StartDramaBtn=UIButtonCustom;onClick=@OnClickStartDrama", "SelectPanel=UIPanel;alpha=0", "SelectPanel/ScrollPanel=UIPanel", "SelectPanel/ScrollPanel=UIScrollView",
+			"SelectPanel/ReturnBtn=UIButtonCustom;onClick=@OnClickReturn", "SelectPanel/AllowBtnL=UIPanel", "SelectPanel/AllowBtnL/Btn=UIButtonCustom;onClick=@OnClickScrollLeft",
+			"SelectPanel/AllowBtnR=UIPanel", "SelectPanel/AllowBtnR/Btn=UIButtonCustom;onClick=@OnClickScrollRight", "-" + cell.TrimEnd('/') };
+		foreach (string n in new[] { "LineSpr", "UnknownBaseSpr", "LockIconSpr", "NewIconSpr" }) l.Add(cell + n + "=UISprite");
+		foreach (string n in new[] { "UnknownInfoLabel", "UnknownTitleLabel", "TitleDramaNameLabel", "DramaNameBase/DramaNameLabel" }) l.Add(cell + n + "=UILabel");
+		l.Add(cell + "OpenDramaBtn=UIButtonCustom;onClick=@OnClickOpenDrama");
+		foreach (string n in new[] { "OpenDramaBtnSpr=UISprite", "OpenDramaBtnSepalatorSpr=UISprite", "OpenDramaBtnLabel=UILabel", "OpenDramaBtnTitleLabel=UILabel" }) l.Add(cell + "OpenDramaBtn/" + n);
 		return l.ToArray();
 	}
 
@@ -700,17 +764,13 @@ public static class Program
 		UICamera.currentTouch = null;
 	}
 
-	// A touch on the screen at a point, held for a number of frames (the game reads it from Input; NGUI gives the press of a
-	// touch that lands on no widget to its fall-through object), then those frames run.
+	// A touch on the screen at a point, held for a number of frames (the game reads it from Input), then those frames run.
 	public static void Touch(Vector2 at, int frames)
 	{
 		var stroke = new Vector2[Math.Max(1, frames)];
 		Array.Fill(stroke, at);
-		GameObject fall = UICamera.fallThrough;
-		if (fall != null) Notify(fall, "OnPress", true);
 		EngineHost.TouchScreen(stroke);
 		Frames(stroke.Length + 1);
-		if (fall != null) Notify(fall, "OnPress", false);
 	}
 
 	// A swipe over the screen from one point to another in ten frames; with PATH, also NGUI's press, drags and release on the object there.

@@ -70,7 +70,7 @@ public class TutorialTests
 		UserStatus user = StartAt(PlayerData.TutorialMainID.MAIN001, "TutorialNameEntry");
 		const string story = "TutorialNameEntryMain/StoryScenePrefab/", text = story + "m_StorySceneView/TextAreaAnim";
 		Assert.True(GameFixture.RunUntil(() => Label(text) == "[ffffff]第1話"));
-		GameFixture.Tap(story + "TapArea");
+		GameFixture.Tap(story + "m_StorySceneView/TextAreaBase");
 		Assert.True(GameFixture.RunUntil(() => Label(text) != "[ffffff]第1話"));
 		GameFixture.Tap(story + "SkipBtn");
 		Assert.True(GameFixture.RunUntil(() => Scene.Shown("TutorialNameEntryMain/CharacterMessageWindow/CommonMessageWindow/Cursor")));
