@@ -187,7 +187,6 @@ public static class Program
 			"BtnClose=UIButton;onClick=@OnClickNeutral" },
 		new[] { "StorySceneView", "FadeMask=TweenAlpha;enabled=false" },
 		new[] { "Rhythm.RhythmGuiRewardController", "WindowSpRewardLR/SpriteBase/ButtonOk=UIButton;onClick=@ClickOkButton" },
-		new[] { "SelFriendPanelController", "ButtonFriend=UIButtonCustom;onClick=@/UI Root (2D)/SelRhythmFriend.ButtonDecideFriend" },
 		new[] { "SystemDialogBase", "m_tweenScale=TweenScale;enabled=false;onFinished=@OnFinishedTween" },
 		new[] { "SystemDialogController", "=;m_DecideBtn=m_DialogCtrl/InfoDialogBase/DecideBtn;m_Decide1Btn=m_DialogCtrl/InfoDialogBase/Decide1Btn;m_Decide2Btn=m_DialogCtrl/InfoDialogBase/Decide2Btn"
 				+ ";m_DecideBtnLabel=m_DialogCtrl/InfoDialogBase/DecideBtn/Label;m_Decide1BtnLabel=m_DialogCtrl/InfoDialogBase/Decide1Btn/Label;m_Decide2BtnLabel=m_DialogCtrl/InfoDialogBase/Decide2Btn/Label",
