@@ -15,6 +15,7 @@ public class HomeTests
 		Scene.Booted();
 		TitleController title = null;
 		if (!Singleton<UserStatus>.GetInstance().IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN007)) {
+			Singleton<Rhythm.RhythmRamData>.Destroy();	// TutorialSkip runs at a start (the player's --scene): a tutorial scene's rhythm mode is gone
 			Program.Open("TutorialSkip");   // it ends in the Title, which then goes on by itself as after the Title's tap
 			Assert.True(GameFixture.RunUntil(() => (title = Object.FindObjectOfType<TitleController>()) != null));
 		} else {
