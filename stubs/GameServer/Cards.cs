@@ -117,6 +117,7 @@ namespace GameServer
 		static object Item(Player p, Row r)
 		{
 			int n; p.items.TryGetValue(r.I("mstId"), out n);
+			if (r.I("mstId") == 1001 || r.I("mstId") == 1002) n = r.I("mstId") == 1001 ? p.jewelBuy : p.jewelFree;	// the jewel items (ItemData.JEWEL_MST) count the jewels
 			return new { mstId = r.I("mstId"), group = r.I("group"), name = r.S("name"), type = r.I("type"), listUsedFlg = r.I("listUsedFlg") != 0, flavorText = r.S("flavorText"), unit = r.S("unit"), value = r.I("value"), num = n };
 		}
 

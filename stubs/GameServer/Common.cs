@@ -81,7 +81,8 @@ namespace GameServer
 		{
 			string d = DateTimeOffset.FromUnixTimeSeconds(r.time).ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss");
 			string u = DateTimeOffset.FromUnixTimeSeconds(used ? r.acceptTime : r.time).ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss");
-			return new { id = r.id, status = used ? 1 : 0, asset = Asset(r.type, r.mstId, r.num), message = r.message, isReceive = used, updateDate = u, createDate = d };
+			// An accepted present is logged as POP (PresentBoxData.STATUS 2): the present box's history tab lists those.
+			return new { id = r.id, status = used ? 2 : 0, asset = Asset(r.type, r.mstId, r.num), message = r.message, isReceive = used, updateDate = u, createDate = d };
 		}
 
 		// Counts an action for missions and bingo cells (targets as the master tables name them).

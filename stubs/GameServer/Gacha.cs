@@ -78,9 +78,12 @@ namespace GameServer
 				else
 				{
 					int cost = s == null ? g.I("costCP") * count : s.I("costCP");
+					// The jewels spent, as the client takes them off: its jewel items, free (1002) first, then bought (1001).
+					int free = g.I("type") == 3 ? 0 : Math.Min(p.jewelFree, cost);
 					if (g.I("type") == 3) { if (p.jewelBuy < cost) throw new ApiError(Err.NOT_ENOUGH, "有料夢石が足りません。"); p.jewelBuy -= cost; }
 					else Spend(p, cost);
-					usedAssets.Add(Asset(Assets.MONEY, 0, cost));
+					if (free > 0) usedAssets.Add(Asset(Assets.ITEM, 1002, free));
+					if (cost > free) usedAssets.Add(Asset(Assets.ITEM, 1001, cost - free));
 				}
 				if (s != null) p.gachaDraws[s.I("gachaSettingId")] = used + 1;
 				var rates = Rates(g);
