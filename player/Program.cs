@@ -44,7 +44,8 @@ public static class Program
 			"-m_sceneBase", "-RewardFrame" },
 		EtcMenu(),
 		new[] { "FriendTheatre", "FriendTheatreController=FriendTheatreController" },
-		new[] { "OldGachaMain", "GachaMainController=GachaMainController" },
+		new[] { "OldGachaMain", "GachaMainController=GachaMainController",
+			"-ShopDialog", "-AgeCheckDialog2Base", "-AgeCheckInfoDialogBase", "-ShopInfoPanel" },
 		new[] { "GachaTest", "GachaTestController=GachaTestController" },
 		new[] { "GachaDebug", "GachaDebugController=GachaDebugController" },
 		new[] { "CardMain", "CardMainController=CardMainController", "CardMainPanel/DeckMainListBase=DeckMainListBase;DialogCtrl=/UI Root (2D)/CardDialog" },
@@ -55,23 +56,42 @@ public static class Program
 		new[] { "Trophy", "TrophyController=TrophyController" },
 		new[] { "GoodsShop", "GoodsShopController=GoodsShopController", "GoodsShopController/m_goodsBase/GoodsShopMainBase=GoodsShopMainBaseMain",
 			"GoodsShopController/m_goodsBase/GoodsShopMainBase/RimitedBase/BaseFrame/ItemBase/BgBase/ClipPanel=ScrollViewLoopCtrl;cellWidth=546", "-ContainsBase",
-			"-m_goodsBase", "-ChangeCheckDialog", "-ChangeDecideDialog" },
-		new[] { "ShopAllTop", "ShopAllTopController=ShopAllTopController", "-ShopDialog", "-AgeCheckDialog2Base", "-AgeCheckInfoDialogBase", "-ShopInfoPanel" },
+			"-m_goodsBase", "-ChangeCheckDialog", "-ChangeDecideDialog",
+			"-ShopDialog", "-AgeCheckDialog2Base", "-AgeCheckInfoDialogBase", "-ShopInfoPanel" },
+		new[] { "ShopAllTop", "ShopAllTopController=ShopAllTopController", "-ShopDialog", "-AgeCheckDialog2Base", "-AgeCheckInfoDialogBase", "-ShopInfoPanel",
+			"ShopAllTopController/sceneMain/MainPanel/JewelShopBtn=UIButtonCustom;onClick=@/ShopAllTopController.OnClickOpenJewelShop",
+			"ShopAllTopController/sceneMain/MainPanel/ItemShopBtn=UIButtonCustom;onClick=@/ShopAllTopController.OnClickItemShop",
+			"ShopAllTopController/sceneMain/MainPanel/GoodsShopBtn=UIButtonCustom;onClick=@/ShopAllTopController.OnClickGoodsShop",
+			"ShopAllTopController/sceneMain/MainPanel/HealApBtn=UIButtonCustom;onClick=@/ShopAllTopController.OnClickHealAp",
+			"ShopAllTopController/sceneMain/MainPanel/AppendCardBoxBtn=UIButtonCustom;onClick=@/ShopAllTopController.OnClickAppendCardBox",
+			"ShopAllTopController/sceneMain/MenuCommonDispPanel/MenuCommonDisp/LeftAnchor/BtnReturnBase/ButtonReturn=UIButtonCustom;onClick=@/ShopAllTopController.OnClickReturn" },
 		new[] { "PurchaseTest", "PurchaseTest=PurchaseTest" },
 		new[] { "ItemShop", "ItemShopController=ItemShopController", "ItemShopController/m_itemBase/ItemShopMainBase=ItemShopMainBaseMain",
 			"ItemShopController/m_itemBase/ItemShopMainBase/RimitedBase/BaseFrame/ItemBase/BgBase/ClipPanel=ScrollViewLoopCtrl;cellWidth=546", "-ContainsBase",
 			"ItemShopController/m_itemBase/ItemShopMainBase/RimitedBase/BaseFrame/PagePositionFrame2/Page0=UISprite",
 			"ItemShopController/m_itemBase/ItemShopMainBase/RimitedBase/BaseFrame/PagePositionFrame2/Page1=UISprite",
-			"-m_itemBase", "-ChangeCheckDialog", "-ChangeDecideDialog", "-JewelBuyCheckDialog" },
-		new[] { "ItemSelect", "ItemSelectController=ItemSelectController", "ItemSelectController/m_sceneBase/ItemSelectMain=ItemSelectMain", "-m_sceneBase" },
+			"-m_itemBase", "-ChangeCheckDialog", "-ChangeDecideDialog", "-JewelBuyCheckDialog",
+			"-ShopDialog", "-AgeCheckDialog2Base", "-AgeCheckInfoDialogBase", "-ShopInfoPanel" },
+		new[] { "ItemSelect", "ItemSelectController=ItemSelectController", "ItemSelectController/m_sceneBase/ItemSelectMain=ItemSelectMain", "-m_sceneBase", "-m_useCheckDlgCtrl", "-m_resultDlgCtrl",
+			"-ShopDialog", "-AgeCheckDialog2Base", "-AgeCheckInfoDialogBase", "-ShopInfoPanel" },
 		new[] { "CharaProfile", "CharaProfileController=CharaProfileController",
 			"CharaProfileController/m_sceneBase/CharaProfileMain=CharaProfileMainBaseMain", "-m_sceneBase", "-m_castView" },
-		new[] { "RewardQuest", "RewardQuestController=RewardQuestController", "-m_sceneBase" },
+		new[] { "RewardQuest", "RewardQuestController=RewardQuestController", "-m_sceneBase",
+			"-ShopDialog", "-AgeCheckDialog2Base", "-AgeCheckInfoDialogBase", "-ShopInfoPanel",
+			"RewardQuestController/m_sceneBase=RewardQuestBaseMain",
+			"DetailDialogBase/DialogPanel/InfoDialogBase/DecideBtn=UIButtonCustom;onClick=@/RewardQuestController/m_sceneBase.OnClickDetailPositive",
+			"RewardDialogBase/DialogPanel/InfoDialogBase/DecideBtn=UIButtonCustom;onClick=@/RewardQuestController/m_sceneBase.OnClickGetReward",
+			"RewardDialogBase/DialogPanel/InfoDialogBase/CloseBtn=UIButtonCustom;onClick=@/RewardQuestController/m_sceneBase.OnClickClose",
+			"NextRewardQuestDialogBase/DialogPanel/InfoDialogBase/DecideBtn=UIButtonCustom;onClick=@/RewardQuestController/m_sceneBase.OnClickNextRewardQuestPositive" },
 		new[] { "PresentBox", "PresentBoxSceneController=PresentBoxSceneController", "PresentBoxSceneController/sceneMain=PresentBoxMain",
 			"PresentBoxSceneController/sceneMain/BgPanel=SystemTreeCtrlBase", "PresentBoxSceneController/sceneMain/MenuCommonDispPanel=SystemTreeCtrlBase",
 			"PresentBoxSceneController/sceneMain/PresentBoxListPanel=PresentBoxListMain", "PresentBoxSceneController/sceneMain/CardNewbiePanel=SystemTreeCtrlBase",
-			"PresentBoxSceneController/sceneMain/CardListPanel=PresentBoxCardList", "-sceneMain" },
-		new[] { "GiftMain", "GiftMainController=GiftMainController" },
+			"PresentBoxSceneController/sceneMain/CardListPanel=PresentBoxCardList", "-sceneMain",
+			"-ShopDialog", "-AgeCheckDialog2Base", "-AgeCheckInfoDialogBase", "-ShopInfoPanel",
+			"PresentBoxSceneController/sceneMain/MenuCommonDispPanel/MenuCommonDisp/LeftAnchor/BtnReturnBase/ButtonReturn=UIButtonCustom;onClick=@/PresentBoxSceneController.OnClickReturn" },
+		new[] { "GiftMain", "GiftMainController=GiftMainController",
+			"-ShopDialog", "-AgeCheckDialog2Base", "-AgeCheckInfoDialogBase", "-ShopInfoPanel",
+			"GiftMainPanel/TouchMask=UIButton;onClick=@/GiftMainController.OnClickText" },
 		new[] { "BingoCardMain", "BingoCardMainController=BingoCardMainController" },
 		new[] { "CastTree", "CastTreeController=CastTreeController", "CastTreeController/sceneMain/CastTreeBase=CastTreeBaseMain", "-sceneMain" },
 		new[] { "TutorialNameEntry", "TutorialNameEntryController=TutorialNameEntryController", "TutorialNameEntryMain=TutorialNameEntryMain" },
@@ -94,8 +114,13 @@ public static class Program
 	public static readonly string[][] Content = {
 		new[] { "DispTweenCtrl", "=TweenPosition", "=TweenPosition;tweenGroup=1" },
 		new[] { "CommonDialogCtrl", "DialogPanel/InfoDialogBase/DecideBtn=UIButton;onClick=@DialogPanel/InfoDialogBase/DecideBtn/Tween.PlayForward",
-			"DialogPanel/InfoDialogBase/DecideBtn/Tween=TweenScale;enabled=false;onFinished=@Close" },
-		new[] { "GachaAnimeController", "=;m_animePrefab=#3" },
+			"DialogPanel/InfoDialogBase/DecideBtn/Tween=TweenScale;enabled=false;onFinished=@Close",
+			"DialogPanel/InfoDialogBase/CancelBtn=UIButton;onClick=@DialogPanel/InfoDialogBase/CancelBtn/Tween.PlayForward",
+			"DialogPanel/InfoDialogBase/CancelBtn/Tween=TweenScale;enabled=false;onFinished=@Close",
+			"DialogPanel/InfoDialogBase/CloseBtn=UIButton;onClick=@DialogPanel/InfoDialogBase/CloseBtn/Tween.PlayForward",
+			"DialogPanel/InfoDialogBase/CloseBtn/Tween=TweenScale;enabled=false;onFinished=@Close" },
+		new[] { "GachaAnimeController", "=;m_animePrefab=#3",
+			"m_skipButton=UIButtonCustom;onClick=@RequestSkip" },
 		new[] { "GachaShowResultAll", "=;RareTexture=#3" },
 		new[] { "TabSwitchAction", "=TweenPosition", "=TweenPosition;tweenGroup=1" },
 		new[] { "FadeCtrl2", "=TweenAlpha", "=TweenAlpha;tweenGroup=1" },
@@ -117,9 +142,11 @@ public static class Program
 		new[] { "DialogBuilder", "DialogBaseSpr=UISprite", "TitleBaseLabel=UILabel", "MessageBaseLabel=UILabel", "DecideBtnBase=UIButtonCustom",
 			"CancelBtnBase=UIButtonCustom", "CloseBtnBase=UIButtonCustom", "BtnBase=UIButtonCustom", "DispItemBaseSpr=UISprite",
 			"DispItemNameLabel=UILabel", "DispItemIconTex=UITexture" },
-		new[] { "PresentBoxListMain", "PresentTab=UIButton", "HistoryTab=UIButton", "ScrollListBuilderBase=ScrollListBuilder", "PresentBadgeSpr=UISprite",
-			"PresentBadgeLabel=UILabel", "NoItemInfoLabel=UILabel", "ScrollListBuilderBase/Cell/IconTex=UITexture", "ScrollListBuilderBase/Cell/TitleLabel=UILabel",
-			"ScrollListBuilderBase/Cell/DetailLabel=UILabel", "ScrollListBuilderBase/Cell/ReceiveLabel=UILabel", "ScrollListBuilderBase/Cell/ReceiveBtn=UIButtonCustom" },
+		new[] { "PresentBoxListMain", "PresentTab=UIButton;onClick=@OnClickTab", "HistoryTab=UIButton;onClick=@OnClickTab", "ScrollListBuilderBase=ScrollListBuilder", "PresentBadgeSpr=UISprite",
+			"PresentBadgeSpr/PresentBadgeLabel=UILabel", "NoItemInfoLabel=UILabel", "ScrollListBuilderBase/Cell/IconTex=UITexture", "ScrollListBuilderBase/Cell/TitleLabel=UILabel",
+			"ScrollListBuilderBase/Cell/DetailLabel=UILabel", "ScrollListBuilderBase/Cell/ReceiveLabel=UILabel", "ScrollListBuilderBase/Cell/ReceiveBtn=UIButtonCustom",
+			"AllReceiveBtn=UIButtonCustom;onClick=@OnClickAllReceive",
+			"AllItemReceiveBtn=UIButtonCustom;onClick=@OnClickAllItemReceive" },
 		new[] { "EventAllRankingBase", "DramaPtRankingPanel=DramaPtRankingMain", "ScorePtRankingPanel=ScorePtRankingMain", "CharaPtRankingPanel=CharaPtRankingMain",
 			"FavoritePtRankingPanel=FavoritePtRankingMain", "VotePtRankingPanel=VotePtRankingMain" },
 		new[] { "DramaPtRankingMain", "InfoLabel=UILabel", "_Label=UILabel", "ScrollListBuilder=ScrollListBuilder" },
@@ -144,6 +171,83 @@ public static class Program
 		new[] { "AwakeMainTopBase", "=;ResultLabelList=#4;BaseLabelList=#5;OtherLabelList=#5" },
 		new[] { "CardDialogCtrl", "=;configDispBtn=[{},{},{},{},{},{},{},{},{},{}]" },
 		new[] { "CardDetailDisp", "=;LabelList=#23" },
+		// The gacha: the top's draw buttons, the shared dialog's buttons (Setting renames them to their index), the reveal's skip,
+		// a new card's first-meeting skip and the result's buttons.
+		new[] { "GachaMainTopBase",
+			"BtnFreeDaily=UIButtonCustom;onClick=@PressFreeDailyGacha",
+			"BtnFreeOnce=UIButtonCustom;onClick=@PressFreeOnceGacha",
+			"BtnFreeTimes=UIButtonCustom;onClick=@PressFreeTimesGacha",
+			"BtnGachaTicket=UIButtonCustom;onClick=@PressTicketGacha",
+			"BtnGachaTicketTimes=UIButtonCustom;onClick=@PressTicketTimesGacha",
+			"BtnGachaOnce=UIButtonCustom;onClick=@PressJewelOnceGacha",
+			"BtnGachaTimes=UIButtonCustom;onClick=@PressJewelTimesGacha",
+			"BtnGoodsShop=UIButtonCustom;onClick=@PressGoodsShop" },
+		new[] { "SimpleDialogCtrl",
+			"ContainerBtn/BtnOrg0=UIButtonCustom;onClick=@OnClickButton",
+			"ContainerBtn/BtnOrg1=UIButtonCustom;onClick=@OnClickButton",
+			"ContainerBtn/BtnOrg2=UIButtonCustom;onClick=@OnClickButton",
+			"CloseBtn=UIButtonCustom;onClick=@OnClickCloseButton" },
+		new[] { "CardNewbieScene",
+			"SkipButton=UIButtonCustom;onClick=@OnClickSkipButton" },
+		new[] { "GachaResultBase",
+			"FrameFreeGacha/btnBuy=UIButtonCustom;onClick=@PressFreeGacha",
+			"FrameTicketGacha/btnBuy=UIButtonCustom;onClick=@PressTicketGacha",
+			"FrameJewelGacha/btnBuy=UIButtonCustom;onClick=@PressJewelGacha",
+			"BtnGachaTop=UIButtonCustom;onClick=@PressToGachaTop",
+			"BtnMerg=UIButtonCustom;onClick=@PressToMergScene",
+			"BtnSell=UIButtonCustom;onClick=@PressToBuyScene" },
+		// The shops: the item and goods rows' buttons (their click tween names the row), the jewel shop dialog's rows and its age
+		// check, age confirm and result dialogs (each scales in from nothing; the shop dialog reads their close at scale zero).
+		new[] { "ItemShopMainBaseMain",
+			"ListBase/BaseFrame/ClipPanel/ItemFrameBase/BuyBtn=UIButtonCustom;tweenTarget=ButtonImage;onClick=@OnClickChangeItem",
+			"RimitedBase/BaseFrame/ItemBase/BgBase/ClipPanel/ContainsBase/AdFrameBase/DetailBtn=UIButtonCustom;onClick=@OnClickCardDetail" },
+		new[] { "GoodsShopMainBaseMain",
+			"ListBase/BaseFrame/ClipPanel/ItemFrameBase/ChangeBtn=UIButtonCustom;tweenTarget=ButtonImage;onClick=@OnClickChangeItem",
+			"RimitedBase/BaseFrame/ItemBase/BgBase/ClipPanel/ContainsBase/AdFrameBase/DetailBtn=UIButtonCustom;onClick=@OnClickCardDetail" },
+		new[] { "JewelDialogCtrl",
+			"ItemList/ScrollViewPanel/ItemFrameBase/BuyBtn=UIButtonCustom;tweenTarget=ButtonImage;onClick=@OnClickBuy",
+			"CancelBtn=UIButtonCustom;onClick=@OnClickBtnCancel",
+			"CloseBtn=UIButtonCustom;onClick=@ResumeClose" },
+		new[] { "ShopDialogCtrl",
+			"AgeCheckDialog2Base=TweenScale;from=0,0,0;enabled=false;onFinished=@AgeCheckDialog2Base.OnFinishedScale,@OnFinishedAgeCheck",
+			"AgeCheckDialog2Base=AgeCheckDialog2Ctrl",
+			"AgeCheckInfoDialogBase=TweenScale;from=0,0,0;enabled=false;onFinished=@AgeCheckInfoDialogBase.OnFinishedScale,@OnFinishedAgeCheckInfo",
+			"AgeCheckInfoDialogBase=AgeCheckInfoDialogCtrl",
+			"ShopInfoPanel/ShopInfoDialogBase=TweenScale;from=0,0,0;enabled=false;onFinished=@ShopInfoPanel/ShopInfoDialogBase.OnFinishedScale",
+			"ShopInfoPanel/ShopInfoDialogBase=ShopInfoPanelCtrl" },
+		new[] { "AgeCheckDialog2Ctrl",
+			"DecideBtn=UIButtonCustom;onClick=@OnClickBtnDecide",
+			"CancelBtn=UIButtonCustom;onClick=@OnClickBtnCancel" },
+		new[] { "AgeCheckInfoDialogCtrl",
+			"DecideBtn=UIButtonCustom;onClick=@OnClickDecide",
+			"CancelBtn=UIButtonCustom;onClick=@OnClickCancel" },
+		new[] { "ShopInfoPanelCtrl",
+			"DecideBtn=UIButtonCustom;onClick=@OnClickDecide",
+			"CloseBtn=UIButtonCustom;onClick=@OnClickCancel" },
+		// Home's present box button and the banners (a banner's name is its index), the system dialog's buttons (its close
+		// callback reads the button's name), gifts, items and the reward quests' rows (their click tween names the row).
+		new[] { "MenuHomeMain",
+			"RightAnchor/BoxBtnBase/BtnPresent=UIButtonCustom;onClick=@/UI Root (2D)/Camera/MenuController.OnClickPresent" },
+		new[] { "LoopBannerBaseCtrl",
+			"BannerFrameBase=UIButton;onClick=@OnClickBanner" },
+		new[] { "SystemDialogController",
+			"=;m_DecideBtn=DecideBtn;m_Decide1Btn=Decide1Btn;m_Decide2Btn=Decide2Btn",
+			"m_DialogCtrl=SystemDialogBase",
+			"m_DialogCtrl/m_tweenScale=TweenScale;from=0,0,0;enabled=false;onFinished=@m_DialogCtrl.OnFinishedTween",
+			"DecideBtn=UIButtonCustom;tweenTarget=ButtonImage;onClick=@m_DialogCtrl.Close",
+			"Decide1Btn=UIButtonCustom;tweenTarget=ButtonImage;onClick=@m_DialogCtrl.Close",
+			"Decide2Btn=UIButtonCustom;tweenTarget=ButtonImage;onClick=@m_DialogCtrl.Close" },
+		new[] { "GiftMain",
+			"SelectedBase/DecideBtn=UIButtonCustom;onClick=@PressChangeSubMode",
+			"SortBtn=UIButtonCustom;onClick=@PressSortGiftItemToggle",
+			"UnlockDialog/CloseBtn=UIButtonCustom;onClick=@PressCloseUnlockDialog" },
+		new[] { "ItemSelectMain",
+			"SelectBase/ItemListBase/ListPanel/ItemBase/Button=UIButton;onClick=@OnClickItemFrame",
+			"SelectBase/EventItemListBase/ListPanel/ItemBase/Button=UIButton;onClick=@OnClickItemFrame",
+			"SelectBase/GUIPanel/ItemTabSwitch=UIButton;onClick=@OnClickTab",
+			"SelectBase/GUIPanel/EventTabSwitch=UIButton;onClick=@OnClickTab",
+			"InfoBase/UseBtn=UIButtonCustom;onClick=@OnClickUse" },
+		RewardQuestRows(),
 		new[] { "CharaProfileMainBaseMain", "CharaFrame/CharaTex=TweenPosition", "CharaFrame/CharaTex=TweenPosition;tweenGroup=1",
 			"CharaFrame/NamePlate=TweenPosition", "CharaFrame/NamePlate=TweenPosition;tweenGroup=1" },
 	};
@@ -154,6 +258,18 @@ public static class Program
 		var l = new List<string> { "MenuDialogBaseCtrl", "CloseBtn=UIButtonCustom;onClick=@OnClickBtnCancel" };
 		foreach (string n in new[] { "Friend", "Profile", "Item", "Shop", "Record", "Album", "Trophy", "Invite", "Campaign", "Help", "Inquiry", "Option", "CastTree" })
 			l.Add("MenuList/ScrollViewPanel/" + n + "Btn=UIButtonCustom;onClick=@OnClickBtn" + n);
+		return l.ToArray();
+	}
+
+	// The reward quests' eight rows (RewardQuestBaseMain: QuestBase_N), each with its get and detail buttons (their click tween, on the
+	// button's image, names the row).
+	static string[] RewardQuestRows()
+	{
+		var l = new List<string> { "RewardQuestBaseMain" };
+		for (int i = 0; i < 8; i++) {
+			l.Add("RewardQuestMainBase/QuestBase_" + i + "/GetBtn=UIButtonCustom;tweenTarget=ButtonImage;onClick=@OnClickGetBtn");
+			l.Add("RewardQuestMainBase/QuestBase_" + i + "/DetailBtn=UIButtonCustom;tweenTarget=ButtonImage;onClick=@OnClickDetailBtn");
+		}
 		return l.ToArray();
 	}
 
@@ -205,6 +321,8 @@ public static class Program
 	static string[] BackstageDoors()
 	{
 		var l = new List<string> { "BackstageMain" };
+		for (int i = 0; i < 3; i++)
+			l.Add("Door_" + i + "=UIButton;onClick=@OnClickDoor");
 		for (int i = 0; i < 3; i++)
 			l.Add("Door_" + i + "/Background=NGUISpriteAnimation;animSet=[{\"name\":\"Open\",\"animParam\":[{\"spriteName\":\"theatre_door_open\"}]},{\"name\":\"Close\",\"animParam\":[{\"spriteName\":\"theatre_door_close\"}]}]");
 		return l.ToArray();
@@ -401,7 +519,7 @@ public static class Program
 
 	static void Show(Transform t, string path, StringBuilder sb)
 	{
-		if (!t.gameObject.activeInHierarchy) return;
+		if (!t.gameObject.activeInHierarchy || t.localScale == Vector3.zero) return;	// (a dialog scaled to nothing is closed)
 		sb.Append(path);
 		if (EngineHost.Receiver(t.gameObject, "OnClick") != null) sb.Append("  [tap]");
 		foreach (UILabel label in t.GetComponents<UILabel>()) sb.Append("  label: \"").Append(label.text).Append('"');
