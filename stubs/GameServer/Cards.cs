@@ -256,7 +256,7 @@ namespace GameServer
 				HealSp(p);
 				switch (r.I("effect"))
 				{
-					case 1: p.Sp += r.I("value") * num; break;
+					case 1: p.Sp += (p.SpMax * r.I("value") + 99) / 100 * num; break;	// a percentage of the AP maximum, rounded up (ItemSelectMain's preview)
 					case 2: p.tension += r.I("value") * num; break;
 					case 3: p.giftSendNum += r.I("value") * num; break;
 					case 4: p.emotional += r.I("value") * num; break;

@@ -80,6 +80,15 @@ namespace GameServer
 							byte[] b = Encoding.Unicode.GetPreamble().Concat(Encoding.Unicode.GetBytes(Script(r))).ToArray();
 							using (var s = e.Open()) s.Write(b, 0, b.Length);
 						}
+				// A gift's reaction (GiftData.result_script_file_name: pd_<character * 1000 + result + 1>): the character says its talk line.
+				foreach (var ch in Master.Rows(Master.CHARA))
+					for (int res = 1; res <= 4; res++)
+					{
+						int id = ch.I("character_mst_id");
+						string key = id < charaKey.Length ? charaKey[id] : "", line = (ch.N("talk") as System.Text.Json.Nodes.JsonArray)?.OfType<System.Text.Json.Nodes.JsonObject>().Select(o => new Row(o).S("text")).FirstOrDefault() ?? "";
+						string text = "0\r\nchara\t" + key + "\tC\r\ntext\t" + key + "\t" + ch.S("name") + "\t" + line + "\r\n";
+						Entry(zip, "drama/gift/pd_" + (id * 1000 + res).ToString("000000000") + ".txt", Encoding.Unicode.GetPreamble().Concat(Encoding.Unicode.GetBytes(text)).ToArray());
+					}
 				// The help pages the app ships (StreamingAssets/help), served as help/<file>.
 				string help = Path.Combine(Server.Dir, "StreamingAssets", "help");
 				if (Directory.Exists(help)) foreach (var f in Directory.GetFiles(help)) Entry(zip, "help/" + Path.GetFileName(f), File.ReadAllBytes(f));

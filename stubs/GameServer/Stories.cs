@@ -50,7 +50,7 @@ namespace GameServer
 			{
 				result = result, tension_before = tb, tension_after = ta, love_before = lb, love_after = c.lovelyLvNum, love_up = up,
 				lovelyExp = c.lovelyExp, lovelyExpMax = c.lovelyExpMax, lovelyExpTotal = c.lovelyExpTotal, lovelyLvMax = c.lovelyLvMax, lovelyLvNum = c.lovelyLvNum,
-				love_storyList = stories, result_script_id = result
+				love_storyList = stories, result_script_id = c.characterId * 1000 + result + 1	// the reaction script's id (pd_ in the drama CPK)
 			};
 		}
 

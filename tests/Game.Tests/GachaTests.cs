@@ -3,9 +3,13 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Issue 12's scenes: opening one as the player does, once the player is logged in.
+// Issue 12's scenes: opening one as the player does, once the player is logged in; and the taps, swipes and paths the jobs
+// reached from Home use.
 public static class Jobs12
 {
+	public const string Home = "UI Root (2D)/Camera/MenuController/m_menuPanel/";
+	public const string Dialog = "UI Root (2D)/Camera/DialogPanelSimple/Dialog/";
+
 	// Waits for the logged-in player and no request in flight, opens the scene, then runs until it is ready.
 	public static T Open<T>(string scene, Func<T, bool> ready, Action before = null) where T : UnityEngine.Object
 	{
@@ -23,27 +27,22 @@ public static class Jobs12
 		return found;
 	}
 
-	// The player's swipe over the draw's sheet (GachaGrindAnimeController): press on it, then drag 300 units right.
+	// The player's swipe over the draw's sheet (GachaGrindAnimeController), once it waits for one: 300 units to the right.
 	public static void Peel()
 	{
 		GachaGrindAnimeController grind = null;
 		Assert.True(GameFixture.RunUntil(() => (grind = Object.FindObjectOfType<GachaGrindAnimeController>()) != null && Scene.Get<int>(grind, "m_step") == 2));
-		EngineHost.TouchScreen(new Vector2(100, 100));
-		Program.Frames(1);
-		UICamera.Notify(grind.gameObject, "OnPress", true);
-		EngineHost.TouchScreen(new Vector2(400, 100));
-		Program.Frames(2);
+		Assert.StartsWith("swiped", Program.Swipe(new Vector2(100, 100), new Vector2(400, 100), PathOf(grind.transform)));
 	}
 
-	// Peels the sheet, runs the reveal to the result screen and gives the data ids of the cards it shows.
+	// Peels the sheet, skips each new card's first-meeting scene with its button, and gives the data ids of the cards the result shows.
 	public static System.Collections.Generic.List<ulong> PeelToResult(GachaMainController ctrl)
 	{
 		Peel();
 		GachaResultBase result = ctrl.gachaMainClass.GachaResultBase.GetComponent<GachaResultBase>();
-		// A new card's first-meeting scene comes first; the player skips it with its button.
 		Assert.True(GameFixture.RunUntil(() => {
 			CardNewbieScene newbie = Object.FindObjectOfType<CardNewbieScene>();
-			if (newbie != null && newbie.SkipButton.activeSelf && Idle()) newbie.OnClickSkipButton();
+			if (newbie != null && newbie.SkipButton.activeInHierarchy && Idle()) GameFixture.Tap(PathOf(newbie.SkipButton.transform));
 			return result.gameObject.activeSelf && Idle();
 		}));
 		Transform shown = result.TransResultSingle.gameObject.activeSelf ? result.TransResultSingle : result.TransResultList;
@@ -56,41 +55,92 @@ public static class Jobs12
 	}
 
 	public static bool Idle() { return !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting(false); }
+
+	// Shown as `show` lists it: active and not scaled to nothing.
+	public static bool Shown(string path)
+	{
+		GameObject go = GameObject.Find(path);
+		for (Transform t = go != null ? go.transform : null; t != null; t = t.parent) if (t.localScale == Vector3.zero) return false;
+		return go != null && go.activeInHierarchy;
+	}
+
+	// Taps the object at path once it is shown, no request is in flight and no button's press holds the others (AllBtnControllSystem).
+	public static void TapShown(string path)
+	{
+		Assert.True(GameFixture.RunUntil(() => Shown(path) && Idle() && !AllBtnControllSystem.IsAllButtonClickCancel), "not shown: " + path);
+		GameFixture.Tap(path);
+	}
+
+	public static string Label(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
+
+	public static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+
+	// From Home through the footer's menu button to a button of the menu dialog.
+	public static void FromMenu(string button)
+	{
+		HomeTests.OpenHome();
+		TapShown(Home + "MenuCommonDisp/Footer/FunctionFrame/BtnMenu");
+		TapShown(Home + "MenuCommonDisp/MenuDialog/MenuDialogBase/MenuList/ScrollViewPanel/" + button);
+	}
+
+	// A new player as EtcScene makes one, whose day's login bonus (and the news and bonus dialogs Home opens with it) is taken.
+	public static void NewPlayer(string name)
+	{
+		EtcScene.NewPlayerWithDeck(name);
+		Record("loginBonusDay", d => (int)(DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 86400));
+	}
+
+	// A number field of the player's record on the server stand-in changed (what a purchase, another day or play elsewhere
+	// would have changed); gives the new value.
+	public static int Record(string field, Func<int, int> change)
+	{
+		object player = typeof(GameServer.Server).Assembly.GetType("GameServer.Store").GetMethod("BySid")
+			.Invoke(null, new object[] { Singleton<UserStatus>.GetInstance().sKey.sid });
+		var f = player.GetType().GetField(field);
+		f.SetValue(player, change((int)f.GetValue(player)));
+		return (int)f.GetValue(player);
+	}
 }
 
 [Collection("game")]
 public class GachaTests
 {
+	const string Top = "GachaMainPanel/GachaMain/GachaMainTopBase/";
+
+	// Home's footer to the gacha's list, once its top shows the player's gacha points.
+	static GachaMainController OpenGacha()
+	{
+		HomeTests.OpenHome();
+		Jobs12.TapShown(Jobs12.Home + "MenuCommonDisp/Footer/FunctionFrame/BtnGacha");
+		GachaMainController ctrl = null;
+		UserStatus user = Singleton<UserStatus>.GetInstance();
+		Assert.True(GameFixture.RunUntil(() => (ctrl = Object.FindObjectOfType<GachaMainController>()) != null && ctrl.Mode == GachaMainController.MODE.MAIN
+			&& Jobs12.Shown(Top + "LabelList0") && Jobs12.Label(Top + "LabelList0") == user.playerState.gacha.ToString() && Jobs12.Idle()));
+		return ctrl;
+	}
+
 	[Fact]
 	public void DrawAddsTheCardAndTooFewJewelsGivesItsDialog()
 	{
-		GachaMainController ctrl = Jobs12.Open<GachaMainController>("OldGachaMain", c => c.Mode == GachaMainController.MODE.MAIN,
-			() => {
-				// The starter cards the tutorial gives (kept if the player has cards) and the menu's card list.
-				MonoSingleton<RequestManager>.GetInstance().RequestOrderCreateCardDeck(1);
-				Assert.True(GameFixture.RunUntil(Jobs12.Idle));
-				MonoSingleton<RequestManager>.GetInstance().RequestCardList(true);
-			});
+		GachaMainController ctrl = OpenGacha();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
-		GachaMainTopBase top = ctrl.gachaMainClass.GachaMainTopBase.GetComponent<GachaMainTopBase>();
-		// The top shows the player's gacha points once the list has come (LabelList[0]: FREE_POINT_TOP).
-		Assert.True(GameFixture.RunUntil(() => top.LabelList[0].text == user.playerState.gacha.ToString() && Jobs12.Idle()));
 		Assert.NotEmpty(user.gachaDataList);
-		SimpleDialogCtrl dialog = ctrl.dialogCtrl;
 
-		// Ten draws cost more jewels than a new player holds: refused with the shortage dialog.
-		top.PressJewelTimesGacha();
-		Assert.True(dialog.gameObject.activeSelf);
-		Assert.Equal("夢石不足", dialog.transform.Find("LabelTitle").GetComponent<UILabel>().text);
-		dialog.gameObject.SetActive(false);
+		// Ten draws cost more jewels than the player holds: refused with the shortage dialog, closed with its × button.
+		GameFixture.Tap(Top + "BtnGachaTimes");
+		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(Jobs12.Dialog + "LabelTitle")));
+		Assert.Equal("夢石不足", Jobs12.Label(Jobs12.Dialog + "LabelTitle"));
+		Jobs12.TapShown(Jobs12.Dialog + "CloseBtn");
+		Assert.True(GameFixture.RunUntil(() => !Jobs12.Shown(Jobs12.Dialog + "LabelTitle")));
 
-		// One draw for gacha points: the dialog's OK starts it; the drawn card is the player's.
+		// One draw for gacha points: the confirm dialog's OK starts it; the drawn card is the player's.
 		int cards = user.cardStock == null ? 0 : user.cardStock.Count;
 		OrderData.GachaResultData before = user.orderGachaResult;
-		top.PressFreeOnceGacha();
-		Assert.Contains("1回", dialog.transform.Find("LabelTitle").GetComponent<UILabel>().text);
-		ctrl.gachaMainClass.PressGachaPlay(1);
-		Assert.True(GameFixture.RunUntil(() => user.orderGachaResult != before && Jobs12.Idle()));
+		GameFixture.Tap(Top + "BtnFreeOnce");
+		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(Jobs12.Dialog + "ContainerBtn/1")));
+		Assert.Contains("1回", Jobs12.Label(Jobs12.Dialog + "LabelTitle"));
+		Jobs12.TapShown(Jobs12.Dialog + "ContainerBtn/1");
+		Assert.True(GameFixture.RunUntil(() => user.orderGachaResult != before && user.orderGachaResult != null && Jobs12.Idle()));
 		Assert.Single(user.orderGachaResult.getBox);
 		Assert.Equal(cards + 1, user.cardStock.Count);
 		Assert.Equal(GachaMainController.MODE.ANIME, ctrl.Mode);
@@ -102,26 +152,20 @@ public class GachaTests
 	[Fact]
 	public void TenDrawsShowTheTenDrawnCards()
 	{
-		GachaMainController ctrl = Jobs12.Open<GachaMainController>("OldGachaMain", c => c.Mode == GachaMainController.MODE.MAIN);
+		// The jewels a purchase would have added (the billing stand-in stays unpaid); Home fetches the player's state anew.
+		Jobs12.Record("jewelFree", j => j + 2500);
+		GachaMainController ctrl = OpenGacha();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
-		GachaMainTopBase top = ctrl.gachaMainClass.GachaMainTopBase.GetComponent<GachaMainTopBase>();
-		Assert.True(GameFixture.RunUntil(() => top.LabelList[0].text == user.playerState.gacha.ToString() && Jobs12.Idle()));
-		// The jewels a purchase would have added (the server's record of this player; the billing stand-in stays unpaid).
-		object player = typeof(GameServer.Server).Assembly.GetType("GameServer.Store").GetMethod("BySid").Invoke(null, new object[] { user.sKey.sid });
-		var jewelFree = player.GetType().GetField("jewelFree");
-		jewelFree.SetValue(player, (int)jewelFree.GetValue(player) + 2500);
-		MonoSingleton<RequestManager>.GetInstance().RequestPlayerState(true);
-		Assert.True(GameFixture.RunUntil(Jobs12.Idle));
 		int jewels = user.playerState.jewel;
 
 		OrderData.GachaResultData before = user.orderGachaResult;
-		top.PressJewelTimesGacha();
-		Assert.Contains("10回", ctrl.dialogCtrl.transform.Find("LabelTitle").GetComponent<UILabel>().text);
-		ctrl.gachaMainClass.PressGachaPlay(1);
-		Assert.True(GameFixture.RunUntil(() => ctrl.Mode == GachaMainController.MODE.ANIME && user.orderGachaResult != before && Jobs12.Idle()));
+		GameFixture.Tap(Top + "BtnGachaTimes");
+		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(Jobs12.Dialog + "ContainerBtn/1")));
+		Assert.Contains("10回", Jobs12.Label(Jobs12.Dialog + "LabelTitle"));
+		Jobs12.TapShown(Jobs12.Dialog + "ContainerBtn/1");
+		Assert.True(GameFixture.RunUntil(() => ctrl.Mode == GachaMainController.MODE.ANIME && user.orderGachaResult != before && user.orderGachaResult != null && Jobs12.Idle()));
 		Assert.Equal(user.orderGachaResult.getBox.ConvertAll(b => b.card.dataId), Jobs12.PeelToResult(ctrl));
-		MonoSingleton<RequestManager>.GetInstance().RequestPlayerState(true);
-		Assert.True(GameFixture.RunUntil(Jobs12.Idle));
-		Assert.Equal(jewels - 2500, user.playerState.jewel);
+		// The result screen's jewels: the draw's cost taken off as the server reports it spent.
+		Assert.Equal((jewels - 2500).ToString(), Jobs12.Label("GachaMainPanel/GachaMain/GachaResultBase/LabelList6"));
 	}
 }

@@ -1,49 +1,99 @@
+using System;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 [Collection("game")]
 public class GiftTests
 {
-	[Fact]
-	public void AGiftCostsEpAndTooFewEpIsRefusedWithTheServersMessage()
+	const string Backstage = Jobs12.Home + "TheaterBackstageMain/";
+	const string Gift = "GiftMainPanel/";
+
+	static bool DoorOpen(int i) { return GameObject.Find(Backstage + "Door_" + i).GetComponent<UIButton>().enabled; }
+
+	// Touches on the screen, each once the guided visit's text listens for one, until `done`.
+	static void TouchUntil(Func<bool> done)
 	{
-		// The backstage's own requests (player state, characters) come first.
+		CheckTouch touch = Object.FindObjectOfType<MenuController>().GetCheckTouchCtrl();
+		for (int i = 0; i < 20 && !done(); i++) {
+			Assert.True(GameFixture.RunUntil(() => touch.enabled || done()));
+			if (!done()) Program.Touch(new Vector2(500, 300), 1);
+		}
+		Assert.True(done());
+	}
+
+	// Taps on the gift screen's guided text (its touch mask) or, where it is not over the screen, on the reaction story's text,
+	// each once the guide's text, the step or the story has moved on, until `done`.
+	static void TapTextUntil(Func<bool> done)
+	{
+		GiftMainController ctrl = Object.FindObjectOfType<GiftMainController>();
+		StorySceneView story = Scene.Get<StorySceneView>(Scene.Get<StorySceneMain>(ctrl, "m_StorySceneMain"), "m_StorySceneView");
+		Func<string> state = () => Scene.Get<object>(ctrl, "m_step") + " " + ctrl.m_charaMsgWndCtrl.IsDispFinished() + " " + story.TextLogDataList.Count + " " + story.isTextActive()
+			+ " " + Jobs12.Shown(Gift + "TouchMask");
+		for (int i = 0; i < 40 && !done(); i++) {
+			Assert.True(GameFixture.RunUntil(() => done() || (Jobs12.Shown(Gift + "TouchMask") || Jobs12.Shown(Gift + "StoryScene/m_StorySceneView/TextAreaAnim"))
+				&& !Scene.Get<UITweener>(ctrl.m_charaMsgWndCtrl, "m_openTween").enabled && Equals(Scene.Get<object>(ctrl, "m_step"), Scene.Get<object>(ctrl, "m_stepHis"))));
+			if (done()) break;
+			string was = state();
+			GameFixture.Tap(Gift + (Jobs12.Shown(Gift + "TouchMask") ? "TouchMask" : "StoryScene/m_StorySceneView/TextAreaAnim"));
+			Assert.True(GameFixture.RunUntil(() => done() || state() != was));
+		}
+		Assert.True(done());
+	}
+
+	// A door knocked (the character's greeting once it opens), then tapped again to go in.
+	static void Visit(int door)
+	{
+		Jobs12.TapShown(Backstage + "Door_" + door);
+		Assert.True(GameFixture.RunUntil(() => DoorOpen(door) && Jobs12.Label(Jobs12.Home + "TheaterBackstageMenuMain/Comment/NameLabel") != ""));
+		Jobs12.TapShown(Backstage + "Door_" + door);
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "GiftMain" && Jobs12.Shown(Gift + "GiftMain/SelectedBase/DecideBtn") && Jobs12.Idle()));
+	}
+
+	[Fact]
+	public void TheGuidedVisitsGiftIsGivenAndTooFewEpIsRefusedWithTheServersMessage()
+	{
+		// A new player's first visit backstage (Home's footer) is guided: its text goes on by touches, its arrow's door is knocked.
+		Jobs12.NewPlayer("差し入れの主");
+		HomeTests.OpenHome();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
-		GiftMain gift = Jobs12.Open<GiftMain>("GiftMain", g => g.isActiveAndEnabled && user.giftItemList != null && Jobs12.Idle(), () => {
-			MonoSingleton<RequestManager>.GetInstance().RequestPlayerState(true);
-			MonoSingleton<RequestManager>.GetInstance().RequestCharacterDataList(true);
-		});
+		Jobs12.TapShown(Jobs12.Home + "MenuCommonDisp/Footer/FunctionFrame/BtnBackstage");
+		Assert.True(GameFixture.RunUntil(() => Object.FindObjectOfType<BackstageMain>() != null && Object.FindObjectOfType<BackstageMain>().IsTutorial()
+			&& Jobs12.Shown(Backstage + "Tutorial/CharacterMessageWindow/CommonMessageWindow/MessageStr") && Jobs12.Label(Backstage + "Tutorial/CharacterMessageWindow/CommonMessageWindow/MessageStr") != ""));
+		TouchUntil(() => DoorOpen(1));
+		Jobs12.TapShown(Backstage + "Door_1");
+		Assert.True(GameFixture.RunUntil(() => !DoorOpen(1)));
+		TouchUntil(() => DoorOpen(1));
+		Jobs12.TapShown(Backstage + "Door_1");
+
+		// The guide's free gift, given with the gift screen's button once its text has led there.
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "GiftMain" && Jobs12.Shown(Gift + "TouchMask")));
+		TapTextUntil(() => Jobs12.Shown(Gift + "TouchMaskSelect"));
+		Assert.Equal("プレミアムウォーター", Jobs12.Label(Gift + "GiftMain/SelectedBase/ItemName"));
+		user.giftResult = null;
+		GameFixture.Tap(Gift + "GiftMain/SelectedBase/DecideBtn");
+		Assert.True(GameFixture.RunUntil(() => user.giftResult != null && Jobs12.Idle()));
+		Assert.True(user.giftResult.tension_after > user.giftResult.tension_before);
+		TapTextUntil(() => Application.loadedLevelName == "Menu");
+
+		// Back backstage the doors are free: a gift costs EP, and a new player's EP falls short: the server refuses, its message is
+		// shown, and the dialog's OK closes it.
+		MenuController menu = null;
+		Assert.True(GameFixture.RunUntil(() => Object.FindObjectOfType<BackstageMain>() != null && DoorOpen(0) && Jobs12.Idle()
+			&& (menu = Object.FindObjectOfType<MenuController>()) != null && !Scene.Get<bool>(menu.GetFadeCtrl(), "m_isDisp")));
+		Visit(0);
 		GiftData.GiftItem cookie = user.giftItemList[0];
 		int ep = user.playerState.emotional;
-
-		// The first gift selected: its name and what it costs in EP.
-		gift.OnClickID(0);
-		Transform selected = gift.transform.Find("SelectedBase");
-		Assert.Equal(cookie.name, selected.Find("ItemName").GetComponent<UILabel>().text);
-		Assert.Equal("[000000]" + ep + " → " + Utility.ColorParameterDownStr + (ep - cookie.price), selected.Find("ItemDetail2").GetComponent<UILabel>().text);
-
-		// Given to the character: with enough EP the server answers the character's reaction; a new player's EP
-		// falls short, the server refuses and its message is shown.
+		Assert.Equal(cookie.name, Jobs12.Label(Gift + "GiftMain/SelectedBase/ItemName"));
+		Assert.Equal("[000000]" + ep + " → " + Utility.ColorParameterDownStr + (ep - cookie.price), Jobs12.Label(Gift + "GiftMain/SelectedBase/ItemDetail2"));
+		Assert.True(ep < cookie.price);
 		user.giftResult = null;
-		gift.PressChangeSubMode();
-		if (ep >= cookie.price || cookie.num > 0) {
-			Assert.True(GameFixture.RunUntil(() => user.giftResult != null && Jobs12.Idle()));
-			return;
-		}
-		SystemDialogController sys = SystemDialogController.GetInstance();
-		Assert.True(GameFixture.RunUntil(() => sys.IsActiveDialog() && sys.m_DialogMsgLabel.text != ""));
-		Assert.Equal("EPが足りません。", sys.m_DialogMsgLabel.text);
+		GameFixture.Tap(Gift + "GiftMain/SelectedBase/DecideBtn");
+		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown("SystemDialogController/DecideBtn") && !AllBtnControllSystem.IsAllButtonClickCancel));
+		Assert.Equal("EPが足りません。", Jobs12.Label("SystemDialogController/m_DialogMsgLabel"));
 		Assert.Null(user.giftResult);
-
-		// Its OK button closes it (the button's click tween names it) and frees the requests.
-		GameObject button = new GameObject("DecideBtn");
-		button.transform.parent = sys.m_DecideBtn.transform;
-		GameObject tween = new GameObject("Tween");
-		tween.transform.parent = button.transform;
-		UITweener.current = tween.AddComponent<TweenPosition>();
-		sys.m_DialogCtrl.Close();
-		UITweener.current = null;
-		sys.m_DialogCtrl.OnFinishedTween();
-		Assert.True(GameFixture.RunUntil(() => !sys.IsActiveDialog() && Jobs12.Idle()));
+		GameFixture.Tap("SystemDialogController/DecideBtn");
+		Assert.True(GameFixture.RunUntil(() => !SystemDialogController.GetInstance().IsActiveDialog() && Jobs12.Idle()));
+		Program.Open("Title");
 	}
 }

@@ -4,29 +4,45 @@ using Xunit;
 [Collection("game")]
 public class PresentTests
 {
-	[Fact]
-	public void ReceivingAPresentTakesItOutOfTheBoxToThePlayer()
+	const string List = "PresentBoxSceneController/sceneMain/PresentBoxListPanel/";
+	const string Cell = List + "ScrollListBuilderBase/BuildScrollList/0/Cell_0/";
+
+	// Another day: Home's login bonus puts a present in the box (and fetches the box and its history anew); its button opens it.
+	static PresentBoxListMain BoxOfANewDay()
 	{
-		// The menu's login bonus puts a present in a new player's box.
+		Jobs12.Record("loginBonusDay", d => d - 1);
+		HomeTests.OpenHome();
+		Jobs12.TapShown(Jobs12.Home + "MenuHomeMain/RightAnchor/BoxBtnBase/BtnPresent");
+		PresentBoxListMain list = null;
+		Assert.True(GameFixture.RunUntil(() => (list = Object.FindObjectOfType<PresentBoxListMain>()) != null && list.isActiveAndEnabled
+			&& Jobs12.Shown(List + "HistoryTab") && Scene.Get<ScrollListBuilder>(list, "m_scrollView").IsInit && Jobs12.Idle()));
+		return list;
+	}
+
+	[Fact]
+	public void ReceivingAPresentTakesItOutOfTheBoxToThePlayerAndItsHistory()
+	{
+		BoxOfANewDay();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
-		Assert.True(GameFixture.RunUntil(() => user.sKey != null && user.playerBasic != null && Jobs12.Idle()));
-		MonoSingleton<RequestManager>.GetInstance().RequestPlayerLoginBonus(true);
-		user.presentBoxList = null;
-		PresentBoxListMain list = Jobs12.Open<PresentBoxListMain>("PresentBox", l => l.isActiveAndEnabled && user.presentBoxList != null && Jobs12.Idle());
-		Assert.NotEmpty(user.presentBoxList);
 		int count = user.presentBoxList.Count;
 		PresentBoxData first = user.presentBoxList[0];
-		string cell = "PresentBoxSceneController/sceneMain/PresentBoxListPanel/ScrollListBuilderBase/BuildScrollList/0/Cell_0/";
-		Assert.True(GameFixture.RunUntil(() => GameObject.Find(cell + "TitleLabel") != null && GameObject.Find(cell + "TitleLabel").GetComponent<UILabel>().text != ""));
-		Assert.StartsWith(Singleton<DORVELIOCmnLib>.GetInstance().GetNameFromLocalMaster(first.asset.AssetType, first.asset.assetId),
-			GameObject.Find(cell + "TitleLabel").GetComponent<UILabel>().text);
+		string name = Singleton<DORVELIOCmnLib>.GetInstance().GetNameFromLocalMaster(first.asset.AssetType, first.asset.assetId);
+		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(Cell + "ReceiveBtn") && Jobs12.Label(Cell + "TitleLabel").StartsWith(name + " x")));
+		Assert.Contains("ログインボーナス", Jobs12.Label(Cell + "DetailLabel"));
 
-		// Its receive button: the box loses it and the done dialog names it.
-		Assert.StartsWith("tapped", Program.Tap(cell + "ReceiveBtn"));
-		Assert.True(GameFixture.RunUntil(() => user.presentBoxList.Count == count - 1 && Jobs12.Idle()));
-		GameObject title = null;
-		Assert.True(GameFixture.RunUntil(() => (title = GameObject.Find("PresentBoxSceneController/dialogBuilder/TitleBaseLabel")) != null));
-		Assert.Equal("受け取り完了", title.GetComponent<UILabel>().text);
+		// Its receive button: the box loses it and the done dialog names it; its OK closes it.
+		GameFixture.Tap(Cell + "ReceiveBtn");
+		Assert.True(GameFixture.RunUntil(() => user.presentBoxList.Count == count - 1 && Jobs12.Shown("PresentBoxSceneController/dialogBuilder/BtnBase") && Jobs12.Idle()));
+		Assert.Equal("受け取り完了", Jobs12.Label("PresentBoxSceneController/dialogBuilder/TitleBaseLabel"));
 		Assert.DoesNotContain(user.presentBoxList, p => p.id == first.id);
+		Jobs12.TapShown("PresentBoxSceneController/dialogBuilder/BtnBase");
+
+		// The next day, the history tab lists it.
+		Assert.True(GameFixture.RunUntil(() => !Jobs12.Shown("PresentBoxSceneController/dialogBuilder/BtnBase") && Jobs12.Idle()));
+		BoxOfANewDay();
+		GameFixture.Tap(List + "HistoryTab");
+		Assert.True(GameFixture.RunUntil(() => user.presentBoxLog.Exists(p => p.id == first.id) && Jobs12.Shown(Cell + "TitleLabel")
+			&& Jobs12.Label(Cell + "TitleLabel").StartsWith(name + " x"))));
+		Program.Open("Title");
 	}
 }

@@ -7,36 +7,41 @@ public class RewardQuestTests
 	[Fact]
 	public void AClearedQuestsRewardIsClaimed()
 	{
-		// "Read one story" is cleared by finishing the first main story (the story scene's own request).
+		// A new player: the tutorial's story clears "read one story"; Home's mission banner leads to the quests (the strip's first
+		// tap opens it, the next goes). A banner's name is its index in the banner list.
+		Jobs12.NewPlayer("任務の主");
+		HomeTests.OpenHome();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
-		Assert.True(GameFixture.RunUntil(() => user.sKey != null && user.playerBasic != null && Jobs12.Idle()));
-		MonoSingleton<RequestManager>.GetInstance().RequestOrderFinishStory(DramaData.STORY_TYPE.MAIN, 101, true);
-		Assert.True(GameFixture.RunUntil(Jobs12.Idle));
-		user.rewardQuestData = null;
+		string index = user.bannerList.FindIndex(b => b.scene_id == (int)PlayerData.BannerInfo.SCENE_ID.REWARD_QUEST).ToString();
+		LoopBannerBaseCtrl strip = Object.FindObjectOfType<LoopBannerBaseCtrl>();
+		System.Func<string> banner = () => {
+			foreach (Transform container in strip.transform)
+				foreach (Transform frame in container)
+					if (frame.name == index && frame.gameObject.activeInHierarchy && int.TryParse(container.name, out int _)) return Jobs12.PathOf(frame);
+			return null;
+		};
+		MenuController menu = Object.FindObjectOfType<MenuController>();
+		Assert.True(GameFixture.RunUntil(() => menu.TheaterMode == MenuController.THEATER_MODE.MAIN && banner() != null));
+		GameFixture.Tap(banner());
+		Assert.True(GameFixture.RunUntil(() => Scene.Get<bool>(strip, "m_openFlag")));
+		GameFixture.Tap(banner());
 
-		RewardQuestBaseMain main = Jobs12.Open<RewardQuestBaseMain>("RewardQuest", m => m.isActiveAndEnabled && Jobs12.Idle());
-		Assert.Equal("はじめてのミッション", main.transform.Find("Header/TitleBase/BaseImage/TitleLabel").GetComponent<UILabel>().text);
+		const string main = "RewardQuestController/m_sceneBase/", dialog = "RewardDialogBase/DialogPanel/InfoDialogBase/";
+		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(main + "RewardQuestMainBase/QuestBase_1/GetBtn") && Jobs12.Idle()));
+		Assert.Equal("はじめてのミッション", Jobs12.Label(main + "Header/TitleBase/BaseImage/TitleLabel"));
 		RewardQuestData.RewardQuestStatus story = user.rewardQuestData.status_list.Find(s => s.mst_id == 2);
 		Assert.True(story.is_clear);
-		Transform row = main.transform.Find("RewardQuestMainBase/QuestBase_1");
-		Assert.True(row.Find("GetBtn").gameObject.activeSelf);
-		MonoSingleton<RequestManager>.GetInstance().RequestPlayerState(true);
-		Assert.True(GameFixture.RunUntil(Jobs12.Idle));
-		int jewel = user.playerState.jewel;
+		int jewel = Jobs12.Record("jewelFree", j => j);
 
-		// Its get button opens the reward dialog; OK claims the reward (the scene closes the dialog on the answer).
-		GameObject tween = new GameObject("Tween");
-		tween.transform.parent = row.Find("GetBtn");
-		UITweener.current = tween.AddComponent<TweenPosition>();
-		main.OnClickGetBtn();
-		UITweener.current = null;
-		CommonDialogCtrl dialog = Object.FindObjectOfType<RewardQuestController>().GetRewardDialogCtrl();
-		Assert.True(GameFixture.RunUntil(() => dialog.gameObject.activeSelf));
-		main.OnClickGetReward();
-		Assert.True(GameFixture.RunUntil(() => !dialog.gameObject.activeSelf && row.Find("ClearPlate").gameObject.activeSelf && Jobs12.Idle()));
-		// The reward (jewels) reached the player's record: the next state fetch shows it.
-		MonoSingleton<RequestManager>.GetInstance().RequestPlayerState(true);
-		Assert.True(GameFixture.RunUntil(Jobs12.Idle));
-		Assert.Equal(jewel + story.reward.assetNum, user.playerState.jewel);
+		// Its get button opens the reward dialog; OK claims the reward (the scene closes the dialog on the answer) and stamps the row.
+		GameFixture.Tap(main + "RewardQuestMainBase/QuestBase_1/GetBtn");
+		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(dialog + "DecideBtn")));
+		Assert.Equal("【達成済】" + story.title, Jobs12.Label(dialog + "TitleLabel"));
+		Jobs12.TapShown(dialog + "DecideBtn");
+		Assert.True(GameFixture.RunUntil(() => !Jobs12.Shown(dialog + "DecideBtn") && Jobs12.Shown(main + "RewardQuestMainBase/QuestBase_1/ClearPlate") && Jobs12.Idle()));
+		Assert.False(Jobs12.Shown(main + "RewardQuestMainBase/QuestBase_1/GetBtn"));
+		// The reward (jewels) reached the player's record.
+		Assert.Equal(jewel + story.reward.assetNum, Jobs12.Record("jewelFree", j => j));
+		Program.Open("Title");
 	}
 }

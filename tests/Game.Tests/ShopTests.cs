@@ -4,89 +4,78 @@ using Xunit;
 [Collection("game")]
 public class ShopTests
 {
-	static T Live<T>() where T : Object { return Object.FindObjectOfType<T>(); }
+	const string Main = "ShopAllTopController/sceneMain/";
+	const string Shop = Main + "MenuCommonDispPanel/MenuCommonDisp/ShopDialog/";
+	const string Jewels = Shop + "JewelDialogBase/";
 
 	[Fact]
 	public void JewelPurchaseAsksAndStoresTheAgeAndStaysUnpaid()
 	{
-		ShopAllTopController top = Jobs12.Open<ShopAllTopController>("ShopAllTop", c => HasChild(c.sceneMain, "MainPanel") && Jobs12.Idle());
+		Jobs12.FromMenu("ShopBtn");
 		UserStatus user = Singleton<UserStatus>.GetInstance();
+		Jobs12.TapShown(Main + "MainPanel/JewelShopBtn");
 		int jewel = user.playerState.jewel;
-		top.OnClickOpenJewelShop();
-		JewelDialogCtrl jewelDlg = null;
-		Assert.True(GameFixture.RunUntil(() => (jewelDlg = Live<JewelDialogCtrl>()) != null
-			&& jewelDlg.transform.Find("HaveJewelBase/NumLabel").GetComponent<UILabel>().text == jewel.ToString() && Jobs12.Idle()));
-		ShopDialogCtrl shop = Live<ShopDialogCtrl>();
-		AgeCheckDialog2Ctrl age = shop.transform.Find("AgeCheckDialog2Base").GetComponent<AgeCheckDialog2Ctrl>();
-		AgeCheckInfoDialogCtrl info = shop.transform.Find("AgeCheckInfoDialogBase").GetComponent<AgeCheckInfoDialogCtrl>();
-		age.gameObject.SetActive(false);
-		info.gameObject.SetActive(false);
+		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(Jewels + "ItemList/ScrollViewPanel/0/BuyBtn") && Jobs12.Label(Jewels + "HaveJewelBase/NumLabel") == jewel.ToString()));
 
-		// Buy the first product: its button's click tween names the row; no age yet, so the age dialog comes.
-		Buy(jewelDlg);
-		Assert.True(GameFixture.RunUntil(() => age.gameObject.activeSelf));
-
-		// 1980/1 (the dialog's start) decided, then confirmed: the server keeps it.
-		age.OnClickBtnDecide();
-		Assert.True(GameFixture.RunUntil(() => !age.gameObject.activeSelf));
-		age.transform.localScale = Vector3.zero;
-		shop.OnFinishedAgeCheck();
-		Assert.Equal("1980年　1月", info.transform.Find("MsgBg/InfoBack/InfoLabel").GetComponent<UILabel>().text);
-		info.OnClickDecide();
-		Assert.True(GameFixture.RunUntil(() => !info.gameObject.activeSelf));
-		info.transform.localScale = Vector3.zero;
-		shop.OnFinishedAgeCheckInfo();
+		// Buy the first product: no age yet, so the age dialog comes; 1980/1 (its start) decided, then confirmed: the server keeps it.
+		Jobs12.TapShown(Jewels + "ItemList/ScrollViewPanel/0/BuyBtn");
+		Jobs12.TapShown(Shop + "AgeCheckDialog2Base/DecideBtn");
+		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(Shop + "AgeCheckInfoDialogBase/DecideBtn")));
+		Assert.Equal("1980年　1月", Jobs12.Label(Shop + "AgeCheckInfoDialogBase/MsgBg/InfoBack/InfoLabel"));
+		Jobs12.TapShown(Shop + "AgeCheckInfoDialogBase/DecideBtn");
 		var stored = typeof(Purchase).GetField("mAgeLimitInputYear", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
 		Assert.True(GameFixture.RunUntil(() => "1980".Equals(stored.GetValue(null)) && Jobs12.Idle()));
 
-		// With the age stored the list comes again; the billing answers unpaid: the failure dialog, no jewels.
-		Assert.True(GameFixture.RunUntil(() => jewelDlg.gameObject.activeSelf && jewelDlg.result == JewelDialogCtrl.RESULT.NONE));
-		Buy(jewelDlg);
-		ShopInfoPanelCtrl done = shop.transform.Find("ShopInfoPanel/ShopInfoDialogBase").GetComponent<ShopInfoPanelCtrl>();
-		Assert.True(GameFixture.RunUntil(() => done.gameObject.activeInHierarchy && Jobs12.Idle()));
-		Assert.Equal("夢石購入に失敗", done.transform.Find("TitleLabel").GetComponent<UILabel>().text);
+		// With the age stored the list comes again; the billing answers unpaid: the failure dialog, no jewels; its OK closes the shop.
+		JewelDialogCtrl list = Object.FindObjectOfType<JewelDialogCtrl>();
+		Assert.True(GameFixture.RunUntil(() => list.gameObject.activeSelf && list.result == JewelDialogCtrl.RESULT.NONE));
+		Jobs12.TapShown(Jewels + "ItemList/ScrollViewPanel/0/BuyBtn");
+		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(Shop + "ShopInfoPanel/ShopInfoDialogBase/DecideBtn") && Jobs12.Idle()));
+		Assert.Equal("夢石購入に失敗", Jobs12.Label(Shop + "ShopInfoPanel/ShopInfoDialogBase/TitleLabel"));
 		Assert.Equal(jewel, user.playerState.jewel);
+		Jobs12.TapShown(Shop + "ShopInfoPanel/ShopInfoDialogBase/DecideBtn");
+		Assert.True(GameFixture.RunUntil(() => !Jobs12.Shown(Shop.TrimEnd('/'))));
 	}
 
 	[Fact]
 	public void ItemShopBuysAnItemForJewels()
 	{
-		ItemShopMainBaseMain shop = Jobs12.Open<ItemShopMainBaseMain>("ItemShop", m => m.isActiveAndEnabled && Jobs12.Idle());
+		Jobs12.FromMenu("ShopBtn");
 		UserStatus user = Singleton<UserStatus>.GetInstance();
-		Transform list = shop.transform.Find("ListBase/BaseFrame/ClipPanel");
-		Transform row = null;
-		for (int i = 0; i < list.childCount; i++) if (list.GetChild(i).name.StartsWith("0_")) row = list.GetChild(i);
-		Assert.Equal("スタミナドリンク", row.Find("ItemLabel").GetComponent<UILabel>().text);
-		int jewel = user.playerState.jewel, price = int.Parse(row.Find("ChangeIcon/ChangeBase/ChangeLabel").GetComponent<UILabel>().text);
+		Jobs12.TapShown(Main + "MainPanel/ItemShopBtn");
+		const string shop = "ItemShopController/m_itemBase/", row = shop + "ItemShopMainBase/ListBase/BaseFrame/ClipPanel/0_ItemFrameBase(Clone)/";
+		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(row + "BuyBtn") && Jobs12.Idle()));
+		Assert.Equal("スタミナドリンク", Jobs12.Label(row + "ItemLabel"));
+		int jewel = user.playerState.jewel, price = int.Parse(Jobs12.Label(row + "ChangeIcon/ChangeBase/ChangeLabel"));
 
-		// Its buy button (the click tween names the row), then the confirm dialog's decide button.
-		Click(row.Find("BuyBtn"), shop.OnClickChangeItem);
-		Transform check = shop.transform.parent.Find("ChangeCheckDialog");
-		Assert.True(check.gameObject.activeSelf);
-		Assert.Equal("[575757]" + jewel + "→[009cff]" + (jewel - price) + "[-]",
-			check.Find("DialogPanel/InfoDialogBase/ResultLabel").GetComponent<UILabel>().text);
-		Click(check.Find("DecideBtn"), check.GetComponent<CommonDialogCtrl>().Close);
-		Transform done = shop.transform.parent.Find("ChangeDecideDialog");
-		Assert.True(GameFixture.RunUntil(() => done.gameObject.activeSelf && Jobs12.Idle()));
+		// Its buy button, then the confirm dialog's decide button.
+		Jobs12.TapShown(row + "BuyBtn");
+		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(shop + "ChangeCheckDialog/DialogPanel/InfoDialogBase/DecideBtn")));
+		Assert.Equal("[575757]" + jewel + "→[009cff]" + (jewel - price) + "[-]", Jobs12.Label(shop + "ChangeCheckDialog/DialogPanel/InfoDialogBase/ResultLabel"));
+		Jobs12.TapShown(shop + "ChangeCheckDialog/DialogPanel/InfoDialogBase/DecideBtn");
+		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(shop + "ChangeDecideDialog/DialogPanel/InfoDialogBase/DecideBtn") && Jobs12.Idle()));
 		Assert.Equal(jewel - price, user.playerState.jewel);
+		Assert.Equal((jewel - price).ToString(), Jobs12.Label(shop + "ItemShopMainBase/ListBase/BaseFrame/JewelNumBase/NumLabel"));
 	}
 
-	// A button's click: its tween (under the button) finishing calls the handler the scene wires to it.
-	static void Click(Transform button, System.Action handler)
+	[Fact]
+	public void GoodsAreExchangedForTickets()
 	{
-		GameObject tween = new GameObject("Tween");
-		tween.transform.parent = button;
-		UITweener.current = tween.AddComponent<TweenPosition>();
-		handler();
-		UITweener.current = null;
-	}
+		// The tickets selling cards would have brought (the card screens' job).
+		int tickets = Jobs12.Record("ticket", t => 5);
+		Jobs12.FromMenu("ShopBtn");
+		Jobs12.TapShown(Main + "MainPanel/GoodsShopBtn");
+		const string shop = "GoodsShopController/m_goodsBase/", row = shop + "GoodsShopMainBase/ListBase/BaseFrame/ClipPanel/0_ItemFrameBase(Clone)/";
+		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(row + "ChangeBtn") && Jobs12.Idle()));
+		Assert.Equal("スタミナドリンク", Jobs12.Label(row + "ItemLabel"));
+		int price = int.Parse(Jobs12.Label(row + "ChangeLabel"));
 
-	// The scene's main panel is shown once the shop's requests and its sale check are done.
-	static bool HasChild(Transform t, string name)
-	{
-		for (int i = 0; i < t.childCount; i++) if (t.GetChild(i).name == name) return true;
-		return false;
+		Jobs12.TapShown(row + "ChangeBtn");
+		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(shop + "ChangeCheckDialog/DialogPanel/InfoDialogBase/DecideBtn")));
+		Assert.Equal("[575757]" + tickets + "→[009cff]" + (tickets - price) + "[-]", Jobs12.Label(shop + "ChangeCheckDialog/DialogPanel/InfoDialogBase/ResultLabel"));
+		Jobs12.TapShown(shop + "ChangeCheckDialog/DialogPanel/InfoDialogBase/DecideBtn");
+		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(shop + "ChangeDecideDialog/DialogPanel/InfoDialogBase/DecideBtn") && Jobs12.Idle()));
+		Assert.Equal((tickets - price).ToString(), Jobs12.Label(shop + "GoodsShopMainBase/ListBase/BaseFrame/TicketNumBase/NumLabel"));
+		Assert.Equal(tickets - price, Jobs12.Record("ticket", t => t));
 	}
-
-	static void Buy(JewelDialogCtrl dlg) { Click(dlg.transform.Find("ItemList/ScrollViewPanel/0/BuyBtn"), dlg.OnClickBuy); }
 }
