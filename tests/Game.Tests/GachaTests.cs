@@ -42,7 +42,7 @@ public static class Jobs12
 		GachaResultBase result = ctrl.gachaMainClass.GachaResultBase.GetComponent<GachaResultBase>();
 		Assert.True(GameFixture.RunUntil(() => {
 			CardNewbieScene newbie = Object.FindObjectOfType<CardNewbieScene>();
-			if (newbie != null && newbie.SkipButton.activeInHierarchy && Idle()) GameFixture.Tap(PathOf(newbie.SkipButton.transform));
+			if (newbie != null && newbie.SkipButton.activeInHierarchy && Idle() && !AllBtnControllSystem.IsAllButtonClickCancel) GameFixture.Tap(PathOf(newbie.SkipButton.transform));
 			return result.gameObject.activeSelf && Idle();
 		}));
 		Transform shown = result.TransResultSingle.gameObject.activeSelf ? result.TransResultSingle : result.TransResultList;
@@ -122,12 +122,14 @@ public class GachaTests
 	[Fact]
 	public void DrawAddsTheCardAndTooFewJewelsGivesItsDialog()
 	{
+		// A new player: the jewels and gacha points the game starts one with.
+		Jobs12.NewPlayer("選抜の主");
 		GachaMainController ctrl = OpenGacha();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		Assert.NotEmpty(user.gachaDataList);
 
 		// Ten draws cost more jewels than the player holds: refused with the shortage dialog, closed with its × button.
-		GameFixture.Tap(Top + "BtnGachaTimes");
+		Jobs12.TapShown(Top + "BtnGachaTimes");
 		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(Jobs12.Dialog + "LabelTitle")));
 		Assert.Equal("夢石不足", Jobs12.Label(Jobs12.Dialog + "LabelTitle"));
 		Jobs12.TapShown(Jobs12.Dialog + "CloseBtn");
@@ -136,7 +138,7 @@ public class GachaTests
 		// One draw for gacha points: the confirm dialog's OK starts it; the drawn card is the player's.
 		int cards = user.cardStock == null ? 0 : user.cardStock.Count;
 		OrderData.GachaResultData before = user.orderGachaResult;
-		GameFixture.Tap(Top + "BtnFreeOnce");
+		Jobs12.TapShown(Top + "BtnFreeOnce");
 		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(Jobs12.Dialog + "ContainerBtn/1")));
 		Assert.Contains("1回", Jobs12.Label(Jobs12.Dialog + "LabelTitle"));
 		Jobs12.TapShown(Jobs12.Dialog + "ContainerBtn/1");
@@ -159,7 +161,7 @@ public class GachaTests
 		int jewels = user.playerState.jewel;
 
 		OrderData.GachaResultData before = user.orderGachaResult;
-		GameFixture.Tap(Top + "BtnGachaTimes");
+		Jobs12.TapShown(Top + "BtnGachaTimes");
 		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(Jobs12.Dialog + "ContainerBtn/1")));
 		Assert.Contains("10回", Jobs12.Label(Jobs12.Dialog + "LabelTitle"));
 		Jobs12.TapShown(Jobs12.Dialog + "ContainerBtn/1");

@@ -71,7 +71,7 @@ public class GiftTests
 		TapTextUntil(() => Jobs12.Shown(Gift + "TouchMaskSelect"));
 		Assert.Equal("プレミアムウォーター", Jobs12.Label(Gift + "GiftMain/SelectedBase/ItemName"));
 		user.giftResult = null;
-		GameFixture.Tap(Gift + "GiftMain/SelectedBase/DecideBtn");
+		Jobs12.TapShown(Gift + "GiftMain/SelectedBase/DecideBtn");
 		Assert.True(GameFixture.RunUntil(() => user.giftResult != null && Jobs12.Idle()));
 		Assert.True(user.giftResult.tension_after > user.giftResult.tension_before);
 		TapTextUntil(() => Application.loadedLevelName == "Menu");
@@ -88,7 +88,7 @@ public class GiftTests
 		Assert.Equal("[000000]" + ep + " → " + Utility.ColorParameterDownStr + (ep - cookie.price), Jobs12.Label(Gift + "GiftMain/SelectedBase/ItemDetail2"));
 		Assert.True(ep < cookie.price);
 		user.giftResult = null;
-		GameFixture.Tap(Gift + "GiftMain/SelectedBase/DecideBtn");
+		Jobs12.TapShown(Gift + "GiftMain/SelectedBase/DecideBtn");
 		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown("SystemDialogController/DecideBtn") && !AllBtnControllSystem.IsAllButtonClickCancel));
 		Assert.Equal("EPが足りません。", Jobs12.Label("SystemDialogController/m_DialogMsgLabel"));
 		Assert.Null(user.giftResult);

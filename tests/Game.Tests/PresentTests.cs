@@ -31,7 +31,7 @@ public class PresentTests
 		Assert.Contains("ログインボーナス", Jobs12.Label(Cell + "DetailLabel"));
 
 		// Its receive button: the box loses it and the done dialog names it; its OK closes it.
-		GameFixture.Tap(Cell + "ReceiveBtn");
+		Jobs12.TapShown(Cell + "ReceiveBtn");
 		Assert.True(GameFixture.RunUntil(() => user.presentBoxList.Count == count - 1 && Jobs12.Shown("PresentBoxSceneController/dialogBuilder/BtnBase") && Jobs12.Idle()));
 		Assert.Equal("受け取り完了", Jobs12.Label("PresentBoxSceneController/dialogBuilder/TitleBaseLabel"));
 		Assert.DoesNotContain(user.presentBoxList, p => p.id == first.id);
@@ -42,7 +42,7 @@ public class PresentTests
 		BoxOfANewDay();
 		GameFixture.Tap(List + "HistoryTab");
 		Assert.True(GameFixture.RunUntil(() => user.presentBoxLog.Exists(p => p.id == first.id) && Jobs12.Shown(Cell + "TitleLabel")
-			&& Jobs12.Label(Cell + "TitleLabel").StartsWith(name + " x"))));
+			&& Jobs12.Label(Cell + "TitleLabel").StartsWith(name + " x")));
 		Program.Open("Title");
 	}
 }

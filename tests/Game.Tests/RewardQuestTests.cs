@@ -34,7 +34,7 @@ public class RewardQuestTests
 		int jewel = Jobs12.Record("jewelFree", j => j);
 
 		// Its get button opens the reward dialog; OK claims the reward (the scene closes the dialog on the answer) and stamps the row.
-		GameFixture.Tap(main + "RewardQuestMainBase/QuestBase_1/GetBtn");
+		Jobs12.TapShown(main + "RewardQuestMainBase/QuestBase_1/GetBtn");
 		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(dialog + "DecideBtn")));
 		Assert.Equal("【達成済】" + story.title, Jobs12.Label(dialog + "TitleLabel"));
 		Jobs12.TapShown(dialog + "DecideBtn");
