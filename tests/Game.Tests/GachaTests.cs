@@ -71,6 +71,13 @@ public static class Jobs12
 		GameFixture.Tap(path);
 	}
 
+	// Back to the Title once the last tap's button lock has lifted (a restart while it holds would keep it for good).
+	public static void Leave()
+	{
+		Assert.True(GameFixture.RunUntil(() => !AllBtnControllSystem.IsAllButtonClickCancel));
+		Program.Open("Title");
+	}
+
 	public static string Label(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
 
 	public static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
@@ -149,6 +156,7 @@ public class GachaTests
 
 		// The player peels the sheet; the result screen shows the drawn card.
 		Assert.Equal(new[] { user.orderGachaResult.getBox[0].card.dataId }, Jobs12.PeelToResult(ctrl));
+		Jobs12.Leave();
 	}
 
 	[Fact]
@@ -169,5 +177,6 @@ public class GachaTests
 		Assert.Equal(user.orderGachaResult.getBox.ConvertAll(b => b.card.dataId), Jobs12.PeelToResult(ctrl));
 		// The result screen's jewels: the draw's cost taken off as the server reports it spent.
 		Assert.Equal((jewels - 2500).ToString(), Jobs12.Label("GachaMainPanel/GachaMain/GachaResultBase/LabelList6"));
+		Jobs12.Leave();
 	}
 }

@@ -94,6 +94,6 @@ public class GiftTests
 		Assert.Null(user.giftResult);
 		GameFixture.Tap("SystemDialogController/DecideBtn");
 		Assert.True(GameFixture.RunUntil(() => !SystemDialogController.GetInstance().IsActiveDialog() && Jobs12.Idle()));
-		Program.Open("Title");
+		Jobs12.Leave();
 	}
 }

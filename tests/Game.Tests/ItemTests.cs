@@ -53,5 +53,6 @@ public class ItemTests
 		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(Result + "DecideBtn")));
 		Assert.Equal("アイテムを使用できません。", Jobs12.Label(Result + "TitleLabel"));
 		Assert.Equal("[343434]ＡＰが最大のため\nこのアイテムは使用できません。", Jobs12.Label(Result + "NumLabel"));
+		Jobs12.Leave();
 	}
 }

@@ -43,6 +43,6 @@ public class PresentTests
 		GameFixture.Tap(List + "HistoryTab");
 		Assert.True(GameFixture.RunUntil(() => user.presentBoxLog.Exists(p => p.id == first.id) && Jobs12.Shown(Cell + "TitleLabel")
 			&& Jobs12.Label(Cell + "TitleLabel").StartsWith(name + " x")));
-		Program.Open("Title");
+		Jobs12.Leave();
 	}
 }

@@ -42,6 +42,6 @@ public class RewardQuestTests
 		Assert.False(Jobs12.Shown(main + "RewardQuestMainBase/QuestBase_1/GetBtn"));
 		// The reward (jewels) reached the player's record.
 		Assert.Equal(jewel + story.reward.assetNum, Jobs12.Record("jewelFree", j => j));
-		Program.Open("Title");
+		Jobs12.Leave();
 	}
 }

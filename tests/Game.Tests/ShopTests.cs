@@ -35,6 +35,7 @@ public class ShopTests
 		Assert.Equal(jewel, user.playerState.jewel);
 		Jobs12.TapShown(Shop + "ShopInfoPanel/ShopInfoDialogBase/DecideBtn");
 		Assert.True(GameFixture.RunUntil(() => !Jobs12.Shown(Shop.TrimEnd('/'))));
+		Jobs12.Leave();
 	}
 
 	[Fact]
@@ -56,6 +57,7 @@ public class ShopTests
 		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(shop + "ChangeDecideDialog/DialogPanel/InfoDialogBase/DecideBtn") && Jobs12.Idle()));
 		Assert.Equal(jewel - price, user.playerState.jewel);
 		Assert.Equal((jewel - price).ToString(), Jobs12.Label(shop + "ItemShopMainBase/ListBase/BaseFrame/JewelNumBase/NumLabel"));
+		Jobs12.Leave();
 	}
 
 	[Fact]
@@ -77,5 +79,6 @@ public class ShopTests
 		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(shop + "ChangeDecideDialog/DialogPanel/InfoDialogBase/DecideBtn") && Jobs12.Idle()));
 		Assert.Equal((tickets - price).ToString(), Jobs12.Label(shop + "GoodsShopMainBase/ListBase/BaseFrame/TicketNumBase/NumLabel"));
 		Assert.Equal(tickets - price, Jobs12.Record("ticket", t => t));
+		Jobs12.Leave();
 	}
 }
