@@ -24,15 +24,15 @@ public class AlbumTests
 		// The album lists cards by number, three to a frame: the first owned card's thumbnail.
 		var all = user.cardPictorialList.OrderBy(c => c.mstId).ToList();
 		int at = all.IndexOf(open[0]);
-		Jobs13.Tap("AlbumController/m_albumBase/ThumbnailBase/ThumbnailPanel/" + at / 3 + "/Thumbnail_" + at % 3);
+		GameFixture.Tap("AlbumController/m_albumBase/ThumbnailBase/ThumbnailPanel/" + at / 3 + "/Thumbnail_" + at % 3);
 		const string Detail = "UI Root (2D)/Camera/CardDetailDispPrefab(Clone)/";
 		CardDetailDisp detail = null;
 		Assert.True(GameFixture.RunUntil(() => (detail = GameObject.Find(Detail.TrimEnd('/'))?.GetComponent<CardDetailDisp>()) != null));
 		Assert.Equal(open[0].mstId, detail.DispCardData.mstId);
 		Assert.Equal(open[0].nameMain, detail.transform.Find("LabelList0").GetComponent<UILabel>().text);
-		Jobs13.Tap(Detail + "BtnArrowRight");
+		GameFixture.Tap(Detail + "BtnArrowRight");
 		Assert.True(GameFixture.RunUntil(() => detail.DispCardData.mstId == open[1].mstId));
-		Jobs13.Tap(Detail + "BtnClose");
+		GameFixture.Tap(Detail + "BtnClose");
 		Assert.True(GameFixture.RunUntil(() => detail == null));
 	}
 }

@@ -39,28 +39,17 @@ public static class Jobs13
 	{
 		Transform box = dialog.transform.Find("ContainerBtn");
 		Transform b = Enumerable.Range(0, box.childCount).Select(box.GetChild).First(t => t.name == n.ToString() && t.gameObject.activeSelf);
-		Tap(PathOf(b));
+		GameFixture.Tap(GameFixture.PathOf(b));
 		Assert.True(GameFixture.RunUntil(() => !dialog.gameObject.activeSelf, 300));
 	}
 
 	public static string Step(Object ctrl) { return ctrl.GetType().GetField("m_step", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ctrl).ToString(); }
 
-	// A tap as the player gives it, once the last button's click no longer blocks all buttons (AllBtnControllSystem).
-	public static void Tap(string path)
-	{
-		Assert.True(GameFixture.RunUntil(() => !AllBtnControllSystem.IsAllButtonClickCancel));
-		GameFixture.Tap(path);
-	}
-
-	public static string PathOf(Component c) { Transform t = c.transform; return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
-
-	public const string HomeMenu = "UI Root (2D)/Camera/MenuController/m_menuPanel/MenuCommonDisp/";
-
 	// Home, then the footer's team button: the card menu once its data is in.
 	public static CardMainController OpenCardMain()
 	{
 		HomeTests.OpenHome();
-		Tap(HomeMenu + "Footer/FunctionFrame/BtnDeck");
+		GameFixture.Tap(Jobs12.Home + "MenuCommonDisp/Footer/FunctionFrame/BtnDeck");
 		CardMainController ctrl = null;
 		Assert.True(GameFixture.RunUntil(() => (ctrl = Object.FindObjectOfType<CardMainController>()) != null && Step(ctrl) == "MAIN"
 			&& ctrl.cardMainClass.CardMainListBase.activeInHierarchy && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
@@ -70,9 +59,7 @@ public static class Jobs13
 	// Home, then the footer's menu and the menu dialog's button (FriendBtn, RecordBtn, AlbumBtn, CastTreeBtn, ...): that scene.
 	public static void OpenFromMenu(string button, string scene)
 	{
-		HomeTests.OpenHome();
-		Tap(HomeMenu + "Footer/FunctionFrame/BtnMenu");
-		Tap(HomeMenu + "MenuDialog/MenuDialogBase/MenuList/ScrollViewPanel/" + button);
+		Jobs12.FromMenu(button);
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == scene));
 	}
 }
@@ -96,7 +83,7 @@ public class CardTests
 	// A tap on the card's thumbnail in the list.
 	static void Pick(CardMainController ctrl, ulong id)
 	{
-		Jobs13.Tap(Jobs13.PathOf(ctrl.cardMainClass.CardTableBase.GetComponentsInChildren<CardThumbnail>().First(t => t.ThumbnailCardData != null && t.ThumbnailCardData.dataId == id)));
+		GameFixture.Tap(GameFixture.PathOf(ctrl.cardMainClass.CardTableBase.GetComponentsInChildren<CardThumbnail>().First(t => t.ThumbnailCardData != null && t.ThumbnailCardData.dataId == id)));
 	}
 
 	[Fact]
@@ -110,34 +97,34 @@ public class CardTests
 		Assert.Equal(7, user.playerDecks.Count);
 
 		// Lesson: a base picked, then the decide button without a partner says a partner is missing.
-		Jobs13.Tap(Menu + "CardOptFrame2");
+		GameFixture.Tap(Menu + "CardOptFrame2");
 		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "MERG_BASE_TOP", main.CardTableBase)));
 		CardData baseCard = user.GetCardData(user.playerDecks[0].cardList[0].cardDataId);
 		Pick(ctrl, baseCard.dataId);
-		Jobs13.Tap(Footer + "SettingMergChgBaseFrame/BtnDecide");
+		GameFixture.Tap(Footer + "SettingMergChgBaseFrame/BtnDecide");
 		var top = main.MergMainTopBase.GetComponent<MergMainTopBase>();
 		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "MERG_MAIN", main.MergMainTopBase)));
 		Assert.Equal(baseCard.levelNum.ToString(), top.LabelList[0].text);
-		Jobs13.Tap("CardMainPanel/CardMain/MergMainTopBase/TriangleDecideBtn/DisableButton");
+		GameFixture.Tap("CardMainPanel/CardMain/MergMainTopBase/TriangleDecideBtn/DisableButton");
 		var dialog = (SimpleDialogCtrl)typeof(MergMainTopBase).GetField("mDialogCtrl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(top);
 		Assert.True(GameFixture.RunUntil(() => dialog.gameObject.activeSelf));
 		Assert.Equal("レッスン相手を選択してください。", dialog.transform.Find("LabelMsg").GetComponent<UILabel>().text);
 		Jobs13.Press(dialog, 0);
 
 		// Back to the menu, then the cast list: sorted by performance, then by the sort window's cast level, in rising order.
-		Jobs13.Tap("CardMainPanel/MenuCommonDisp/LeftAnchor/BtnReturnBase/ButtonReturn");
+		GameFixture.Tap("CardMainPanel/MenuCommonDisp/LeftAnchor/BtnReturnBase/ButtonReturn");
 		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "MAIN", main.CardMainListBase)));
-		Jobs13.Tap(Menu + "CardOptFrame4");
+		GameFixture.Tap(Menu + "CardOptFrame4");
 		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "TABLE_SHOW", main.CardTableBase)));
 		Transform header = main.CardTableBase.transform.Find("HeaderFrame");
 		Assert.Equal("キャスト一覧", header.Find("TitleLabelFrame/Label").GetComponent<UILabel>().text);
 		const string Sort = "CardMainPanel/CardMain/CardTableBase/HeaderFrame/SortPanel/";
 		UILabel sortLabel = header.Find("SortPanel/ButtonContainer/MainButton/ButtonImage/ButtonLabel").GetComponent<UILabel>();
 		Assert.Equal("パフォーマンス", sortLabel.text);
-		Jobs13.Tap(Sort + "ButtonContainer/MainButton");
-		Jobs13.Tap(Sort + "CmnWindowPanel/BaseSprite/SortContainer/SortBtn8");
+		GameFixture.Tap(Sort + "ButtonContainer/MainButton");
+		GameFixture.Tap(Sort + "CmnWindowPanel/BaseSprite/SortContainer/SortBtn8");
 		Assert.True(GameFixture.RunUntil(() => sortLabel.text == "キャストLv"));
-		Jobs13.Tap("CardMainPanel/CardMain/CardTableBase/SortModeFrame/Container");
+		GameFixture.Tap("CardMainPanel/CardMain/CardTableBase/SortModeFrame/Container");
 		Assert.True(GameFixture.RunUntil(() => main.CardTableBase.transform.Find("SortModeFrame/Container/_Label").GetComponent<UILabel>().text == "昇順"));
 		List<int> levels = main.CardTableBase.GetComponentsInChildren<CardThumbnail>().OrderBy(t => int.Parse(t.name)).Select(t => t.ThumbnailCardData.levelNum).ToList();
 		Assert.Equal(levels.OrderBy(l => l), levels);
@@ -150,7 +137,7 @@ public class CardTests
 		var ctrl = Jobs13.OpenCardMain();
 		var ids = Jobs13.Give(10001, 40001);
 		ulong spare = ids[0];
-		Jobs13.Tap(Menu + "CardOptFrame4");
+		GameFixture.Tap(Menu + "CardOptFrame4");
 		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "TABLE_SHOW", ctrl.cardMainClass.CardTableBase)));
 		var dialog = Scene.Get<SimpleDialogCtrl>(ctrl, "m_simpleDialogCtrl");
 		UILabel msg = dialog.transform.Find("LabelMsg").GetComponent<UILabel>();
@@ -160,19 +147,19 @@ public class CardTests
 		// An awakened card is set to play in its look from before the awakening: asked first, then kept by the server.
 		Pick(ctrl, ids[1]);
 		Assert.True(GameFixture.RunUntil(DetailOpen));
-		Jobs13.Tap(Detail + "CastOption/SpecialBtn");
+		GameFixture.Tap(Detail + "CastOption/SpecialBtn");
 		Assert.True(GameFixture.RunUntil(() => dialog.gameObject.activeSelf));
 		Jobs13.Press(dialog, 1);
 		Assert.True(GameFixture.RunUntil(() => user.GetCardData(ids[1]).showType == 1 && Settled(ctrl, "TABLE_SHOW", ctrl.cardMainClass.CardTableBase)));
-		Jobs13.Tap(Detail + "BtnClose");
+		GameFixture.Tap(Detail + "BtnClose");
 		Assert.True(GameFixture.RunUntil(() => detail == null));
 
 		// Protect the spare: the server keeps the flag; then the sale is refused with the code's message.
 		Pick(ctrl, spare);
 		Assert.True(GameFixture.RunUntil(DetailOpen));
-		Jobs13.Tap(Detail + "CastOption/LockBtn");
+		GameFixture.Tap(Detail + "CastOption/LockBtn");
 		Assert.True(GameFixture.RunUntil(() => user.GetCardData(spare).isLock == 1 && Settled(ctrl, "TABLE_SHOW", ctrl.cardMainClass.CardTableBase)));
-		Jobs13.Tap(Detail + "CastOption/BuyBtn");
+		GameFixture.Tap(Detail + "CastOption/BuyBtn");
 		Assert.True(GameFixture.RunUntil(() => dialog.gameObject.activeSelf));
 		Assert.Equal("お気に入りのキャストは退団できません", msg.text);
 		Jobs13.Press(dialog, 0);
@@ -180,9 +167,9 @@ public class CardTests
 
 		// Unprotected, the sale asks first; OK sells it for its price in gacha points.
 		int points = user.playerState.gacha + user.GetCardData(spare).price;
-		Jobs13.Tap(Detail + "CastOption/LockBtn");
+		GameFixture.Tap(Detail + "CastOption/LockBtn");
 		Assert.True(GameFixture.RunUntil(() => user.GetCardData(spare).isLock == 0 && Settled(ctrl, "TABLE_SHOW", ctrl.cardMainClass.CardTableBase)));
-		Jobs13.Tap(Detail + "CastOption/BuyBtn");
+		GameFixture.Tap(Detail + "CastOption/BuyBtn");
 		Assert.True(GameFixture.RunUntil(() => dialog.gameObject.activeSelf));
 		Assert.Equal("退団確認", dialog.transform.Find("LabelTitle").GetComponent<UILabel>().text);
 		Jobs13.Press(dialog, 1);
@@ -193,7 +180,7 @@ public class CardTests
 		// A card in a team is refused too.
 		Pick(ctrl, user.playerDecks[0].cardList[1].cardDataId);
 		Assert.True(GameFixture.RunUntil(DetailOpen));
-		Jobs13.Tap(Detail + "CastOption/BuyBtn");
+		GameFixture.Tap(Detail + "CastOption/BuyBtn");
 		Assert.True(GameFixture.RunUntil(() => dialog.gameObject.activeSelf));
 		Assert.Equal("チームに入れているキャストは退団できません", msg.text);
 		Jobs13.Press(dialog, 0);
@@ -207,26 +194,26 @@ public class CardTests
 		var ctrl = Jobs13.OpenCardMain();
 		var mats = Jobs13.Give(10002, 10003);
 		CardMain main = ctrl.cardMainClass;
-		Jobs13.Tap(Menu + "CardOptFrame2");
+		GameFixture.Tap(Menu + "CardOptFrame2");
 		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "MERG_BASE_TOP", main.CardTableBase)));
 		ulong baseId = user.playerDecks[0].cardList[0].cardDataId;
 		CardData before = user.GetCardData(baseId);
 		Pick(ctrl, baseId);
-		Jobs13.Tap(Footer + "SettingMergChgBaseFrame/BtnDecide");
+		GameFixture.Tap(Footer + "SettingMergChgBaseFrame/BtnDecide");
 		var top = main.MergMainTopBase.GetComponent<MergMainTopBase>();
 		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "MERG_MAIN", main.MergMainTopBase)));
 		// An empty partner slot opens the partner list; two partners, then back to the lesson screen.
-		Jobs13.Tap("CardMainPanel/CardMain/MergMainTopBase/ThumbnailListBase/0");
+		GameFixture.Tap("CardMainPanel/CardMain/MergMainTopBase/ThumbnailListBase/0");
 		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "MERG_MATERIAL_SELECT", main.CardTableBase)));
 		// A card in a team is no partner: its tap is ignored.
 		foreach (ulong m in mats.Append(user.playerDecks[0].cardList[1].cardDataId)) Pick(ctrl, m);
-		Jobs13.Tap(Footer + "SettingMergChgTgtFrame/BtnDecide");
+		GameFixture.Tap(Footer + "SettingMergChgTgtFrame/BtnDecide");
 		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "MERG_MAIN", main.MergMainTopBase)));
 		Assert.Equal(mats, top.SelectMaterialDataIds);
 		string foretold = top.LvUpNumber[0].spriteName;
 
 		// The lesson's animation ends in a white fade, whose finish shows the result.
-		Jobs13.Tap("CardMainPanel/CardMain/MergMainTopBase/TriangleDecideBtn/EnableButton");
+		GameFixture.Tap("CardMainPanel/CardMain/MergMainTopBase/TriangleDecideBtn/EnableButton");
 		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "MERG_RESULT", main.ResultBase)));
 		CardData after = user.GetCardData(baseId);
 		Assert.Equal("cast_num_" + (after.levelNum - before.levelNum), foretold);
@@ -240,7 +227,7 @@ public class CardTests
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		var ctrl = Jobs13.OpenCardMain();
 		CardMain main = ctrl.cardMainClass;
-		Jobs13.Tap(Menu + "CardOptFrame1");
+		GameFixture.Tap(Menu + "CardOptFrame1");
 		bool Top() { return Settled(ctrl, "DECK_MAIN", main.DeckMainListBase) && !ctrl.dialogCtrl.gameObject.activeSelf; }
 		Assert.True(GameFixture.RunUntil(Top));
 		var list = main.DeckMainListBase.GetComponent<DeckMainListBase>();
@@ -249,47 +236,47 @@ public class CardTests
 		const string Team = "CardMainPanel/DeckMainListBase/", Dialog = "UI Root (2D)/CardDialog/";
 		var first = list.cardDeckFrameList[0].GetComponent<CardDeckFrame>();
 		var starters = user.playerDecks[0].cardList.Select(d => d.cardDataId).ToList();
-		void Page(string arrow, int to) { Jobs13.Tap(Team + arrow); Assert.True(GameFixture.RunUntil(() => list.DeckSelectIndex == to && !list.isMovingScrollView)); }
-		void Open(string button) { Jobs13.Tap(button); Assert.True(GameFixture.RunUntil(() => dialog.gameObject.activeSelf)); }
+		void Page(string arrow, int to) { GameFixture.Tap(Team + arrow); Assert.True(GameFixture.RunUntil(() => list.DeckSelectIndex == to && !list.isMovingScrollView)); }
+		void Open(string button) { GameFixture.Tap(button); Assert.True(GameFixture.RunUntil(() => dialog.gameObject.activeSelf)); }
 
 		// Rename the main team: a name over eight letters is refused with the code's message, the typed name is kept and shown.
 		Open(Team + "DeckMainList/0/NameLabelFrame");
 		Assert.StartsWith("typed", Program.Type(Dialog + "InputText", "ながいなまえのチーム"));
-		Jobs13.Tap(Dialog + "BtnDecide");
+		GameFixture.Tap(Dialog + "BtnDecide");
 		Assert.True(GameFixture.RunUntil(() => msg.text == "\nチーム名は８文字以内で設定してください。" && dialog.gameObject.activeSelf));
 		Assert.StartsWith("typed", Program.Type(Dialog + "InputText", "チームA"));
-		Jobs13.Tap(Dialog + "BtnDecide");
+		GameFixture.Tap(Dialog + "BtnDecide");
 		Assert.True(GameFixture.RunUntil(() => Top() && user.playerDecks[0].name == "チームA"));
 		Assert.Equal("チームA", first.NameLabelFrame.transform.Find("LabelName").GetComponent<UILabel>().text);
 		// The main team can't be reset.
 		Open(Team + "ButtonListFrame/ResetLabelFrame");
 		Assert.Equal("\nメインチームのため、リセットできません。", msg.text);
-		Jobs13.Tap(Dialog + "BtnDecide");
+		GameFixture.Tap(Dialog + "BtnDecide");
 		Assert.True(GameFixture.RunUntil(Top));
 
 		// Team 2: recommended cast by music, then made the main team.
 		Page("BtnArrowRight", 1);
 		Open(Team + "ButtonListFrame/AutoLabelFrame");
-		Jobs13.Tap(Dialog + "DeckAutoBtnFrame/BtnMusic");
+		GameFixture.Tap(Dialog + "DeckAutoBtnFrame/BtnMusic");
 		Assert.True(GameFixture.RunUntil(() => Top() && user.playerDecks[1].isEnableDeckByRhythm));
 		Open(Team + "ButtonListFrame/SelectMainLabelFrame");
-		Jobs13.Tap(Dialog + "BtnDecide");
+		GameFixture.Tap(Dialog + "BtnDecide");
 		Assert.True(GameFixture.RunUntil(() => Top() && user.playerDecks[1].mainFlg == DeckData.TYPE.MAIN));
 		Assert.NotEqual(DeckData.TYPE.MAIN, user.playerDecks[0].mainFlg);
 
 		// Team 1, no longer main: reset, then cast again card by card (an empty team opens the multiple pick), and made main again.
 		Page("BtnArrowLeft", 0);
 		Open(Team + "ButtonListFrame/ResetLabelFrame");
-		Jobs13.Tap(Dialog + "BtnDecide");
+		GameFixture.Tap(Dialog + "BtnDecide");
 		Assert.True(GameFixture.RunUntil(() => Top() && user.playerDecks[0].cardList.All(d => d.cardDataId == 0)));
-		Jobs13.Tap(Team + "DeckMainList/0/CastFrame/0");
+		GameFixture.Tap(Team + "DeckMainList/0/CastFrame/0");
 		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "DECK_CASTING_MULTIPLE", main.CardTableBase)));
 		foreach (ulong id in starters) Pick(ctrl, id);
-		Jobs13.Tap(Footer + "SettingDeckChgFrame/BtnDecide");
+		GameFixture.Tap(Footer + "SettingDeckChgFrame/BtnDecide");
 		Assert.True(GameFixture.RunUntil(() => Top() && user.playerDecks[0].isEnableDeckByRhythm));
 		Assert.Equal(starters, user.playerDecks[0].cardList.Select(d => d.cardDataId));
 		Open(Team + "ButtonListFrame/SelectMainLabelFrame");
-		Jobs13.Tap(Dialog + "BtnDecide");
+		GameFixture.Tap(Dialog + "BtnDecide");
 		Assert.True(GameFixture.RunUntil(() => Top() && user.playerDecks[0].mainFlg == DeckData.TYPE.MAIN));
 	}
 
@@ -300,16 +287,16 @@ public class CardTests
 		var ctrl = Jobs13.OpenCardMain();
 		var ids = Jobs13.Give(30001, 30001);
 		CardMain main = ctrl.cardMainClass;
-		Jobs13.Tap(Menu + "CardOptFrame3");
+		GameFixture.Tap(Menu + "CardOptFrame3");
 		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "AWAKE_BASE_TOP", main.CardTableBase)));
 		Pick(ctrl, ids[0]);
-		Jobs13.Tap(Footer + "SettingAwakeChgBaseFrame/BtnDecide");
+		GameFixture.Tap(Footer + "SettingAwakeChgBaseFrame/BtnDecide");
 		// The lesson screen takes the other copy as the partner.
 		var top = main.AwakeMainTopBase.GetComponent<AwakeMainTopBase>();
 		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "AWAKE_MAIN", main.AwakeMainTopBase)));
 		Assert.Equal(ids[1], top.SelectMaterialDataId);
 
-		Jobs13.Tap("CardMainPanel/CardMain/AwakeMainTopBase/TriangleDecideBtn/EnableButton");
+		GameFixture.Tap("CardMainPanel/CardMain/AwakeMainTopBase/TriangleDecideBtn/EnableButton");
 		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "AWAKE_RESULT", main.ResultBase)));
 		Assert.Equal("メイクアップ結果", main.ResultBase.transform.Find("HeaderFrame/TitleFrame/NameLabel").GetComponent<UILabel>().text);
 		Assert.Equal(40001, user.GetCardData(user.orderAwake.afterCard.dataId).mstId);

@@ -28,15 +28,15 @@ public class CastTreeTests
 		Transform lock2 = tree.Find("OffsetBase/BackLayer/0_No.1/1_No.2/CellBtnBase/CellBgSpr/LockIconSpr");
 		Assert.True(lock2.gameObject.activeSelf);
 		// A tap on No.3 shows it in the footer, its claim button off (the rank isn't reached).
-		Jobs13.Tap(Tree + "OffsetBase/BackLayer/0_No.1/1_No.2/2_No.3/CellBtnBase");
+		GameFixture.Tap(Tree + "OffsetBase/BackLayer/0_No.1/1_No.2/2_No.3/CellBtnBase");
 		Assert.True(GameFixture.RunUntil(() => footer.text == "思い出 3"));
 		Assert.False(tree.Find("DecideBtn").GetComponent<BoxCollider>().enabled);
 
 		// No.1 again: the footer's button asks, its OK claims No.1 from the server: the result dialog, and No.2 opens.
-		Jobs13.Tap(Tree + "OffsetBase/BackLayer/0_No.1/CellBtnBase");
+		GameFixture.Tap(Tree + "OffsetBase/BackLayer/0_No.1/CellBtnBase");
 		Assert.True(GameFixture.RunUntil(() => footer.text == "思い出 1"));
-		Jobs13.Tap(Tree + "DecideBtn");
-		Jobs13.Tap("CastTreeController/dialogBuilder/DecideBtnBase");
+		GameFixture.Tap(Tree + "DecideBtn");
+		GameFixture.Tap("CastTreeController/dialogBuilder/DecideBtnBase");
 		UILabel result = GameObject.Find("CastTreeController/dialogBuilder/TitleBaseLabel").GetComponent<UILabel>();
 		Assert.True(GameFixture.RunUntil(() => result.text == "獲得完了" && !rm.GetIsRequesting()));
 		Assert.False(lock2.gameObject.activeSelf);

@@ -15,10 +15,10 @@ public class DevSceneTests
 		Assert.True(GameFixture.RunUntil(() => main.gameObject.activeSelf));
 		Assert.False(sub.gameObject.activeSelf);
 
-		OptionTests.TapWhenFree("SamplePanel/SampleMain/BtnChangeSub");
+		GameFixture.Tap("SamplePanel/SampleMain/BtnChangeSub");
 		Assert.True(GameFixture.RunUntil(() => sub.gameObject.activeSelf && !main.gameObject.activeSelf));
 		Assert.Equal(SampleController.MODE.SAMPLE_SUB, sample.Mode);
-		OptionTests.Done();
+		Jobs12.Leave();
 	}
 
 	static void PressGUI(string text) { EngineHost.PressGUI(text); Program.Frames(1); }
@@ -133,9 +133,9 @@ public class DevSceneTests
 		Program.Open("UIBase");
 		const string back = "MenuCommonDisp/LeftAnchor/BtnReturnBase/ButtonReturn";
 		Assert.True(GameFixture.RunUntil(() => GameObject.Find(back) != null && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
-		OptionTests.TapWhenFree(back);
+		GameFixture.Tap(back);
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Menu"));
-		OptionTests.Done();
+		Jobs12.Leave();
 	}
 
 	// A developer parameter read from the server's configdev table.

@@ -6,20 +6,17 @@ public class EventTests
 {
 	const string Top = "EventAllTopController/sceneMain/TypeDramaBase/";
 
-	static bool Shown(string path) { GameObject go = GameObject.Find(path); return go != null && go.activeInHierarchy; }
-	static string Label(string path) { return Shown(path) ? GameObject.Find(path).GetComponent<UILabel>().text : null; }
-
 	// The running drama event's top, from Home through the music select's event banner (named by its banner's index; Home's own fixed
 	// banner opens it too once Home's first visit of the day is through): its points, next reward and dramas.
 	static void OpenEventTop()
 	{
 		RhythmTests.OpenMusicSelect();
 		Transform banner = GameObject.Find("UI Root (2D)/SelRhythmMusical/EventBannerFrame").transform.GetChild(0);
-		StoryTests.Tap("UI Root (2D)/SelRhythmMusical/EventBannerFrame/" + banner.name);
-		Assert.True(GameFixture.RunUntil(() => Shown(Top + "TopPanel") && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
+		GameFixture.Tap("UI Root (2D)/SelRhythmMusical/EventBannerFrame/" + banner.name);
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Top + "TopPanel") && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
 		Assert.Equal(EventAllTopController.EVENT_TOP_MODE.DRAMA, EventAllTopController.topMode);
 		Assert.True(EventDataAccessor.Common.isEventEnable);
-		Assert.Equal(EventDataAccessor.Common.UserEventPoint.ToString(), Label(Top + "TopPanel/NumTotalEvPtLabel"));
+		Assert.Equal(EventDataAccessor.Common.UserEventPoint.ToString(), GameFixture.Label(Top + "TopPanel/NumTotalEvPtLabel"));
 	}
 
 	// The drama event's top reads the running event: the points to the next point reward and the next drama; its reward button lists the
@@ -29,9 +26,9 @@ public class EventTests
 	{
 		OpenEventTop();
 		Assert.Equal((EventDataAccessor.Common.GetNextPointReward().point_range - EventDataAccessor.Common.UserEventPoint).ToString(),
-			Label(Top + "TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/NumTargetEvPtLabel"));
-		Assert.Equal(EventDataAccessor.Drama.GetNextStoryContents().story_event.title, Label(Top + "TopPanel/StartDramaBase/NameNextDramaLabel"));
-		StoryTests.Tap(Top + "TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/RewardBtn");
+			GameFixture.Label(Top + "TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/NumTargetEvPtLabel"));
+		Assert.Equal(EventDataAccessor.Drama.GetNextStoryContents().story_event.title, GameFixture.Label(Top + "TopPanel/StartDramaBase/NameNextDramaLabel"));
+		GameFixture.Tap(Top + "TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/RewardBtn");
 		const string window = "EventRewardController/PanelInfoFrame/ContainerWindow0";
 		Assert.True(GameFixture.RunUntil(() => GameObject.Find(window + "0/FramePrefab(Clone)") != null));
 		string shown = Program.Show();
@@ -49,10 +46,10 @@ public class EventTests
 		OpenEventTop();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		user.eventRankingUserUserList = null;
-		StoryTests.Tap(Top + "TopPanel/RankingBtn");
+		GameFixture.Tap(Top + "TopPanel/RankingBtn");
 		const string info = "EventAllRankingController/sceneMain/DramaPtRankingPanel/InfoLabel";
-		Assert.True(GameFixture.RunUntil(() => Shown(info) && user.eventRankingUserUserList != null));
-		if (user.eventRankingUserUserList.Count == 0) Assert.Equal("ランキング集計中です", Label(info)); // (a play of this session may have earned points)
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(info) && user.eventRankingUserUserList != null));
+		if (user.eventRankingUserUserList.Count == 0) Assert.Equal("ランキング集計中です", GameFixture.Label(info)); // (a play of this session may have earned points)
 	}
 
 	// The vote ranking (a score event's top opens it, the server's event being a drama one) lists each character's event total; a
@@ -67,13 +64,13 @@ public class EventTests
 		EventAllRankingController.SetRankMode(EventAllRankingController.RANK_MODE.VOTE_PT);
 		Program.Open("EventAllRanking");
 		const string cells = "EventAllRankingController/sceneMain/VotePtRankingPanel/ScrollListBuilder/BuildScrollList/";
-		Assert.True(GameFixture.RunUntil(() => Label(cells + "2/Cell_2/FavoriteNameLabel") == "橘 蒼星"));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(cells + "2/Cell_2/FavoriteNameLabel") == "橘 蒼星"));
 		Assert.Equal(7, user.eventRankingCharCharList.Count);
-		StoryTests.Tap(cells + "2/Cell_2/FavoriteDetailBtn");
+		GameFixture.Tap(cells + "2/Cell_2/FavoriteDetailBtn");
 		const string chara = "EventAllRankingController/sceneMain/CharaPtRankingPanel/";
-		Assert.True(GameFixture.RunUntil(() => Label(chara + "TitleLabel") == "橘 蒼星主演"));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(chara + "TitleLabel") == "橘 蒼星主演"));
 		Assert.Empty(user.GetEventRankingCharUserList(CharacterData.ID.MAIN_2));
-		Assert.Equal("ランキング集計中です", Label(chara + "InfoLabel"));
+		Assert.Equal("ランキング集計中です", GameFixture.Label(chara + "InfoLabel"));
 	}
 
 	// An event drama chosen on the top's drama list: its script comes from the drama CPK, it plays a tap a page, its first read's reward
@@ -83,23 +80,23 @@ public class EventTests
 	{
 		UserStatus user = StoryTests.DramaBound();
 		OpenEventTop();
-		StoryTests.Tap(Top + "TopPanel/StartDramaBase/StartDramaBtn");
-		Assert.True(GameFixture.RunUntil(() => Shown(Top + "SelectPanel/ScrollPanel/CellBase_0/OpenDramaBtn")));
-		Assert.Equal("イベント前編", Label(Top + "SelectPanel/ScrollPanel/CellBase_0/OpenDramaBtn/OpenDramaBtnLabel"));
-		StoryTests.Tap(Top + "SelectPanel/ScrollPanel/CellBase_0/OpenDramaBtn");
+		GameFixture.Tap(Top + "TopPanel/StartDramaBase/StartDramaBtn");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Top + "SelectPanel/ScrollPanel/CellBase_0/OpenDramaBtn")));
+		Assert.Equal("イベント前編", GameFixture.Label(Top + "SelectPanel/ScrollPanel/CellBase_0/OpenDramaBtn/OpenDramaBtnLabel"));
+		GameFixture.Tap(Top + "SelectPanel/ScrollPanel/CellBase_0/OpenDramaBtn");
 		const string story = "EventStoryViewController/m_sceneBase/StoryScenePrefab/";
-		Assert.True(GameFixture.RunUntil(() => Label(story + "m_StorySceneView/TextAreaAnim") == "[ffffff]イベント前編"));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(story + "m_StorySceneView/TextAreaAnim") == "[ffffff]イベント前編"));
 		Assert.Equal(901, EventStoryViewController.StoryID);
 		var view = GameObject.Find(story + "m_StorySceneView").GetComponent<StorySceneView>();
 		Assert.Single(view.TextLogDataList);
-		StoryTests.Tap(story + "m_StorySceneView/TextAreaBase");
+		GameFixture.Tap(story + "m_StorySceneView/TextAreaBase");
 		Assert.True(GameFixture.RunUntil(() => view.TextLogDataList.Count == 2 && !view.isTextActive()));
-		StoryTests.Tap(story + "m_StorySceneView/TextAreaBase");
+		GameFixture.Tap(story + "m_StorySceneView/TextAreaBase");
 		// The first read's reward window (its reward as the start request answered it), closed by its button.
-		Assert.True(GameFixture.RunUntil(() => Shown(story + "RewardFrame/DecideBtn")));
-		Assert.Equal("夢石×10", Label(story + "RewardFrame/ItemFrame/Name"));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(story + "RewardFrame/DecideBtn")));
+		Assert.Equal("夢石×10", GameFixture.Label(story + "RewardFrame/ItemFrame/Name"));
 		var before = user.orderDramaFinish;
-		StoryTests.Tap(story + "RewardFrame/DecideBtn");
+		GameFixture.Tap(story + "RewardFrame/DecideBtn");
 		Assert.True(GameFixture.RunUntil(() => user.orderDramaFinish != before && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting(false)));
 		Assert.Equal(1, user.orderDramaFinish.readNum);
 	}

@@ -32,23 +32,6 @@ static class EtcScene
 		return Singleton<UserStatus>.GetInstance().playerBasic.publicId;
 	}
 
-	public static void Open(EtcMenuMainController.MODE_TYPE mode, bool haveTab = true)
-	{
-		LoadPlayer();
-		Singleton<EtcMenuData>.GetInstance().currentModeType = mode;
-		if (haveTab) Singleton<EtcMenuData>.GetInstance().currentModeByFriend = FriendMainController.INFO_MODE.HAVE;
-		Program.Open("EtcMenu");
-	}
-
-	// A scene button named `name` pressed: the button sets UIButtonCustom.current / UIButton.current while its onClick runs.
-	public static void Press(string name, System.Action handler)
-	{
-		var b = new GameObject(name);
-		UIButtonCustom.current = b.AddComponent<UIButtonCustom>();
-		UIButton.current = b.AddComponent<UIButton>();
-		try { handler(); } finally { UIButtonCustom.current = null; UIButton.current = null; Object.Destroy(b); }
-	}
-
 	// The current player's friend request to the player with that public ID, as the search screen sends it.
 	public static void RequestFriend(string publicId)
 	{
@@ -74,27 +57,15 @@ static class EtcScene
 
 	public static bool Idle(object ctrl) { return Scene.Get<object>(ctrl, "m_connectStatus").ToString() == "NONE" && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting(); }
 
-	// A tap once the buttons take taps again (a UIButtonCustom's click locks them all for a moment, and its handlers run after its own
-	// short tween).
-	public static void TapWhenFree(string path)
-	{
-		Assert.True(GameFixture.RunUntil(() => !AllBtnControllSystem.IsAllButtonClickCancel));
-		GameFixture.Tap(path);
-	}
-
 	// The friend screen, reached from the home as the player does: the footer's menu button, then the menu's friend button.
 	public static FriendMainController OpenFriends()
 	{
-		HomeTests.OpenHome();
-		TapWhenFree(Footer + "BtnMenu");
-		TapWhenFree("UI Root (2D)/Camera/MenuController/m_menuPanel/MenuCommonDisp/MenuDialog/MenuDialogBase/MenuList/ScrollViewPanel/FriendBtn");
+		Jobs12.FromMenu("FriendBtn");
 		FriendMainController friends = null;
 		Assert.True(GameFixture.RunUntil(() => (friends = Object.FindObjectOfType<FriendMainController>()) != null && Idle(friends)
 			&& Scene.Get<object>(friends, "m_infoMode").ToString() != "NONE"));
 		return friends;
 	}
-
-	public const string Footer = "UI Root (2D)/Camera/MenuController/m_menuPanel/MenuCommonDisp/Footer/FunctionFrame/";
 }
 
 [Collection("game")]
@@ -110,31 +81,31 @@ public class FriendTests
 		EtcScene.NewPlayerWithDeck("申請者");
 		FriendMainController friends = EtcScene.OpenFriends();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
-		Assert.Equal("0 / " + user.playerState.friendMax, Label(F + "Header/HaveBaseSprite/NumLabel"));
+		Assert.Equal("0 / " + user.playerState.friendMax, GameFixture.Label(F + "Header/HaveBaseSprite/NumLabel"));
 
 		GameFixture.Tap(F + "TabSearch");
 		Assert.True(friends.transform.Find("SearchPanel").gameObject.activeSelf);
 		// An ID no one has: the ID search fails, the name search finds no one, and the result panel says so.
 		Assert.StartsWith("typed", Program.Type(F + "SearchPanel/BaseSprite/SearchInputPanel/TextInput/Input", "999999999"));
-		EtcScene.TapWhenFree(F + "SearchPanel/BaseSprite/SearchInputPanel/InputSearchButton");
+		GameFixture.Tap(F + "SearchPanel/BaseSprite/SearchInputPanel/InputSearchButton");
 		Assert.True(GameFixture.RunUntil(() => EtcScene.Idle(friends) && user.findFriends != null && friends.transform.Find("ResultPanel").gameObject.activeSelf));
-		Assert.StartsWith("条件に合うユーザーがいませんでした。", Label(F + "ResultPanel/BaseSprite/ResultLabel"));
+		Assert.StartsWith("条件に合うユーザーがいませんでした。", GameFixture.Label(F + "ResultPanel/BaseSprite/ResultLabel"));
 
-		EtcScene.TapWhenFree(F + "ResultPanel/CenterButton");
+		GameFixture.Tap(F + "ResultPanel/CenterButton");
 		Assert.True(GameFixture.RunUntil(() => friends.transform.Find("SearchPanel").gameObject.activeSelf));
 		Program.Type(F + "SearchPanel/BaseSprite/SearchInputPanel/TextInput/Input", otherPublicId);
-		EtcScene.TapWhenFree(F + "SearchPanel/BaseSprite/SearchInputPanel/InputSearchButton");
+		GameFixture.Tap(F + "SearchPanel/BaseSprite/SearchInputPanel/InputSearchButton");
 		Assert.True(GameFixture.RunUntil(() => EtcScene.Idle(friends) && user.findFriends != null && user.findFriends.Count == 1 && friends.transform.Find("InfoPanel").gameObject.activeSelf
 			&& Scene.Get<ScrollListBuilder>(friends, "m_scrollView").IsInit));
 		ulong otherId = user.findFriends[0].id;
-		Assert.Equal("フレンド候補", Label(Cells + "0/Cell_0/InfoFrameMain/TitleLabel"));
+		Assert.Equal("フレンド候補", GameFixture.Label(Cells + "0/Cell_0/InfoFrameMain/TitleLabel"));
 
-		EtcScene.TapWhenFree(Cells + "0/Cell_0/RightBtn");
-		Assert.True(GameFixture.RunUntil(() => Label(Window + "DetailLabel").Contains("フレンド候補[-] ")));
-		EtcScene.TapWhenFree(Window + "RightBtn");
+		GameFixture.Tap(Cells + "0/Cell_0/RightBtn");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Window + "DetailLabel")?.Contains("フレンド候補[-] ") == true));
+		GameFixture.Tap(Window + "RightBtn");
 		Assert.True(GameFixture.RunUntil(() => EtcScene.Idle(friends) && user.orderFriendReq != null));
 		Assert.Equal(OrderData.FRIEND_RESULT.SUCCESS, user.orderFriendReq[0]);
-		Assert.Contains("フレンド申請を送りました。", Label(Window + "DetailLabel"));
+		Assert.Contains("フレンド申請を送りました。", GameFixture.Label(Window + "DetailLabel"));
 		MonoSingleton<RequestManager>.GetInstance().RequestPlayerRequestFriends(true, true, true);
 		Assert.True(GameFixture.RunUntil(() => !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
 		Assert.Equal(otherId, Assert.Single(user.playerRequestFriends).id);
@@ -148,12 +119,12 @@ public class FriendTests
 		GameFixture.Tap(F + "TabPending");
 		Assert.True(GameFixture.RunUntil(() => Scene.Get<ScrollListBuilder>(friends, "m_scrollView").IsInit));
 		Assert.Equal(myId, Assert.Single(user.playerAcceptFriends).id);
-		Assert.Equal("1 / 50", Label(F + "Header/PendingBaseSprite/NumLabel"));
+		Assert.Equal("1 / 50", GameFixture.Label(F + "Header/PendingBaseSprite/NumLabel"));
 		string requester = user.playerAcceptFriends[0].name;	// (the way home, TutorialSkip, named the requester anew)
-		Assert.Equal(requester, Label(Cells + "1/Cell_1/InfoFrameMain/TitleLabel"));
-		EtcScene.TapWhenFree(Cells + "1/Cell_1/RightBtn");
-		Assert.True(GameFixture.RunUntil(() => Label(Window + "DetailLabel").Contains(requester + "[-] ")));
-		EtcScene.TapWhenFree(Window + "RightBtn");
+		Assert.Equal(requester, GameFixture.Label(Cells + "1/Cell_1/InfoFrameMain/TitleLabel"));
+		GameFixture.Tap(Cells + "1/Cell_1/RightBtn");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Window + "DetailLabel")?.Contains(requester + "[-] ") == true));
+		GameFixture.Tap(Window + "RightBtn");
 		Assert.True(GameFixture.RunUntil(() => EtcScene.Idle(friends) && user.orderFriendAdmit != null));
 		Assert.Equal(OrderData.FRIEND_RESULT.SUCCESS, user.orderFriendAdmit[0]);
 		Assert.Equal(myId, Assert.Single(user.playerFriends).id);
@@ -177,43 +148,41 @@ public class FriendTests
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		ScrollListBuilder list = Scene.Get<ScrollListBuilder>(friends, "m_scrollView");
 		Assert.True(GameFixture.RunUntil(() => list.IsInit));
-		Assert.Equal("友達", Label(Cells + "0/Cell_0/InfoFrameMain/TitleLabel"));
+		Assert.Equal("友達", GameFixture.Label(Cells + "0/Cell_0/InfoFrameMain/TitleLabel"));
 		GameFixture.Tap(F + "TabPending");
 		Assert.Equal("PENDING", Scene.Get<object>(friends, "m_infoMode").ToString());
 		Assert.True(GameFixture.RunUntil(() => list.IsInit));
-		Assert.Equal("申請者2", Label(Cells + "1/Cell_1/InfoFrameMain/TitleLabel"));
-		EtcScene.TapWhenFree(Cells + "1/Cell_1/LeftBtn");
-		Assert.True(GameFixture.RunUntil(() => Label(Window + "DetailLabel").Contains("拒否しますか？")));
-		EtcScene.TapWhenFree(Window + "RightBtn");
-		Assert.True(GameFixture.RunUntil(() => EtcScene.Idle(friends) && Label(Window + "DetailLabel").Contains("フレンド申請を拒否しました。")));
+		Assert.Equal("申請者2", GameFixture.Label(Cells + "1/Cell_1/InfoFrameMain/TitleLabel"));
+		GameFixture.Tap(Cells + "1/Cell_1/LeftBtn");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Window + "DetailLabel")?.Contains("拒否しますか？") == true));
+		GameFixture.Tap(Window + "RightBtn");
+		Assert.True(GameFixture.RunUntil(() => EtcScene.Idle(friends) && GameFixture.Label(Window + "DetailLabel")?.Contains("フレンド申請を拒否しました。") == true));
 		Assert.Empty(user.playerAcceptFriends);
 
-		EtcScene.TapWhenFree(Window + "CenterBtn");
+		GameFixture.Tap(Window + "CenterBtn");
 		GameFixture.Tap(F + "TabHave");
 		Assert.True(GameFixture.RunUntil(() => list.IsInit && EtcScene.Idle(friends)));
-		EtcScene.TapWhenFree(Cells + "0/Cell_0/RightBtn");
-		Assert.True(GameFixture.RunUntil(() => Label(Window + "DetailLabel").Contains("解除しますか？")));
-		EtcScene.TapWhenFree(Window + "RightBtn");
+		GameFixture.Tap(Cells + "0/Cell_0/RightBtn");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Window + "DetailLabel")?.Contains("解除しますか？") == true));
+		GameFixture.Tap(Window + "RightBtn");
 		Assert.True(GameFixture.RunUntil(() => EtcScene.Idle(friends) && user.orderFriendDel != null));
-		Assert.Contains("フレンドから解除しました。", Label(Window + "DetailLabel"));
-		Assert.Equal("0 / " + user.playerState.friendMax, Label(F + "Header/HaveBaseSprite/NumLabel"));
+		Assert.Contains("フレンドから解除しました。", GameFixture.Label(Window + "DetailLabel"));
+		Assert.Equal("0 / " + user.playerState.friendMax, GameFixture.Label(F + "Header/HaveBaseSprite/NumLabel"));
 		Assert.True(friends.transform.Find("ResultPanel").gameObject.activeSelf);
 
-		EtcScene.TapWhenFree(Window + "CenterBtn");
-		EtcScene.TapWhenFree(F + "ResultPanel/CenterButton");
+		GameFixture.Tap(Window + "CenterBtn");
+		GameFixture.Tap(F + "ResultPanel/CenterButton");
 		Assert.True(GameFixture.RunUntil(() => EtcScene.Idle(friends) && Scene.Get<object>(friends, "m_infoMode").ToString() == "SEARCH" && list.IsInit));
 		Assert.Contains(user.findFriends, f => f.name == "友達");
 		Assert.DoesNotContain(user.findFriends, f => f.id == (ulong)user.playerBasic.id);
 
-		EtcScene.TapWhenFree(Cells + "0/Cell_0/SubButton");
+		GameFixture.Tap(Cells + "0/Cell_0/SubButton");
 		Assert.True(GameFixture.RunUntil(() => friends.transform.Find("SearchPanel").gameObject.activeSelf));
 		Program.Type(F + "SearchPanel/BaseSprite/SearchInputPanel/TextInput/Input", "");
-		EtcScene.TapWhenFree(F + "SearchPanel/BaseSprite/SearchInputPanel/InputSearchButton");
+		GameFixture.Tap(F + "SearchPanel/BaseSprite/SearchInputPanel/InputSearchButton");
 		Assert.True(GameFixture.RunUntil(() => !AllBtnControllSystem.IsAllButtonClickCancel));
 		Assert.False(MonoSingleton<RequestManager>.GetInstance().GetIsRequesting());
 		Assert.True(friends.transform.Find("SearchPanel").gameObject.activeSelf);
 		Program.Open("Title");
 	}
-
-	static string Label(string path) { GameObject go = GameObject.Find(path); return go != null ? go.GetComponent<UILabel>().text : ""; }
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Issue 12's scenes: opening one as the player does, once the player is logged in; and the taps, swipes and paths the jobs
+// Issue 12's scenes: opening one as the player does, once the player is logged in; and the swipes, menu and paths the jobs
 // reached from Home use.
 public static class Jobs12
 {
@@ -32,7 +32,7 @@ public static class Jobs12
 	{
 		GachaGrindAnimeController grind = null;
 		Assert.True(GameFixture.RunUntil(() => (grind = Object.FindObjectOfType<GachaGrindAnimeController>()) != null && Scene.Get<int>(grind, "m_step") == 2));
-		Assert.StartsWith("swiped", Program.Swipe(new Vector2(100, 100), new Vector2(400, 100), PathOf(grind.transform)));
+		Assert.StartsWith("swiped", Program.Swipe(new Vector2(100, 100), new Vector2(400, 100), GameFixture.PathOf(grind)));
 	}
 
 	// Peels the sheet, skips each new card's first-meeting scene with its button, and gives the data ids of the cards the result shows.
@@ -42,7 +42,7 @@ public static class Jobs12
 		GachaResultBase result = ctrl.gachaMainClass.GachaResultBase.GetComponent<GachaResultBase>();
 		Assert.True(GameFixture.RunUntil(() => {
 			CardNewbieScene newbie = Object.FindObjectOfType<CardNewbieScene>();
-			if (newbie != null && newbie.SkipButton.activeInHierarchy && Idle() && !AllBtnControllSystem.IsAllButtonClickCancel) GameFixture.Tap(PathOf(newbie.SkipButton.transform));
+			if (newbie != null && newbie.SkipButton.activeInHierarchy && Idle() && !AllBtnControllSystem.IsAllButtonClickCancel) GameFixture.Tap(GameFixture.PathOf(newbie.SkipButton.transform));
 			return result.gameObject.activeSelf && Idle();
 		}));
 		Transform shown = result.TransResultSingle.gameObject.activeSelf ? result.TransResultSingle : result.TransResultList;
@@ -56,21 +56,6 @@ public static class Jobs12
 
 	public static bool Idle() { return !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting(false); }
 
-	// Shown as `show` lists it: active and not scaled to nothing.
-	public static bool Shown(string path)
-	{
-		GameObject go = GameObject.Find(path);
-		for (Transform t = go != null ? go.transform : null; t != null; t = t.parent) if (t.localScale == Vector3.zero) return false;
-		return go != null && go.activeInHierarchy;
-	}
-
-	// Taps the object at path once it is shown, no request is in flight and no button's press holds the others (AllBtnControllSystem).
-	public static void TapShown(string path)
-	{
-		Assert.True(GameFixture.RunUntil(() => Shown(path) && Idle() && !AllBtnControllSystem.IsAllButtonClickCancel), "not shown: " + path);
-		GameFixture.Tap(path);
-	}
-
 	// Back to the Title once the last tap's button lock has lifted (a restart while it holds would keep it for good).
 	public static void Leave()
 	{
@@ -78,16 +63,13 @@ public static class Jobs12
 		Program.Open("Title");
 	}
 
-	public static string Label(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
-
-	public static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
-
-	// From Home through the footer's menu button to a button of the menu dialog.
-	public static void FromMenu(string button)
+	// From Home (after `atHome`) through the footer's menu button to a button of the menu dialog.
+	public static void FromMenu(string button, Action atHome = null)
 	{
 		HomeTests.OpenHome();
-		TapShown(Home + "MenuCommonDisp/Footer/FunctionFrame/BtnMenu");
-		TapShown(Home + "MenuCommonDisp/MenuDialog/MenuDialogBase/MenuList/ScrollViewPanel/" + button);
+		atHome?.Invoke();
+		GameFixture.Tap(Home + "MenuCommonDisp/Footer/FunctionFrame/BtnMenu");
+		GameFixture.Tap(Home + "MenuCommonDisp/MenuDialog/MenuDialogBase/MenuList/ScrollViewPanel/" + button);
 	}
 
 	// A new player as EtcScene makes one, whose day's login bonus (and the news and bonus dialogs Home opens with it) is taken.
@@ -118,11 +100,11 @@ public class GachaTests
 	static GachaMainController OpenGacha()
 	{
 		HomeTests.OpenHome();
-		Jobs12.TapShown(Jobs12.Home + "MenuCommonDisp/Footer/FunctionFrame/BtnGacha");
+		GameFixture.Tap(Jobs12.Home + "MenuCommonDisp/Footer/FunctionFrame/BtnGacha");
 		GachaMainController ctrl = null;
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		Assert.True(GameFixture.RunUntil(() => (ctrl = Object.FindObjectOfType<GachaMainController>()) != null && ctrl.Mode == GachaMainController.MODE.MAIN
-			&& Jobs12.Shown(Top + "LabelList0") && Jobs12.Label(Top + "LabelList0") == user.playerState.gacha.ToString() && Jobs12.Idle()));
+			&& GameFixture.Label(Top + "LabelList0") == user.playerState.gacha.ToString() && Jobs12.Idle()));
 		return ctrl;
 	}
 
@@ -136,19 +118,19 @@ public class GachaTests
 		Assert.NotEmpty(user.gachaDataList);
 
 		// Ten draws cost more jewels than the player holds: refused with the shortage dialog, closed with its × button.
-		Jobs12.TapShown(Top + "BtnGachaTimes");
-		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(Jobs12.Dialog + "LabelTitle")));
-		Assert.Equal("夢石不足", Jobs12.Label(Jobs12.Dialog + "LabelTitle"));
-		Jobs12.TapShown(Jobs12.Dialog + "CloseBtn");
-		Assert.True(GameFixture.RunUntil(() => !Jobs12.Shown(Jobs12.Dialog + "LabelTitle")));
+		GameFixture.Tap(Top + "BtnGachaTimes");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Jobs12.Dialog + "LabelTitle")));
+		Assert.Equal("夢石不足", GameFixture.Label(Jobs12.Dialog + "LabelTitle"));
+		GameFixture.Tap(Jobs12.Dialog + "CloseBtn");
+		Assert.True(GameFixture.RunUntil(() => !GameFixture.Shown(Jobs12.Dialog + "LabelTitle")));
 
 		// One draw for gacha points: the confirm dialog's OK starts it; the drawn card is the player's.
 		int cards = user.cardStock == null ? 0 : user.cardStock.Count;
 		OrderData.GachaResultData before = user.orderGachaResult;
-		Jobs12.TapShown(Top + "BtnFreeOnce");
-		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(Jobs12.Dialog + "ContainerBtn/1")));
-		Assert.Contains("1回", Jobs12.Label(Jobs12.Dialog + "LabelTitle"));
-		Jobs12.TapShown(Jobs12.Dialog + "ContainerBtn/1");
+		GameFixture.Tap(Top + "BtnFreeOnce");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Jobs12.Dialog + "ContainerBtn/1")));
+		Assert.Contains("1回", GameFixture.Label(Jobs12.Dialog + "LabelTitle"));
+		GameFixture.Tap(Jobs12.Dialog + "ContainerBtn/1");
 		Assert.True(GameFixture.RunUntil(() => user.orderGachaResult != before && user.orderGachaResult != null && Jobs12.Idle()));
 		Assert.Single(user.orderGachaResult.getBox);
 		Assert.Equal(cards + 1, user.cardStock.Count);
@@ -169,14 +151,14 @@ public class GachaTests
 		int jewels = user.playerState.jewel;
 
 		OrderData.GachaResultData before = user.orderGachaResult;
-		Jobs12.TapShown(Top + "BtnGachaTimes");
-		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(Jobs12.Dialog + "ContainerBtn/1")));
-		Assert.Contains("10回", Jobs12.Label(Jobs12.Dialog + "LabelTitle"));
-		Jobs12.TapShown(Jobs12.Dialog + "ContainerBtn/1");
+		GameFixture.Tap(Top + "BtnGachaTimes");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Jobs12.Dialog + "ContainerBtn/1")));
+		Assert.Contains("10回", GameFixture.Label(Jobs12.Dialog + "LabelTitle"));
+		GameFixture.Tap(Jobs12.Dialog + "ContainerBtn/1");
 		Assert.True(GameFixture.RunUntil(() => ctrl.Mode == GachaMainController.MODE.ANIME && user.orderGachaResult != before && user.orderGachaResult != null && Jobs12.Idle()));
 		Assert.Equal(user.orderGachaResult.getBox.ConvertAll(b => b.card.dataId), Jobs12.PeelToResult(ctrl));
 		// The result screen's jewels: the draw's cost taken off as the server reports it spent.
-		Assert.Equal((jewels - 2500).ToString(), Jobs12.Label("GachaMainPanel/GachaMain/GachaResultBase/LabelList6"));
+		Assert.Equal((jewels - 2500).ToString(), GameFixture.Label("GachaMainPanel/GachaMain/GachaResultBase/LabelList6"));
 		Jobs12.Leave();
 	}
 }

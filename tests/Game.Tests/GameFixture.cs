@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -24,11 +25,30 @@ public class GameFixture
 		LoginUuid = user.lKey != null ? user.lKey.uuid : null;
 	}
 
-	// A tap as the player's `tap` command gives it; the object must be there and active.
+	// A tap as a user gives it with the player's `tap` command: once the object at that path is shown and the game takes taps again
+	// (a game button runs its click after its press tween, and all buttons ignore taps until a moment after: UIButtonCustom,
+	// AllBtnControllSystem); the tap must land.
 	public static void Tap(string path)
 	{
+		Assert.True(RunUntil(() => Shown(path) && !AllBtnControllSystem.IsAllButtonClickCancel), "not shown or buttons locked: " + path);
 		Assert.Equal("tapped " + path, Program.Tap(path));
 	}
+
+	// The object at a path as `tap` finds it ("PATH #N" too).
+	static readonly Func<string, GameObject> Find = typeof(Program).GetMethod("Find", BindingFlags.NonPublic | BindingFlags.Static).CreateDelegate<Func<string, GameObject>>();
+
+	// Shown as the player's `show` lists it: active and not scaled to nothing (a dialog scaled to nothing is closed).
+	public static bool Shown(string path)
+	{
+		GameObject go = Find(path);
+		for (Transform t = go != null ? go.transform : null; t != null; t = t.parent) if (t.localScale == Vector3.zero) return false;
+		return go != null && go.activeInHierarchy;
+	}
+
+	// A label's text; null when it is not shown.
+	public static string Label(string path) { return Shown(path) ? Find(path).GetComponent<UILabel>().text : null; }
+
+	public static string PathOf(Component c) { Transform t = c.transform; return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 
 	// Runs frames until the condition holds; false when it never did.
 	public static bool RunUntil(Func<bool> done, int maxFrames = 3000)

@@ -29,13 +29,13 @@ public class GiftTests
 		GiftMainController ctrl = Object.FindObjectOfType<GiftMainController>();
 		StorySceneView story = Scene.Get<StorySceneView>(Scene.Get<StorySceneMain>(ctrl, "m_StorySceneMain"), "m_StorySceneView");
 		Func<string> state = () => Scene.Get<object>(ctrl, "m_step") + " " + ctrl.m_charaMsgWndCtrl.IsDispFinished() + " " + story.TextLogDataList.Count + " " + story.isTextActive()
-			+ " " + Jobs12.Shown(Gift + "TouchMask");
+			+ " " + GameFixture.Shown(Gift + "TouchMask");
 		for (int i = 0; i < 40 && !done(); i++) {
-			Assert.True(GameFixture.RunUntil(() => done() || (Jobs12.Shown(Gift + "TouchMask") || Jobs12.Shown(Gift + "StoryScene/m_StorySceneView/TextAreaBase"))
+			Assert.True(GameFixture.RunUntil(() => done() || (GameFixture.Shown(Gift + "TouchMask") || GameFixture.Shown(Gift + "StoryScene/m_StorySceneView/TextAreaBase"))
 				&& !Scene.Get<UITweener>(ctrl.m_charaMsgWndCtrl, "m_openTween").enabled && Equals(Scene.Get<object>(ctrl, "m_step"), Scene.Get<object>(ctrl, "m_stepHis"))));
 			if (done()) break;
 			string was = state();
-			GameFixture.Tap(Gift + (Jobs12.Shown(Gift + "TouchMask") ? "TouchMask" : "StoryScene/m_StorySceneView/TextAreaBase"));
+			GameFixture.Tap(Gift + (GameFixture.Shown(Gift + "TouchMask") ? "TouchMask" : "StoryScene/m_StorySceneView/TextAreaBase"));
 			Assert.True(GameFixture.RunUntil(() => done() || state() != was));
 		}
 		Assert.True(done());
@@ -44,10 +44,10 @@ public class GiftTests
 	// A door knocked (the character's greeting once it opens), then tapped again to go in.
 	static void Visit(int door)
 	{
-		Jobs12.TapShown(Backstage + "Door_" + door);
-		Assert.True(GameFixture.RunUntil(() => DoorOpen(door) && Jobs12.Label(Jobs12.Home + "TheaterBackstageMenuMain/Comment/NameLabel") != ""));
-		Jobs12.TapShown(Backstage + "Door_" + door);
-		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "GiftMain" && Jobs12.Shown(Gift + "GiftMain/SelectedBase/DecideBtn") && Jobs12.Idle()));
+		GameFixture.Tap(Backstage + "Door_" + door);
+		Assert.True(GameFixture.RunUntil(() => DoorOpen(door) && !string.IsNullOrEmpty(GameFixture.Label(Jobs12.Home + "TheaterBackstageMenuMain/Comment/NameLabel"))));
+		GameFixture.Tap(Backstage + "Door_" + door);
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "GiftMain" && GameFixture.Shown(Gift + "GiftMain/SelectedBase/DecideBtn") && Jobs12.Idle()));
 	}
 
 	[Fact]
@@ -57,21 +57,21 @@ public class GiftTests
 		Jobs12.NewPlayer("差し入れの主");
 		HomeTests.OpenHome();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
-		Jobs12.TapShown(Jobs12.Home + "MenuCommonDisp/Footer/FunctionFrame/BtnBackstage");
+		GameFixture.Tap(Jobs12.Home + "MenuCommonDisp/Footer/FunctionFrame/BtnBackstage");
 		Assert.True(GameFixture.RunUntil(() => Object.FindObjectOfType<BackstageMain>() != null && Object.FindObjectOfType<BackstageMain>().IsTutorial()
-			&& Jobs12.Shown(Backstage + "Tutorial/CharacterMessageWindow/CommonMessageWindow/MessageStr") && Jobs12.Label(Backstage + "Tutorial/CharacterMessageWindow/CommonMessageWindow/MessageStr") != ""));
+			&& !string.IsNullOrEmpty(GameFixture.Label(Backstage + "Tutorial/CharacterMessageWindow/CommonMessageWindow/MessageStr"))));
 		TouchUntil(() => DoorOpen(1));
-		Jobs12.TapShown(Backstage + "Door_1");
+		GameFixture.Tap(Backstage + "Door_1");
 		Assert.True(GameFixture.RunUntil(() => !DoorOpen(1)));
 		TouchUntil(() => DoorOpen(1));
-		Jobs12.TapShown(Backstage + "Door_1");
+		GameFixture.Tap(Backstage + "Door_1");
 
 		// The guide's free gift, given with the gift screen's button once its text has led there.
-		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "GiftMain" && Jobs12.Shown(Gift + "TouchMask")));
-		TapTextUntil(() => Jobs12.Shown(Gift + "TouchMaskSelect"));
-		Assert.Equal("プレミアムウォーター", Jobs12.Label(Gift + "GiftMain/SelectedBase/ItemName"));
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "GiftMain" && GameFixture.Shown(Gift + "TouchMask")));
+		TapTextUntil(() => GameFixture.Shown(Gift + "TouchMaskSelect"));
+		Assert.Equal("プレミアムウォーター", GameFixture.Label(Gift + "GiftMain/SelectedBase/ItemName"));
 		user.giftResult = null;
-		Jobs12.TapShown(Gift + "GiftMain/SelectedBase/DecideBtn");
+		GameFixture.Tap(Gift + "GiftMain/SelectedBase/DecideBtn");
 		Assert.True(GameFixture.RunUntil(() => user.giftResult != null && Jobs12.Idle()));
 		Assert.True(user.giftResult.tension_after > user.giftResult.tension_before);
 		TapTextUntil(() => Application.loadedLevelName == "Menu");
@@ -84,13 +84,13 @@ public class GiftTests
 		Visit(0);
 		GiftData.GiftItem cookie = user.giftItemList[0];
 		int ep = user.playerState.emotional;
-		Assert.Equal(cookie.name, Jobs12.Label(Gift + "GiftMain/SelectedBase/ItemName"));
-		Assert.Equal("[000000]" + ep + " → " + Utility.ColorParameterDownStr + (ep - cookie.price), Jobs12.Label(Gift + "GiftMain/SelectedBase/ItemDetail2"));
+		Assert.Equal(cookie.name, GameFixture.Label(Gift + "GiftMain/SelectedBase/ItemName"));
+		Assert.Equal("[000000]" + ep + " → " + Utility.ColorParameterDownStr + (ep - cookie.price), GameFixture.Label(Gift + "GiftMain/SelectedBase/ItemDetail2"));
 		Assert.True(ep < cookie.price);
 		user.giftResult = null;
-		Jobs12.TapShown(Gift + "GiftMain/SelectedBase/DecideBtn");
-		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown("SystemDialogController/m_DialogCtrl/InfoDialogBase/DecideBtn") && !AllBtnControllSystem.IsAllButtonClickCancel));
-		Assert.Equal("EPが足りません。", Jobs12.Label("SystemDialogController/m_DialogMsgLabel"));
+		GameFixture.Tap(Gift + "GiftMain/SelectedBase/DecideBtn");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown("SystemDialogController/m_DialogCtrl/InfoDialogBase/DecideBtn") && !AllBtnControllSystem.IsAllButtonClickCancel));
+		Assert.Equal("EPが足りません。", GameFixture.Label("SystemDialogController/m_DialogMsgLabel"));
 		Assert.Null(user.giftResult);
 		GameFixture.Tap("SystemDialogController/m_DialogCtrl/InfoDialogBase/DecideBtn");
 		Assert.True(GameFixture.RunUntil(() => !SystemDialogController.GetInstance().IsActiveDialog() && Jobs12.Idle()));

@@ -58,33 +58,25 @@ public class HomeTests
 	{
 		MenuController menu = OpenHome();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
-		Tap(Disp + "Footer/FunctionFrame/BtnMenu");
-		Tap(Disp + "MenuDialog/MenuDialogBase/MenuList/ScrollViewPanel/ProfileBtn");
+		GameFixture.Tap(Disp + "Footer/FunctionFrame/BtnMenu");
+		GameFixture.Tap(Disp + "MenuDialog/MenuDialogBase/MenuList/ScrollViewPanel/ProfileBtn");
 		ProfilePlaneBaseMain plane = null;
 		Assert.True(GameFixture.RunUntil(() => (plane = Object.FindObjectOfType<ProfilePlaneBaseMain>()) != null
 			&& Scene.Get<object>(plane, "m_inputDlgCtrl") != null && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
-		Tap(Disp + "ProfileLayer/ProfilePlaneBase/InfoFrame/StatusFrame/ProfileInfoBase/EditBase/CommentChangeBtn");
+		GameFixture.Tap(Disp + "ProfileLayer/ProfilePlaneBase/InfoFrame/StatusFrame/ProfileInfoBase/EditBase/CommentChangeBtn");
 		ProfileInputCtrl input = Scene.Get<ProfileInputCtrl>(plane, "m_inputDlgCtrl");
 		Assert.True(GameFixture.RunUntil(() => input.gameObject.activeSelf && !Scene.Get<TweenScale>(input, "m_dialogTween").enabled));
 		string comment = "よろしく！" + user.playerBasic.id;
 		Assert.Equal("typed into " + Disp + "ProfileLayer/InputDialogBase/InputDialog/InputLabel",
 			Program.Type(Disp + "ProfileLayer/InputDialogBase/InputDialog/InputLabel", comment));
-		Tap(Disp + "ProfileLayer/InputDialogBase/InputDialog/DecideBtn");
+		GameFixture.Tap(Disp + "ProfileLayer/InputDialogBase/InputDialog/DecideBtn");
 		Assert.True(GameFixture.RunUntil(() => user.playerBasic.myselfComment == comment && !input.gameObject.activeSelf));
-		Tap(Disp + "ProfileLayer/ProfilePlaneBase/ReturnBtn");
+		GameFixture.Tap(Disp + "ProfileLayer/ProfilePlaneBase/ReturnBtn");
 		Assert.True(GameFixture.RunUntil(() => !plane.transform.parent.gameObject.activeSelf));
-		Tap(Disp + "MenuDialog/MenuDialogBase/CloseBtn");
+		GameFixture.Tap(Disp + "MenuDialog/MenuDialogBase/CloseBtn");
 		Assert.True(GameFixture.RunUntil(() => !menu.GetMenuCommonDisp().transform.Find("MenuDialog").gameObject.activeSelf
 			&& menu.TheaterMode != MenuController.THEATER_MODE.OPEN_ETC_MENU));
 		Program.Open("Title");
-	}
-
-	// A tap once the buttons take taps again (a game button runs its click after its press tween and holds the others meanwhile)
-	// and the object is there.
-	internal static void Tap(string path)
-	{
-		Assert.True(GameFixture.RunUntil(() => !AllBtnControllSystem.IsAllButtonClickCancel && GameObject.Find(path) != null));
-		GameFixture.Tap(path);
 	}
 
 	[Fact]

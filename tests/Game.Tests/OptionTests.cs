@@ -6,42 +6,16 @@ public class OptionTests
 {
 	const string Home = "UI Root (2D)/Camera/MenuController/m_menuPanel/MenuCommonDisp/", Options = "UI Root (2D)/OptionMenuPanel/";
 
-	// A tap once the buttons take taps again: a button's handler runs when its press tween ends, and all buttons ignore taps until
-	// a moment after (UIButtonCustom, AllBtnControllSystem).
-	internal static void TapWhenFree(string path)
-	{
-		Free();
-		GameFixture.Tap(path);
-	}
-
-	static void Free() { Assert.True(GameFixture.RunUntil(() => !AllBtnControllSystem.IsAllButtonClickCancel)); }
-
-	// The end of a test that tapped: the buttons take taps again (a restart would leave them locked), then the Title.
-	internal static void Done()
-	{
-		Free();
-		Program.Open("Title");
-	}
-
-	// Home's footer menu button, then a button of the menu dialog.
-	static void FromMenu(string button, System.Action atHome = null)
-	{
-		HomeTests.OpenHome();
-		atHome?.Invoke();
-		TapWhenFree(Home + "Footer/FunctionFrame/BtnMenu");
-		TapWhenFree(Home + "MenuDialog/MenuDialogBase/MenuList/ScrollViewPanel/" + button);
-	}
-
 	static void OpenOptions()
 	{
-		FromMenu("OptionBtn");
+		Jobs12.FromMenu("OptionBtn");
 		// Ready once its tabs have started: the first tab's window shows, with the effects' explanation.
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "EtcMenu" && GameObject.Find(Options + "m_labelEffectInfo")?.GetComponent<UILabel>().text.Length > 0));
 	}
 
 	static void LeaveForHome()
 	{
-		TapWhenFree("MenuCommonDisp/Footer/FunctionFrame/BtnHome");
+		GameFixture.Tap("MenuCommonDisp/Footer/FunctionFrame/BtnHome");
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Menu"));
 	}
 
@@ -69,7 +43,7 @@ public class OptionTests
 		Assert.Equal(muted ? 0 : 1, PlayerPrefs.GetInt("ADXSoundMuteSE"));
 		adx.SetVolumeByDefault();
 		adx.SaveVolume();
-		Done();
+		Jobs12.Leave();
 	}
 
 	// The effects tab: a tap on the effects switch slides it off and shows its explanation (the musical's quality turns low); the
@@ -91,9 +65,9 @@ public class OptionTests
 		Assert.Equal(OptionMenuData.RhythmQuality.LOW, data.typeRhythmQuality);
 		Assert.StartsWith("【エフェクト表示】をOFFにすると", GameObject.Find(Options + "m_labelEffectInfo").GetComponent<UILabel>().text);
 
-		TapWhenFree(effects + "Dialog0/ResetBtn");
+		GameFixture.Tap(effects + "Dialog0/ResetBtn");
 		Assert.True(GameFixture.RunUntil(() => GameObject.Find("DialogPanelSimple/Dialog/LabelTitle")?.GetComponent<UILabel>().text == "設定リセットの確認"));
-		TapWhenFree("DialogPanelSimple/Dialog/ContainerBtn/1");
+		GameFixture.Tap("DialogPanelSimple/Dialog/ContainerBtn/1");
 		Assert.True(GameFixture.RunUntil(() => sw.valueSw && GameObject.Find("DialogPanelSimple/Dialog") == null));
 		Assert.Equal(OptionMenuData.RhythmQuality.HIGH, data.typeRhythmQuality);
 
@@ -105,7 +79,7 @@ public class OptionTests
 		Assert.Equal(1, PlayerPrefs.GetInt("OptionRhythmEffect3"));
 		data.SetByDefault(2);
 		data.SaveData();
-		Done();
+		Jobs12.Leave();
 	}
 
 	// The menu's profile: the name's edit button, the typed name and the decide button rename the player (the header follows); a
@@ -114,7 +88,7 @@ public class OptionTests
 	public void ProfileNameIsEditedAndAnEmptyNameKeepsTheOldOne()
 	{
 		EtcScene.NewPlayerWithDeck("元の名前");	// a player with the starter unit, so a leader card (the profile shows it)
-		FromMenu("ProfileBtn");
+		Jobs12.FromMenu("ProfileBtn");
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		UILabel name = null;
 		Assert.True(GameFixture.RunUntil(() => (name = GameObject.Find(Profile + "ProfilePlaneBase/InfoFrame/StatusFrame/ProfileInfoBase/NameBase/NameLabel")?.GetComponent<UILabel>()) != null
@@ -128,7 +102,7 @@ public class OptionTests
 		EditName("　 ");
 		Assert.Equal(renamed, name.text);
 		Assert.Equal(renamed, user.playerBasic.name);
-		Done();
+		Jobs12.Leave();
 	}
 
 	const string Profile = Home + "ProfileLayer/";
@@ -136,11 +110,11 @@ public class OptionTests
 	// The edit button's press (its tween ends and names the field), the input dialog scaled in, the typed text, the decide button.
 	static void EditName(string text)
 	{
-		TapWhenFree(Profile + "ProfilePlaneBase/InfoFrame/StatusFrame/ProfileInfoBase/NameBase/NameChangeBtn");
+		GameFixture.Tap(Profile + "ProfilePlaneBase/InfoFrame/StatusFrame/ProfileInfoBase/NameBase/NameChangeBtn");
 		TweenScale dialog = null;
 		Assert.True(GameFixture.RunUntil(() => (dialog = GameObject.Find(Profile + "InputDialogBase/InputDialog")?.GetComponent<TweenScale>()) != null && !dialog.enabled));
 		Assert.Equal("typed into " + Profile + "InputDialogBase/InputDialog/InputLabel", Program.Type(Profile + "InputDialogBase/InputDialog/InputLabel", text));
-		TapWhenFree(Profile + "InputDialogBase/InputDialog/DecideBtn");
+		GameFixture.Tap(Profile + "InputDialogBase/InputDialog/DecideBtn");
 		ProfilePlaneBaseMain plane = GameObject.Find(Profile + "ProfilePlaneBase").GetComponent<ProfilePlaneBaseMain>();
 		// Back in its edit mode once the name's request has ended.
 		Assert.True(GameFixture.RunUntil(() => GameObject.Find(Profile + "InputDialogBase") == null && Scene.Get<object>(plane, "m_mode").ToString() == "EDIT"));
@@ -152,7 +126,7 @@ public class OptionTests
 	[Fact]
 	public void HelpPagesAreListedAndOpen()
 	{
-		FromMenu("HelpBtn", () => StoryTests.DramaBound());
+		Jobs12.FromMenu("HelpBtn", () => StoryTests.DramaBound());
 		HelpMainController help = null;
 		Assert.True(GameFixture.RunUntil(() => (help = Object.FindObjectOfType<HelpMainController>()) != null && Scene.Get<bool>(help, "m_isJsonLoad")));
 		var frames = Scene.Get<System.Collections.IList>(help, "m_targetInfoList");
@@ -165,15 +139,15 @@ public class OptionTests
 		GameFixture.Tap(list + "FrameS(Clone)/InfoFrame #3");
 		TweenParam open = help.GetComponent<TweenParam>();
 		Assert.True(GameFixture.RunUntil(() => !open.enabled && Scene.Get<UISprite>(frames[3], "frameSprite").height > 54));
-		TapWhenFree(list + "FrameS(Clone)/InfoFrame/InfoBtn");
+		GameFixture.Tap(list + "FrameS(Clone)/InfoFrame/InfoBtn");
 		WebViewWindow web = null;
 		Assert.True(GameFixture.RunUntil(() => (web = GameObject.Find(Home + "WebViewWindow")?.GetComponent<WebViewWindow>()) != null && Scene.Get<bool>(web, "isOpenWindow")));
 		Assert.Equal("html/oss.txt", Scene.Get<string>(web, "open_url"));
-		TapWhenFree(Home + "WebViewWindow/WebViewFrame/CloseBtn");
+		GameFixture.Tap(Home + "WebViewWindow/WebViewFrame/CloseBtn");
 		Assert.True(GameFixture.RunUntil(() => !web.gameObject.activeSelf));
-		TapWhenFree(Home + "HelpLayer/prefabObj(Clone)/Dialog/CloseBtn");
+		GameFixture.Tap(Home + "HelpLayer/prefabObj(Clone)/Dialog/CloseBtn");
 		Assert.True(GameFixture.RunUntil(() => !help.gameObject.activeSelf));
 		Assert.False(Scene.Get<bool>(DorviTra.GetInstance(), "isTapInvalid"));
-		Done();
+		Jobs12.Leave();
 	}
 }

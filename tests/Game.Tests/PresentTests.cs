@@ -12,10 +12,10 @@ public class PresentTests
 	{
 		Jobs12.Record("loginBonusDay", d => d - 1);
 		HomeTests.OpenHome();
-		Jobs12.TapShown(Jobs12.Home + "MenuHomeMain/RightAnchor/BoxBtnBase/BtnPresent");
+		GameFixture.Tap(Jobs12.Home + "MenuHomeMain/RightAnchor/BoxBtnBase/BtnPresent");
 		PresentBoxListMain list = null;
 		Assert.True(GameFixture.RunUntil(() => (list = Object.FindObjectOfType<PresentBoxListMain>()) != null && list.isActiveAndEnabled
-			&& Jobs12.Shown(List + "HistoryTab") && Scene.Get<ScrollListBuilder>(list, "m_scrollView").IsInit && Jobs12.Idle()));
+			&& GameFixture.Shown(List + "HistoryTab") && Scene.Get<ScrollListBuilder>(list, "m_scrollView").IsInit && Jobs12.Idle()));
 		return list;
 	}
 
@@ -27,22 +27,22 @@ public class PresentTests
 		int count = user.presentBoxList.Count;
 		PresentBoxData first = user.presentBoxList[0];
 		string name = Singleton<DORVELIOCmnLib>.GetInstance().GetNameFromLocalMaster(first.asset.AssetType, first.asset.assetId);
-		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(Cell + "ReceiveBtn") && Jobs12.Label(Cell + "TitleLabel").StartsWith(name + " x")));
-		Assert.Contains("ログインボーナス", Jobs12.Label(Cell + "DetailLabel"));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Cell + "ReceiveBtn") && GameFixture.Label(Cell + "TitleLabel").StartsWith(name + " x")));
+		Assert.Contains("ログインボーナス", GameFixture.Label(Cell + "DetailLabel"));
 
 		// Its receive button: the box loses it and the done dialog names it; its OK closes it.
-		Jobs12.TapShown(Cell + "ReceiveBtn");
-		Assert.True(GameFixture.RunUntil(() => user.presentBoxList.Count == count - 1 && Jobs12.Shown("PresentBoxSceneController/dialogBuilder/BtnBase") && Jobs12.Idle()));
-		Assert.Equal("受け取り完了", Jobs12.Label("PresentBoxSceneController/dialogBuilder/TitleBaseLabel"));
+		GameFixture.Tap(Cell + "ReceiveBtn");
+		Assert.True(GameFixture.RunUntil(() => user.presentBoxList.Count == count - 1 && GameFixture.Shown("PresentBoxSceneController/dialogBuilder/BtnBase") && Jobs12.Idle()));
+		Assert.Equal("受け取り完了", GameFixture.Label("PresentBoxSceneController/dialogBuilder/TitleBaseLabel"));
 		Assert.DoesNotContain(user.presentBoxList, p => p.id == first.id);
-		Jobs12.TapShown("PresentBoxSceneController/dialogBuilder/BtnBase");
+		GameFixture.Tap("PresentBoxSceneController/dialogBuilder/BtnBase");
 
 		// The next day, the history tab lists it.
-		Assert.True(GameFixture.RunUntil(() => !Jobs12.Shown("PresentBoxSceneController/dialogBuilder/BtnBase") && Jobs12.Idle()));
+		Assert.True(GameFixture.RunUntil(() => !GameFixture.Shown("PresentBoxSceneController/dialogBuilder/BtnBase") && Jobs12.Idle()));
 		BoxOfANewDay();
 		GameFixture.Tap(List + "HistoryTab");
-		Assert.True(GameFixture.RunUntil(() => user.presentBoxLog.Exists(p => p.id == first.id) && Jobs12.Shown(Cell + "TitleLabel")
-			&& Jobs12.Label(Cell + "TitleLabel").StartsWith(name + " x")));
+		Assert.True(GameFixture.RunUntil(() => user.presentBoxLog.Exists(p => p.id == first.id) && GameFixture.Shown(Cell + "TitleLabel")
+			&& GameFixture.Label(Cell + "TitleLabel").StartsWith(name + " x")));
 		Jobs12.Leave();
 	}
 }

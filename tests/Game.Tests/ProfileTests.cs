@@ -31,16 +31,16 @@ public class ProfileTests
 		UILabel title = info.Find("TitleLabel").GetComponent<UILabel>();
 		var main = ctrl.m_sceneBase.Find("CharaProfileMain").GetComponent<CharaProfileMainBaseMain>();
 		var pager = frames.GetComponent<ScrollViewLoopCtrl>();
-		void Next(int page) { Jobs13.Tap(Main + "ProfileInfoFrame/AllowBtnR"); Assert.True(GameFixture.RunUntil(() => Scene.Get<int>(main, "m_nowPage") == page && !pager.IsWorking())); }
+		void Next(int page) { GameFixture.Tap(Main + "ProfileInfoFrame/AllowBtnR"); Assert.True(GameFixture.RunUntil(() => Scene.Get<int>(main, "m_nowPage") == page && !pager.IsWorking())); }
 		int leader = user.playerState.leaderCharacter;
 		for (int page = 1; page < leader; page++) Next(page);
-		Jobs13.Tap(Main + "CharaFrame/NamePlate/MiniCastBtn");
+		GameFixture.Tap(Main + "CharaFrame/NamePlate/MiniCastBtn");
 		Assert.True(GameFixture.RunUntil(() => title.text == "劇場ちびキャス設定不可"));
 		Assert.Equal("現在このキャストが劇場のちびキャスです", info.Find("MsgLabel").GetComponent<UILabel>().text);
-		Jobs13.Tap(Main + "CommonDialogBase/DialogPanel/InfoDialogBase/DecideBtn");
+		GameFixture.Tap(Main + "CommonDialogBase/DialogPanel/InfoDialogBase/DecideBtn");
 		int next = leader % 7 + 1;
 		Next(next - 1);
-		Jobs13.Tap(Main + "CharaFrame/NamePlate/MiniCastBtn");
+		GameFixture.Tap(Main + "CharaFrame/NamePlate/MiniCastBtn");
 		Assert.True(GameFixture.RunUntil(() => title.text == "劇場ちびキャスに設定" && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
 		Assert.Equal(next, user.playerState.leaderCharacter);
 	}

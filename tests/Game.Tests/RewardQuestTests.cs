@@ -17,7 +17,7 @@ public class RewardQuestTests
 		System.Func<string> banner = () => {
 			foreach (Transform container in strip.transform)
 				foreach (Transform frame in container)
-					if (frame.name == index && frame.gameObject.activeInHierarchy && int.TryParse(container.name, out int _)) return Jobs12.PathOf(frame);
+					if (frame.name == index && frame.gameObject.activeInHierarchy && int.TryParse(container.name, out int _)) return GameFixture.PathOf(frame);
 			return null;
 		};
 		MenuController menu = Object.FindObjectOfType<MenuController>();
@@ -27,19 +27,19 @@ public class RewardQuestTests
 		GameFixture.Tap(banner());
 
 		const string main = "RewardQuestController/m_sceneBase/", dialog = "RewardDialogBase/DialogPanel/InfoDialogBase/";
-		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(main + "RewardQuestMainBase/QuestBase_1/GetBtn") && Jobs12.Idle()));
-		Assert.Equal("はじめてのミッション", Jobs12.Label(main + "Header/TitleBase/BaseImage/TitleLabel"));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(main + "RewardQuestMainBase/QuestBase_1/GetBtn") && Jobs12.Idle()));
+		Assert.Equal("はじめてのミッション", GameFixture.Label(main + "Header/TitleBase/BaseImage/TitleLabel"));
 		RewardQuestData.RewardQuestStatus story = user.rewardQuestData.status_list.Find(s => s.mst_id == 2);
 		Assert.True(story.is_clear);
 		int jewel = Jobs12.Record("jewelFree", j => j);
 
 		// Its get button opens the reward dialog; OK claims the reward (the scene closes the dialog on the answer) and stamps the row.
-		Jobs12.TapShown(main + "RewardQuestMainBase/QuestBase_1/GetBtn");
-		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(dialog + "DecideBtn")));
-		Assert.Equal("【達成済】" + story.title, Jobs12.Label(dialog + "TitleLabel"));
-		Jobs12.TapShown(dialog + "DecideBtn");
-		Assert.True(GameFixture.RunUntil(() => !Jobs12.Shown(dialog + "DecideBtn") && Jobs12.Shown(main + "RewardQuestMainBase/QuestBase_1/ClearPlate") && Jobs12.Idle()));
-		Assert.False(Jobs12.Shown(main + "RewardQuestMainBase/QuestBase_1/GetBtn"));
+		GameFixture.Tap(main + "RewardQuestMainBase/QuestBase_1/GetBtn");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(dialog + "DecideBtn")));
+		Assert.Equal("【達成済】" + story.title, GameFixture.Label(dialog + "TitleLabel"));
+		GameFixture.Tap(dialog + "DecideBtn");
+		Assert.True(GameFixture.RunUntil(() => !GameFixture.Shown(dialog + "DecideBtn") && GameFixture.Shown(main + "RewardQuestMainBase/QuestBase_1/ClearPlate") && Jobs12.Idle()));
+		Assert.False(GameFixture.Shown(main + "RewardQuestMainBase/QuestBase_1/GetBtn"));
 		// The reward (jewels) reached the player's record.
 		Assert.Equal(jewel + story.reward.assetNum, Jobs12.Record("jewelFree", j => j));
 		Jobs12.Leave();

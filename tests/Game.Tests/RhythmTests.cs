@@ -14,23 +14,13 @@ public class RhythmTests
 	static readonly Vector2[] Lanes = { new Vector2(80, 200), new Vector2(240, 200), new Vector2(400, 200), new Vector2(560, 200),
 		new Vector2(80, 400), new Vector2(240, 400), new Vector2(400, 400), new Vector2(560, 400) };
 
-	static string Label(string path) { GameObject go = GameObject.Find(path); return go != null && go.activeInHierarchy ? go.GetComponent<UILabel>().text : null; }
-	static bool Shown(string path) { GameObject go = GameObject.Find(path); return go != null && go.activeInHierarchy; }
-
-	// A tap once the game takes taps again (it refuses them while a request runs).
-	static void Tap(string path)
-	{
-		Assert.True(GameFixture.RunUntil(() => !AllBtnControllSystem.IsAllButtonClickCancel));
-		GameFixture.Tap(path);
-	}
-
 	static int LoadStep(SelMusicalManager m) { return Scene.Get<int>(m, "m_loadStep"); }
 
 	// Music select from Home's footer; a mini tutorial it shows once is read to its last page and closed.
 	internal static SelMusicalManager OpenMusicSelect()
 	{
 		HomeTests.OpenHome();
-		Tap("UI Root (2D)/Camera/MenuController/m_menuPanel/MenuCommonDisp/Footer/FunctionFrame/BtnMusic");
+		GameFixture.Tap("UI Root (2D)/Camera/MenuController/m_menuPanel/MenuCommonDisp/Footer/FunctionFrame/BtnMusic");
 		return ListShown();
 	}
 
@@ -48,10 +38,10 @@ public class RhythmTests
 	{
 		// (A musical opened or a goal reached, shown as the list opens, is closed with its button.)
 		foreach (string dialog in new[] { "UI Root (2D)/SelRhythmMusical/OpenMusicalDialog/Dialog/DecideBtn", "UI Root (2D)/MainQuestClearDialog/Dialog/BtnDecide" })
-			if (Shown(dialog) && !AllBtnControllSystem.IsAllButtonClickCancel) GameFixture.Tap(dialog);
-		if (!Shown(Mini) || Scene.Get<bool>(GameObject.Find(Mini).GetComponent<MiniTutorialCtrl>(), "m_isLock") || AllBtnControllSystem.IsAllButtonClickCancel) return;
-		if (Shown(Mini + "/AllowBtnR")) GameFixture.Tap(Mini + "/AllowBtnR");
-		else if (Shown(Mini + "/DialogScrollPanel/DialogBase(Clone)/DecideBtn")) GameFixture.Tap(Mini + "/DialogScrollPanel/DialogBase(Clone)/DecideBtn");
+			if (GameFixture.Shown(dialog) && !AllBtnControllSystem.IsAllButtonClickCancel) GameFixture.Tap(dialog);
+		if (!GameFixture.Shown(Mini) || Scene.Get<bool>(GameObject.Find(Mini).GetComponent<MiniTutorialCtrl>(), "m_isLock") || AllBtnControllSystem.IsAllButtonClickCancel) return;
+		if (GameFixture.Shown(Mini + "/AllowBtnR")) GameFixture.Tap(Mini + "/AllowBtnR");
+		else if (GameFixture.Shown(Mini + "/DialogScrollPanel/DialogBase(Clone)/DecideBtn")) GameFixture.Tap(Mini + "/DialogScrollPanel/DialogBase(Clone)/DecideBtn");
 	}
 
 	// The current musical's data, downloaded as a player does when it is not on the device yet (the screen comes back).
@@ -60,12 +50,11 @@ public class RhythmTests
 		var list = Scene.Get<SelRhythmMusicalController>(manager, "m_selRhythmMusical");
 		if (!list.currentMusicalData.m_isNeedDownload) return manager;
 		int id = list.currentMusicalData.UnionData.mm_mstID;
-		Tap(Bar + "ButtonDownLoad");
-		Assert.True(GameFixture.RunUntil(() => Label("UI Root (2D)/SelRhythmMusical/m_cmnDialog/LabelMsg") == "楽曲データをダウンロードします。\nよろしいですか？"));
-		Tap("UI Root (2D)/SelRhythmMusical/m_cmnDialog/ContainerBtn/1");
+		GameFixture.Tap(Bar + "ButtonDownLoad");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label("UI Root (2D)/SelRhythmMusical/m_cmnDialog/LabelMsg") == "楽曲データをダウンロードします。\nよろしいですか？"));
+		GameFixture.Tap("UI Root (2D)/SelRhythmMusical/m_cmnDialog/ContainerBtn/1");
 		const string decide = "DownloadDisp/m_loadStartWindow/DialogPanel/InfoDialogBase/DecideBtn";
-		Assert.True(GameFixture.RunUntil(() => Shown(decide)));
-		Tap(decide);
+		GameFixture.Tap(decide);
 		Assert.True(GameFixture.RunUntil(() => Object.FindObjectOfType<SelMusicalManager>() != manager));
 		manager = ListShown();
 		Assert.Equal(id, RhythmRamData.GetInstance().playMusicalId);
@@ -80,16 +69,15 @@ public class RhythmTests
 	{
 		var list = Scene.Get<SelRhythmMusicalController>(manager, "m_selRhythmMusical");
 		MusicalGameData chosen = list.currentMusicalData.m_mgdBySegment[(int)Parts[part]];
-		Tap(Bar + "SpritePartPanel" + part);
-		Assert.True(GameFixture.RunUntil(() => Label(Friend + "SpriteMusicalTitle/_SpriteBase/LabelPart") == MusicalGameUtill.Segment2Name(chosen.mm_segment)));
-		Assert.Equal(chosen.mm_title, Label(Friend + "SpriteMusicalTitle/LabelMusicTitle"));
+		GameFixture.Tap(Bar + "SpritePartPanel" + part);
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Friend + "SpriteMusicalTitle/_SpriteBase/LabelPart") == MusicalGameUtill.Segment2Name(chosen.mm_segment)));
+		Assert.Equal(chosen.mm_title, GameFixture.Label(Friend + "SpriteMusicalTitle/LabelMusicTitle"));
 		string panel = Friend + "SelFriendList/Scroll View/m_FriendPanel(Clone)/ButtonFriend";
-		Assert.True(GameFixture.RunUntil(() => Label(panel + "/SpriteBasePanel/LabelFriendName") != null));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(panel + "/SpriteBasePanel/LabelFriendName") != null));
 		PlayerData.Friend actor = Singleton<UserStatus>.GetInstance().musicalFriendActorList[0];
-		Assert.Equal(actor.name, Label(panel + "/SpriteBasePanel/LabelFriendName"));
-		Tap(panel);
-		Assert.True(GameFixture.RunUntil(() => Shown("UI Root (2D)/SelRhythmCasting/PanelButton/TriangleDecideBtn")));
-		Tap("UI Root (2D)/SelRhythmCasting/PanelButton/TriangleDecideBtn");
+		Assert.Equal(actor.name, GameFixture.Label(panel + "/SpriteBasePanel/LabelFriendName"));
+		GameFixture.Tap(panel);
+		GameFixture.Tap("UI Root (2D)/SelRhythmCasting/PanelButton/TriangleDecideBtn");
 		Assert.True(GameFixture.RunUntil(() => RhythmRamData.GetInstance().playMusicalId == chosen.mm_mstID));
 		Assert.Equal(actor.id, RhythmRamData.GetInstance().selectFriendId);
 		Assert.True(GameFixture.RunUntil(() => { MiniTutorialRead(); return Application.loadedLevelName == "Rhythm"; }));
@@ -131,7 +119,7 @@ public class RhythmTests
 		Assert.True(GameFixture.RunUntil(() => {
 			if (Application.loadedLevelName == "SelRhythm") return true;
 			if (AllBtnControllSystem.IsAllButtonClickCancel) return false;
-			string dialog = ResultDialogs.FirstOrDefault(Shown);
+			string dialog = ResultDialogs.FirstOrDefault(GameFixture.Shown);
 			var friend = Object.FindObjectOfType<RhythmGuiRequestFriendController>();
 			if (Object.FindObjectOfType<RhythmGuiGameResultController>()?.effectStep == 1601) GameFixture.Tap("UI Root/ResultGui/WindowRankUp/ButtonOk");
 			else if (Object.FindObjectOfType<RhythmGuiRewardController>()?.effectStep == 701) GameFixture.Tap("UI Root/RewardGui/WindowSpRewardLR/SpriteBase/ButtonOk");
@@ -150,8 +138,8 @@ public class RhythmTests
 		var list = Scene.Get<SelRhythmMusicalController>(manager, "m_selRhythmMusical");
 		MusicalGameData current = list.currentMusicalData.UnionData;
 		Assert.Contains(Singleton<UserStatus>.GetInstance().musicalGameDataList, m => m.mm_mstID == current.mm_mstID && m.mm_title == current.mm_title);
-		Assert.Equal(current.mm_title, Label(Bar + "LabelCurrentTitle"));
-		Assert.Equal("EASY", Label(Bar + "LabelDifficultyRank"));
+		Assert.Equal(current.mm_title, GameFixture.Label(Bar + "LabelCurrentTitle"));
+		Assert.Equal("EASY", GameFixture.Label(Bar + "LabelDifficultyRank"));
 		manager = Downloaded(manager);
 		var casting = Scene.Get<SelRhythmCastingController>(manager, "m_selRhythmCasting");
 		StartPart(manager, 0);
@@ -174,15 +162,15 @@ public class RhythmTests
 		Assert.Equal(data.m_maxChipNum, data.m_maxCombo);
 		Assert.True(data.m_score > 0);
 		const string Score = "UI Root/ResultGui/SpritePanelScore/";
-		Assert.Equal(data.m_score.ToString(), Label(Score + "LabelScore"));
-		Assert.Equal(data.m_maxChipNum + "/" + data.m_maxChipNum, Label(Score + "LabelCombo"));
+		Assert.Equal(data.m_score.ToString(), GameFixture.Label(Score + "LabelScore"));
+		Assert.Equal(data.m_maxChipNum + "/" + data.m_maxChipNum, GameFixture.Label(Score + "LabelCombo"));
 		Assert.Equal(new[] { "rank_d", "rank_c", "rank_b", "rank_a", "rank_s" }[(int)data.scoreClearType], GameObject.Find(Score + "SpriteRank/SpriteRank").GetComponent<UISprite>().spriteName);
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		Assert.Equal(data.m_score, user.GetMusicalGameData(RhythmRamData.GetInstance().playMusicalId).md_highScore);
 
 		BackToMusicSelect();
 		ListShown();
-		Tap(Bar + "ButtonReward_5");
+		GameFixture.Tap(Bar + "ButtonReward_5");
 		SelRhythmRankingController ranking = null;
 		Assert.True(GameFixture.RunUntil(() => (ranking = Object.FindObjectOfType<SelRhythmRankingController>()) != null && ranking.gameObject.activeInHierarchy
 			&& Scene.Get<int>(ranking, "rankinglistNum") > 0));
@@ -201,25 +189,24 @@ public class RhythmTests
 	{
 		Scene.Booted();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
-		object player = typeof(GameServer.Server).Assembly.GetType("GameServer.Store").GetMethod("BySid").Invoke(null, new object[] { user.sKey.sid });
-		player.GetType().GetField("Sp").SetValue(player, 0);
+		Jobs12.Record("Sp", sp => 0);
 		SelMusicalManager manager = Downloaded(OpenMusicSelect());
 		var list = Scene.Get<SelRhythmMusicalController>(manager, "m_selRhythmMusical");
 		int jewel = user.playerState.jewel;
-		Tap(Bar + "SpritePartPanel0");
+		GameFixture.Tap(Bar + "SpritePartPanel0");
 		if (user.GetItemStockNumByType(ItemData.TYPE.HEAL) != 0) {
 			// With an AP drink in stock the code first asks how to heal: jewels.
-			Assert.True(GameFixture.RunUntil(() => Label("UI Root (2D)/SelRhythmMusical/m_cmnDialog2/LabelTitle") == "ＡＰが不足しています"));
-			Tap("UI Root (2D)/SelRhythmMusical/m_cmnDialog2/ContainerBtn/0");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Label("UI Root (2D)/SelRhythmMusical/m_cmnDialog2/LabelTitle") == "ＡＰが不足しています"));
+			GameFixture.Tap("UI Root (2D)/SelRhythmMusical/m_cmnDialog2/ContainerBtn/0");
 		}
 		const string Dialog = "UI Root (2D)/SelRhythmMusical/m_cmnDialog/";
-		Assert.True(GameFixture.RunUntil(() => Label(Dialog + "LabelTitle") == "ＡＰが不足しています"));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Dialog + "LabelTitle") == "ＡＰが不足しています"));
 		Assert.Equal(0, user.playerState.localSp);
-		Tap(Dialog + "ContainerBtn/1");
-		Assert.True(GameFixture.RunUntil(() => Label(Dialog + "LabelTitle") == "ＡＰの回復完了"));
+		GameFixture.Tap(Dialog + "ContainerBtn/1");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Dialog + "LabelTitle") == "ＡＰの回復完了"));
 		Assert.Equal(jewel - list.m_apRecoveryJewelNum, user.playerState.jewel);
 		Assert.Equal(user.playerState.SpMax, user.playerState.localSp);
-		Assert.Contains("ＡＰ：0→" + Utility.ColorParameterUpStr + user.playerState.SpMax, Label(Dialog + "LabelMsg"));
+		Assert.Contains("ＡＰ：0→" + Utility.ColorParameterUpStr + user.playerState.SpMax, GameFixture.Label(Dialog + "LabelMsg"));
 	}
 
 	// The full part without touches: the misses wear the team's toughness down to the continue offer; using jewels (the server's
@@ -233,10 +220,10 @@ public class RhythmTests
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		int jewel = user.playerState.jewel;
 		const string Dialog = "UI Root/DialogPanelSimple/Dialog/";
-		Assert.True(GameFixture.RunUntil(() => Label(Dialog + "LabelTitle") == "コンティニュー", 6000));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Dialog + "LabelTitle") == "コンティニュー", 6000));
 		Assert.Equal(0, data.m_life);
 		int cost = Scene.Get<int>(Scene.Get<RhythmGuiController>(rhythm, "m_guiCtrl").m_continueWindow, "m_continueJewelNum");
-		Tap(Dialog + "ContainerBtn/1");
+		GameFixture.Tap(Dialog + "ContainerBtn/1");
 		Assert.True(GameFixture.RunUntil(() => Scene.Get<object>(rhythm, "_m_step").ToString() == "PLAYING"));
 		Assert.Equal(jewel - cost, user.playerState.jewel);
 		Assert.Equal(1, data.m_retryNum);
@@ -252,10 +239,10 @@ public class RhythmTests
 		RhythmRamData.GetInstance().playMusicalId = 100111; // the musical the test play reports to, as music select leaves it
 		Program.Open("RhythmTest");
 		try {
-			Assert.True(GameFixture.RunUntil(() => Label("RhythmTestController/ButtonPlay/LabelFileName") == "m_100111.json"));
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Label("RhythmTestController/ButtonPlay/LabelFileName") == "m_100111.json"));
 			Assert.Equal("swiped RhythmTestController/ScrollBarStartTime/mBG", Program.Swipe(Vector2.zero, new Vector2(20, 0), "RhythmTestController/ScrollBarStartTime/mBG"));
-			Assert.Equal("60", Label("RhythmTestController/ScrollBarStartTime/LabelNum"));
-			Tap("RhythmTestController/ButtonPlay");
+			Assert.Equal("60", GameFixture.Label("RhythmTestController/ScrollBarStartTime/LabelNum"));
+			GameFixture.Tap("RhythmTestController/ButtonPlay");
 			RhythmController rhythm = Playing();
 			RhythmGameData data = rhythm.GetRhythmData();
 			TouchTheNotes(rhythm);

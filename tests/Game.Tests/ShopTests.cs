@@ -13,28 +13,28 @@ public class ShopTests
 	{
 		Jobs12.FromMenu("ShopBtn");
 		UserStatus user = Singleton<UserStatus>.GetInstance();
-		Jobs12.TapShown(Main + "MainPanel/JewelShopBtn");
+		GameFixture.Tap(Main + "MainPanel/JewelShopBtn");
 		int jewel = user.playerState.jewel;
-		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(Jewels + "ItemList/ScrollViewPanel/0/BuyBtn") && Jobs12.Label(Jewels + "HaveJewelBase/NumLabel") == jewel.ToString()));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Jewels + "ItemList/ScrollViewPanel/0/BuyBtn") && GameFixture.Label(Jewels + "HaveJewelBase/NumLabel") == jewel.ToString()));
 
 		// Buy the first product: no age yet, so the age dialog comes; 1980/1 (its start) decided, then confirmed: the server keeps it.
-		Jobs12.TapShown(Jewels + "ItemList/ScrollViewPanel/0/BuyBtn");
-		Jobs12.TapShown(Shop + "AgeCheckDialog2Base/DecideBtn");
-		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(Shop + "AgeCheckInfoDialogBase/DecideBtn")));
-		Assert.Equal("1980年　1月", Jobs12.Label(Shop + "AgeCheckInfoDialogBase/MsgBg/InfoBack/InfoLabel"));
-		Jobs12.TapShown(Shop + "AgeCheckInfoDialogBase/DecideBtn");
+		GameFixture.Tap(Jewels + "ItemList/ScrollViewPanel/0/BuyBtn");
+		GameFixture.Tap(Shop + "AgeCheckDialog2Base/DecideBtn");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Shop + "AgeCheckInfoDialogBase/DecideBtn")));
+		Assert.Equal("1980年　1月", GameFixture.Label(Shop + "AgeCheckInfoDialogBase/MsgBg/InfoBack/InfoLabel"));
+		GameFixture.Tap(Shop + "AgeCheckInfoDialogBase/DecideBtn");
 		var stored = typeof(Purchase).GetField("mAgeLimitInputYear", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
 		Assert.True(GameFixture.RunUntil(() => "1980".Equals(stored.GetValue(null)) && Jobs12.Idle()));
 
 		// With the age stored the list comes again; the billing answers unpaid: the failure dialog, no jewels; its OK closes the shop.
 		JewelDialogCtrl list = Object.FindObjectOfType<JewelDialogCtrl>();
 		Assert.True(GameFixture.RunUntil(() => list.gameObject.activeSelf && list.result == JewelDialogCtrl.RESULT.NONE));
-		Jobs12.TapShown(Jewels + "ItemList/ScrollViewPanel/0/BuyBtn");
-		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(Shop + "ShopInfoPanel/ShopInfoDialogBase/DecideBtn") && Jobs12.Idle()));
-		Assert.Equal("夢石購入に失敗", Jobs12.Label(Shop + "ShopInfoPanel/ShopInfoDialogBase/TitleLabel"));
+		GameFixture.Tap(Jewels + "ItemList/ScrollViewPanel/0/BuyBtn");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Shop + "ShopInfoPanel/ShopInfoDialogBase/DecideBtn") && Jobs12.Idle()));
+		Assert.Equal("夢石購入に失敗", GameFixture.Label(Shop + "ShopInfoPanel/ShopInfoDialogBase/TitleLabel"));
 		Assert.Equal(jewel, user.playerState.jewel);
-		Jobs12.TapShown(Shop + "ShopInfoPanel/ShopInfoDialogBase/DecideBtn");
-		Assert.True(GameFixture.RunUntil(() => !Jobs12.Shown(Shop.TrimEnd('/'))));
+		GameFixture.Tap(Shop + "ShopInfoPanel/ShopInfoDialogBase/DecideBtn");
+		Assert.True(GameFixture.RunUntil(() => !GameFixture.Shown(Shop.TrimEnd('/'))));
 		Jobs12.Leave();
 	}
 
@@ -43,20 +43,20 @@ public class ShopTests
 	{
 		Jobs12.FromMenu("ShopBtn");
 		UserStatus user = Singleton<UserStatus>.GetInstance();
-		Jobs12.TapShown(Main + "MainPanel/ItemShopBtn");
+		GameFixture.Tap(Main + "MainPanel/ItemShopBtn");
 		const string shop = "ItemShopController/m_itemBase/", row = shop + "ItemShopMainBase/ListBase/BaseFrame/ClipPanel/0_ItemFrameBase(Clone)/";
-		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(row + "BuyBtn") && Jobs12.Idle()));
-		Assert.Equal("スタミナドリンク", Jobs12.Label(row + "ItemLabel"));
-		int jewel = user.playerState.jewel, price = int.Parse(Jobs12.Label(row + "ChangeIcon/ChangeBase/ChangeLabel"));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(row + "BuyBtn") && Jobs12.Idle()));
+		Assert.Equal("スタミナドリンク", GameFixture.Label(row + "ItemLabel"));
+		int jewel = user.playerState.jewel, price = int.Parse(GameFixture.Label(row + "ChangeIcon/ChangeBase/ChangeLabel"));
 
 		// Its buy button, then the confirm dialog's decide button.
-		Jobs12.TapShown(row + "BuyBtn");
-		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(shop + "ChangeCheckDialog/DialogPanel/InfoDialogBase/DecideBtn")));
-		Assert.Equal("[575757]" + jewel + "→[009cff]" + (jewel - price) + "[-]", Jobs12.Label(shop + "ChangeCheckDialog/DialogPanel/InfoDialogBase/ResultLabel"));
-		Jobs12.TapShown(shop + "ChangeCheckDialog/DialogPanel/InfoDialogBase/DecideBtn");
-		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(shop + "ChangeDecideDialog/DialogPanel/InfoDialogBase/DecideBtn") && Jobs12.Idle()));
+		GameFixture.Tap(row + "BuyBtn");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(shop + "ChangeCheckDialog/DialogPanel/InfoDialogBase/DecideBtn")));
+		Assert.Equal("[575757]" + jewel + "→[009cff]" + (jewel - price) + "[-]", GameFixture.Label(shop + "ChangeCheckDialog/DialogPanel/InfoDialogBase/ResultLabel"));
+		GameFixture.Tap(shop + "ChangeCheckDialog/DialogPanel/InfoDialogBase/DecideBtn");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(shop + "ChangeDecideDialog/DialogPanel/InfoDialogBase/DecideBtn") && Jobs12.Idle()));
 		Assert.Equal(jewel - price, user.playerState.jewel);
-		Assert.Equal((jewel - price).ToString(), Jobs12.Label(shop + "ItemShopMainBase/ListBase/BaseFrame/JewelNumBase/NumLabel"));
+		Assert.Equal((jewel - price).ToString(), GameFixture.Label(shop + "ItemShopMainBase/ListBase/BaseFrame/JewelNumBase/NumLabel"));
 		Jobs12.Leave();
 	}
 
@@ -66,18 +66,18 @@ public class ShopTests
 		// The tickets selling cards would have brought (the card screens' job).
 		int tickets = Jobs12.Record("ticket", t => 5);
 		Jobs12.FromMenu("ShopBtn");
-		Jobs12.TapShown(Main + "MainPanel/GoodsShopBtn");
+		GameFixture.Tap(Main + "MainPanel/GoodsShopBtn");
 		const string shop = "GoodsShopController/m_goodsBase/", row = shop + "GoodsShopMainBase/ListBase/BaseFrame/ClipPanel/0_ItemFrameBase(Clone)/";
-		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(row + "ChangeBtn") && Jobs12.Idle()));
-		Assert.Equal("スタミナドリンク", Jobs12.Label(row + "ItemLabel"));
-		int price = int.Parse(Jobs12.Label(row + "ChangeLabel"));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(row + "ChangeBtn") && Jobs12.Idle()));
+		Assert.Equal("スタミナドリンク", GameFixture.Label(row + "ItemLabel"));
+		int price = int.Parse(GameFixture.Label(row + "ChangeLabel"));
 
-		Jobs12.TapShown(row + "ChangeBtn");
-		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(shop + "ChangeCheckDialog/DialogPanel/InfoDialogBase/DecideBtn")));
-		Assert.Equal("[575757]" + tickets + "→[009cff]" + (tickets - price) + "[-]", Jobs12.Label(shop + "ChangeCheckDialog/DialogPanel/InfoDialogBase/ResultLabel"));
-		Jobs12.TapShown(shop + "ChangeCheckDialog/DialogPanel/InfoDialogBase/DecideBtn");
-		Assert.True(GameFixture.RunUntil(() => Jobs12.Shown(shop + "ChangeDecideDialog/DialogPanel/InfoDialogBase/DecideBtn") && Jobs12.Idle()));
-		Assert.Equal((tickets - price).ToString(), Jobs12.Label(shop + "GoodsShopMainBase/ListBase/BaseFrame/TicketNumBase/NumLabel"));
+		GameFixture.Tap(row + "ChangeBtn");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(shop + "ChangeCheckDialog/DialogPanel/InfoDialogBase/DecideBtn")));
+		Assert.Equal("[575757]" + tickets + "→[009cff]" + (tickets - price) + "[-]", GameFixture.Label(shop + "ChangeCheckDialog/DialogPanel/InfoDialogBase/ResultLabel"));
+		GameFixture.Tap(shop + "ChangeCheckDialog/DialogPanel/InfoDialogBase/DecideBtn");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(shop + "ChangeDecideDialog/DialogPanel/InfoDialogBase/DecideBtn") && Jobs12.Idle()));
+		Assert.Equal((tickets - price).ToString(), GameFixture.Label(shop + "GoodsShopMainBase/ListBase/BaseFrame/TicketNumBase/NumLabel"));
 		Assert.Equal(tickets - price, Jobs12.Record("ticket", t => t));
 		Jobs12.Leave();
 	}

@@ -48,25 +48,16 @@ public class StoryTests
 		Assert.True(GameFixture.RunUntil(() => !main.gameObject.activeSelf));
 	}
 
-	static bool Shown(string path) { GameObject go = GameObject.Find(path); return go != null && go.activeInHierarchy; }
-
-	// A tap once the game takes taps again (it refuses them while a request runs).
-	internal static void Tap(string path)
-	{
-		Assert.True(GameFixture.RunUntil(() => !AllBtnControllSystem.IsAllButtonClickCancel));
-		GameFixture.Tap(path);
-	}
-
 	const string List = "StoryMainController/m_storyMain/";
 
 	// The drama screen from a footer (Home's, or the drama screen's own), its main drama list opened.
 	static StoryMainController OpenMainList(string footer)
 	{
-		Tap(footer + "/Footer/FunctionFrame/BtnStory");
+		GameFixture.Tap(footer + "/Footer/FunctionFrame/BtnStory");
 		StoryMainController ctrl = null;
-		Assert.True(GameFixture.RunUntil(() => Shown(List + "Top/Main") && (ctrl = Object.FindObjectOfType<StoryMainController>()) != null));
-		Tap(List + "Top/Main");
-		Assert.True(GameFixture.RunUntil(() => Shown(List + "EpList") && ctrl.Mode == StoryMainController.MODE.story_MAIN));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(List + "Top/Main") && (ctrl = Object.FindObjectOfType<StoryMainController>()) != null));
+		GameFixture.Tap(List + "Top/Main");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(List + "EpList") && ctrl.Mode == StoryMainController.MODE.story_MAIN));
 		return ctrl;
 	}
 
@@ -83,26 +74,26 @@ public class StoryTests
 		DramaData.EpisodeData ep = user.dramaList.MainDrama.SelectMany(c => c.Episode).First(e => e.id != 0 && !e.alRead);
 		string path = List + "EpList/" + DramaData.GetScriptFileName(DramaData.STORY_TYPE.MAIN, ep.id);
 		Assert.Equal(ep.title, GameObject.Find(path).GetComponent<UILabel>().text);
-		Assert.True(Shown(path + "/New"));
-		Tap(path);
+		Assert.True(GameFixture.Shown(path + "/New"));
+		GameFixture.Tap(path);
 		const string scene = "StoryMainController/m_storyScene/";
-		Assert.True(GameFixture.RunUntil(() => Shown(scene + "m_StorySceneView/TextAreaAnim") && GameObject.Find(scene + "m_StorySceneView/TextAreaAnim").GetComponent<UILabel>().text == "[ffffff]" + ep.title));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(scene + "m_StorySceneView/TextAreaAnim") && GameObject.Find(scene + "m_StorySceneView/TextAreaAnim").GetComponent<UILabel>().text == "[ffffff]" + ep.title));
 		var view = ctrl.m_storyScene.m_StorySceneView;
 		var before = user.orderDramaFinish;
 		// A tap on the text, once the page is typed, turns it; auto turns the next ones by itself, up to the reward window.
 		Assert.True(GameFixture.RunUntil(() => !view.isTextActive()));
-		Tap(scene + "m_StorySceneView/TextAreaBase");
+		GameFixture.Tap(scene + "m_StorySceneView/TextAreaBase");
 		Assert.True(GameFixture.RunUntil(() => view.TextLogDataList.Count == 2));
-		Tap(scene + "AutoBtn");
-		Assert.True(GameFixture.RunUntil(() => Shown(scene + "RewardFrame/DecideBtn")));
+		GameFixture.Tap(scene + "AutoBtn");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(scene + "RewardFrame/DecideBtn")));
 		Assert.Equal("夢石×10", GameObject.Find(scene + "RewardFrame/ItemFrame/Name").GetComponent<UILabel>().text);
-		Tap(scene + "RewardFrame/DecideBtn");
+		GameFixture.Tap(scene + "RewardFrame/DecideBtn");
 		Assert.True(GameFixture.RunUntil(() => ctrl.m_storyMain.gameObject.activeSelf && user.orderDramaFinish != before));
 		Assert.Equal(user.orderDramaStart.readNum + 1, user.orderDramaFinish.readNum);
-		Assert.True(Shown(path));
+		Assert.True(GameFixture.Shown(path));
 		OpenMainList("StoryMainPanel/MenuCommonDisp");
-		Assert.True(Shown(path));
-		Assert.False(Shown(path + "/New"));
+		Assert.True(GameFixture.Shown(path));
+		Assert.False(GameFixture.Shown(path + "/New"));
 	}
 
 	// Playback with characters: "chara" rows place them left, centre and right, a "vo" row plays its cue on the speaker; the skip
@@ -126,7 +117,7 @@ public class StoryTests
 		for (int i = 0; i < 3; i++)
 			Assert.Equal(new Vector3(289 * (i - 1), 0, 0), view.L2DPanel.transform.Find("L2DCanvas_" + names[i]).localPosition);
 
-		Tap("SampleController/StoryPlay/SkipBtn");
+		GameFixture.Tap("SampleController/StoryPlay/SkipBtn");
 		Assert.True(GameFixture.RunUntil(() => ended, 300));
 		Assert.Equal(4, view.TextLogDataList.Count);
 		Assert.Equal(1f, Time.timeScale);

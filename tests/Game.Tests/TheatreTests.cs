@@ -23,12 +23,12 @@ public class TheatreTests
 		GameFixture.Tap(Menu);
 		GameFixture.Tap(Menu + "/Menu01Base");
 		string cell = M + "FriendGoListDialog/ListFriend/ScrollListBuilderBase/BuildScrollList/0/Cell_0/";
-		Assert.True(GameFixture.RunUntil(() => GameObject.Find(cell + "VisitBtn") != null && Label(cell + "LabelName") == "応援される主"));
-		EtcScene.TapWhenFree(cell + "VisitBtn");
+		Assert.True(GameFixture.RunUntil(() => GameObject.Find(cell + "VisitBtn") != null && GameFixture.Label(cell + "LabelName") == "応援される主"));
+		GameFixture.Tap(cell + "VisitBtn");
 		FriendTheatreController theatre = null;
 		Assert.True(GameFixture.RunUntil(() => (theatre = Object.FindObjectOfType<FriendTheatreController>()) != null
 			&& Scene.Get<object>(theatre, "m_sceneMode").ToString() == "MAIN" && GameObject.Find(Friend + "Footer/FunctionFriend/BtnCheer") != null));
-		Assert.Equal("応援される主", Label(Friend + "Header/Title/Name"));
+		Assert.Equal("応援される主", GameFixture.Label(Friend + "Header/Title/Name"));
 		RequestManager r = MonoSingleton<RequestManager>.GetInstance();
 		user.findFriends = null;
 		r.RequestFindFriendByPublicId(hostId, true, true, true);
@@ -41,9 +41,9 @@ public class TheatreTests
 		GameFixture.Tap(Friend + "StampSelect/TapArea");
 		Assert.Equal(2, Object.FindObjectOfType<FriendTheatreStampSelectMain>().GetSetStampInfo().stampId);
 		Assert.True(GameFixture.RunUntil(() => user.orderCheer != null && GameObject.Find(Friend + "CheerAnimation") != null));
-		Assert.Equal(user.orderCheer.talkText, Label(Friend + "CheerAnimation/Comment/Label"));
-		Assert.Equal("ガチャＰｔを10ＧＥＴ！", Label(Friend + "CheerAnimation/InfoGet/LabelFront") + Label(Friend + "CheerAnimation/InfoGet/LabelNum")
-			+ Label(Friend + "CheerAnimation/InfoGet/LabelBack"));
+		Assert.Equal(user.orderCheer.talkText, GameFixture.Label(Friend + "CheerAnimation/Comment/Label"));
+		Assert.Equal("ガチャＰｔを10ＧＥＴ！", GameFixture.Label(Friend + "CheerAnimation/InfoGet/LabelFront") + GameFixture.Label(Friend + "CheerAnimation/InfoGet/LabelNum")
+			+ GameFixture.Label(Friend + "CheerAnimation/InfoGet/LabelBack"));
 		Program.Open("Title");
 	}
 
@@ -90,12 +90,11 @@ public class TheatreTests
 		string layout = M + "TheaterLayoutMain/", places = M + "TheaterMain/FloorObjects/SelectPlaceBtn/PlaceA/PlaceA_", dialog = M + "CmnDialogPanel/CmnDialog/";
 		Assert.True(GameFixture.RunUntil(() => menu.TheaterMode == MenuController.THEATER_MODE.LAYOUT && !r.GetIsRequesting()));
 		GameFixture.Tap(layout + "AvatorSelect/TabInterior_4");
-		Assert.True(GameFixture.RunUntil(() => GameObject.Find(layout + "AvatorSelect/LayoutPanel/avatorFrame_0_0") != null));
 		GameFixture.Tap(layout + "AvatorSelect/LayoutPanel/avatorFrame_0_0");
 		Assert.True(GameFixture.RunUntil(() => menu.TheaterMode == MenuController.THEATER_MODE.LAYOUT_INTERIOR));
 		GameFixture.Tap(places + "2");
 		Assert.True(GameFixture.RunUntil(() => menu.TheaterMode == MenuController.THEATER_MODE.LAYOUT_CHECK));
-		Assert.Equal("このインテリアは非売品です", Label(dialog + "LabelTitle"));
+		Assert.Equal("このインテリアは非売品です", GameFixture.Label(dialog + "LabelTitle"));
 		GameFixture.Tap(dialog + "BtnClose");
 		Assert.True(GameFixture.RunUntil(() => menu.TheaterMode == MenuController.THEATER_MODE.LAYOUT_INTERIOR));
 		GameFixture.Tap(places + "0");
@@ -104,7 +103,7 @@ public class TheatreTests
 		Assert.True(GameFixture.RunUntil(() => menu.TheaterMode == MenuController.THEATER_MODE.LAYOUT));
 		GameFixture.Tap(layout + "Header/BtnDecide");
 		Assert.True(GameFixture.RunUntil(() => menu.TheaterMode == MenuController.THEATER_MODE.LAYOUT_CHECK));
-		Assert.Equal("レイアウト変更", Label(dialog + "LabelTitle"));
+		Assert.Equal("レイアウト変更", GameFixture.Label(dialog + "LabelTitle"));
 		GameFixture.Tap(dialog + "BtnDecide");
 		Assert.True(GameFixture.RunUntil(() => menu.TheaterMode == MenuController.THEATER_MODE.MAIN && !r.GetIsRequesting()));
 
@@ -127,23 +126,21 @@ public class TheatreTests
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		r.RequestOrderUpdateTutorialMain(PlayerData.TutorialMainID.MAIN008, false, true, false);
 		Assert.True(GameFixture.RunUntil(() => !r.GetIsRequesting() && user.IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN008)));
-		EtcScene.TapWhenFree(EtcScene.Footer + "BtnBackstage");
+		GameFixture.Tap(M + "MenuCommonDisp/Footer/FunctionFrame/BtnBackstage");
 		MenuController menu = null;
 		Assert.True(GameFixture.RunUntil(() => (menu = Object.FindObjectOfType<MenuController>()) != null
 			&& menu.TheaterMode == MenuController.THEATER_MODE.BACKSTAGE && Object.FindObjectOfType<BackstageMain>() != null
 			&& !Scene.Get<bool>(menu.GetFadeCtrl(), "m_isDisp") && !r.GetIsRequesting()));
 		GameFixture.Tap(M + "TheaterBackstageMain/Door_1");
 		string comment = M + "TheaterBackstageMenuMain/Comment/NameLabel";
-		Assert.True(GameFixture.RunUntil(() => Label(comment) != ""));
+		Assert.True(GameFixture.RunUntil(() => !string.IsNullOrEmpty(GameFixture.Label(comment))));
 		GiftData.GiftChar chara = user.giftCharList[1];
-		Assert.Equal(user.characterList.Find(c => c.characterId == chara.characterId).name, Label(comment));
-		Assert.Equal(chara.message, Label(comment + "/TextLabel"));
+		Assert.Equal(user.characterList.Find(c => c.characterId == chara.characterId).name, GameFixture.Label(comment));
+		Assert.Equal(chara.message, GameFixture.Label(comment + "/TextLabel"));
 		GameFixture.Tap(M + "TheaterBackstageMain/Door_1");
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "GiftMain"));
 		var charaId = typeof(GiftMainController).GetField("m_GiftCharaID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
 		Assert.Equal(chara.characterId, charaId.GetValue(null));
 		Program.Open("Title");
 	}
-
-	static string Label(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
 }

@@ -2,33 +2,9 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// What the unwritten scenes wire up, done the way the scenes do it: a dialog button's tween closes its dialog (the button is the
-// tween's parent) and a system dialog's own tween calls OnFinishedTween.
+// The game's start and restart as the tests wait for them, and a field read.
 static class Scene
 {
-	public static void Press(Component dialog, string button)
-	{
-		if (dialog is SystemDialogBase sd && !sd.m_tweenScale.onFinished.Exists(e => e.methodName == "OnFinishedTween"))
-			EventDelegate.Add(sd.m_tweenScale.onFinished, sd.OnFinishedTween);
-		Button(dialog, button, () => dialog.GetType().GetMethod("Close").Invoke(dialog, null));
-	}
-
-	// A button named `button` under `under` whose tween's finish runs `click` (the handler reads the button from UITweener.current).
-	public static void Button(Component under, string button, System.Action click)
-	{
-		var b = new GameObject(button);
-		b.transform.parent = under.transform;
-		var tween = new GameObject("Tween");
-		tween.transform.parent = b.transform;
-		UITweener.current = tween.AddComponent<TweenScale>();
-		click();
-		UITweener.current = null;
-	}
-
-	// An object a player sees at that path (the player's `show` lists it), and a tap on it once it shows.
-	public static bool Shown(string path) { GameObject g = GameObject.Find(path); return g != null && g.activeInHierarchy; }
-	public static void TapShown(string path) { Assert.True(GameFixture.RunUntil(() => Shown(path)), path); GameFixture.Tap(path); }
-
 	public static T Get<T>(object o, string field) { return (T)o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o); }
 
 	// The game's own restart (RequestManager.SetSceneBoot, run inside a frame as a button would, from a settled Title), back to
@@ -80,8 +56,8 @@ public class TitleTests
 		Assert.NotNull(Singleton<MasterStatus>.GetInstance().versionMasterList);
 
 		GameFixture.Tap(T + "m_goMainNewuserTop");
-		Assert.True(GameFixture.RunUntil(() => Scene.Shown(Download) || Application.loadedLevelName != "Title"));
-		if (Scene.Shown(Download)) GameFixture.Tap(Download);	// (the data is already on the device when another test fetched it)
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Download) || Application.loadedLevelName != "Title"));
+		if (GameFixture.Shown(Download)) GameFixture.Tap(Download);	// (the data is already on the device when another test fetched it)
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "TutorialNameEntry"
 			&& !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
 		Assert.NotNull(user.playerState);
@@ -99,28 +75,28 @@ public class TitleTests
 		PlayerPrefs.DeleteKey("TAKEOVER_DATA_TIME");
 		const string issue = T + "m_TakeoverIssue/InfoDialogBase/", input = T + "m_TakeoverInput/InfoDialogBase/";
 		GameFixture.Tap(T + "m_goMainBtns/TakeoverBtn");
-		Scene.TapShown(T + "m_TakeoverSelect/InfoDialogBase/IssueBtn");
-		Assert.True(GameFixture.RunUntil(() => Scene.Shown(issue + "CloseBtn") && user.playerTakeOver != null && Label(issue + "IDTextBase/Label") != ""));
+		GameFixture.Tap(T + "m_TakeoverSelect/InfoDialogBase/IssueBtn");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(issue + "CloseBtn") && user.playerTakeOver != null && !string.IsNullOrEmpty(GameFixture.Label(issue + "IDTextBase/Label"))));
 		string id = user.playerBasic.publicId.ToString();
-		Assert.Equal(id, Label(issue + "IDTextBase/Label"));
-		Assert.Equal(user.playerTakeOver.password, Label(issue + "PassTextBase/Label"));
-		Assert.StartsWith("[000000]有効期限 [ff0000]", Label(issue + "MsgLabel"));
+		Assert.Equal(id, GameFixture.Label(issue + "IDTextBase/Label"));
+		Assert.Equal(user.playerTakeOver.password, GameFixture.Label(issue + "PassTextBase/Label"));
+		Assert.StartsWith("[000000]有効期限 [ff0000]", GameFixture.Label(issue + "MsgLabel"));
 		GameFixture.Tap(issue + "PassTextBase/CopyBtn");
 		Assert.Equal(user.playerTakeOver.password, CopyClipBoardPlugin.ClipBoard);
 		GameFixture.Tap(issue + "CloseBtn");
 		Assert.True(GameFixture.RunUntil(() => !title.m_TitleDialogBase.activeSelf));
 
 		GameFixture.Tap(T + "m_goMainBtns/TakeoverInputBtn");
-		Assert.True(GameFixture.RunUntil(() => Scene.Shown(input + "DecideBtn")));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(input + "DecideBtn")));
 		Assert.Equal("typed into " + input + "IDInput", Program.Type(input + "IDInput", id));
 		Program.Type(input + "PassInput", user.playerTakeOver.password + "9");
 		GameFixture.Tap(input + "DecideBtn");
 		SystemDialogController dialog = SystemDialogController.GetInstance();
 		Assert.True(GameFixture.RunUntil(() => dialog.IsActiveDialog()));
 		Assert.Equal("IDまたはパスワードが違います。", dialog.m_DialogMsgLabel.text);
-		Scene.TapShown("SystemDialogController/m_DialogCtrl/InfoDialogBase/Decide1Btn");	// 再入力
+		GameFixture.Tap("SystemDialogController/m_DialogCtrl/InfoDialogBase/Decide1Btn");	// 再入力
 		Assert.True(GameFixture.RunUntil(() => !dialog.IsActiveDialog() && Scene.Get<bool>(title.m_TakeoverInput, "m_isOpen")));
-		Scene.TapShown(input + "CloseBtn");
+		GameFixture.Tap(input + "CloseBtn");
 		Assert.True(GameFixture.RunUntil(() => !title.m_TitleDialogBase.activeSelf));
 	}
 
@@ -141,13 +117,13 @@ public class TitleTests
 	{
 		Scene.TitleReady();
 		GameFixture.Tap(T + "m_goMainBtns/CleanCacheBtn");
-		Scene.TapShown(T + "m_CleanCache/InfoDialogBase/DecideBtn");
+		GameFixture.Tap(T + "m_CleanCache/InfoDialogBase/DecideBtn");
 		SystemDialogController dialog = SystemDialogController.GetInstance();
 		Assert.True(GameFixture.RunUntil(() => dialog.IsActiveDialog()));
 		Assert.Equal("データ再構築のため、再起動します。", dialog.m_DialogMsgLabel.text);
 		Assert.Null(Singleton<MasterStatus>.GetInstance().versionMasterList);
 		Assert.Empty(System.IO.Directory.GetFiles(CriWare.installTargetPath, "*.cpk"));
-		Scene.TapShown("SystemDialogController/m_DialogCtrl/InfoDialogBase/DecideBtn");	// 再起動
+		GameFixture.Tap("SystemDialogController/m_DialogCtrl/InfoDialogBase/DecideBtn");	// 再起動
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Boot"));
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Title" && Singleton<MasterStatus>.GetInstance().versionMasterList != null));
 	}
@@ -171,6 +147,4 @@ public class TitleTests
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Title" && Singleton<UserStatus>.GetInstance().playerBasic != null));
 		Assert.Null(Object.FindObjectOfType<WebViewObject>());
 	}
-
-	static string Label(string path) { return GameObject.Find(path).GetComponent<UILabel>().text; }
 }

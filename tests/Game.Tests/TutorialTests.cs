@@ -20,7 +20,7 @@ public class TutorialTests
 		PlayerPrefs.DeleteKey("GaiaUserUUID");
 		TitleStart();
 		if (step != PlayerData.TutorialMainID.MAIN001) {
-			Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "TutorialNameEntry" && Idle()));
+			Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "TutorialNameEntry" && Jobs12.Idle()));
 			RequestManager r = MonoSingleton<RequestManager>.GetInstance();
 			if (step >= PlayerData.TutorialMainID.MAIN005) {
 				r.RequestOrderCreateCardDeck(1, true, true, false);
@@ -29,7 +29,7 @@ public class TutorialTests
 			r.RequestOrderUpdateTutorialMain(step, false, true, false);
 			TitleStart();
 		}
-		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == scene && Idle()));
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == scene && Jobs12.Idle()));
 		return Singleton<UserStatus>.GetInstance();
 	}
 
@@ -38,14 +38,10 @@ public class TutorialTests
 		TitleController title = Scene.TitleReady();
 		const string download = "TitleController/m_downloadDisp/m_loadStartWindow/DialogPanel/InfoDialogBase/DecideBtn";
 		GameFixture.Tap(title.m_goMainTop.activeSelf ? "TitleController/m_goMainTop" : "TitleController/m_goMainNewuserTop");
-		Assert.True(GameFixture.RunUntil(() => Scene.Shown(download) || Application.loadedLevelName != "Title"));
-		if (Scene.Shown(download)) GameFixture.Tap(download);
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(download) || Application.loadedLevelName != "Title"));
+		if (GameFixture.Shown(download)) GameFixture.Tap(download);
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName != "Title"));
 	}
-
-	static bool Idle() { return !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting(false); }
-
-	static string Label(string path) { return Scene.Shown(path) ? GameObject.Find(path).GetComponent<UILabel>().text : null; }
 
 	// A player going on at a user's pace until `done`: each of `taps` that shows is tapped, if none (or with `touch`) the screen is
 	// touched.
@@ -54,7 +50,7 @@ public class TutorialTests
 	static void GoOn(Func<bool> done, bool touch, params string[] taps)
 	{
 		for (int i = 0; i < 300 && !done(); i++) {
-			string[] shown = Array.FindAll(taps, Scene.Shown);
+			string[] shown = Array.FindAll(taps, GameFixture.Shown);
 			foreach (string tap in shown) GameFixture.Tap(tap);
 			if (shown.Length == 0 || touch) Program.Touch(Screen, 1);
 			Program.Frames(90);
@@ -69,11 +65,11 @@ public class TutorialTests
 	{
 		UserStatus user = StartAt(PlayerData.TutorialMainID.MAIN001, "TutorialNameEntry");
 		const string story = "TutorialNameEntryMain/StoryScenePrefab/", text = story + "m_StorySceneView/TextAreaAnim";
-		Assert.True(GameFixture.RunUntil(() => Label(text) == "[ffffff]第1話"));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(text) == "[ffffff]第1話"));
 		GameFixture.Tap(story + "m_StorySceneView/TextAreaBase");
-		Assert.True(GameFixture.RunUntil(() => Label(text) != "[ffffff]第1話"));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(text) != "[ffffff]第1話"));
 		GameFixture.Tap(story + "SkipBtn");
-		Assert.True(GameFixture.RunUntil(() => Scene.Shown("TutorialNameEntryMain/CharacterMessageWindow/CommonMessageWindow/Cursor")));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown("TutorialNameEntryMain/CharacterMessageWindow/CommonMessageWindow/Cursor")));
 		Program.Touch(Screen, 1);
 
 		TutorialNameEntryController controller = Object.FindObjectOfType<TutorialNameEntryController>();
@@ -84,16 +80,16 @@ public class TutorialTests
 
 		Program.Type(Name, "あほな人");
 		Assert.Equal("あほな人　さん\nでよろしいですか？", confirm.GetComponent<UILabel>().text);
-		Scene.TapShown(NameDecide);
+		GameFixture.Tap(NameDecide);
 		const string error = "TutorialNameEntryController/m_errorCtrl/DialogPanel/InfoDialogBase/";
-		Assert.True(GameFixture.RunUntil(() => Scene.Shown(error + "DecideBtn")));
-		Assert.Equal("[000000][ff0000]あほ[-]な人　さん", Label(error + "MsgLabel"));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(error + "DecideBtn")));
+		Assert.Equal("[000000][ff0000]あほ[-]な人　さん", GameFixture.Label(error + "MsgLabel"));
 		GameFixture.Tap(error + "DecideBtn");
-		Assert.True(GameFixture.RunUntil(() => !Scene.Shown(error + "DecideBtn") && !Scene.Shown(NameDecide)));
+		Assert.True(GameFixture.RunUntil(() => !GameFixture.Shown(error + "DecideBtn") && !GameFixture.Shown(NameDecide)));
 		Assert.NotEqual("あほな人", user.playerBasic.name);
 
 		Program.Type(Name, "響也の友");
-		Scene.TapShown(NameDecide);
+		GameFixture.Tap(NameDecide);
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Rhythm"));
 		Assert.Equal("響也の友", user.playerBasic.name);
 		Assert.Equal("響也の友", user.playerBasic.nameReal);
@@ -105,10 +101,10 @@ public class TutorialTests
 	{
 		UserStatus user = StartAt(PlayerData.TutorialMainID.MAIN002, "Rhythm");
 		const string next = "RhythmController/m_dialogCtrl/ContainerBtn/1";
-		GoOn(() => Label(next + "/ButtonImage/ButtonLabel") == "先に進む", Text);
-		Assert.Equal("もう一度タップ練習を行いますか？", Label("RhythmController/m_dialogCtrl/LabelMsg").Split('\n')[0]);
+		GoOn(() => GameFixture.Label(next + "/ButtonImage/ButtonLabel") == "先に進む", Text);
+		Assert.Equal("もう一度タップ練習を行いますか？", GameFixture.Label("RhythmController/m_dialogCtrl/LabelMsg").Split('\n')[0]);
 		GoOn(() => Application.loadedLevelName == "TutorialStory2", next, Text);
-		Assert.True(GameFixture.RunUntil(Idle));
+		Assert.True(GameFixture.RunUntil(Jobs12.Idle));
 		Assert.True(user.IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN003));
 	}
 
@@ -123,14 +119,14 @@ public class TutorialTests
 		TitleStart();
 		const string story = "TutorialNameEntryMain/StoryScenePrefab/";
 		// The switch is set in the first story; it holds for the next story.
-		Assert.True(GameFixture.RunUntil(() => Label(story + "m_StorySceneView/TextAreaAnim") == "[ffffff]第1話"));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(story + "m_StorySceneView/TextAreaAnim") == "[ffffff]第1話"));
 		GameFixture.Tap(story + "AutoPlayToggleSw/mBG");
 		Assert.True(GameFixture.RunUntil(() => PlayerPrefs.GetInt("OptionStoryAutoPlay", 0) == 1));
 		MonoSingleton<RequestManager>.GetInstance().RequestOrderUpdateTutorialMain(PlayerData.TutorialMainID.MAIN003, false, true, false);
 		TitleStart();
 		const string text = "TutorialStory2Main/StoryScenePrefab/m_StorySceneView/TextAreaAnim";
-		Assert.True(GameFixture.RunUntil(() => Label(text) == "[ffffff]第2話"));
-		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "TutorialCastSelectOnly" && Idle(), 6000));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(text) == "[ffffff]第2話"));
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "TutorialCastSelectOnly" && Jobs12.Idle(), 6000));
 		Assert.True(Singleton<UserStatus>.GetInstance().IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN004));
 		PlayerPrefs.DeleteKey("OptionStoryAutoPlay");
 	}
@@ -144,9 +140,9 @@ public class TutorialTests
 		const string main = "TutorialCastSelectBaseMain/TutorialCastSelectMainBase/";
 		TutorialCastSelectController controller = Object.FindObjectOfType<TutorialCastSelectController>();
 		Assert.True(GameFixture.RunUntil(() => controller.GetFadeCtrl() != null && !Scene.Get<bool>(controller.GetFadeCtrl(), "m_isDisp")));	// the screen faded in
-		Scene.TapShown(main + "SelectMain/DetailBtn");
-		Scene.TapShown(main + "DetailMain/GUIPanel/DecideBtn");
-		Scene.TapShown("CommonDialogBase/DialogPanel/InfoDialogBase/DecideBtn");
+		GameFixture.Tap(main + "SelectMain/DetailBtn");
+		GameFixture.Tap(main + "DetailMain/GUIPanel/DecideBtn");
+		GameFixture.Tap("CommonDialogBase/DialogPanel/InfoDialogBase/DecideBtn");
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "TutorialCastGachaOnly"));
 		Assert.Equal(1, TutorialCastSelectController.decideMainCastId);
 		Assert.Equal(1, user.playerState.leaderCharacter);
@@ -160,7 +156,7 @@ public class TutorialTests
 		Assert.Equal(7, Array.FindAll(all.animateMngr, a => a.gameObject.activeSelf).Length);
 		GoOn(() => Application.loadedLevelName == "TutorialCastDeckOnly");
 		GoOn(() => Application.loadedLevelName == "SelRhythm");
-		Assert.True(GameFixture.RunUntil(Idle));
+		Assert.True(GameFixture.RunUntil(Jobs12.Idle));
 		Assert.True(user.IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN005));
 	}
 
@@ -180,17 +176,17 @@ public class TutorialTests
 		// A button takes a tap once it shows, takes clicks (its collider on) and no other click holds all buttons.
 		void TapButton(string path)
 		{
-			Assert.True(GameFixture.RunUntil(() => !AllBtnControllSystem.IsAllButtonClickCancel && Scene.Shown(path) && GameObject.Find(path).GetComponent<UIButtonCustom>().isEnabled));
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(path) && GameObject.Find(path).GetComponent<UIButtonCustom>().isEnabled));
 			GameFixture.Tap(path);
 		}
 		ReadTo("TUTORIAL_WAIT", "EXPLAN_DIFFICULT");
 		TapButton(Bar + "ButtonDifficulty");
 		TapButton(Bar + "ButtonDifficulty");
 		ReadTo("POLLING", "SELECT_PARTS");
-		Assert.Equal("EASY", Label(Bar + "ContainerMenuSub/LabelDifficultyRank"));
+		Assert.Equal("EASY", GameFixture.Label(Bar + "ContainerMenuSub/LabelDifficultyRank"));
 		TapButton(Bar + "ContainerMenuSub/SpritePartPanel0");
 		const string friend = "UI Root (2D)/SelRhythmFriend/SelFriendList/Scroll View/m_FriendPanel(Clone)/ButtonFriend";
-		GoOn(() => Scene.Shown(friend) && !tutorial.isMsgWindowActive);
+		GoOn(() => GameFixture.Shown(friend) && !tutorial.isMsgWindowActive);
 		TapButton(friend);
 		var casting = Scene.Get<SelRhythmCastingController>(Object.FindObjectOfType<SelMusicalManager>(), "m_selRhythmCasting");
 		GoOn(() => Scene.Get<int>(casting, "m_tutorialStep") == 2);	// its messages read, the decide button pointed at
@@ -205,7 +201,7 @@ public class TutorialTests
 		GoOn(() => Scene.Get<object>(rhythm, "_m_step").ToString() == "PLAYING", Text);
 		Assert.True(GameFixture.RunUntil(() => Object.FindObjectOfType<RhythmGuiGameResultController>()?.effectStep == 18, 9000));
 		GoOn(() => Application.loadedLevelName == "TutorialMenu", true, "UI Root/RewardGui/WindowSpRewardLR/SpriteBase/ButtonOk", Text);
-		Assert.True(GameFixture.RunUntil(Idle));
+		Assert.True(GameFixture.RunUntil(Jobs12.Idle));
 		Assert.True(user.IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN006));
 		Assert.Equal(1, user.GetMusicalGameData(played).md_totalPlayNum);
 	}
@@ -219,7 +215,7 @@ public class TutorialTests
 		GoOn(() => Scene.Get<int>(main, "m_messageCount") == 2);
 		GameFixture.Tap("TutorialMenuBaseMain/FrontPanel/SkipBtn");
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Title"));
-		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Menu" && Idle()));
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Menu" && Jobs12.Idle()));
 		Assert.True(user.IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN007));
 	}
 
