@@ -943,7 +943,7 @@ public static class Program
 	}
 
 	// The object at PATH; "PATH #N": the Nth active object at that path, in the order show lists them.
-	static GameObject Find(string path)
+	public static GameObject Find(string path)
 	{
 		int k = path.LastIndexOf(" #");
 		if (k < 0 || !int.TryParse(path.Substring(k + 2), out int n)) return GameObject.Find(path);

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -34,19 +33,16 @@ public class GameFixture
 		Assert.Equal("tapped " + path, Program.Tap(path));
 	}
 
-	// The object at a path as `tap` finds it ("PATH #N" too).
-	static readonly Func<string, GameObject> Find = typeof(Program).GetMethod("Find", BindingFlags.NonPublic | BindingFlags.Static).CreateDelegate<Func<string, GameObject>>();
-
 	// Shown as the player's `show` lists it: active and not scaled to nothing (a dialog scaled to nothing is closed).
 	public static bool Shown(string path)
 	{
-		GameObject go = Find(path);
+		GameObject go = Program.Find(path);
 		for (Transform t = go != null ? go.transform : null; t != null; t = t.parent) if (t.localScale == Vector3.zero) return false;
 		return go != null && go.activeInHierarchy;
 	}
 
 	// A label's text; null when it is not shown.
-	public static string Label(string path) { return Shown(path) ? Find(path).GetComponent<UILabel>().text : null; }
+	public static string Label(string path) { return Shown(path) ? Program.Find(path).GetComponent<UILabel>().text : null; }
 
 	public static string PathOf(Component c) { Transform t = c.transform; return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 
