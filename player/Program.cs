@@ -953,7 +953,7 @@ public static class Program
 
 	static GameObject Nth(Transform t, string path, string want, ref int n)
 	{
-		if (!t.gameObject.activeInHierarchy) return null;
+		if (!t.gameObject.activeInHierarchy || t.localScale == Vector3.zero) return null;	// (counted as show lists them)
 		if (path == want && --n == 0) return t.gameObject;
 		for (int i = 0; i < t.childCount; i++) { GameObject g = Nth(t.GetChild(i), path + "/" + t.GetChild(i).name, want, ref n); if (g != null) return g; }
 		return null;
