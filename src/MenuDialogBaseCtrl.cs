@@ -236,6 +236,7 @@ public class MenuDialogBaseCtrl : MonoBehaviour {
 	//  トロフィーボタン押した時の処理
 	//===========================================================
 	public void OnClickBtnTrophy() {
+		m_menuCommonDisp.FadeToLoadLevel( MenuCommonDisp.LEVEL_ID.TROPHY );
 	}
 
 	//===========================================================

@@ -4,13 +4,11 @@ using Xunit;
 [Collection("game")]
 public class TrophyTests
 {
-	// Opened as its scene: nothing in the game navigates to it (the menu's trophy button, MenuDialogBaseCtrl.OnClickBtnTrophy, is
-	// empty, and no code asks for MenuCommonDisp.LEVEL_ID.TROPHY).
+	// The menu's trophy button.
 	[Fact]
 	public void TrophyScreenShowsEachPlateAtZeroOfOne()
 	{
-		Jobs13.Ready();
-		Program.Open("Trophy");
+		Jobs13.OpenFromMenu("TrophyBtn", "Trophy");
 		var ctrl = Object.FindObjectOfType<TrophyController>();
 		Assert.True(GameFixture.RunUntil(() => Jobs13.Step(ctrl) == "TROPHY_MAIN"));
 		Assert.True(ctrl.m_trophyBase.gameObject.activeInHierarchy);
