@@ -499,7 +499,7 @@ public class PresentBoxListMain : SystemTreeCtrlBase, CardNewbieSceneInterface
     {
         MonoSingleton<RequestManager>.GetInstance().RequestGetPresentBoxList();
         MonoSingleton<RequestManager>.GetInstance().RequestGetPresentBoxListNum();
-        MonoSingleton<RequestManager>.GetInstance().RequestGetPresentBoxLog();
+        MonoSingleton<RequestManager>.GetInstance().RequestGetPresentBoxLog(0, 300, true);
         MonoSingleton<RequestManager>.GetInstance().RequestCardList();
         MonoSingleton<RequestManager>.GetInstance().RequestCardPictorial();
         MonoSingleton<RequestManager>.GetInstance().RequestGetDeckList();

@@ -37,9 +37,8 @@ public class PresentTests
 		Assert.DoesNotContain(user.presentBoxList, p => p.id == first.id);
 		GameFixture.Tap("PresentBoxSceneController/dialogBuilder/BtnBase");
 
-		// The next day, the history tab lists it.
+		// At once, the history tab lists it.
 		Assert.True(GameFixture.RunUntil(() => !GameFixture.Shown("PresentBoxSceneController/dialogBuilder/BtnBase") && Jobs12.Idle()));
-		BoxOfANewDay();
 		GameFixture.Tap(List + "HistoryTab");
 		Assert.True(GameFixture.RunUntil(() => user.presentBoxLog.Exists(p => p.id == first.id) && GameFixture.Shown(Cell + "TitleLabel")
 			&& GameFixture.Label(Cell + "TitleLabel").StartsWith(name + " x")));
