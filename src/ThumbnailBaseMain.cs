@@ -227,13 +227,13 @@ public class ThumbnailBaseMain : MonoBehaviour {
 
 		Vector2 panelOffset = m_thumbnailPanel.clipOffset;
 
-		// Allows 2 px of slack so a tween that stops near 0 still counts as the first page.
+		// Allows 2 px of slack so a tween that stops near either end still counts as the first or last page.
 		if (panelOffset.x <= 2)
 		{
 			m_allowIconL.gameObject.SetActive(false);
 			m_allowIconR.gameObject.SetActive(true);
 		}
-		else if (m_thumbnailPanel.clipOffset.x >= MaxIndex * PAGE_SIZE_W)
+		else if (m_thumbnailPanel.clipOffset.x >= MaxIndex * PAGE_SIZE_W - 2)
 		{
 			
 			m_allowIconL.gameObject.SetActive(true);
@@ -251,7 +251,7 @@ public class ThumbnailBaseMain : MonoBehaviour {
 	{
 		int MaxIndex = m_thumbnailNum / 21;
 
-		int pageNow = Mathf.Clamp((int)(m_thumbnailPanel.clipOffset.x / PAGE_SIZE_W), 0, MaxIndex);
+		int pageNow = Mathf.Clamp((int)((m_thumbnailPanel.clipOffset.x + 2) / PAGE_SIZE_W), 0, MaxIndex);
 
 		if (m_pageNow != pageNow)
 		{
@@ -338,7 +338,7 @@ public class ThumbnailBaseMain : MonoBehaviour {
 
 	public void OnFinishedScrollTween()
 	{
-		// Snaps panel and clip offset to the tween's end point so the final position is exact.
+		// Snaps panel and clip offset to the tween's end point (the panel drops a clip offset change under 0.001, hence the 2 px slack above).
 		m_thumbnailPanel.gameObject.transform.localPosition = new Vector3(-m_scrollTween.to.x, m_thumbnailPanel.gameObject.transform.localPosition.y, 0);
 		m_thumbnailPanel.clipOffset = new Vector2(m_scrollTween.to.x, m_thumbnailPanel.clipOffset.y);
 

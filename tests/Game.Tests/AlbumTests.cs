@@ -34,5 +34,12 @@ public class AlbumTests
 		Assert.True(GameFixture.RunUntil(() => detail.DispCardData.mstId == open[1].mstId));
 		GameFixture.Tap(Detail + "BtnClose");
 		Assert.True(GameFixture.RunUntil(() => detail == null));
+
+		// The arrows page to the last of the two pages (its right arrow off) and back.
+		const string Thumbs = "AlbumController/m_albumBase/ThumbnailBase/";
+		GameFixture.Tap(Thumbs + "AllowBtnRight");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Thumbs + "PagePositionBase/PageLabel") == "[FFFFFF]2[FFFFFF]/2" && !GameFixture.Shown(Thumbs + "AllowBtnRight")));
+		GameFixture.Tap(Thumbs + "AllowBtnLeft");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Thumbs + "PagePositionBase/PageLabel") == "[FFFFFF]1[FFFFFF]/2" && GameFixture.Shown(Thumbs + "AllowBtnRight")));
 	}
 }
