@@ -1986,7 +1986,7 @@ public class CardListCtrl : MonoBehaviour, CardThumbnailInterface
 		CalcBuyInfo(ref _BeforeGacha, ref _BeforeTicket, ref _isHaveRare, fromDetail);
 		
 		{
-			string _message = Utility.ColorDefaultTextStr + "キャスト " + mSelectCardInfo.GetEnableSelectNum() + "枚 とお別れします。\nよろしいですか？";
+			string _message = Utility.ColorDefaultTextStr + "キャスト " + (fromDetail ? 1 : mSelectCardInfo.GetEnableSelectNum()) + "枚 とお別れします。\nよろしいですか？";
 			resultList.Add(_message);
 		}
 

@@ -172,6 +172,7 @@ public class CardTests
 		GameFixture.Tap(Detail + "CastOption/BuyBtn");
 		Assert.True(GameFixture.RunUntil(() => dialog.gameObject.activeSelf));
 		Assert.Equal("退団確認", dialog.transform.Find("LabelTitle").GetComponent<UILabel>().text);
+		Assert.Contains("キャスト 1枚", msg.text);
 		Jobs13.Press(dialog, 1);
 		Assert.True(GameFixture.RunUntil(() => detail == null && Settled(ctrl, "TABLE_SHOW", ctrl.cardMainClass.CardTableBase)));
 		Assert.Null(user.GetCardData(spare));
