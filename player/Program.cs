@@ -737,10 +737,7 @@ public static class Program
 		if (scene != "Boot") {
 			// Another scene opens once Boot has logged in and the Title has synced the masters and waits for its tap.
 			for (int i = 0; i < 3000 && !TitleReady(); i++) Frames(1);
-			// The player's data, as the Title requests it before it leaves for the menus (the screens read it).
-			RequestManager r = MonoSingleton<RequestManager>.GetInstance();
-			r.RequestPlayerState(true, true, true, true); r.RequestCharacterDataList(true, true, true); r.RequestCardList(true, true, true); r.RequestGetDeckList(true, true, true);
-			for (int i = 0; i < 3000 && r.GetIsRequesting(); i++) Frames(1);
+			LoadPlayer();
 			Open(scene);
 		}
 		string line;
@@ -807,6 +804,16 @@ public static class Program
 		TitleController title = UnityEngine.Object.FindObjectOfType<TitleController>();
 		return title != null && title.m_goMainBtns.activeSelf && Singleton<UserStatus>.GetInstance().playerBasic != null
 			&& !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting();
+	}
+
+	// The player's data, as the Title requests it before it leaves for the menus, and the musicals, as the music select requests
+	// them (the screens --scene opens read them).
+	public static void LoadPlayer()
+	{
+		RequestManager r = MonoSingleton<RequestManager>.GetInstance();
+		r.RequestPlayerState(true, true, true, true); r.RequestCharacterDataList(true, true, true); r.RequestCardList(true, true, true); r.RequestGetDeckList(true, true, true);
+		r.RequestMusicalList(true, true, true);
+		for (int i = 0; i < 3000 && r.GetIsRequesting(); i++) Frames(1);
 	}
 
 	// Opens a scene as its root.

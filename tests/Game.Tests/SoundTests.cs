@@ -7,11 +7,10 @@ public class SoundTests
 	[Fact]
 	public void SoundTestButtonsSwitchTheBgm()
 	{
-		// The player's musicals loaded, as in a running game: with none the scene makes dummy ones over the CPK versions.
+		// Opened as --scene opens it: the player's data and musicals loaded (with a session the scene loads none itself).
 		Scene.Booted();
+		Program.LoadPlayer();
 		RequestManager r = MonoSingleton<RequestManager>.GetInstance();
-		r.RequestMusicalList(true, true, true);
-		Assert.True(GameFixture.RunUntil(() => !r.GetIsRequesting() && Singleton<UserStatus>.GetInstance().musicalGameDataList.Count > 0));
 		Program.Open("SoundTest");
 		AdxSoundManager adx = AdxSoundManager.GetInstance();
 		Assert.True(GameFixture.RunUntil(() => adx.IsReady && !r.GetIsRequesting()));
