@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -25,14 +24,11 @@ public class StoryTests
 		return user;
 	}
 
-	// The mini drama test scene reads its editor script file and plays it line by line, a tap a line,
+	// The mini drama test scene reads its editor script file (the one the project ships) and plays it line by line, a tap a line,
 	// then hides itself when the list is done.
 	[Fact]
 	public void MiniDramaTestScenePlaysItsScriptToTheEnd()
 	{
-		string dir = Path.Combine(Application.dataPath, "User/VelnovanS/Script/MiniDrama/Test");
-		Directory.CreateDirectory(dir);
-		File.WriteAllText(Path.Combine(dir, "TestMiniDramaScript.txt"), "[fadeIn][commonMsgOpen]ようこそ！[waitTap]\n[red]ミニドラマ[white]のテストです。[waitTap]\n[commonMsgClose][fadeOut]\n");
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		Assert.True(GameFixture.RunUntil(() => user.sKey != null && user.playerBasic != null
 			&& Singleton<MasterStatus>.GetInstance().GetEventMasterInternalList().ContainsKey("EVENT_MANAGER")));
@@ -42,7 +38,7 @@ public class StoryTests
 		System.Func<string, bool> waiting = text => GameObject.Find(msg + "CursorBase") != null && GameObject.Find(msg + "CommonMsgLabel").GetComponent<UILabel>().text == text;
 		Assert.True(GameFixture.RunUntil(() => waiting("ようこそ！")));
 		Program.Touch(Vector2.zero, 1);
-		Assert.True(GameFixture.RunUntil(() => waiting("[FA5064]ミニドラマ[FFFFFF]のテストです。")));
+		Assert.True(GameFixture.RunUntil(() => waiting("ミニドラマのテストです。")));
 		Program.Touch(Vector2.zero, 1);
 		var main = Object.FindObjectOfType<MiniDramaTestController>().sceneMain;
 		Assert.True(GameFixture.RunUntil(() => !main.gameObject.activeSelf));
