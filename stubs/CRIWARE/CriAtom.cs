@@ -12,7 +12,7 @@ public class CriAtom : MonoBehaviour
 	internal static readonly Dictionary<string, float> sCategoryVolumes = new Dictionary<string, float>();
 	internal static bool busAnalyzerEnabled;
 
-	// The .acb/.awb data are opaque here: the sheet is registered with an acb that knows no cue table.
+	// The sheet is registered with its acb, read through the binder (an opaque acb knows no cue table).
 	public static CriAtomCueSheet AddCueSheet(string name, string acbFile, string awbFile, CriFsBinder binder = null)
 	{
 		var cs = new CriAtomCueSheet();
@@ -63,13 +63,30 @@ public class CriAtomCueSheet
 public class CriAtomExAcb : System.IDisposable
 {
 	bool disposed;
+	readonly List<string> cues = new List<string>();
 
-	internal CriAtomExAcb(string acbPath, string awbPath, CriFsBinder binder) { }
+	// An acb that is a zip archive (as a CPK may be) holds its cues, an entry "<cue name>.hca" each; any other acb is opaque.
+	internal CriAtomExAcb(string acbPath, string awbPath, CriFsBinder binder)
+	{
+		string loc = CriFsBinder.Locate(binder, acbPath);
+		if (string.IsNullOrEmpty(loc)) return;
+		try
+		{
+			using (var z = new System.IO.Compression.ZipArchive(new System.IO.MemoryStream(CriFsBinder.Read(loc))))
+				foreach (var e in z.Entries) cues.Add(System.IO.Path.GetFileNameWithoutExtension(e.FullName));
+		}
+		catch (System.IO.InvalidDataException) { }
+	}
 
-	// The cue table lives in the opaque .acb data: no cue is known by name, so every name is taken as present.
+	// Every name is taken as present (an opaque acb knows no cue by name).
 	public bool Exists(string cueName) { return !disposed && !string.IsNullOrEmpty(cueName); }
 
-	public CriAtomEx.CueInfo[] GetCueInfoList() { return new CriAtomEx.CueInfo[0]; }
+	public CriAtomEx.CueInfo[] GetCueInfoList()
+	{
+		var list = new CriAtomEx.CueInfo[cues.Count];
+		for (int i = 0; i < list.Length; i++) list[i] = new CriAtomEx.CueInfo { id = i, name = cues[i], length = CriWareHost.GetLengthMs(cues[i]) };
+		return list;
+	}
 
 	public bool GetCueInfo(string cueName, out CriAtomEx.CueInfo info)
 	{

@@ -1,5 +1,5 @@
 // Stand-in for the game server: downloaded files. The "drama" CPK is a zip of one story script per story master row and the
-// help pages; an asset bundle is a small PNG unless the server's "prefab_bundles" table names it a prefab; others are blank.
+// help pages; the system voice CPK holds its cue sheet (a zip of its cues); an asset bundle is a small PNG unless the server's "prefab_bundles" table names it a prefab; others are blank.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -20,6 +20,7 @@ namespace GameServer
 			// A musical group's CPK, whole (RhythmDL_<group>) or as its first split part (RhythmDL_<group>_000).
 			if (file.EndsWith("_000", StringComparison.Ordinal)) file = file.Substring(0, file.Length - 4);
 			if (path.EndsWith(".cpk", StringComparison.Ordinal) && file.StartsWith("RhythmDL_", StringComparison.Ordinal) && int.TryParse(file.Substring(9), out int group)) return RhythmCpk(group);
+			if (path.EndsWith("/SystemVoice000.cpk", StringComparison.Ordinal)) return VoiceCpk();
 			if (path.Contains("/AssetBundles/") && path.EndsWith(".unity3d", StringComparison.Ordinal))
 			{
 				string name = Path.GetFileNameWithoutExtension(path);
@@ -130,6 +131,19 @@ namespace GameServer
 				foreach (var kv in songMs) Entry(zip, kv.Key, Hca(kv.Value));
 				Entry(zip, "massage/" + group + "_massage.json", Encoding.UTF8.GetBytes("[]"));
 			}
+			return ms.ToArray();
+		}
+
+		// The system voice CPK: its cue sheet SystemVoice000.acb, a zip of the characters' talk voices as the game plays them
+		// (sv_<character><voice>), an HCA of 2 s each.
+		static byte[] VoiceCpk()
+		{
+			var acb = new MemoryStream();
+			using (var zip = new ZipArchive(acb, ZipArchiveMode.Create, true))
+				foreach (var v in Master.Rows(Master.CHARA).SelectMany(ch => (ch.N("talk") as JsonArray)?.OfType<JsonObject>() ?? Enumerable.Empty<JsonObject>()).Select(o => new Row(o).S("voice")).Where(v => v.Length > 0).Distinct())
+					Entry(zip, v + ".hca", Hca(2000));
+			var ms = new MemoryStream();
+			using (var zip = new ZipArchive(ms, ZipArchiveMode.Create, true)) Entry(zip, "SystemVoice000.acb", acb.ToArray());
 			return ms.ToArray();
 		}
 

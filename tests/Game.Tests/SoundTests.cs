@@ -21,4 +21,28 @@ public class SoundTests
 		Assert.True(GameFixture.RunUntil(() => adx.GetCurrentBgmName() == "bgm_home01"));
 		Program.Open("Title");
 	}
+
+	// The second sound test: the BGM sheet the app ships lists its cues, the right cursor pages to the next and plays it; the system
+	// voice sheet is downloaded from the server with its cues, which join the list.
+	[Fact]
+	public void SoundTest2ListsTheSheetsCuesAndPlaysThePickedOne()
+	{
+		Scene.Booted();
+		Program.Open("SoundTest2");
+		const string c = "SoundTest2Controller/";
+		SoundTest2Controller test = Object.FindObjectOfType<SoundTest2Controller>();
+		foreach (string file in new[] { "1", "4" }) {
+			GameFixture.Tap(c + "BtnFileList");
+			GameFixture.Tap(c + "m_FileSelectList/Grid/" + file);
+			GameFixture.Tap(c + "BtnSetting");
+			Assert.True(GameFixture.RunUntil(() => !test.m_maskObj.activeSelf));
+		}
+		GameFixture.Tap(c + "BtnCursorR");
+		Assert.Equal("BGM-bgm_home01", test.m_currentSeLabel.text);
+		GameFixture.Tap(c + "BtnPlay");
+		Assert.True(GameFixture.RunUntil(() => test.m_CriAtomSource.status == CriAtomSource.Status.Playing));
+		GameFixture.Tap(c + "BtnSeList");
+		Assert.True(GameFixture.RunUntil(() => System.Array.Exists(test.BaseWrapContent.GetComponentsInChildren<UILabel>(), l => l.text.StartsWith("SystemVoice000-sv_"))));
+		Program.Open("Title");
+	}
 }
