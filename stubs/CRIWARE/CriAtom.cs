@@ -24,9 +24,10 @@ public class CriAtom : MonoBehaviour
 		return cs;
 	}
 
+	// A sheet added again under its name (its CPK bound since) answers in place of the earlier one.
 	public static CriAtomCueSheet GetCueSheet(string name)
 	{
-		foreach (var cs in sCueSheets) if (cs.name == name) return cs;
+		for (int i = sCueSheets.Count - 1; i >= 0; i--) if (sCueSheets[i].name == name) return sCueSheets[i];
 		return null;
 	}
 

@@ -23,7 +23,7 @@ public class SoundTests
 	}
 
 	// The second sound test: the BGM sheet the app ships lists its cues, the right cursor pages to the next and plays it; the system
-	// voice sheet is downloaded from the server with its cues, which join the list.
+	// voice sheet is downloaded from the server with its cues, which join the list (the left cursor wraps round to them).
 	[Fact]
 	public void SoundTest2ListsTheSheetsCuesAndPlaysThePickedOne()
 	{
@@ -41,8 +41,9 @@ public class SoundTests
 		Assert.Equal("BGM-bgm_home01", test.m_currentSeLabel.text);
 		GameFixture.Tap(c + "BtnPlay");
 		Assert.True(GameFixture.RunUntil(() => test.m_CriAtomSource.status == CriAtomSource.Status.Playing));
-		GameFixture.Tap(c + "BtnSeList");
-		Assert.True(GameFixture.RunUntil(() => System.Array.Exists(test.BaseWrapContent.GetComponentsInChildren<UILabel>(), l => l.text.StartsWith("SystemVoice000-sv_"))));
+		GameFixture.Tap(c + "BtnCursorL");
+		GameFixture.Tap(c + "BtnCursorL");	// (from the first cue back to the last: the server's sheet's)
+		Assert.StartsWith("SystemVoice000-sv_", test.m_currentSeLabel.text);
 		Program.Open("Title");
 	}
 }
