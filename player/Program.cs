@@ -852,11 +852,11 @@ public static class Program
 		return "tapped " + path;
 	}
 
-	// A message of NGUI's UICamera to the object under the touch.
+	// A message of NGUI's UICamera to the object under the touch (a drag's move is also the touch's delta, as a scroll view reads it).
 	static void Notify(GameObject go, string message, object arg)
 	{
 		UICamera.currentTouchID = -1;
-		UICamera.currentTouch = new UICamera.MouseOrTouch { current = go, pressed = go, dragged = go };
+		UICamera.currentTouch = new UICamera.MouseOrTouch { current = go, pressed = go, dragged = go, delta = arg is Vector2 d ? d : Vector2.zero };
 		UICamera.hoveredObject = go;
 		UICamera.Notify(go, message, arg);
 		UICamera.currentTouch = null;
