@@ -136,7 +136,7 @@ public static class Program
 			"TutorialCastSelectBaseMain/GachaAnimeBase=GachaAnimeBase", "-GachaAnimeBase" },
 		new[] { "TutorialCastDeckOnly", "TutorialCastSelectController=TutorialCastSelectController;startMode=DECK", "TutorialCastSelectBaseMain=TutorialCastSelectBaseMain" },
 		new[] { "TutorialStory2", "TutorialStory2Controller=TutorialStory2Controller", "TutorialStory2Main=TutorialStory2Main" },
-		new[] { "TutorialMenu", "TutorialMenuController=TutorialMenuController", "TutorialMenuController=CheckTouch;enabled=false", "TutorialMenuBaseMain=TutorialMenuBaseMain",
+		new[] { "TutorialMenu", "TutorialMenuController=TutorialMenuController;m_sceneBase=/TutorialMenuBaseMain", "TutorialMenuController=CheckTouch;enabled=false", "TutorialMenuBaseMain=TutorialMenuBaseMain",
 			"TutorialMenuBaseMain/FrontPanel/SkipBtn=UIButton;onClick=@/TutorialMenuBaseMain.OnClickSkip" },
 		new[] { "TutorialSkip", "TutorialSkip=TutorialSkip" },
 		SoundTest(),
@@ -286,12 +286,12 @@ public static class Program
 		new[] { "AwakeMainTopBase", "=;ResultLabelList=#4;BaseLabelList=#5;OtherLabelList=#5",
 			"=;ThumbnailBase=0;ThumbnailTgt=1;ThumbnailResult=2", "TriangleDecideBtn/EnableButton=UIButtonCustom;onClick=@OnClickDecide",
 			"TriangleDecideBtn/DisableButton=UIButtonCustom;onClick=@OnClickDecide", "MergBtn=UIButtonCustom;onClick=@OnClickToMerg" },
-		new[] { "CardDialogCtrl", "=;configDispBtn=[{},{},{},{},{},{},{},{},{},{}]",
+		new[] { "CardDialogCtrl", "=;configDispBtn=[{},{},{},{},{},{},{},{},{},{}];m_parentPanel=..",
 			"BtnDecide=UIButtonCustom;onClick=@OnClickBtnDecide", "BtnCancel=UIButtonCustom;onClick=@OnClickBtnCancel", "BtnMoveScene=UIButtonCustom;onClick=@OnClickMoveScene",
 			"DeckAutoBtnFrame/BtnMaximam=UIButtonCustom;onClick=@OnClickBtnDecide", "DeckAutoBtnFrame/BtnMusic=UIButtonCustom;onClick=@OnClickMusic",
 			"DeckAutoBtnFrame/BtnDance=UIButtonCustom;onClick=@OnClickDance", "DeckAutoBtnFrame/BtnStory=UIButtonCustom;onClick=@OnClickStory",
 			"DeckAutoBtnFrame/BtnCancel=UIButtonCustom;onClick=@OnClickBtnCancel", "InputText=UIInput;onChange=@OnChangeText" },
-		new[] { "SimpleDialogCtrl", "ContainerBtn/BtnOrg0=UIButtonCustom;onClick=@OnClickButton", "ContainerBtn/BtnOrg1=UIButtonCustom;onClick=@OnClickButton",
+		new[] { "SimpleDialogCtrl", "=;m_parentPanel=..", "ContainerBtn/BtnOrg0=UIButtonCustom;onClick=@OnClickButton", "ContainerBtn/BtnOrg1=UIButtonCustom;onClick=@OnClickButton",
 			"ContainerBtn/BtnOrg2=UIButtonCustom;onClick=@OnClickButton", "CloseBtn=UIButtonCustom;onClick=@OnClickCloseButton" },
 		new[] { "CardDetailDisp", "=;LabelList=#23",
 			"CastOption/BuyBtn=UIButtonCustom;onClick=@OnPressBuy", "CastOption/LockBtn=UIButtonCustom;onClick=@OnPressLock", "CastOption/SpecialBtn=UIButtonCustom;onClick=@OnPressSpecial",
@@ -327,7 +327,8 @@ public static class Program
 			"BtnMerg=UIButtonCustom;onClick=@PressToMergScene",
 			"BtnSell=UIButtonCustom;onClick=@PressToBuyScene" },
 		// The shops: the item and goods rows' buttons (their click tween names the row), the jewel shop dialog's rows and its age
-		// check, age confirm and result dialogs (each scales in from nothing; the shop dialog reads their close at scale zero).
+		// check, age confirm and result dialogs (each scales in from nothing; the shop dialog reads their close at scale zero); the
+		// age check's year and month wheels scroll up and down, each cell dragging its wheel.
 		new[] { "ItemShopMainBaseMain",
 			"ListBase/BaseFrame/ClipPanel/ItemFrameBase/BuyBtn=UIButtonCustom;tweenTarget=ButtonImage;onClick=@OnClickChangeItem",
 			"RimitedBase/BaseFrame/ItemBase/BgBase/ClipPanel/ContainsBase/AdFrameBase/DetailBtn=UIButtonCustom;onClick=@OnClickCardDetail" },
@@ -346,6 +347,8 @@ public static class Program
 			"ShopInfoPanel/ShopInfoDialogBase=TweenScale;from=0,0,0;enabled=false;onFinished=@ShopInfoPanel/ShopInfoDialogBase.OnFinishedScale",
 			"ShopInfoPanel/ShopInfoDialogBase=ShopInfoPanelCtrl" },
 		new[] { "AgeCheckDialog2Ctrl",
+			"BirthDayBase/YearPanel=UIScrollView;movement=Vertical", "BirthDayBase/YearPanel/FrameBase=UIDragScrollView;scrollView=..",
+			"BirthDayBase/MonthPanel=UIScrollView;movement=Vertical", "BirthDayBase/MonthPanel/FrameBase=UIDragScrollView;scrollView=..",
 			"DecideBtn=UIButtonCustom;onClick=@OnClickBtnDecide",
 			"CancelBtn=UIButtonCustom;onClick=@OnClickBtnCancel" },
 		new[] { "AgeCheckInfoDialogCtrl",
@@ -478,7 +481,8 @@ public static class Program
 	}
 
 	// The etc. menu: options and friends. A scene without its own scene controller holds the stand-alone one, whose update system
-	// runs the friend list's ScrollListBuilder; the list sits below its panel's origin, and its cell holds these named parts.
+	// runs the friend list's ScrollListBuilder; the list sits below its panel's origin, and its cell holds these named parts: a
+	// friend's frame with its two buttons, and the sub frame (the pending list's first and last rows, the search's last) with its own.
 	static string[] EtcMenu()
 	{
 		var l = new List<string> { "EtcMenu", "MenuCommonDisp=MenuCommonDisp", "UI Root (2D)/EtcMenuMain=EtcMenuMainController",
@@ -494,10 +498,10 @@ public static class Program
 		l.Add(c + "InfoFrameMain/SpriteMainCharaIcon/LoadingIcon");
 		l.Add(c + "InfoFrameMain=UISprite");
 		l.Add(c + "InfoFrameSub=UISprite");
-		l.Add(c + "SubPanel=UISprite");
+		l.Add(c + "InfoFrameSub/SubPanel=UISprite");
 		l.AddRange(FriendMenuButtons());
 		foreach (string n in new[] { "Left", "Right", "Sub" }) {
-			string b = n == "Sub" ? "SubButton" : n + "Btn";
+			string b = n == "Sub" ? "InfoFrameSub/SubButton" : "InfoFrameMain/" + n + "Btn";
 			l.Add(c + b + "=UIButtonCustom");
 			l.Add(c + b + "/" + n + "ButtonImage=UISprite");
 			l.Add(c + b + "/" + n + "ButtonLabel=UILabel");
