@@ -100,7 +100,7 @@ public class FriendTests
 		ulong otherId = user.findFriends[0].id;
 		Assert.Equal("フレンド候補", GameFixture.Label(Cells + "0/Cell_0/InfoFrameMain/TitleLabel"));
 
-		GameFixture.Tap(Cells + "0/Cell_0/RightBtn");
+		GameFixture.Tap(Cells + "0/Cell_0/InfoFrameMain/RightBtn");
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Window + "DetailLabel")?.Contains("フレンド候補[-] ") == true));
 		GameFixture.Tap(Window + "RightBtn");
 		Assert.True(GameFixture.RunUntil(() => EtcScene.Idle(friends) && user.orderFriendReq != null));
@@ -122,7 +122,7 @@ public class FriendTests
 		Assert.Equal("1 / 50", GameFixture.Label(F + "Header/PendingBaseSprite/NumLabel"));
 		string requester = user.playerAcceptFriends[0].name;	// (the way home, TutorialSkip, named the requester anew)
 		Assert.Equal(requester, GameFixture.Label(Cells + "1/Cell_1/InfoFrameMain/TitleLabel"));
-		GameFixture.Tap(Cells + "1/Cell_1/RightBtn");
+		GameFixture.Tap(Cells + "1/Cell_1/InfoFrameMain/RightBtn");
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Window + "DetailLabel")?.Contains(requester + "[-] ") == true));
 		GameFixture.Tap(Window + "RightBtn");
 		Assert.True(GameFixture.RunUntil(() => EtcScene.Idle(friends) && user.orderFriendAdmit != null));
@@ -153,7 +153,10 @@ public class FriendTests
 		Assert.Equal("PENDING", Scene.Get<object>(friends, "m_infoMode").ToString());
 		Assert.True(GameFixture.RunUntil(() => list.IsInit));
 		Assert.Equal("申請者2", GameFixture.Label(Cells + "1/Cell_1/InfoFrameMain/TitleLabel"));
-		GameFixture.Tap(Cells + "1/Cell_1/LeftBtn");
+		// The list's empty first row has no buttons; the row past the end holds only the reject-all one.
+		Assert.False(GameFixture.Shown(Cells + "0/Cell_0/InfoFrameMain/RightBtn") || GameFixture.Shown(Cells + "2/Cell_2/InfoFrameMain/LeftBtn"));
+		Assert.Equal("すべて拒否", GameFixture.Label(Cells + "2/Cell_2/InfoFrameSub/SubButton/SubButtonLabel"));
+		GameFixture.Tap(Cells + "1/Cell_1/InfoFrameMain/LeftBtn");
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Window + "DetailLabel")?.Contains("拒否しますか？") == true));
 		GameFixture.Tap(Window + "RightBtn");
 		Assert.True(GameFixture.RunUntil(() => EtcScene.Idle(friends) && GameFixture.Label(Window + "DetailLabel")?.Contains("フレンド申請を拒否しました。") == true));
@@ -162,7 +165,7 @@ public class FriendTests
 		GameFixture.Tap(Window + "CenterBtn");
 		GameFixture.Tap(F + "TabHave");
 		Assert.True(GameFixture.RunUntil(() => list.IsInit && EtcScene.Idle(friends)));
-		GameFixture.Tap(Cells + "0/Cell_0/RightBtn");
+		GameFixture.Tap(Cells + "0/Cell_0/InfoFrameMain/RightBtn");
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Window + "DetailLabel")?.Contains("解除しますか？") == true));
 		GameFixture.Tap(Window + "RightBtn");
 		Assert.True(GameFixture.RunUntil(() => EtcScene.Idle(friends) && user.orderFriendDel != null));
@@ -176,7 +179,8 @@ public class FriendTests
 		Assert.Contains(user.findFriends, f => f.name == "友達");
 		Assert.DoesNotContain(user.findFriends, f => f.id == (ulong)user.playerBasic.id);
 
-		GameFixture.Tap(Cells + "0/Cell_0/SubButton");
+		int last = user.findFriends.Count;
+		GameFixture.Tap(Cells + last + "/Cell_" + last + "/InfoFrameSub/SubButton");
 		Assert.True(GameFixture.RunUntil(() => friends.transform.Find("SearchPanel").gameObject.activeSelf));
 		Program.Type(F + "SearchPanel/BaseSprite/SearchInputPanel/TextInput/Input", "");
 		GameFixture.Tap(F + "SearchPanel/BaseSprite/SearchInputPanel/InputSearchButton");

@@ -17,14 +17,19 @@ public class ShopTests
 		int jewel = user.playerState.jewel;
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Jewels + "ItemList/ScrollViewPanel/0/BuyBtn") && GameFixture.Label(Jewels + "HaveJewelBase/NumLabel") == jewel.ToString()));
 
-		// Buy the first product: no age yet, so the age dialog comes; 1980/1 (its start) decided, then confirmed: the server keeps it.
+		// Buy the first product: no age yet, so the age dialog comes; its wheels (from 1980/1) dragged up five years and three months,
+		// decided, then confirmed: the server keeps it.
 		GameFixture.Tap(Jewels + "ItemList/ScrollViewPanel/0/BuyBtn");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Shop + "AgeCheckDialog2Base/DecideBtn")));
+		Assert.StartsWith("swiped", Program.Swipe(new Vector2(200, 400), new Vector2(200, 615), Shop + "AgeCheckDialog2Base/BirthDayBase/YearPanel/1980"));
+		Assert.StartsWith("swiped", Program.Swipe(new Vector2(400, 400), new Vector2(400, 529), Shop + "AgeCheckDialog2Base/BirthDayBase/MonthPanel/1"));
+		Program.Frames(60);
 		GameFixture.Tap(Shop + "AgeCheckDialog2Base/DecideBtn");
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Shop + "AgeCheckInfoDialogBase/DecideBtn")));
-		Assert.Equal("1980年　1月", GameFixture.Label(Shop + "AgeCheckInfoDialogBase/MsgBg/InfoBack/InfoLabel"));
+		Assert.Equal("1985年　4月", GameFixture.Label(Shop + "AgeCheckInfoDialogBase/MsgBg/InfoBack/InfoLabel"));
 		GameFixture.Tap(Shop + "AgeCheckInfoDialogBase/DecideBtn");
 		var stored = typeof(Purchase).GetField("mAgeLimitInputYear", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-		Assert.True(GameFixture.RunUntil(() => "1980".Equals(stored.GetValue(null)) && Jobs12.Idle()));
+		Assert.True(GameFixture.RunUntil(() => "1985".Equals(stored.GetValue(null)) && Jobs12.Idle()));
 
 		// With the age stored the list comes again; the billing answers unpaid: the failure dialog, no jewels; its OK closes the shop.
 		JewelDialogCtrl list = Object.FindObjectOfType<JewelDialogCtrl>();
