@@ -228,7 +228,7 @@ public class CardTests
 		var ctrl = Jobs13.OpenCardMain();
 		CardMain main = ctrl.cardMainClass;
 		GameFixture.Tap(Menu + "CardOptFrame1");
-		bool Top() { return Settled(ctrl, "DECK_MAIN", main.DeckMainListBase) && !ctrl.dialogCtrl.gameObject.activeSelf; }
+		bool Top() { return Settled(ctrl, "DECK_MAIN", main.DeckMainListBase) && !ctrl.dialogCtrl.gameObject.activeSelf && !ctrl.dialogCtrl.m_guardMask.gameObject.activeSelf; }
 		Assert.True(GameFixture.RunUntil(Top));
 		var list = main.DeckMainListBase.GetComponent<DeckMainListBase>();
 		CardDialogCtrl dialog = ctrl.dialogCtrl;

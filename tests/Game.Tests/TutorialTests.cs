@@ -213,7 +213,7 @@ public class TutorialTests
 		UserStatus user = StartAt(PlayerData.TutorialMainID.MAIN006, "TutorialMenu");
 		TutorialMenuBaseMain main = Object.FindObjectOfType<TutorialMenuBaseMain>();
 		GoOn(() => Scene.Get<int>(main, "m_messageCount") == 2);
-		GameFixture.Tap("TutorialMenuBaseMain/FrontPanel/SkipBtn");
+		GameFixture.Tap("UI Root (2D)/Camera/TutorialMenuBaseMain/FrontPanel/SkipBtn");
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Title"));
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Menu" && Jobs12.Idle()));
 		Assert.True(user.IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN007));
