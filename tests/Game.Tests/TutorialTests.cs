@@ -212,6 +212,7 @@ public class TutorialTests
 	{
 		UserStatus user = StartAt(PlayerData.TutorialMainID.MAIN006, "TutorialMenu");
 		TutorialMenuBaseMain main = Object.FindObjectOfType<TutorialMenuBaseMain>();
+		Assert.Single(Object.FindObjectsOfType<TheaterMain>());	// one theatre: the tutorial's, set up with its visitors
 		GoOn(() => Scene.Get<int>(main, "m_messageCount") == 2);
 		GameFixture.Tap("UI Root (2D)/Camera/TutorialMenuBaseMain/FrontPanel/SkipBtn");
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Title"));
