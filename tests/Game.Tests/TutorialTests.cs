@@ -212,8 +212,9 @@ public class TutorialTests
 	{
 		UserStatus user = StartAt(PlayerData.TutorialMainID.MAIN006, "TutorialMenu");
 		TutorialMenuBaseMain main = Object.FindObjectOfType<TutorialMenuBaseMain>();
+		Assert.Single(Object.FindObjectsOfType<TheaterMain>());	// one theatre: the tutorial's, set up with its visitors
 		GoOn(() => Scene.Get<int>(main, "m_messageCount") == 2);
-		GameFixture.Tap("TutorialMenuBaseMain/FrontPanel/SkipBtn");
+		GameFixture.Tap("UI Root (2D)/Camera/TutorialMenuBaseMain/FrontPanel/SkipBtn");
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Title"));
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Menu" && Jobs12.Idle()));
 		Assert.True(user.IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN007));
