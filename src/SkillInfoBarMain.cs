@@ -22,6 +22,8 @@ public class SkillInfoBarMain : MonoBehaviour
 
     public void SetMessage(string msg_)
     {
+        // The layout's first OnEnable sets the message before this bar (under it, held inactive till then) has woken.
+        if (m_tp == null) Awake();
         // A null message clears the bar and stops scrolling.
         if (msg_ == null)
         {
