@@ -209,6 +209,10 @@ public static class Program
 			"BtnDecide=UIButton;onClick=@OnClickBtnDecide", "BtnCancel=UIButton;onClick=@OnClickBtnCancel", "BtnBuyStone=UIButton;onClick=@OnClickBuyStone", "BtnProfile=UIButton;onClick=@OnClickProfile",
 			"BtnFriend=UIButton;onClick=@OnClickFriend", "BtnGoOut=UIButton;onClick=@OnClickGoOut", "BtnGoBackstage=UIButton;onClick=@OnClickGoBackstage",
 			"BtnClose=UIButton;onClick=@OnClickNeutral" },
+		new[] { "TutorialCastDetailMain", "ScrollPanel=ScrollViewLoopCtrl", "GUIPanel/AllowBtnCharaL=UIButton;onClick=@ScrollPanel.OnClickPageScrollBack",
+			"GUIPanel/AllowBtnCharaR=UIButton;onClick=@ScrollPanel.OnClickPageScrollNext" }.Concat(Enumerable.Range(0, 7).Select(i => "GUIPanel/CardBase/Card_" + i + "=UITexture")).Concat(new[] {
+			"GUIPanel/CardBase=TweenScale;to=0,1,1;duration=0.15;enabled=false;onFinished=@GUIPanel/CardBase.OnFinishedCardClose",
+			"GUIPanel/CardBase=TweenScale;from=0,1,1;duration=0.15;tweenGroup=1;enabled=false;onFinished=@GUIPanel/CardBase.OnFinishedCardOpen", "GUIPanel/CardBase=CardFlipCtrl" }).ToArray(),
 		new[] { "StorySceneView", "FadeMask=TweenAlpha;enabled=false" },
 		new[] { "Rhythm.RhythmGuiRewardController", "WindowSpRewardLR/SpriteBase/ButtonOk=UIButton;onClick=@ClickOkButton" },
 		new[] { "SystemDialogBase", "m_tweenScale=TweenScale;enabled=false;onFinished=@OnFinishedTween" },
