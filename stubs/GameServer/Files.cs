@@ -1,5 +1,6 @@
-// Stand-in for the game server: downloaded files. The "drama" CPK is a zip of one story script per story master row and the
-// help pages; an asset bundle is a small PNG unless the server's "prefab_bundles" table names it a prefab; others are blank.
+// Stand-in for the game server: downloaded files. The "drama" CPK is a zip of one story script per story master row, the gift
+// reactions, a placeholder Live2D model per character and the help pages; an asset bundle is a small PNG unless the server's
+// "prefab_bundles" table names it a prefab; others are blank.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -89,6 +90,16 @@ namespace GameServer
 						string text = "0\r\nchara\t" + key + "\tC\r\ntext\t" + key + "\t" + ch.S("name") + "\t" + line + "\r\n";
 						Entry(zip, "drama/gift/pd_" + (id * 1000 + res).ToString("000000000") + ".txt", Encoding.Unicode.GetPreamble().Concat(Encoding.Unicode.GetBytes(text)).ToArray());
 					}
+				// Each character's Live2D model (LAppModelTheatre.SetModel: drama/<name>/model.json, names as the client's): a placeholder with no
+				// art, its model.json naming only its model file, which the Live2D stand-in keeps unread (empty).
+				foreach (var ch in Master.Rows(Master.CHARA))
+				{
+					int id = ch.I("character_mst_id");
+					if (id <= 0 || id >= charaKey.Length) continue;
+					string key = charaKey[id];
+					Entry(zip, "drama/" + key + "/model.json", Encoding.UTF8.GetBytes(System.Text.Json.JsonSerializer.Serialize(new { name = key, model = key + ".moc" })));
+					Entry(zip, "drama/" + key + "/" + key + ".moc", Array.Empty<byte>());
+				}
 				// The help pages the app ships (StreamingAssets/help), served as help/<file>.
 				string help = Path.Combine(Server.Dir, "StreamingAssets", "help");
 				if (Directory.Exists(help)) foreach (var f in Directory.GetFiles(help)) Entry(zip, "help/" + Path.GetFileName(f), File.ReadAllBytes(f));
