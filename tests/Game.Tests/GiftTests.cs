@@ -64,17 +64,20 @@ public class GiftTests
 		GameFixture.Tap(Backstage + "Door_1");
 		Assert.True(GameFixture.RunUntil(() => !DoorOpen(1)));
 		TouchUntil(() => DoorOpen(1));
-		GameFixture.Tap(Backstage + "Door_1");
+		StoryTests.NoException(() => {
+			GameFixture.Tap(Backstage + "Door_1");
 
-		// The guide's free gift, given with the gift screen's button once its text has led there.
-		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "GiftMain" && GameFixture.Shown(Gift + "TouchMask")));
-		TapTextUntil(() => GameFixture.Shown(Gift + "TouchMaskSelect"));
-		Assert.Equal("プレミアムウォーター", GameFixture.Label(Gift + "GiftMain/SelectedBase/ItemName"));
-		user.giftResult = null;
-		GameFixture.Tap(Gift + "GiftMain/SelectedBase/DecideBtn");
-		Assert.True(GameFixture.RunUntil(() => user.giftResult != null && Jobs12.Idle()));
-		Assert.True(user.giftResult.tension_after > user.giftResult.tension_before);
-		TapTextUntil(() => Application.loadedLevelName == "Menu");
+			// The guide's free gift, given with the gift screen's button once its text has led there; the character's model is loaded.
+			Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "GiftMain" && GameFixture.Shown(Gift + "TouchMask")));
+			TapTextUntil(() => GameFixture.Shown(Gift + "TouchMaskSelect"));
+			Assert.True(GameFixture.RunUntil(() => Object.FindObjectOfType<GiftMain>().m_LAppModelTheatreBase.isInitialized()));
+			Assert.Equal("プレミアムウォーター", GameFixture.Label(Gift + "GiftMain/SelectedBase/ItemName"));
+			user.giftResult = null;
+			GameFixture.Tap(Gift + "GiftMain/SelectedBase/DecideBtn");
+			Assert.True(GameFixture.RunUntil(() => user.giftResult != null && Jobs12.Idle()));
+			Assert.True(user.giftResult.tension_after > user.giftResult.tension_before);
+			TapTextUntil(() => Application.loadedLevelName == "Menu");
+		});
 
 		// Back backstage the doors are free: a gift costs EP, and a new player's EP falls short: the server refuses, its message is
 		// shown, and the dialog's OK closes it.

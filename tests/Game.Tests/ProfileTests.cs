@@ -10,6 +10,11 @@ public class ProfileTests
 	[Fact]
 	public void CharaProfileShowsEachCharactersProfileAndRecordAndSetsTheChibiCast()
 	{
+		StoryTests.NoException(Run);
+	}
+
+	void Run()
+	{
 		Jobs13.OpenFromMenu("RecordBtn", "CharaProfile");
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		var ctrl = Object.FindObjectOfType<CharaProfileController>();
@@ -31,7 +36,9 @@ public class ProfileTests
 		UILabel title = info.Find("TitleLabel").GetComponent<UILabel>();
 		var main = ctrl.m_sceneBase.Find("CharaProfileMain").GetComponent<CharaProfileMainBaseMain>();
 		var pager = frames.GetComponent<ScrollViewLoopCtrl>();
-		void Next(int page) { GameFixture.Tap(Main + "ProfileInfoFrame/AllowBtnR"); Assert.True(GameFixture.RunUntil(() => Scene.Get<int>(main, "m_nowPage") == page && !pager.IsWorking())); }
+		// A page change loads its character's model.
+		void Next(int page) { GameFixture.Tap(Main + "ProfileInfoFrame/AllowBtnR"); Assert.True(GameFixture.RunUntil(() => Scene.Get<int>(main, "m_nowPage") == page && !pager.IsWorking()
+			&& main.l2dBase.isSetModel(StorySceneView.GetCharaNameID(page + 1)) && main.l2dBase.isInitialized())); }
 		int leader = user.playerState.leaderCharacter;
 		for (int page = 1; page < leader; page++) Next(page);
 		GameFixture.Tap(Main + "CharaFrame/NamePlate/MiniCastBtn");

@@ -25,6 +25,16 @@ public class StoryTests
 		return user;
 	}
 
+	// Runs part of a job, which must log no exception: the engine logs what a frame's code throws (Debug writes to standard output).
+	internal static void NoException(System.Action job)
+	{
+		var log = new StringWriter();
+		TextWriter was = System.Console.Out;
+		System.Console.SetOut(log);
+		try { job(); } finally { System.Console.SetOut(was); }
+		Assert.Empty(log.ToString().Split('\n').Where(l => l.StartsWith("Exception: ")));
+	}
+
 	// The mini drama test scene reads its editor script file and plays it line by line, a tap a line,
 	// then hides itself when the list is done.
 	[Fact]

@@ -140,7 +140,17 @@ public class TutorialTests
 		const string main = "TutorialCastSelectBaseMain/TutorialCastSelectMainBase/";
 		TutorialCastSelectController controller = Object.FindObjectOfType<TutorialCastSelectController>();
 		Assert.True(GameFixture.RunUntil(() => controller.GetFadeCtrl() != null && !Scene.Get<bool>(controller.GetFadeCtrl(), "m_isDisp")));	// the screen faded in
-		GameFixture.Tap(main + "SelectMain/DetailBtn");
+		// The chosen cast's model is loaded; its detail shows one card, and its arrows page to the next card and back.
+		StoryTests.NoException(() => {
+			Assert.True(GameFixture.RunUntil(() => Object.FindObjectOfType<TutorialCastSelectMain>().l2dBase.isInitialized()));
+			GameFixture.Tap(main + "SelectMain/DetailBtn");
+			string card = main + "DetailMain/GUIPanel/CardBase/Card_";
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(card + 0)) && !GameFixture.Shown(card + 1));
+			GameFixture.Tap(main + "DetailMain/GUIPanel/AllowBtnCharaR");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(card + 1) && !GameFixture.Shown(card + 0)));
+			GameFixture.Tap(main + "DetailMain/GUIPanel/AllowBtnCharaL");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(card + 0) && !GameFixture.Shown(card + 1)));
+		});
 		GameFixture.Tap(main + "DetailMain/GUIPanel/DecideBtn");
 		GameFixture.Tap("CommonDialogBase/DialogPanel/InfoDialogBase/DecideBtn");
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "TutorialCastGachaOnly"));
