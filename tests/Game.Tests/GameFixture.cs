@@ -46,6 +46,16 @@ public class GameFixture
 
 	public static string PathOf(Component c) { Transform t = c.transform; return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 
+	// Runs part of a job, which must log no exception: the engine logs what a frame's code throws (Debug writes to standard output).
+	public static void NoException(Action job)
+	{
+		var log = new StringWriter();
+		TextWriter was = Console.Out;
+		Console.SetOut(log);
+		try { job(); } finally { Console.SetOut(was); }
+		Assert.DoesNotContain(log.ToString().Split('\n'), l => l.StartsWith("Exception: "));
+	}
+
 	// Runs frames until the condition holds; false when it never did.
 	public static bool RunUntil(Func<bool> done, int maxFrames = 3000)
 	{
