@@ -1,6 +1,6 @@
 // The start: does the Unity player's part. It starts the game server stand-in on 127.0.0.1:80, keeps the scene
 // list (scene name -> root classes), opens Boot (or --scene NAME), runs frames and reads typed commands:
-// tap PATH, type PATH TEXT, touch X Y [FRAMES], swipe X1 Y1 X2 Y2 [PATH], frames N, show, quit (PATH #N: the Nth object show lists there).
+// tap PATH, type PATH TEXT, touch X Y [FRAMES], swipe X1 Y1 X2 Y2 [PATH [ONTO]], frames N, show, quit (PATH #N: the Nth object show lists there).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -758,7 +758,8 @@ public static class Program
 				}
 				case "swipe": {
 					string[] a = line.Trim().Split(' ', 6, StringSplitOptions.RemoveEmptyEntries);
-					Console.WriteLine(Swipe(new Vector2(float.Parse(a[1]), float.Parse(a[2])), new Vector2(float.Parse(a[3]), float.Parse(a[4])), a.Length > 5 ? a[5] : null));
+					string[] on = a.Length > 5 ? SwipePaths(a[5]) : new string[2];
+					Console.WriteLine(Swipe(new Vector2(float.Parse(a[1]), float.Parse(a[2])), new Vector2(float.Parse(a[3]), float.Parse(a[4])), on[0], on[1]));
 					break;
 				}
 				case "frames": Frames(int.Parse(words[1])); break;
@@ -766,7 +767,7 @@ public static class Program
 				case "gui": EngineHost.PressGUI(line.Trim().Substring(4).Trim()); Frames(2); break;
 				case "guitype": EngineHost.TypeGUI(words[1], words.Length > 2 ? words[2] : ""); Frames(2); break;
 				case "quit": Application.Quit(); GameServer.Server.Stop(); return 0;
-				default: Console.WriteLine("commands: tap PATH | type PATH TEXT | touch X Y [FRAMES] | swipe X1 Y1 X2 Y2 [PATH] | gui TEXT | guitype CURRENT TEXT | frames N | show | quit"); break;
+				default: Console.WriteLine("commands: tap PATH | type PATH TEXT | touch X Y [FRAMES] | swipe X1 Y1 X2 Y2 [PATH [ONTO]] | gui TEXT | guitype CURRENT TEXT | frames N | show | quit"); break;
 				}
 			} catch (Exception e) {
 				Console.WriteLine(e);
@@ -852,11 +853,11 @@ public static class Program
 		return "tapped " + path;
 	}
 
-	// A message of NGUI's UICamera to the object under the touch.
-	static void Notify(GameObject go, string message, object arg)
+	// A message of NGUI's UICamera to the object under the touch (that pressed and dragged another, for a drop).
+	static void Notify(GameObject go, string message, object arg, GameObject dragged = null)
 	{
 		UICamera.currentTouchID = -1;
-		UICamera.currentTouch = new UICamera.MouseOrTouch { current = go, pressed = go, dragged = go };
+		UICamera.currentTouch = new UICamera.MouseOrTouch { current = go, pressed = dragged ?? go, dragged = dragged ?? go };
 		UICamera.hoveredObject = go;
 		UICamera.Notify(go, message, arg);
 		UICamera.currentTouch = null;
@@ -871,11 +872,13 @@ public static class Program
 		Frames(stroke.Length + 1);
 	}
 
-	// A swipe over the screen from one point to another in ten frames; with PATH, also NGUI's press, drags and release on the object there.
-	public static string Swipe(Vector2 from, Vector2 to, string path)
+	// A swipe over the screen from one point to another in ten frames; with PATH, also NGUI's press, drags and release on the object there,
+	// and with ONTO, the release over that object: NGUI's drop (OnDrop there, with the dragged object).
+	public static string Swipe(Vector2 from, Vector2 to, string path, string onto = null)
 	{
-		GameObject go = path == null ? null : Find(path);
+		GameObject go = path == null ? null : Find(path), drop = onto == null ? null : Find(onto);
 		if (path != null && (go == null || !go.activeInHierarchy)) return "no active object at " + path;
+		if (onto != null && (drop == null || !drop.activeInHierarchy)) return "no active object at " + onto;
 		var stroke = new Vector2[10];
 		for (int i = 0; i < stroke.Length; i++) stroke[i] = Vector2.Lerp(from, to, i / 9f);
 		EngineHost.TouchScreen(stroke);
@@ -886,8 +889,18 @@ public static class Program
 			if (go != null) Notify(go, "OnDrag", stroke[i] - stroke[i - 1]);
 		}
 		if (go != null) { Notify(go, "OnDragEnd", null); Notify(go, "OnPress", false); }
+		if (drop != null) Notify(drop, "OnDrop", go, go);
 		Frames(1);
-		return "swiped" + (go != null ? " " + path : "");
+		return "swiped" + (go != null ? " " + path : "") + (drop != null ? " onto " + onto : "");
+	}
+
+	// "PATH [ONTO]", where the paths may hold spaces: the whole, if it names an object, else the first split whose two parts do.
+	static string[] SwipePaths(string rest)
+	{
+		if (Find(rest) == null)
+			for (int i = rest.IndexOf(' '); i > 0; i = rest.IndexOf(' ', i + 1))
+				if (Find(rest.Substring(0, i)) != null && Find(rest.Substring(i + 1)) != null) return new[] { rest.Substring(0, i), rest.Substring(i + 1) };
+		return new[] { rest, null };
 	}
 
 	// A UIInput's value, then submit.
