@@ -276,7 +276,7 @@ public static class Program
 			"ButtonListFrame/AutoLabelFrame=UIButtonCustom;onClick=@onPressAutoCasting", "ButtonListFrame/PositionLabelFrame=UIButtonCustom;onClick=@onPressPositionChange",
 			"BtnArrowLeft=UIButtonCustom;onClick=@PressOpenDeckChange", "BtnArrowRight=UIButtonCustom;onClick=@PressOpenDeckChange", "ScrollBar=UIScrollBar;value=0;onChange=@onValueChangeDeckScrollBar" },
 		new[] { "CardDeckFrame", "=;CastFramePrefab=#2", "NameLabelFrame=UIButtonCustom;onClick=@PressOpenDeckRename" },
-		new[] { "DeckExchangeBase", "=;LeaderSkillLabel=#2", "BtnDecide=UIButtonCustom;onClick=@OnPressDecide", "BtnCancel=UIButtonCustom;onClick=@OnPressCancel" },
+		new[] { "DeckExchangeBase", "=;LeaderSkillLabel=#2;CardThumbnailPrefab=#2", "BtnDecide=UIButtonCustom;onClick=@OnPressDecide", "BtnCancel=UIButtonCustom;onClick=@OnPressCancel" },
 		new[] { "CardThumbnail", "=UIButtonCustom;onClick=@PressSelectThumbnail;onLongPress=@HoldSelectThumbnail" },
 		new[] { "ResultBase", "=;GaugeExpList=#2" },
 		new[] { "MergMainAnimBase", "=;particle=#2;animateMngr=#2", "whiteFillter=TweenAlpha;enabled=false;onFinished=@OnFinishedFadeToResult" },
