@@ -765,7 +765,7 @@ public static class Program
 				case "frames": Frames(int.Parse(words[1])); break;
 				case "show": Console.Write(Show()); break;
 				case "gui": EngineHost.PressGUI(line.Trim().Substring(4).Trim()); Frames(2); break;
-				case "guitype": EngineHost.TypeGUI(words[1], words.Length > 2 ? words[2] : ""); Frames(2); break;
+				case "guitype": GuiType(words[1], words.Length > 2 ? words[2] : ""); Frames(2); break;
 				case "quit": Application.Quit(); GameServer.Server.Stop(); return 0;
 				default: Console.WriteLine("commands: tap PATH | type PATH TEXT | touch X Y [FRAMES] | swipe X1 Y1 X2 Y2 [PATH [ONTO]] | gui TEXT | guitype CURRENT TEXT | frames N | show | quit"); break;
 				}
@@ -903,6 +903,12 @@ public static class Program
 		return new[] { rest, null };
 	}
 
+	// TEXT typed into the text field that holds CURRENT on a screen drawn in code (at its next pass); "" names an empty field.
+	public static void GuiType(string current, string text)
+	{
+		EngineHost.TypeGUI(current == "\"\"" ? "" : current, text);
+	}
+
 	// A UIInput's value, then submit.
 	public static string Type(string path, string text)
 	{
@@ -932,7 +938,7 @@ public static class Program
 		var sb = new StringBuilder();
 		var seen = new Dictionary<string, int>();
 		foreach (GameObject root in EngineHost.Roots) Show(root.transform, root.name, sb, seen);
-		if (EngineHost.GUITexts.Count > 0) sb.Append("gui: ").AppendLine(string.Join(" | ", EngineHost.GUITexts));
+		if (EngineHost.GUITexts.Count > 0) sb.Append("gui: ").AppendLine(string.Join(" | ", EngineHost.GUITexts.Select(t => t == "" ? "\"\"" : t)));	// (an empty field as "")
 		return sb.ToString();
 	}
 

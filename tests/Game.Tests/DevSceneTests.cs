@@ -32,7 +32,7 @@ public class DevSceneTests
 		Program.Open("AssetbundleTest");
 		UITexture tex = Object.FindObjectOfType<AssetbundleTest>().dispTexture;
 		Program.Frames(1);
-		EngineHost.TypeGUI("", Boot.assetbundle_url + "Android/theatre_bs_bg.unity3d");
+		Program.GuiType("\"\"", Boot.assetbundle_url + "Android/theatre_bs_bg.unity3d");	// (the empty URL field)
 		Program.Frames(1);
 		PressGUI("LOAD TEXTURE");
 		Assert.True(GameFixture.RunUntil(() => tex.mainTexture != null && tex.mainTexture.name == "theatre_bs_bg"));
