@@ -933,11 +933,14 @@ public static class Program
 
 	// The active objects, with their labels' text, sprite names, bars', toggles' and popups' values; "[tap]" marks those a tap reaches
 	// (a component takes OnClick); a second object at a path already listed shows as "PATH #2" (and so on), the form Find takes.
+	// Then what the sound sources play (cue sheet/cue, or file) and the texts of a screen drawn in code.
 	public static string Show()
 	{
 		var sb = new StringBuilder();
 		var seen = new Dictionary<string, int>();
 		foreach (GameObject root in EngineHost.Roots) Show(root.transform, root.name, sb, seen);
+		List<string> sound = CriWareHost.Playing();
+		if (sound.Count > 0) sb.Append("sound: ").AppendLine(string.Join(" | ", sound));
 		if (EngineHost.GUITexts.Count > 0) sb.Append("gui: ").AppendLine(string.Join(" | ", EngineHost.GUITexts.Select(t => t == "" ? "\"\"" : t)));	// (an empty field as "")
 		return sb.ToString();
 	}

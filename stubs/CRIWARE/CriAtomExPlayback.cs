@@ -2,7 +2,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// Host side of the stand-in (not CRIWARE API): cue lengths and a reset for tests.
+// Host side of the stand-in (not CRIWARE API): cue lengths, what plays, and a reset for tests.
 public static class CriWareHost
 {
 	// Opaque .acb/.hca data has no length information: a sound plays this long unless LengthMs names it (by cue name or file path).
@@ -13,6 +13,15 @@ public static class CriWareHost
 	{
 		int ms;
 		return name != null && LengthMs.TryGetValue(name, out ms) ? ms : DefaultLengthMs;
+	}
+
+	// What plays now, in the order it started (the player's show lists it): each sound's cue sheet and cue ("SHEET/CUE"), or its file.
+	public static List<string> Playing()
+	{
+		var l = new List<string>();
+		foreach (var s in CriAtomExPlayback.sStates.Values)
+			if (!s.paused && s.GetStatus() != CriAtomExPlayback.Status.Removed) l.Add(s.file ?? s.cueSheet + "/" + s.cueName);
+		return l;
 	}
 
 	public static void Reset()

@@ -155,6 +155,7 @@ public class RhythmTests
 		StoryTests.DramaBound(); // the help's tips the play's end shows
 		StartPart(Downloaded(OpenMusicSelect()), 1);
 		RhythmController rhythm = Playing();
+		Assert.True(GameFixture.RunUntil(() => Program.Show().Contains("\nsound: hca/"), 60));	// the musical's music starts, and show lists it
 		RhythmGameData data = rhythm.GetRhythmData();
 		TouchTheNotes(rhythm);
 		Result();
