@@ -279,17 +279,19 @@ public class CardTests
 		GameFixture.Tap(Dialog + "BtnDecide");
 		Assert.True(GameFixture.RunUntil(() => Top() && user.playerDecks[0].mainFlg == DeckData.TYPE.MAIN));
 
-		// Position change: the centre dragged onto the second slot swaps the two; Decide saves the order, and the team shows it.
+		// Team 2's position change: the centre dragged onto the second slot swaps the two; Decide saves the order, and the team shows it.
+		Page("BtnArrowRight", 1);
+		var two = user.playerDecks[1].cardList.Select(d => d.cardDataId).ToList();
 		GameFixture.Tap(Team + "ButtonListFrame/PositionLabelFrame");
 		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "DECK_POSITION_CHENGE", main.DeckExchangeBase)));
 		const string Slot = "CardMainPanel/CardMain/DeckExchangeBase/cardDeckFrame/CastFrame/";
 		Assert.Equal("swiped " + Slot + "0 onto " + Slot + "1", Program.Swipe(new Vector2(300, 300), new Vector2(400, 300), Slot + "0", Slot + "1"));
 		ulong Card(string slot) { return GameObject.Find(slot).GetComponent<CardThumbnail>().ThumbnailCardData.dataId; }
-		Assert.True(GameFixture.RunUntil(() => Card(Slot + "0") == starters[1] && Card(Slot + "1") == starters[0]));
+		Assert.True(GameFixture.RunUntil(() => Card(Slot + "0") == two[1] && Card(Slot + "1") == two[0]));
 		GameFixture.Tap("CardMainPanel/CardMain/DeckExchangeBase/BtnDecide");
-		Assert.True(GameFixture.RunUntil(() => Top() && user.playerDecks[0].cardList[0].cardDataId == starters[1]));
-		Assert.Equal(starters[0], user.playerDecks[0].cardList[1].cardDataId);
-		Assert.Equal(starters[1], Card(Team + "DeckMainList/0/CastFrame/0"));
+		Assert.True(GameFixture.RunUntil(() => Top() && user.playerDecks[1].cardList[0].cardDataId == two[1]));
+		Assert.Equal(two[0], user.playerDecks[1].cardList[1].cardDataId);
+		Assert.Equal(two[1], Card(Team + "DeckMainList/1/CastFrame/0"));
 	}
 
 	[Fact]
