@@ -60,9 +60,16 @@ public static class Program
 			"EventAllTopController/sceneMain/TypeDramaBase/TopPanel/MenuCheckRewardBtn=UIButtonCustom;onClick=@/EventAllTopController.OnClickReward",
 			"EventAllTopController/sceneMain/TypeDramaBase/TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/RewardBtn=UIButtonCustom;onClick=@/EventAllTopController.OnClickReward",
 			"EventAllTopController/sceneMain/TypeDramaBase/TopPanel/StartPerformBtn=UIButtonCustom;onClick=@/EventAllTopController.OnClickStartPerform",
-			"EventAllTopController/sceneMain/TypeDramaBase/TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/BtnBingo=UIButton;onClick=@/EventAllTopController.OnClickBingo" },
-		new[] { "EventAllRanking", "EventAllRankingController=EventAllRankingController", "-sceneMain" },
-		new[] { "EventReward", "EventRewardController=EventRewardController" },
+			"EventAllTopController/sceneMain/TypeDramaBase/TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/BtnBingo=UIButton;onClick=@/EventAllTopController.OnClickBingo",
+			"EventAllTopController/sceneMain/TypeScoreBase=TypeScoreBase", "-TypeScoreBase", "-ShopDialog", "-AgeCheckDialog2Base", "-AgeCheckInfoDialogBase", "-ShopInfoPanel",
+			"EventAllTopController/sceneMain/TypeScoreBase/RankingBtn=UIButtonCustom;onClick=@/EventAllTopController.OnClickRanking",
+			"EventAllTopController/sceneMain/TypeScoreBase/MenuCheckRewardBtn=UIButtonCustom;onClick=@/EventAllTopController.OnClickReward",
+			"EventAllTopController/sceneMain/TypeScoreBase/TargetEvPtBase/TargetEvPtBaseSpr/RewardBtn=UIButtonCustom;onClick=@/EventAllTopController.OnClickReward",
+			"EventAllTopController/sceneMain/TypeScoreBase/StartMusicBase/StartPerformBtn=UIButtonCustom;onClick=@/EventAllTopController.OnClickStartPerform",
+			"EventAllTopController/sceneMain/TypeScoreBase/TargetEvPtBase/TargetEvPtBaseSpr/BtnBingo=UIButton;onClick=@/EventAllTopController.OnClickBingo" },
+		new[] { "EventAllRanking", "EventAllRankingController=EventAllRankingController", "-sceneMain", "-ShopDialog", "-AgeCheckDialog2Base", "-AgeCheckInfoDialogBase", "-ShopInfoPanel" },
+		new[] { "EventReward", "MenuCommonDisp=MenuCommonDisp", "UI Root (2D)/EventRewardMainController=EventRewardMainController", "EventRewardController=EventRewardController",
+			"-ShopDialog", "-AgeCheckDialog2Base", "-AgeCheckInfoDialogBase", "-ShopInfoPanel", "EventRewardController/PanelTab/ContainerTabs=TabButtonManager;m_firstSelectIndex=-1;m_tabSwitchActionList=Tab0,Tab1,Tab2" },
 		new[] { "EventStoryView", "EventStoryViewController=EventStoryViewController", "EventStoryViewController/m_sceneBase=EventStoryView",
 			"-m_sceneBase", "-RewardFrame" },
 		EtcMenu(),
@@ -152,7 +159,6 @@ public static class Program
 		new[] { "UIBase", "MenuCommonDisp=MenuCommonDisp", "UI Root (2D)/UIBaseController=UIBaseController" },
 		new[] { "NewSceneBase", "NewSceneBaseController=NewSceneBaseController", "-m_sceneBase" },
 		new[] { "ScrollListBuilder", "ScrollListBuilderController=ScrollListBuilderController", "-sceneMain" },
-		new[] { "EventRewardMain", "MenuCommonDisp=MenuCommonDisp", "UI Root (2D)/EventRewardMainController=EventRewardMainController" },
 	};
 
 	// What the prefabs of the game's own components hold that their code reaches by name (EngineHost.RegisterContent).
@@ -250,13 +256,19 @@ public static class Program
 			"AllReceiveBtn=UIButtonCustom;onClick=@OnClickAllReceive",
 			"AllItemReceiveBtn=UIButtonCustom;onClick=@OnClickAllItemReceive" },
 		TypeDramaParts(),
-		new[] { "EventAllRankingBase", "DramaPtRankingPanel=DramaPtRankingMain", "ScorePtRankingPanel=ScorePtRankingMain", "CharaPtRankingPanel=CharaPtRankingMain",
-			"FavoritePtRankingPanel=FavoritePtRankingMain", "VotePtRankingPanel=VotePtRankingMain" },
-		new[] { "DramaPtRankingMain", "InfoLabel=UILabel", "_Label=UILabel", "ScrollListBuilder=ScrollListBuilder" },
-		new[] { "VotePtRankingMain", "InfoLabel=UILabel", "_Label=UILabel", "SortModeBtn=UIButtonCustom", "FavoriteTabSwitch=TabSwitchAction", "ScoreTabSwitch=TabSwitchAction",
+		new[] { "TypeScoreBase", "NumTotalEvPtLabel=UILabel", "IconEvItemTex=UITexture", "NumTotalEvItemLabel=UILabel", "NumRankingLabel=UILabel", "RankingBaseSpr=UISprite",
+			"RewardInfoTex=UITexture", "StartMusicBase=SystemSearchObject", "TargetEvPtBase=SystemSearchObject", "TargetEvPtBase/TargetEvPtBaseSpr/NumTargetEvPtLabel=UILabel",
+			"TargetEvPtBase/TargetEvPtBaseSpr/RewardTex=UITexture", "TargetEvPtBase/TargetEvPtBaseSpr/RewardNameLabel=UILabel", "TargetEvPtBase/TargetEvPtBaseSpr/RewardNumLabel=UILabel",
+			"TargetEvPtBase/TargetEvPtBaseSpr/CompleteBaseSpr=UISprite" },
+		new[] { "EventAllRankingBase", "BgPanel=SystemTreeCtrlBase", "MenuCommonDispPanel=SystemTreeCtrlBase", "DramaPtRankingPanel=DramaPtRankingMain", "ScorePtRankingPanel=ScorePtRankingMain",
+			"CharaPtRankingPanel=CharaPtRankingMain", "FavoritePtRankingPanel=FavoritePtRankingMain", "VotePtRankingPanel=VotePtRankingMain" },
+		RankingCells("DramaPtRankingMain", "InfoLabel=UILabel", "_Label=UILabel", "SortModeBtn=UIButtonCustom;onClick=@OnClickSortModeBtn"),
+		RankingCells("VotePtRankingMain", "InfoLabel=UILabel", "_Label=UILabel", "SortModeBtn=UIButtonCustom;onClick=@OnClickSortModeBtn",
+			"FavoriteTabSwitch=UIButton;onClick=@OnClickTab", "FavoriteTabSwitch=TabSwitchAction", "ScoreTabSwitch=UIButton;onClick=@OnClickTab", "ScoreTabSwitch=TabSwitchAction",
 			"ScrollListBuilder/Cell/UserCell=UISprite", "ScrollListBuilder/Cell/FavoriteCell=UISprite", "ScrollListBuilder/Cell/FavoriteRankingSpr=UISprite",
-			"ScrollListBuilder/Cell/FavoriteNameLabel=UILabel", "ScrollListBuilder/Cell/FavoriteCharaSpr=UISprite", "ScrollListBuilder/Cell/FavoriteDetailBtn=UIButtonCustom", "ScrollListBuilder=ScrollListBuilder" },
-		new[] { "CharaPtRankingMain", "TitleLabel=UILabel", "CharaTex=UITexture", "InfoLabel=UILabel", "_Label=UILabel", "ScrollListBuilder=ScrollListBuilder" },
+			"ScrollListBuilder/Cell/FavoriteNameLabel=UILabel", "ScrollListBuilder/Cell/FavoriteCharaSpr=UISprite", "ScrollListBuilder/Cell/FavoriteDetailBtn=UIButtonCustom"),
+		RankingCells("CharaPtRankingMain", "TitleLabel=UILabel", "CharaTex=UITexture", "InfoLabel=UILabel", "_Label=UILabel", "SortModeBtn=UIButtonCustom;onClick=@OnClickSortModeBtn",
+			"ReturnBtn=UIButtonCustom;onClick=@OnClickReturn"),
 		new[] { "SortPanelController", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn0=UIButtonCustom;onClick=@OnClickSortButton", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn1=UIButtonCustom;onClick=@OnClickSortButton",
 			"CmnWindowPanel/BaseSprite/SortContainer/SortBtn2=UIButtonCustom;onClick=@OnClickSortButton", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn3=UIButtonCustom;onClick=@OnClickSortButton",
 			"CmnWindowPanel/BaseSprite/SortContainer/SortBtn4=UIButtonCustom;onClick=@OnClickSortButton", "CmnWindowPanel/BaseSprite/SortContainer/SortBtn5=UIButtonCustom;onClick=@OnClickSortButton",
@@ -446,6 +458,19 @@ public static class Program
 		foreach (string n in new[] { "UnknownInfoLabel", "UnknownTitleLabel", "TitleDramaNameLabel", "DramaNameBase/DramaNameLabel" }) l.Add(cell + n + "=UILabel");
 		l.Add(cell + "OpenDramaBtn=UIButtonCustom;onClick=@OnClickOpenDrama");
 		foreach (string n in new[] { "OpenDramaBtnSpr=UISprite", "OpenDramaBtnSepalatorSpr=UISprite", "OpenDramaBtnLabel=UILabel", "OpenDramaBtnTitleLabel=UILabel" }) l.Add(cell + "OpenDramaBtn/" + n);
+		return l.ToArray();
+	}
+
+	// A ranking panel's own parts, then its list's cell (a ranked player's row: rank, name, player rank, points, leader card's icon) and list
+	// (placed off its panel's centre, as an empty list's wait for its scroll view needs).
+	static string[] RankingCells(string owner, params string[] parts)
+	{
+		const string cell = "ScrollListBuilder/Cell/";
+		var l = new List<string> { owner };
+		l.AddRange(parts);
+		foreach (string n in new[] { "BgSpr", "RankingSpr", "OwnFrameSpr" }) l.Add(cell + n + "=UISprite");
+		foreach (string n in new[] { "RankingLabel", "NameLabel", "RankNumLabel", "EvPtNumLabel" }) l.Add(cell + n + "=UILabel");
+		l.AddRange(new[] { cell + "IconTex=UITexture", cell + "IconTex/LoadingIcon", "ScrollListBuilder=UnityEngine.Transform;localPosition=0,-40,0", "ScrollListBuilder=ScrollListBuilder" });
 		return l.ToArray();
 	}
 
