@@ -24,9 +24,10 @@ namespace GameServer
 			return Store.All.Count(x => x.eventPoint > p.eventPoint) + 1;
 		}
 
-		static object ScoreEntry(Player x, int pts)
+		// A ranked player: its place among those ranked with it (by the points of its plays), its player rank (level) and leader card.
+		static object ScoreEntry(Player x, List<Player> all)
 		{
-			return new { name = x.name, mstId = x.id, rank = Store.All.Count(o => o.eventPoint > pts) + 1, evPt = pts, ranking = Store.All.Count(o => o.eventPoint > pts) + 1, leaderCard = FullCard(x.cards.FirstOrDefault(k => k.dataId == x.leaderCardDataId)) };
+			return new { name = x.name, mstId = x.id, rank = x.level, evPt = x.eventPoint, ranking = all.Count(o => o.eventPoint > x.eventPoint) + 1, leaderCard = FullCard(x.cards.FirstOrDefault(k => k.dataId == x.leaderCardDataId)) };
 		}
 
 		static IEnumerable<Player> Ranked(int charId)
@@ -91,26 +92,28 @@ namespace GameServer
 			Add("event_common/get_user_ranking_top", c =>
 			{
 				var p = c.P;
-				return Ranked(0).Skip(c.Int("offset")).Take(Math.Max(1, c.Int("limit", 20))).Select(x => ScoreEntry(x, x.eventPoint)).ToList();
+				var all = Ranked(0).ToList();
+				return all.Skip(c.Int("offset")).Take(Math.Max(1, c.Int("limit", 20))).Select(x => ScoreEntry(x, all)).ToList();
 			});
 			Add("event_common/get_user_ranking_user", c =>
 			{
 				var p = c.P;
 				var all = Ranked(0).ToList();
 				int at = Math.Max(0, all.IndexOf(p)), lim = Math.Max(1, c.Int("limit", 20));
-				return all.Skip(Math.Max(0, at - lim / 2)).Take(lim).Select(x => ScoreEntry(x, x.eventPoint)).ToList();
+				return all.Skip(Math.Max(0, at - lim / 2)).Take(lim).Select(x => ScoreEntry(x, all)).ToList();
 			});
 			Add("event_common/get_char_ranking_top", c =>
 			{
 				var p = c.P;
-				return Ranked(c.Int("char_id")).Skip(c.Int("offset")).Take(Math.Max(1, c.Int("limit", 20))).Select(x => ScoreEntry(x, x.eventPoint)).ToList();
+				var all = Ranked(c.Int("char_id")).ToList();
+				return all.Skip(c.Int("offset")).Take(Math.Max(1, c.Int("limit", 20))).Select(x => ScoreEntry(x, all)).ToList();
 			});
 			Add("event_common/get_char_ranking_user", c =>
 			{
 				var p = c.P;
 				var all = Ranked(c.Int("char_id")).ToList();
 				int at = Math.Max(0, all.IndexOf(p)), lim = Math.Max(1, c.Int("limit", 20));
-				return all.Skip(Math.Max(0, at - lim / 2)).Take(lim).Select(x => ScoreEntry(x, x.eventPoint)).ToList();
+				return all.Skip(Math.Max(0, at - lim / 2)).Take(lim).Select(x => ScoreEntry(x, all)).ToList();
 			});
 			Add("event_common/get_char_ranking_char", c =>
 			{
