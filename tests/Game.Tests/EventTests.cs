@@ -1,26 +1,27 @@
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
 [Collection("game")]
 public class EventTests
 {
-	const string Top = "EventAllTopController/sceneMain/TypeDramaBase/";
+	const string Top = "EventAllTopController/sceneMain/TypeDramaBase/", Score = "EventAllTopController/sceneMain/TypeScoreBase/";
 
-	// The running drama event's top, from Home through the music select's event banner (named by its banner's index; Home's own fixed
-	// banner opens it too once Home's first visit of the day is through): its points, next reward and dramas.
-	static void OpenEventTop()
+	// The running event's top (its panel: the drama's or the score battle's), from Home through the music select's event banner (named by
+	// its banner's index; Home's own fixed banner opens it too once Home's first visit of the day is through): its points.
+	static void OpenEventTop(string panel = Top + "TopPanel/")
 	{
 		RhythmTests.OpenMusicSelect();
 		Transform banner = GameObject.Find("UI Root (2D)/SelRhythmMusical/EventBannerFrame").transform.GetChild(0);
 		GameFixture.Tap("UI Root (2D)/SelRhythmMusical/EventBannerFrame/" + banner.name);
-		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Top + "TopPanel") && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
-		Assert.Equal(EventAllTopController.EVENT_TOP_MODE.DRAMA, EventAllTopController.topMode);
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(panel + "RankingBtn") && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
+		Assert.Equal(panel == Score ? EventAllTopController.EVENT_TOP_MODE.SCORE : EventAllTopController.EVENT_TOP_MODE.DRAMA, EventAllTopController.topMode);
 		Assert.True(EventDataAccessor.Common.isEventEnable);
-		Assert.Equal(EventDataAccessor.Common.UserEventPoint.ToString(), GameFixture.Label(Top + "TopPanel/NumTotalEvPtLabel"));
+		Assert.Equal(EventDataAccessor.Common.UserEventPoint.ToString(), GameFixture.Label(panel + "NumTotalEvPtLabel"));
 	}
 
 	// The drama event's top reads the running event: the points to the next point reward and the next drama; its reward button lists the
-	// point rewards (not reached yet) and the ending reward from the event masters.
+	// point rewards (not reached yet) and, on its second tab, the ending reward from the event masters; its return goes back to the top.
 	[Fact]
 	public void DramaEventTopAndItsRewardList()
 	{
@@ -35,7 +36,12 @@ public class EventTests
 		Assert.Contains(window + "0/FramePrefab(Clone)/LabelTitle  label: \"獲得条件：100pt\"", shown);
 		Assert.Contains(window + "0/FramePrefab(Clone)/SpriteClear  sprite: event_reward_noachieve", shown);
 		Assert.Contains("LabelRewrd  label: \"夢石 ×50\"", shown);
-		Assert.Contains(window + "1/FramePrefab(Clone)/LabelTitle  label: \"獲得条件：エンディングドラマを読破\"", shown);
+		Assert.True(GameFixture.RunUntil(() => !GameFixture.Shown(window + "1")));
+		GameFixture.Tap("EventRewardController/PanelTab/ContainerTabs/Tab1");
+		Assert.Equal("獲得条件：エンディングドラマを読破", GameFixture.Label(window + "1/FramePrefab(Clone)/LabelTitle"));
+		Assert.False(GameFixture.Shown(window + "0"));
+		GameFixture.Tap("MenuCommonDisp/LeftAnchor/BtnReturnBase/ButtonReturn");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Top + "TopPanel/RankingBtn")));
 	}
 
 	// The drama event's ranking, from its top, asks the server for the top of the ranking; with no player holding points, its panel says
@@ -52,25 +58,45 @@ public class EventTests
 		if (user.eventRankingUserUserList.Count == 0) Assert.Equal("ランキング集計中です", GameFixture.Label(info)); // (a play of this session may have earned points)
 	}
 
-	// The vote ranking (a score event's top opens it, the server's event being a drama one) lists each character's event total; a
-	// character's detail asks the server for that character's ranking and opens it under the character's name.
+	// With the score battle running (the drama event's master row set inactive), its top's ranking button opens the vote ranking: each
+	// character's event total; its score tab ranks the players by their plays' points (the player's set in its record), and a character's
+	// detail (the player's leader) opens that character's ranking under its name, with the player's row; its return goes back to the vote.
 	[Fact]
-	public void VoteRankingOpensACharactersRanking()
+	public void ScoreBattleRankingsOpenFromItsTop()
 	{
 		UserStatus user = Singleton<UserStatus>.GetInstance();
-		Scene.Booted();
-		MonoSingleton<RequestManager>.GetInstance().RequestPlayerState();
-		Assert.True(GameFixture.RunUntil(() => user.playerState != null && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
-		EventAllRankingController.SetRankMode(EventAllRankingController.RANK_MODE.VOTE_PT);
-		Program.Open("EventAllRanking");
-		const string cells = "EventAllRankingController/sceneMain/VotePtRankingPanel/ScrollListBuilder/BuildScrollList/";
-		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(cells + "2/Cell_2/FavoriteNameLabel") == "橘 蒼星"));
-		Assert.Equal(7, user.eventRankingCharCharList.Count);
-		GameFixture.Tap(cells + "2/Cell_2/FavoriteDetailBtn");
-		const string chara = "EventAllRankingController/sceneMain/CharaPtRankingPanel/";
-		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(chara + "TitleLabel") == "橘 蒼星主演"));
-		Assert.Empty(user.GetEventRankingCharUserList(CharacterData.ID.MAIN_2));
-		Assert.Equal("ランキング集計中です", GameFixture.Label(chara + "InfoLabel"));
+		var drama = ((JsonObject)typeof(GameServer.Server).Assembly.GetType("GameServer.Master").GetProperty("Tables").GetValue(null))["120000"]["rows"][0];
+		int points = Jobs12.Record("eventPoint", p => p);
+		drama["active_flg"] = false;
+		try {
+			Jobs12.Record("eventPoint", p => 50);
+			OpenEventTop(Score);
+			Assert.Equal("50", GameFixture.Label(Score + "NumTotalEvPtLabel"));
+			GameFixture.Tap(Score + "RankingBtn");
+			const string vote = "EventAllRankingController/sceneMain/VotePtRankingPanel/", cells = vote + "ScrollListBuilder/BuildScrollList/";
+			ScrollListBuilder list = null;	// (the tabs wait for the list's first build)
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Label(cells + "2/Cell_2/FavoriteNameLabel") == "橘 蒼星"
+				&& (list = GameObject.Find(vote + "ScrollListBuilder").GetComponent<ScrollListBuilder>()).IsInit));
+			Assert.Equal(7, user.eventRankingCharCharList.Count);
+			GameFixture.Tap(vote + "ScoreTabSwitch");
+			int mine = user.eventRankingUserUserList.FindIndex(r => r.mstId == user.playerBasic.id);
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Label(cells + mine + "/Cell_" + mine + "/EvPtNumLabel") == "50" && list.IsInit));
+			Assert.Equal(user.playerBasic.name, GameFixture.Label(cells + mine + "/Cell_" + mine + "/NameLabel"));
+			GameFixture.Tap(vote + "FavoriteTabSwitch");
+			var lead = (CharacterData.ID)Jobs12.Record("leaderCharacter", c => c);	// (its deck's leader card's character)
+			string cell = cells + ((int)lead - 1) + "/Cell_" + ((int)lead - 1) + "/", name = Singleton<CharacterDataProfileTable>.GetInstance().GetMainProfile(lead).name;
+			Assert.True(GameFixture.RunUntil(() => list.IsInit && GameFixture.Label(cell + "FavoriteNameLabel") == name));
+			GameFixture.Tap(cell + "FavoriteDetailBtn");
+			const string chara = "EventAllRankingController/sceneMain/CharaPtRankingPanel/";
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Label(chara + "TitleLabel") == name + "主演"));
+			mine = user.GetEventRankingCharUserList(lead).FindIndex(r => r.mstId == user.playerBasic.id);
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Label(chara + "ScrollListBuilder/BuildScrollList/" + mine + "/Cell_" + mine + "/EvPtNumLabel") == "50"));
+			GameFixture.Tap(chara + "ReturnBtn");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(cell + "FavoriteDetailBtn")));
+		} finally {
+			drama["active_flg"] = true;
+			Jobs12.Record("eventPoint", p => points);
+		}
 	}
 
 	// An event drama chosen on the top's drama list: its script comes from the drama CPK, it plays a tap a page, its first read's reward
