@@ -274,13 +274,9 @@ namespace GameServer
 			Add("character_data/watch_character_profile", c => { var p = c.P; return true; });
 			Add("character_data/get_character_data_theatre_talk", c =>
 			{
-				var p = c.P;
 				int id = c.Int("character_mst_id");
-				var ch = Master.Find(Master.CHARA, "character_mst_id", id);
-				if (ch == null) return new List<object>();
-				CharaRec cr; p.charas.TryGetValue(id, out cr);
-				var talks = (ch.N("talk") as System.Text.Json.Nodes.JsonArray)?.OfType<System.Text.Json.Nodes.JsonObject>().Select(o => new Row(o)).ToList() ?? new List<Row>();
-				return talks.Where(t => t.I("lovely_lv") <= (cr == null ? 1 : cr.lovelyLvNum)).Select(t => new { talkText = t.S("text"), voice = t.S("voice"), faceType = t.I("face") }).ToList();
+				CharaRec cr; c.P.charas.TryGetValue(id, out cr);
+				return Talk(id, cr == null ? 1 : cr.lovelyLvNum);
 			});
 		}
 
@@ -290,8 +286,17 @@ namespace GameServer
 			{
 				characterId = x.characterId, name = x.name, flavorText = x.flavorText, illustratorName = x.illustratorName, cvName = x.cvName,
 				lovelyExp = x.lovelyExp, lovelyExpMax = x.lovelyExpMax, lovelyExpTotal = x.lovelyExpTotal, lovelyLvNum = x.lovelyLvNum, lovelyLvMax = x.lovelyLvMax,
-				presentNum = x.presentNum, eventPoint = x.eventPoint, eventRank = x.eventRank, theatreTalk = new List<object>()
+				presentNum = x.presentNum, eventPoint = x.eventPoint, eventRank = x.eventRank, theatreTalk = Talk(x.characterId, x.lovelyLvNum)
 			};
+		}
+
+		// A character's theatre talk from the masters: the lines its lovely level has reached.
+		static List<object> Talk(int id, int lovelyLv)
+		{
+			var ch = Master.Find(Master.CHARA, "character_mst_id", id);
+			if (ch == null) return new List<object>();
+			var talks = (ch.N("talk") as System.Text.Json.Nodes.JsonArray)?.OfType<System.Text.Json.Nodes.JsonObject>().Select(o => new Row(o)).ToList() ?? new List<Row>();
+			return talks.Where(t => t.I("lovely_lv") <= lovelyLv).Select(t => (object)new { talkText = t.S("text"), voice = t.S("voice"), faceType = t.I("face") }).ToList();
 		}
 	}
 }
