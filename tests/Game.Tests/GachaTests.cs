@@ -105,6 +105,8 @@ public class GachaTests
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		Assert.True(GameFixture.RunUntil(() => (ctrl = Object.FindObjectOfType<GachaMainController>()) != null && ctrl.Mode == GachaMainController.MODE.MAIN
 			&& GameFixture.Label(Top + "LabelList0") == user.playerState.gacha.ToString() && Jobs12.Idle()));
+		Assert.Equal("my_footer_gacha_on", Program.Find("GachaMainPanel/MenuCommonDisp/Footer/FunctionFrame/BtnGacha").GetComponent<UISprite>().spriteName);
+		Assert.False(GameFixture.Shown("GachaMainPanel/MenuCommonDisp/MenuDialog"));
 		return ctrl;
 	}
 

@@ -68,6 +68,7 @@ public class GiftTests
 
 		// The guide's free gift, given with the gift screen's button once its text has led there.
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "GiftMain" && GameFixture.Shown(Gift + "TouchMask")));
+		Assert.Empty(Object.FindObjectsOfType<MenuDialogCtrl>());	// the menu dialog stays closed
 		TapTextUntil(() => GameFixture.Shown(Gift + "TouchMaskSelect"));
 		Assert.Equal("プレミアムウォーター", GameFixture.Label(Gift + "GiftMain/SelectedBase/ItemName"));
 		user.giftResult = null;

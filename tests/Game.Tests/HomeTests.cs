@@ -48,6 +48,12 @@ public class HomeTests
 		Assert.Equal(user.playerBasic.name, header.Find("NameBase/LabelName").GetComponent<UILabel>().text);
 		Transform presentBadge = menu.transform.Find("m_menuPanel/MenuHomeMain/RightAnchor/BoxBtnBase/BtnPresent/Badge");
 		Assert.Equal(user.presentBoxListNum > 0, presentBadge.gameObject.activeSelf);
+		// The leader's first talk over the theatre; the footer badges nothing turns on are off; the header's jewels open the list alone.
+		Assert.Equal(user.characterList[user.playerState.LeaderCharacter - 1].theatreTalk[0].talkText, GameFixture.Label(Panel + "TheaterMain/IdolComment/Comment/Board/Message"));
+		foreach (string b in new[] { "BtnHome", "BtnDeck", "BtnGacha" }) Assert.False(GameFixture.Shown(Disp + "Footer/BadgePanel/" + b + "/Badge"));
+		GameFixture.Tap(Disp + "Header/StoneBase");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Disp + "ShopDialog/JewelDialogBase/CloseBtn")));
+		foreach (string d in new[] { "AgeCheckDialog2Base", "AgeCheckInfoDialogBase", "ShopInfoPanel" }) Assert.False(GameFixture.Shown(Disp + "ShopDialog/" + d));
 		Program.Open("Title");
 	}
 
@@ -85,6 +91,7 @@ public class HomeTests
 		OpenHome();
 		GameFixture.Tap(Disp + "Footer/FunctionFrame/BtnDeck");
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "CardMain"));
+		Assert.Equal("my_footer_deck_on", Program.Find("CardMainPanel/MenuCommonDisp/Footer/FunctionFrame/BtnDeck").GetComponent<UISprite>().spriteName);
 		Program.Open("Title");
 	}
 

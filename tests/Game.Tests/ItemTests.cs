@@ -24,7 +24,8 @@ public class ItemTests
 			Assert.True(GameFixture.RunUntil(() => !GameFixture.Shown(shop + "ChangeDecideDialog/DialogPanel/InfoDialogBase/DecideBtn")));
 		}
 
-		// The items through the menu dialog; the drink selected by its frame's button.
+		// The items through the menu dialog (closed until the footer opens it); the drink selected by its frame's button.
+		Assert.False(GameFixture.Shown(shop + "MenuCommonDisp/MenuDialog") || GameFixture.Shown(shop + "MiniTutorial"));
 		GameFixture.Tap(shop + "MenuCommonDisp/Footer/FunctionFrame/BtnMenu");
 		GameFixture.Tap(shop + "MenuCommonDisp/MenuDialog/MenuDialogBase/MenuList/ScrollViewPanel/ItemBtn");
 		const string row = Main + "SelectBase/ItemListBase/ListPanel/1/";

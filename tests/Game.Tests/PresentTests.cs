@@ -16,6 +16,7 @@ public class PresentTests
 		PresentBoxListMain list = null;
 		Assert.True(GameFixture.RunUntil(() => (list = Object.FindObjectOfType<PresentBoxListMain>()) != null && list.isActiveAndEnabled
 			&& GameFixture.Shown(List + "HistoryTab") && Scene.Get<ScrollListBuilder>(list, "m_scrollView").IsInit && Jobs12.Idle()));
+		Assert.Empty(Object.FindObjectsOfType<MenuDialogCtrl>());	// the menu dialog stays closed
 		return list;
 	}
 

@@ -29,6 +29,7 @@ public class RewardQuestTests
 		const string main = "RewardQuestController/m_sceneBase/", dialog = "RewardDialogBase/DialogPanel/InfoDialogBase/";
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(main + "RewardQuestMainBase/QuestBase_1/GetBtn") && Jobs12.Idle()));
 		Assert.Equal("はじめてのミッション", GameFixture.Label(main + "Header/TitleBase/BaseImage/TitleLabel"));
+		Assert.Empty(Object.FindObjectsOfType<MenuDialogCtrl>());	// the menu dialog stays closed
 		RewardQuestData.RewardQuestStatus story = user.rewardQuestData.status_list.Find(s => s.mst_id == 2);
 		Assert.True(story.is_clear);
 		int jewel = Jobs12.Record("jewelFree", j => j);

@@ -21,7 +21,9 @@ public class RhythmTests
 	{
 		HomeTests.OpenHome();
 		GameFixture.Tap("UI Root (2D)/Camera/MenuController/m_menuPanel/MenuCommonDisp/Footer/FunctionFrame/BtnMusic");
-		return ListShown();
+		SelMusicalManager manager = ListShown();
+		Assert.Equal("my_footer_music_on", Program.Find("MenuCommonDisp/Footer/FunctionFrame/BtnMusic").GetComponent<UISprite>().spriteName);
+		return manager;
 	}
 
 	static SelMusicalManager ListShown()

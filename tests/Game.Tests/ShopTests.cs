@@ -16,6 +16,7 @@ public class ShopTests
 		GameFixture.Tap(Main + "MainPanel/JewelShopBtn");
 		int jewel = user.playerState.jewel;
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Jewels + "ItemList/ScrollViewPanel/0/BuyBtn") && GameFixture.Label(Jewels + "HaveJewelBase/NumLabel") == jewel.ToString()));
+		Assert.Empty(Object.FindObjectsOfType<MenuDialogCtrl>());	// the menu dialog stays closed
 
 		// Buy the first product: no age yet, so the age dialog comes; 1980/1 (its start) decided, then confirmed: the server keeps it.
 		GameFixture.Tap(Jewels + "ItemList/ScrollViewPanel/0/BuyBtn");
@@ -71,6 +72,11 @@ public class ShopTests
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(row + "ChangeBtn") && Jobs12.Idle()));
 		Assert.Equal("スタミナドリンク", GameFixture.Label(row + "ItemLabel"));
 		int price = int.Parse(GameFixture.Label(row + "ChangeLabel"));
+		// The tickets' mini tutorial, once, over the shop.
+		const string mini = shop + "MiniTutorial/DialogScrollPanel/DialogBase(Clone)/";
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(mini + "DecideBtn")));
+		Assert.Equal("引換券について", GameFixture.Label(mini + "TitleLabel"));
+		GameFixture.Tap(mini + "DecideBtn");
 
 		GameFixture.Tap(row + "ChangeBtn");
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(shop + "ChangeCheckDialog/DialogPanel/InfoDialogBase/DecideBtn")));

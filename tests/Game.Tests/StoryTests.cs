@@ -56,6 +56,7 @@ public class StoryTests
 		GameFixture.Tap(footer + "/Footer/FunctionFrame/BtnStory");
 		StoryMainController ctrl = null;
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(List + "Top/Main") && (ctrl = Object.FindObjectOfType<StoryMainController>()) != null));
+		Assert.Equal("my_footer_story_on", Program.Find("StoryMainPanel/MenuCommonDisp/Footer/FunctionFrame/BtnStory").GetComponent<UISprite>().spriteName);
 		GameFixture.Tap(List + "Top/Main");
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(List + "EpList") && ctrl.Mode == StoryMainController.MODE.story_MAIN));
 		return ctrl;
