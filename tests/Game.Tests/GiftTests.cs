@@ -69,6 +69,7 @@ public class GiftTests
 
 			// The guide's free gift, given with the gift screen's button once its text has led there; the character's model is loaded.
 			Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "GiftMain" && GameFixture.Shown(Gift + "TouchMask")));
+			Assert.Empty(Object.FindObjectsOfType<MenuDialogCtrl>());	// the menu dialog stays closed
 			TapTextUntil(() => GameFixture.Shown(Gift + "TouchMaskSelect"));
 			Assert.True(GameFixture.RunUntil(() => Object.FindObjectOfType<GiftMain>().m_LAppModelTheatreBase.isInitialized()));
 			Assert.Equal("プレミアムウォーター", GameFixture.Label(Gift + "GiftMain/SelectedBase/ItemName"));
