@@ -29,13 +29,13 @@ public static class Program
 			"-MenuDialog", "-ShopDialog", "-AgeCheckDialog2Base", "-AgeCheckInfoDialogBase", "-ShopInfoPanel",
 			"UI Root (2D)/Camera/MenuController/m_idolPanel/Theater=IdolCtrl;idolCommentCtrl=/UI Root (2D)/Camera/MenuController/m_menuPanel/TheaterMain/IdolComment",
 			"-ProfileLayer", "-HelpLayer", "-WebViewWindow", "-InputDialogBase", "-ErrorDialog", "-FriendBonusBase", "-BannerFrameBase", "-ContaintsBase", "-CommonDialogBase", "-MarkEffectBase" }.Concat(LayoutPlaces()).Concat(TheaterMenuItems()).ToArray(),
-		new[] { "SelRhythm", "MenuCommonDisp=MenuCommonDisp", "MenuCommonDisp/Footer/FunctionFrame=MenuFunctionBtnCtrl;thisScene=MUSICAL", "UI Root (2D)/SelRhythmMusical=Rhythm.SelRhythmMusicalController",
+		new[] { "SelRhythm", "MenuCommonDisp=MenuCommonDisp", "-ShopDialog", "-AgeCheckDialog2Base", "-AgeCheckInfoDialogBase", "-ShopInfoPanel", "MenuCommonDisp/Footer/FunctionFrame=MenuFunctionBtnCtrl;thisScene=MUSICAL", "UI Root (2D)/SelRhythmMusical=Rhythm.SelRhythmMusicalController",
 			"UI Root (2D)/SelRhythmFriend=Rhythm.SelRhythmFriendContoroller", "UI Root (2D)/SelRhythmCasting=Rhythm.SelRhythmCastingController",
 			"UI Root (2D)/SelMatchingInfo=Rhythm.SelMatchingInfoController", "SelMusicalManager/m_fadePanel=UIPanel;alpha=0",
 			"SelMusicalManager/m_miniTutorialCtrl=MiniTutorialCtrl;isAutoDestruct=false;isOnEnableSetting=false", "-m_miniTutorialCtrl",
 			"DownloadDisp=DownloadDispMain;OnStartDownload=@/SelMusicalManager.StartDownload;OnFinishDownload=@/SelMusicalManager.FinishDownload", "SelMusicalManager=Rhythm.SelMusicalManager",
 			"UI Root (2D)/SelRhythmFriend/SelFriendList=Rhythm.SelFriendListController;m_onClick=@/UI Root (2D)/SelRhythmFriend.ButtonDecideFriend;m_onLongPress=@/UI Root (2D)/SelRhythmFriend.OnLongPressFrientPanel" },
-		new[] { "Rhythm", "Main Camera=UnityEngine.Camera;orthographicSize=568", "Main Camera=UnityEngine.Transform;localPosition=0,0,-10", "UI Root/DialogPanelSimple",
+		new[] { "Rhythm", "Main Camera=UnityEngine.Camera;orthographicSize=568", "-ShopDialog", "-AgeCheckDialog2Base", "-AgeCheckInfoDialogBase", "-ShopInfoPanel", "Main Camera=UnityEngine.Transform;localPosition=0,0,-10", "UI Root/DialogPanelSimple",
 			"UI Root/Camera=UICamera", "UI Root/Camera=TapFallThrough", "UI Root/GameGui/TensionBonus/rhythm_tensionbonus_anim", "RhythmController=Rhythm.RhythmController",
 			"Panels/PEx0=Rhythm.RhythmPanelController;PanelIndex=0", "Panels/PEx1=Rhythm.RhythmPanelController;PanelIndex=1", "Panels/PEx2=Rhythm.RhythmPanelController;PanelIndex=2",
 			"Panels/PEx3=Rhythm.RhythmPanelController;PanelIndex=3", "Panels/PEx4=Rhythm.RhythmPanelController;PanelIndex=4", "Panels/PEx5=Rhythm.RhythmPanelController;PanelIndex=5",
@@ -844,13 +844,14 @@ public static class Program
 	}
 
 	// The player's data, as the Title requests it before it leaves for the menus, and the musicals, as the music select requests
-	// them (the screens --scene opens read them).
+	// them and leaves its choice (the screens --scene opens read them; a rhythm play reports to the chosen musical).
 	public static void LoadPlayer()
 	{
 		RequestManager r = MonoSingleton<RequestManager>.GetInstance();
 		r.RequestPlayerState(true, true, true, true); r.RequestCharacterDataList(true, true, true); r.RequestCardList(true, true, true); r.RequestGetDeckList(true, true, true);
 		r.RequestMusicalList(true, true, true);
 		for (int i = 0; i < 3000 && r.GetIsRequesting(); i++) Frames(1);
+		Rhythm.RhythmRamData.GetInstance().playMusicalId = Singleton<UserStatus>.GetInstance().musicalGameDataList.Select(m => m.mm_mstID).FirstOrDefault();
 	}
 
 	// Opens a scene as its root.

@@ -238,8 +238,7 @@ public class RhythmTests
 	[Fact]
 	public void RhythmTestScenePlaysTheChosenChart()
 	{
-		OpenMusicSelect(); // a player with its state, cards, teams and musicals loaded, as the screen is reached in a running game
-		RhythmRamData.GetInstance().playMusicalId = 100111; // the musical the test play reports to, as music select leaves it
+		Program.LoadPlayer(); // as --scene opens it: the player's state, cards, teams and musicals loaded, a musical chosen to report to
 		Program.Open("RhythmTest");
 		try {
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Label("RhythmTestController/ButtonPlay/LabelFileName") == "m_100111.json"));
