@@ -86,9 +86,11 @@ public class TheatreTests
 		MenuController menu = TheatreMain();
 		RequestManager r = MonoSingleton<RequestManager>.GetInstance();
 		GameFixture.Tap(Menu);
-		GameFixture.Tap(Menu + "/Menu00Base");
 		string layout = M + "TheaterLayoutMain/", places = M + "TheaterMain/FloorObjects/SelectPlaceBtn/PlaceA/PlaceA_", dialog = M + "CmnDialogPanel/CmnDialog/";
-		Assert.True(GameFixture.RunUntil(() => menu.TheaterMode == MenuController.THEATER_MODE.LAYOUT && !r.GetIsRequesting()));
+		GameFixture.NoException(() => {	// (the layout's first entry: its skill bar)
+			GameFixture.Tap(Menu + "/Menu00Base");
+			Assert.True(GameFixture.RunUntil(() => menu.TheaterMode == MenuController.THEATER_MODE.LAYOUT && !r.GetIsRequesting()));
+		});
 		GameFixture.Tap(layout + "AvatorSelect/TabInterior_4");
 		GameFixture.Tap(layout + "AvatorSelect/LayoutPanel/avatorFrame_0_0");
 		Assert.True(GameFixture.RunUntil(() => menu.TheaterMode == MenuController.THEATER_MODE.LAYOUT_INTERIOR));
