@@ -166,6 +166,7 @@ public static class Program
 	// What the prefabs of the game's own components hold that their code reaches by name (EngineHost.RegisterContent).
 	public static readonly string[][] Content = {
 		new[] { "DispTweenCtrl", "=TweenPosition", "=TweenPosition;tweenGroup=1" },
+		new[] { "DownloadDispMain", "-m_loadStartWindow", "-m_loadErrorWindow" },
 		new[] { "CommonDialogCtrl", "DialogPanel/InfoDialogBase/DecideBtn=UIButton;onClick=@DialogPanel/InfoDialogBase/DecideBtn/Tween.PlayForward",
 			"DialogPanel/InfoDialogBase/DecideBtn/Tween=TweenScale;enabled=false;onFinished=@Close",
 			"DialogPanel/InfoDialogBase/CancelBtn=UIButton;onClick=@DialogPanel/InfoDialogBase/CancelBtn/Tween.PlayForward",

@@ -58,6 +58,7 @@ public class TitleTests
 
 		GameFixture.Tap(T + "m_goMainNewuserTop");
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Download) || Application.loadedLevelName != "Title"));
+		Assert.False(GameFixture.Shown(T + "m_downloadDisp/m_loadErrorWindow"));
 		if (GameFixture.Shown(Download)) GameFixture.Tap(Download);	// (the data is already on the device when another test fetched it)
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "TutorialNameEntry"
 			&& !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
