@@ -89,7 +89,8 @@ public class TheatreTests
 		string layout = M + "TheaterLayoutMain/", places = M + "TheaterMain/FloorObjects/SelectPlaceBtn/PlaceA/PlaceA_", dialog = M + "CmnDialogPanel/CmnDialog/";
 		GameFixture.NoException(() => {	// (the layout's first entry: its skill bar)
 			GameFixture.Tap(Menu + "/Menu00Base");
-			Assert.True(GameFixture.RunUntil(() => menu.TheaterMode == MenuController.THEATER_MODE.LAYOUT && !r.GetIsRequesting()));
+			Assert.True(GameFixture.RunUntil(() => menu.TheaterMode == MenuController.THEATER_MODE.LAYOUT && !r.GetIsRequesting()
+				&& Scene.Get<object>(Object.FindObjectOfType<LayoutMain>(), "m_avatorObjectList") != null));	// (its list, made on its start)
 		});
 		GameFixture.Tap(layout + "AvatorSelect/TabInterior_4");
 		GameFixture.Tap(layout + "AvatorSelect/LayoutPanel/avatorFrame_0_0");
