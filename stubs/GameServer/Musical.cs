@@ -148,7 +148,8 @@ namespace GameServer
 				}
 				int evPt = 0;
 				var ev = ActiveEvent();
-				if (clear && ev != null) { evPt = score / 1000 + 10 * rank; p.eventPoint += evPt; }
+				// (Every finished play earns event points, a D rank (0) too: the battle config gives each rank, D's too, a point ratio.)
+				if (ev != null) { evPt = score / 1000 + 10 * rank; p.eventPoint += evPt; }
 				var f = Store.ById(p.musicalFriend);
 				if (f != null && f != p) f.gachaPt += p.friends.Contains(f.id) ? 10 : 5;
 				return new { musicalFinishResult = FinishResult(loveStories, clear && rank >= 4, evPt), mainQuestClearInfoList = new List<object>() };
