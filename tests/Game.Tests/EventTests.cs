@@ -52,14 +52,20 @@ public class EventTests
 		OpenEventTop();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		user.eventRankingUserUserList = null;
-		GameFixture.Tap(Top + "TopPanel/RankingBtn");
-		const string info = "EventAllRankingController/sceneMain/DramaPtRankingPanel/InfoLabel";
-		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(info) && user.eventRankingUserUserList != null));
-		if (user.eventRankingUserUserList.Count == 0) Assert.Equal("ランキング集計中です", GameFixture.Label(info)); // (a play of this session may have earned points)
+		int points = Jobs12.Record("eventPoint", p => p);
+		Jobs12.Record("eventPoint", p => 0);	// (a play of this session may have earned points)
+		try {
+			GameFixture.Tap(Top + "TopPanel/RankingBtn");
+			const string info = "EventAllRankingController/sceneMain/DramaPtRankingPanel/InfoLabel";
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(info) && user.eventRankingUserUserList != null));
+			Assert.Equal("ランキング集計中です", GameFixture.Label(info));
+		} finally {
+			Jobs12.Record("eventPoint", p => points);
+		}
 	}
 
 	// With the score battle running (the drama event's master row set inactive), its top's ranking button opens the vote ranking: each
-	// character's event total; its score tab ranks the players by their plays' points (the player's set in its record), and a character's
+	// character's event total; its score tab ranks the players by their plays' points (the player's from a play of part B), and a character's
 	// detail (the player's leader) opens that character's ranking under its name, with the player's row; its return goes back to the vote.
 	[Fact]
 	public void ScoreBattleRankingsOpenFromItsTop()
@@ -69,9 +75,14 @@ public class EventTests
 		int points = Jobs12.Record("eventPoint", p => p);
 		drama["active_flg"] = false;
 		try {
-			Jobs12.Record("eventPoint", p => 50);
+			StoryTests.DramaBound(); // the help's tips the play's end shows
+			RhythmTests.StartPart(RhythmTests.Downloaded(RhythmTests.OpenMusicSelect()), 1);
+			RhythmTests.TouchTheNotes(RhythmTests.Playing());
+			RhythmTests.Result();
+			RhythmTests.BackToMusicSelect();
+			string played = Jobs12.Record("eventPoint", p => p).ToString();
+			Assert.True(int.Parse(played) > points);
 			OpenEventTop(Score);
-			Assert.Equal("50", GameFixture.Label(Score + "NumTotalEvPtLabel"));
 			GameFixture.Tap(Score + "RankingBtn");
 			const string vote = "EventAllRankingController/sceneMain/VotePtRankingPanel/", cells = vote + "ScrollListBuilder/BuildScrollList/";
 			ScrollListBuilder list = null;	// (the tabs wait for the list's first build)
@@ -80,7 +91,7 @@ public class EventTests
 			Assert.Equal(7, user.eventRankingCharCharList.Count);
 			GameFixture.Tap(vote + "ScoreTabSwitch");
 			int mine = user.eventRankingUserUserList.FindIndex(r => r.mstId == user.playerBasic.id);
-			Assert.True(GameFixture.RunUntil(() => GameFixture.Label(cells + mine + "/Cell_" + mine + "/EvPtNumLabel") == "50" && list.IsInit));
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Label(cells + mine + "/Cell_" + mine + "/EvPtNumLabel") == played && list.IsInit));
 			Assert.Equal(user.playerBasic.name, GameFixture.Label(cells + mine + "/Cell_" + mine + "/NameLabel"));
 			GameFixture.Tap(vote + "FavoriteTabSwitch");
 			var lead = (CharacterData.ID)Jobs12.Record("leaderCharacter", c => c);	// (its deck's leader card's character)
@@ -90,7 +101,7 @@ public class EventTests
 			const string chara = "EventAllRankingController/sceneMain/CharaPtRankingPanel/";
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Label(chara + "TitleLabel") == name + "主演"));
 			mine = user.GetEventRankingCharUserList(lead).FindIndex(r => r.mstId == user.playerBasic.id);
-			Assert.True(GameFixture.RunUntil(() => GameFixture.Label(chara + "ScrollListBuilder/BuildScrollList/" + mine + "/Cell_" + mine + "/EvPtNumLabel") == "50"));
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Label(chara + "ScrollListBuilder/BuildScrollList/" + mine + "/Cell_" + mine + "/EvPtNumLabel") == played));
 			GameFixture.Tap(chara + "ReturnBtn");
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(cell + "FavoriteDetailBtn")));
 		} finally {

@@ -47,7 +47,7 @@ public class RhythmTests
 	}
 
 	// The current musical's data, downloaded as a player does when it is not on the device yet (the screen comes back).
-	static SelMusicalManager Downloaded(SelMusicalManager manager)
+	internal static SelMusicalManager Downloaded(SelMusicalManager manager)
 	{
 		var list = Scene.Get<SelRhythmMusicalController>(manager, "m_selRhythmMusical");
 		if (!list.currentMusicalData.m_isNeedDownload) return manager;
@@ -67,7 +67,7 @@ public class RhythmTests
 	static readonly MusicalData.Segment[] Parts = { MusicalData.Segment.PART_A, MusicalData.Segment.PART_B, MusicalData.Segment.PART_C, MusicalData.Segment.FULL };
 
 	// The part's panel, the first friend actor and the team's decide button, to the play.
-	static MusicalGameData StartPart(SelMusicalManager manager, int part)
+	internal static MusicalGameData StartPart(SelMusicalManager manager, int part)
 	{
 		var list = Scene.Get<SelRhythmMusicalController>(manager, "m_selRhythmMusical");
 		MusicalGameData chosen = list.currentMusicalData.m_mgdBySegment[(int)Parts[part]];
@@ -86,7 +86,7 @@ public class RhythmTests
 		return chosen;
 	}
 
-	static RhythmController Playing()
+	internal static RhythmController Playing()
 	{
 		RhythmController rhythm = null;
 		Assert.True(GameFixture.RunUntil(() => (rhythm = Object.FindObjectOfType<RhythmController>()) != null && Scene.Get<object>(rhythm, "_m_step").ToString() == "PLAYING"));
@@ -94,7 +94,7 @@ public class RhythmTests
 	}
 
 	// Each note's lane touched as its time comes (the chart's times read from the game's state), as a player plays.
-	static void TouchTheNotes(RhythmController rhythm)
+	internal static void TouchTheNotes(RhythmController rhythm)
 	{
 		var sound = GameObject.Find("SoundCtrl").GetComponent<RhythmSoundController>();
 		foreach (RhythmChipData chip in Scene.Get<List<RhythmChipData>>(rhythm, "m_chipDataList").OrderBy(c => c.m_hitTime).ToList()) {
@@ -104,7 +104,7 @@ public class RhythmTests
 	}
 
 	// The result screen once it has counted up to the play's values and waits for a touch.
-	static RhythmGuiGameResultController Result()
+	internal static RhythmGuiGameResultController Result()
 	{
 		RhythmGuiGameResultController result = null;
 		Assert.True(GameFixture.RunUntil(() => (result = Object.FindObjectOfType<RhythmGuiGameResultController>()) != null && result.effectStep == 18, 6000));
@@ -116,7 +116,7 @@ public class RhythmTests
 	static readonly string[] ResultDialogs = { "Dialogs/RewardDialog/Dialog/DecideBtn", "Dialogs/MainQuestClearDialog/Dialog/BtnDecide",
 		"Dialogs/OpenInteriorDialog/Dialog/DecideBtn", "UI Root/CloseToYouGui/m_dialog/ContainerBtn/0", "UI Root/RewardGui/m_dialog/ContainerBtn/0" };
 
-	static void BackToMusicSelect()
+	internal static void BackToMusicSelect()
 	{
 		Assert.True(GameFixture.RunUntil(() => {
 			if (Application.loadedLevelName == "SelRhythm") return true;
