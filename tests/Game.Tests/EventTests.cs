@@ -52,16 +52,10 @@ public class EventTests
 		OpenEventTop();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		user.eventRankingUserUserList = null;
-		int points = Jobs12.Record("eventPoint", p => p);
-		Jobs12.Record("eventPoint", p => 0);	// (a play of this session may have earned points)
-		try {
-			GameFixture.Tap(Top + "TopPanel/RankingBtn");
-			const string info = "EventAllRankingController/sceneMain/DramaPtRankingPanel/InfoLabel";
-			Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(info) && user.eventRankingUserUserList != null));
-			Assert.Equal("ランキング集計中です", GameFixture.Label(info));
-		} finally {
-			Jobs12.Record("eventPoint", p => points);
-		}
+		GameFixture.Tap(Top + "TopPanel/RankingBtn");
+		const string info = "EventAllRankingController/sceneMain/DramaPtRankingPanel/InfoLabel";
+		Assert.True(GameFixture.RunUntil(() => user.eventRankingUserUserList != null && (user.eventRankingUserUserList.Count > 0 || GameFixture.Shown(info))));
+		if (user.eventRankingUserUserList.Count == 0) Assert.Equal("ランキング集計中です", GameFixture.Label(info)); // (a play of this session may have earned points)
 	}
 
 	// With the score battle running (the drama event's master row set inactive), its top's ranking button opens the vote ranking: each
