@@ -77,6 +77,7 @@ public class EventTests
 			string played = Jobs12.Record("eventPoint", p => p).ToString();
 			Assert.True(int.Parse(played) > points);
 			OpenEventTop(Score);
+			Assert.Equal(played, GameFixture.Label(Score + "NumTotalEvPtLabel"));
 			GameFixture.Tap(Score + "RankingBtn");
 			const string vote = "EventAllRankingController/sceneMain/VotePtRankingPanel/", cells = vote + "ScrollListBuilder/BuildScrollList/";
 			ScrollListBuilder list = null;	// (the tabs wait for the list's first build)
