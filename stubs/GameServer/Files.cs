@@ -170,7 +170,8 @@ namespace GameServer
 
 		static void Entry(ZipArchive zip, string name, byte[] b) { using (var s = zip.CreateEntry(name).Open()) s.Write(b, 0, b.Length); }
 
-		// Two scenes: the background and the story's character (if any) saying its title, then its flavor text.
+		// Two scenes: the background and the story's character (if any, its Live2D model in its idle pose and normal face, centred)
+		// saying its title, then its flavor text.
 		static string Script(Row r)
 		{
 			int ch = r.I("character_mst_id");
@@ -178,7 +179,7 @@ namespace GameServer
 			var c = ch > 0 ? Master.Find(Master.CHARA, "character_mst_id", ch) : null;
 			var sb = new StringBuilder();
 			sb.Append("0\r\nbg\tbg_" + r.S("unityasset") + "\tC\r\n");
-			if (key.Length > 0) sb.Append("chara\t" + key + "\tC\r\n");
+			if (key.Length > 0) sb.Append("charaL2D\t" + key + "\tidle\tnormal\tC\r\n");
 			sb.Append("text\t" + key + "\t" + (c == null ? "" : c.S("name")) + "\t" + r.S("title") + "\r\n");
 			if (key.Length > 0) sb.Append("vo\t" + key + "\ttext\t0.5\r\n");
 			sb.Append("1\r\ntext\t\t\t" + r.S("flavor_text"));

@@ -93,6 +93,34 @@ public class StoryTests
 		Assert.False(GameFixture.Shown(path + "/New"));
 	}
 
+	// A character's story from the drama screen's character list shows its character's Live2D model (a "charaL2D" row), loaded and
+	// initialized, and plays to its end, a tap a page, with no exception.
+	[Fact]
+	public void CharacterStoryLoadsItsModelAndPlaysToTheEnd()
+	{
+		Jobs13.Ready();	// (the starter unit: its characters' stories are held)
+		DramaBound();
+		HomeTests.OpenHome();
+		GameFixture.NoException(() => {
+			GameFixture.Tap("UI Root (2D)/Camera/MenuController/m_menuPanel/MenuCommonDisp/Footer/FunctionFrame/BtnStory");
+			GameFixture.Tap(List + "Top/Chara");
+			StoryMainController ctrl = Object.FindObjectOfType<StoryMainController>();
+			Assert.True(GameFixture.RunUntil(() => ctrl.Mode == StoryMainController.MODE.story_MAIN));
+			GameFixture.Tap(List + "EpList/gd_00202");
+			StorySceneView view = ctrl.m_storyScene.m_StorySceneView;
+			Assert.True(GameFixture.RunUntil(() => view.TextLogDataList.Count == 1));
+			Transform canvas = view.L2DPanel.transform.Find("L2DCanvas_" + StorySceneView.GetCharaNameID(2));
+			Assert.True(GameFixture.RunUntil(() => canvas.GetComponent<LAppModelTheatreBase>().isInitialized()));
+			const string scene = "StoryMainController/m_storyScene/";
+			for (int i = 0; i < 10 && !GameFixture.Shown(scene + "RewardFrame/DecideBtn"); i++) {
+				GameFixture.Tap(scene + "m_StorySceneView/TextAreaBase");
+				GameFixture.RunUntil(() => GameFixture.Shown(scene + "RewardFrame/DecideBtn"), 120);
+			}
+			GameFixture.Tap(scene + "RewardFrame/DecideBtn");
+			Assert.True(GameFixture.RunUntil(() => ctrl.m_storyMain.gameObject.activeSelf));
+		});
+	}
+
 	// Playback with characters: "chara" rows place them left, centre and right, a "vo" row plays its cue on the speaker; the skip
 	// button runs to the end at speed.
 	[Fact]
