@@ -295,8 +295,7 @@ namespace GameServer
 		{
 			var ch = Master.Find(Master.CHARA, "character_mst_id", id);
 			if (ch == null) return new List<object>();
-			var talks = (ch.N("talk") as System.Text.Json.Nodes.JsonArray)?.OfType<System.Text.Json.Nodes.JsonObject>().Select(o => new Row(o)).ToList() ?? new List<Row>();
-			return talks.Where(t => t.I("lovely_lv") <= lovelyLv).Select(t => (object)new { talkText = t.S("text"), voice = t.S("voice"), faceType = t.I("face") }).ToList();
+			return ch.Rows("talk").Where(t => t.I("lovely_lv") <= lovelyLv).Select(t => (object)new { talkText = t.S("text"), voice = t.S("voice"), faceType = t.I("face") }).ToList();
 		}
 	}
 }

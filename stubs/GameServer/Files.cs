@@ -87,7 +87,7 @@ namespace GameServer
 					for (int res = 1; res <= 4; res++)
 					{
 						int id = ch.I("character_mst_id");
-						string key = id < charaKey.Length ? charaKey[id] : "", line = (ch.N("talk") as System.Text.Json.Nodes.JsonArray)?.OfType<System.Text.Json.Nodes.JsonObject>().Select(o => new Row(o).S("text")).FirstOrDefault() ?? "";
+						string key = id < charaKey.Length ? charaKey[id] : "", line = ch.Rows("talk").Select(t => t.S("text")).FirstOrDefault() ?? "";
 						string text = "0\r\nchara\t" + key + "\tC\r\ntext\t" + key + "\t" + ch.S("name") + "\t" + line + "\r\n";
 						Entry(zip, "drama/gift/pd_" + (id * 1000 + res).ToString("000000000") + ".txt", Encoding.Unicode.GetPreamble().Concat(Encoding.Unicode.GetBytes(text)).ToArray());
 					}
@@ -151,7 +151,7 @@ namespace GameServer
 		{
 			var acb = new MemoryStream();
 			using (var zip = new ZipArchive(acb, ZipArchiveMode.Create, true))
-				foreach (var v in Master.Rows(Master.CHARA).SelectMany(ch => (ch.N("talk") as JsonArray)?.OfType<JsonObject>() ?? Enumerable.Empty<JsonObject>()).Select(o => new Row(o).S("voice")).Where(v => v.Length > 0).Distinct())
+				foreach (var v in Master.Rows(Master.CHARA).SelectMany(ch => ch.Rows("talk")).Select(t => t.S("voice")).Where(v => v.Length > 0).Distinct())
 					Entry(zip, v + ".hca", Hca(2000));
 			var ms = new MemoryStream();
 			using (var zip = new ZipArchive(ms, ZipArchiveMode.Create, true)) Entry(zip, "SystemVoice000.acb", acb.ToArray());

@@ -14,6 +14,8 @@ namespace GameServer
 		public int I(string k, int d = 0) { var n = O[k]; if (n == null) return d; double f; return double.TryParse(n.ToString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out f) ? (int)f : (n.ToString() == "true" ? 1 : d); }
 		public string S(string k, string d = "") { var n = O[k]; return n == null ? d : (n is JsonValue v && v.TryGetValue(out string s) ? s : n.ToJsonString()); }
 		public JsonNode N(string k) { return O[k]; }
+		// A list of rows under the key (none when absent), e.g. a character's talk lines.
+		public List<Row> Rows(string k) { return (O[k] as JsonArray)?.OfType<JsonObject>().Select(o => new Row(o)).ToList() ?? new List<Row>(); }
 	}
 
 	static partial class Api

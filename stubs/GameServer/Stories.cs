@@ -134,7 +134,7 @@ namespace GameServer
 				return p.charas.Values.OrderBy(x => x.characterId).Select(x =>
 				{
 					var ch = Master.Find(Master.CHARA, "character_mst_id", x.characterId);
-					var talk = (ch?.N("talk") as System.Text.Json.Nodes.JsonArray)?.OfType<System.Text.Json.Nodes.JsonObject>().Select(o => new Row(o)).Where(t => t.I("lovely_lv") <= x.lovelyLvNum).LastOrDefault();
+					var talk = ch?.Rows("talk").Where(t => t.I("lovely_lv") <= x.lovelyLvNum).LastOrDefault();
 					return new { characterId = x.characterId, message = talk == null ? "" : talk.S("text"), voice = talk == null ? "" : talk.S("voice"), faceType = talk == null ? 0 : talk.I("face") };
 				}).ToList();
 			});

@@ -156,7 +156,7 @@ namespace GameServer
 				p.gachaPt += pt;
 				Progress(p, "cheer");
 				CharaRec ch; o.charas.TryGetValue(o.leaderCharacter, out ch);
-				var talk = ch == null ? null : (Master.Find(Master.CHARA, "character_mst_id", ch.characterId)?.N("talk") as System.Text.Json.Nodes.JsonArray)?.OfType<System.Text.Json.Nodes.JsonObject>().Select(x => new Row(x)).FirstOrDefault();
+				var talk = ch == null ? null : Master.Find(Master.CHARA, "character_mst_id", ch.characterId)?.Rows("talk").FirstOrDefault();
 				return new { assets = new List<object> { Asset(Assets.GACHA, 0, pt) }, friendlyLevel = ch == null ? 0 : ch.lovelyLvNum, talkText = talk == null ? "" : talk.S("text"), voice = talk == null ? "" : talk.S("voice") };
 			});
 			Add("theatre_friend/get_cheer_stamp_list", c => c.P.stamps);
