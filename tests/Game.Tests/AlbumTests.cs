@@ -6,7 +6,7 @@ using Xunit;
 public class AlbumTests
 {
 	// The menu's album button: owned cards counted among all cards; an owned card's thumbnail opens its detail, the detail's arrow
-	// steps to the next owned card and its close button closes it.
+	// steps to the next owned card and its close button closes it; the footer's home button leads back Home.
 	[Fact]
 	public void AlbumCountsOwnedCardsAndShowsAnOwnedCardsDetail()
 	{
@@ -41,5 +41,7 @@ public class AlbumTests
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Thumbs + "PagePositionBase/PageLabel") == "[FFFFFF]2[FFFFFF]/2" && !GameFixture.Shown(Thumbs + "AllowBtnRight")));
 		GameFixture.Tap(Thumbs + "AllowBtnLeft");
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Thumbs + "PagePositionBase/PageLabel") == "[FFFFFF]1[FFFFFF]/2" && GameFixture.Shown(Thumbs + "AllowBtnRight")));
+		GameFixture.Tap("AlbumController/m_albumBase/MenuCommonDisp/Footer/FunctionFrame/BtnHome");
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Menu"));
 	}
 }

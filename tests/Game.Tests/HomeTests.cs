@@ -90,8 +90,28 @@ public class HomeTests
 	{
 		OpenHome();
 		GameFixture.Tap(Disp + "Footer/FunctionFrame/BtnDeck");
-		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "CardMain"));
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "CardMain" && GameFixture.Shown("CardMainPanel/MenuCommonDisp/Footer/FunctionFrame/BtnDeck")));
 		Assert.Equal("my_footer_deck_on", Program.Find("CardMainPanel/MenuCommonDisp/Footer/FunctionFrame/BtnDeck").GetComponent<UISprite>().spriteName);
+		Program.Open("Title");
+	}
+
+	// The leader's comment at lovely level 3 (its second line; the lovely points plays and gifts would have given): a tap on it says
+	// the next line, which it holds while a user reads it.
+	[Fact]
+	public void HomeCommentHoldsItsLineAndATapChangesIt()
+	{
+		Jobs12.NewPlayer("話し相手");
+		var server = typeof(GameServer.Server).Assembly;
+		object player = server.GetType("GameServer.Store").GetMethod("BySid").Invoke(null, new object[] { Singleton<UserStatus>.GetInstance().sKey.sid });
+		object leader = ((System.Collections.IDictionary)player.GetType().GetField("charas").GetValue(player))[Jobs12.Record("leaderCharacter", c => c)];
+		server.GetType("GameServer.Api").GetMethod("AddLovely", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, new[] { leader, 200 });
+		OpenHome();
+		const string Message = Panel + "TheaterMain/IdolComment/Comment/Board/Message";
+		string line = GameFixture.Label(Message);
+		GameFixture.Tap(Panel + "TheaterMain/IdolComment");
+		string next = GameFixture.Label(Message);
+		Assert.NotEqual(line, next);
+		Assert.False(GameFixture.RunUntil(() => GameFixture.Label(Message) != next, 240));
 		Program.Open("Title");
 	}
 

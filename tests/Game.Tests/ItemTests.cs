@@ -24,8 +24,8 @@ public class ItemTests
 			Assert.True(GameFixture.RunUntil(() => !GameFixture.Shown(shop + "ChangeDecideDialog/DialogPanel/InfoDialogBase/DecideBtn")));
 		}
 
-		// The items through the menu dialog (closed until the footer opens it); the drink selected by its frame's button.
-		Assert.False(GameFixture.Shown(shop + "MenuCommonDisp/MenuDialog") || GameFixture.Shown(shop + "MiniTutorial"));
+		// The items through the menu dialog (closed until the footer opens it, as the web view is until a page opens); the drink selected by its frame's button.
+		Assert.False(GameFixture.Shown(shop + "MenuCommonDisp/MenuDialog") || GameFixture.Shown(shop + "MiniTutorial") || GameFixture.Shown(shop + "MenuCommonDisp/WebViewWindow"));
 		GameFixture.Tap(shop + "MenuCommonDisp/Footer/FunctionFrame/BtnMenu");
 		GameFixture.Tap(shop + "MenuCommonDisp/MenuDialog/MenuDialogBase/MenuList/ScrollViewPanel/ItemBtn");
 		const string row = Main + "SelectBase/ItemListBase/ListPanel/1/";
@@ -54,6 +54,7 @@ public class ItemTests
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Result + "DecideBtn")));
 		Assert.Equal("アイテムを使用できません。", GameFixture.Label(Result + "TitleLabel"));
 		Assert.Equal("[343434]ＡＰが最大のため\nこのアイテムは使用できません。", GameFixture.Label(Result + "NumLabel"));
+		Assert.True(GameFixture.Shown("ItemSelectController/m_sceneBase/MenuCommonDisp/Header") && GameFixture.Shown("ItemSelectController/m_sceneBase/MenuCommonDisp/Footer/FunctionFrame/BtnHome"));
 		Jobs12.Leave();
 	}
 }

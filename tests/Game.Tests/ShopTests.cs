@@ -90,6 +90,7 @@ public class ShopTests
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(shop + "ChangeDecideDialog/DialogPanel/InfoDialogBase/DecideBtn") && Jobs12.Idle()));
 		Assert.Equal((tickets - price).ToString(), GameFixture.Label(shop + "GoodsShopMainBase/ListBase/BaseFrame/TicketNumBase/NumLabel"));
 		Assert.Equal(tickets - price, Jobs12.Record("ticket", t => t));
+		Assert.True(GameFixture.Shown(shop + "MenuCommonDisp/Footer/FunctionFrame/BtnHome"));
 		Jobs12.Leave();
 	}
 }

@@ -19,5 +19,7 @@ public class TrophyTests
 			Assert.Equal("drama_count_0", plate.Find("InfoBase/NumBase/NumSpr_100").GetComponent<UISprite>().spriteName);
 			Assert.Equal("drama_count_1", plate.Find("InfoBase/NumBase/NumSpr_001").GetComponent<UISprite>().spriteName);
 		}
+		Program.Frames(120);	// the frame's slides have ended: the footer stays
+		Assert.True(GameFixture.Shown("TrophyController/m_trophyBase/MenuCommonDisp/Footer/FunctionFrame/BtnHome"));
 	}
 }
