@@ -137,6 +137,7 @@ public class RhythmTests
 	public void MusicSelectListsDownloadsAndStartsTheChosenPart()
 	{
 		SelMusicalManager manager = OpenMusicSelect();
+		Assert.DoesNotContain("TutorialGui/SpriteEmphasis", Program.Show());	// the tutorial's pointers, outside the tutorial
 		var list = Scene.Get<SelRhythmMusicalController>(manager, "m_selRhythmMusical");
 		MusicalGameData current = list.currentMusicalData.UnionData;
 		Assert.Contains(Singleton<UserStatus>.GetInstance().musicalGameDataList, m => m.mm_mstID == current.mm_mstID && m.mm_title == current.mm_title);
@@ -157,6 +158,8 @@ public class RhythmTests
 		StoryTests.DramaBound(); // the help's tips the play's end shows
 		StartPart(Downloaded(OpenMusicSelect()), 1);
 		RhythmController rhythm = Playing();
+		Assert.False(GameFixture.Shown("TipsGui/PanelTips"));	// the tips of the play's end
+		Assert.False(GameFixture.Shown("TutorialGui/CharacterMessageWindow"));	// the tutorial's messages
 		Assert.True(GameFixture.RunUntil(() => Program.Show().Contains("\nsound: hca/"), 60));	// the musical's music starts, and show lists it
 		RhythmGameData data = rhythm.GetRhythmData();
 		TouchTheNotes(rhythm);

@@ -193,6 +193,7 @@ public class TutorialTests
 		TapButton(Bar + "ButtonDifficulty");
 		TapButton(Bar + "ButtonDifficulty");
 		ReadTo("POLLING", "SELECT_PARTS");
+		Assert.True(GameFixture.Shown("TutorialGui/SpriteEmphasis0"));	// pointing at Part A
 		Assert.Equal("EASY", GameFixture.Label(Bar + "ContainerMenuSub/LabelDifficultyRank"));
 		TapButton(Bar + "ContainerMenuSub/SpritePartPanel0");
 		const string friend = "UI Root (2D)/SelRhythmFriend/SelFriendList/Scroll View/m_FriendPanel(Clone)/ButtonFriend";
