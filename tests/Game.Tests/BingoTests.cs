@@ -19,6 +19,7 @@ public class BingoTests
 		Assert.True(GameFixture.RunUntil(() => ctrl.Step == BingoCardMainController.MODE.MAIN && GameFixture.Shown(Cells + "button0303")));
 		Assert.Single(user.bingoCardDataList);
 		Assert.True(GameFixture.Shown(Cells + "button0303/Bg/Btn/ClearEffect"));
+		Assert.False(GameFixture.Shown("BingoCardMainController/m_detailInfo"));
 
 		// A square still open (its mission not cleared yet: the plays of this session may have cleared some).
 		var open = user.bingoCardDataList[0].content_list.Find(c => c.is_open == 1 && c.is_clear == 0 && c.category != -1);

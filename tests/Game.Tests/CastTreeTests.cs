@@ -15,6 +15,7 @@ public class CastTreeTests
 			&& (title = main.Find("MenuCommonDispPanel/MenuCommonDisp/LeftAnchor/TitleFrameBase/TitleFrame/TitleLabel")) != null
 			&& title.GetComponent<UILabel>().text == "DCTコレクション"));
 		Assert.NotNull(main.Find("BgPanel/BgTex").GetComponent<UITexture>().mainTexture);
+		foreach (string p in new[] { "RewardSnapshotPanel", "RewardJacketPanel" }) Assert.False(GameFixture.Shown("CastTreeController/sceneMain/" + p));
 		// The main tree (tree 0, group 1) is laid out cell by cell along its links, the first cell's reward in the footer.
 		Transform tree = main.Find("CastTreePanel");
 		const string Tree = "CastTreeController/sceneMain/CastTreePanel/", Cells = "OffsetBase/BackLayer/0_No.1/1_No.2/2_No.3/3_No.4";

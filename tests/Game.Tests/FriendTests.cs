@@ -82,6 +82,7 @@ public class FriendTests
 		FriendMainController friends = EtcScene.OpenFriends();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		Assert.Equal("0 / " + user.playerState.friendMax, GameFixture.Label(F + "Header/HaveBaseSprite/NumLabel"));
+		Assert.False(GameFixture.Shown("ScrollListBuilderStandAloneController/dialogBuilder"));
 
 		GameFixture.Tap(F + "TabSearch");
 		Assert.True(friends.transform.Find("SearchPanel").gameObject.activeSelf);

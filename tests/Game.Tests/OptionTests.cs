@@ -25,6 +25,7 @@ public class OptionTests
 	public void VolumesAreAppliedAndSavedWhenTheOptionsAreLeft()
 	{
 		OpenOptions();
+		Assert.False(GameFixture.Shown("ScrollListBuilderStandAloneController/dialogBuilder"));
 		AdxSoundManager adx = AdxSoundManager.GetInstance();
 		const string volume = Options + "m_optionWindow0/VolumeContainer/";
 		float before = adx.m_volumeBGM;

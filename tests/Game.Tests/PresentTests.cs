@@ -24,6 +24,7 @@ public class PresentTests
 	public void ReceivingAPresentTakesItOutOfTheBoxToThePlayerAndItsHistory()
 	{
 		BoxOfANewDay();
+		Assert.False(GameFixture.Shown(List + "cardNewbieScenePrefab"));
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		int count = user.presentBoxList.Count;
 		PresentBoxData first = user.presentBoxList[0];

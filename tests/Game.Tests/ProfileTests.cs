@@ -32,6 +32,7 @@ public class ProfileTests
 		}
 
 		const string Main = "CharaProfileController/m_sceneBase/CharaProfileMain/";
+		Assert.False(GameFixture.Shown(Main + "CommonDialogBase"));
 		Transform info = ctrl.m_sceneBase.Find("CharaProfileMain/CommonDialogBase/DialogPanel/InfoDialogBase");
 		UILabel title = info.Find("TitleLabel").GetComponent<UILabel>();
 		var main = ctrl.m_sceneBase.Find("CharaProfileMain").GetComponent<CharaProfileMainBaseMain>();

@@ -134,6 +134,8 @@ public class TheatreTests
 		Assert.True(GameFixture.RunUntil(() => (menu = Object.FindObjectOfType<MenuController>()) != null
 			&& menu.TheaterMode == MenuController.THEATER_MODE.BACKSTAGE && Object.FindObjectOfType<BackstageMain>() != null
 			&& !Scene.Get<bool>(menu.GetFadeCtrl(), "m_isDisp") && !r.GetIsRequesting()));
+		Assert.False(GameFixture.Shown(M + "TheaterBackstageMain/TensionMaxDialog"));
+		Assert.False(GameFixture.Shown("ScrollListBuilderStandAloneController/dialogBuilder"));
 		GameFixture.Tap(M + "TheaterBackstageMain/Door_1");
 		string comment = M + "TheaterBackstageMenuMain/Comment/NameLabel";
 		Assert.True(GameFixture.RunUntil(() => !string.IsNullOrEmpty(GameFixture.Label(comment))));

@@ -53,6 +53,7 @@ public class TitleTests
 		TitleController title = Scene.TitleReady();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		Assert.True(title.m_goMainNewuserTop.activeSelf);
+		Assert.False(GameFixture.Shown(T + "m_goMainTop"));
 		Assert.False(GameFixture.Shown(T + "m_downloadDisp"));	// the download dialog waits for the tap
 		Assert.NotNull(Singleton<MasterStatus>.GetInstance().versionMasterList);
 
