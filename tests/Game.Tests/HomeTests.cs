@@ -40,6 +40,7 @@ public class HomeTests
 	public void HomeShowsThePlayersValuesAndBadges()
 	{
 		MenuController menu = OpenHome();
+		foreach (string d in new[] { Panel + "ItemUseDialog", Panel + "FooterTutorialPanel", Panel + "TheaterBackstageMenuMain", "ScrollListBuilderStandAloneController/dialogBuilder" }) Assert.False(GameFixture.Shown(d));
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		Transform header = menu.GetMenuCommonDisp().transform.Find("Header");
 		Assert.Equal(user.playerState.level.ToString(), header.Find("NameBase/LabelLv").GetComponent<UILabel>().text);
@@ -65,6 +66,7 @@ public class HomeTests
 		MenuController menu = OpenHome();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		GameFixture.Tap(Disp + "Footer/FunctionFrame/BtnMenu");
+		Assert.False(GameFixture.Shown(Disp + "MenuDialog/InviteDialogBase"));
 		GameFixture.Tap(Disp + "MenuDialog/MenuDialogBase/MenuList/ScrollViewPanel/ProfileBtn");
 		ProfilePlaneBaseMain plane = null;
 		Assert.True(GameFixture.RunUntil(() => (plane = Object.FindObjectOfType<ProfilePlaneBaseMain>()) != null

@@ -52,6 +52,7 @@ public class ShopTests
 		GameFixture.Tap(Main + "MainPanel/ItemShopBtn");
 		const string shop = "ItemShopController/m_itemBase/", row = shop + "ItemShopMainBase/ListBase/BaseFrame/ClipPanel/0_ItemFrameBase(Clone)/";
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(row + "BuyBtn") && Jobs12.Idle()));
+		Assert.False(GameFixture.Shown("UI Root (2D)/Camera/CardDetailDisp"));
 		Assert.Equal("スタミナドリンク", GameFixture.Label(row + "ItemLabel"));
 		int jewel = user.playerState.jewel, price = int.Parse(GameFixture.Label(row + "ChangeIcon/ChangeBase/ChangeLabel"));
 
