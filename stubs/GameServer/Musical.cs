@@ -64,12 +64,17 @@ namespace GameServer
 			};
 		}
 
-		static object FinishResult(List<string> loveStories, bool toBox, int evPt)
+		// The running score battle's (config_type 2) event_battle_config row; null while none runs.
+		static Row Battle() { var ev = ActiveEvent(); return ev == null || ev.I("config_type") != 2 ? null : Master.Table(120011).FirstOrDefault(b => b.I("id") == ev.I("config_mst_id")); }
+
+		static decimal Magni(Row b, string k) { return decimal.Parse(b.S(k, "1"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture); }
+
+		static object FinishResult(List<string> loveStories, bool toBox, int evPt, int tickets = 0)
 		{
 			return new
 			{
 				loveStoryList = loveStories, memberStoryList = new List<string>(), isGotoPresentBox = toBox, battleOrder = 0,
-				addEventTicket = 0, addEventPoint = evPt, addRankBonusRatio = 1.0f, addItemBonusRatio = 1.0f, addEventBoostStartTime = 0,
+				addEventTicket = tickets, addEventPoint = evPt, addRankBonusRatio = 1.0f, addItemBonusRatio = 1.0f, addEventBoostStartTime = 0,
 				addEventBoostStartPoint = 0f, addEventBoostStartTicket = 0f, addEventBoostActivePoint = 0f, addEventBoostActiveTicket = 0f,
 				addBaseEventPoint = evPt, addRankBreakBonusRatio = 1.0f
 			};
@@ -84,11 +89,18 @@ namespace GameServer
 				var m = Perform(c.Int("musical_id"));
 				HealSp(p);
 				bool tutorial = c.Int("main_tutorial_id") != 0;
-				if (!tutorial)
+				p.musicalAp = 0;
+				// While a score battle runs, its event chart (type 3) spends the event's tickets instead of AP.
+				if (m.I("type") == 3 && Battle() != null)
+				{
+					if (p.eventTicket < m.I("cost")) throw new ApiError(Err.NOT_ENOUGH, "チケットが足りません。");
+					p.eventTicket -= m.I("cost");
+				}
+				else if (!tutorial)
 				{
 					if (p.Sp < m.I("cost")) throw new ApiError(Err.NOT_ENOUGH, "APが足りません。");
 					if (p.Sp >= p.SpMax) p.SpTime = Now();
-					p.Sp -= m.I("cost");
+					p.Sp -= m.I("cost"); p.musicalAp = m.I("cost");
 				}
 				object tension = null;
 				if (c.Str("is_use_tension") == "true" || c.Int("is_use_tension") != 0)
@@ -150,9 +162,14 @@ namespace GameServer
 				var ev = ActiveEvent();
 				// (Every finished play earns event points, a D rank (0) too: the battle config gives each rank, D's too, a point ratio.)
 				if (ev != null) { evPt = score / 1000 + 10 * rank; p.eventPoint += evPt; }
+				// A score battle's tickets: item_send_num for each AP the play spent, times its difficulty's magni (and the full combo's), rounded down.
+				var b = Battle();
+				string diff = new[] { "item_easy_magni", "item_normal_magni", "item_hard_magni", "item_extra_magni" }[Math.Clamp(m.I("rank"), 1, 4) - 1];
+				int tickets = b == null ? 0 : (int)Math.Floor(b.I("item_send_num") * p.musicalAp * Magni(b, diff) * (cs >= 2 ? Magni(b, "item_full_magni") : 1));
+				p.eventTicket += tickets;
 				var f = Store.ById(p.musicalFriend);
 				if (f != null && f != p) f.gachaPt += p.friends.Contains(f.id) ? 10 : 5;
-				return new { musicalFinishResult = FinishResult(loveStories, clear && rank >= 4, evPt), mainQuestClearInfoList = new List<object>() };
+				return new { musicalFinishResult = FinishResult(loveStories, clear && rank >= 4, evPt, tickets), mainQuestClearInfoList = new List<object>() };
 			});
 			Add("musical/get_ranking_data", c =>
 			{
@@ -174,15 +191,15 @@ namespace GameServer
 			{
 				var p = c.P;
 				int id = c.Int("musical_id");
-				var users = new List<Player> { p };
-				users.AddRange(Store.All.Where(x => x != p && x.name.Length > 0).OrderBy(x => Math.Abs(x.eventPoint - p.eventPoint)).Take(3));
+				// The player's opponents with a leader card, three at most (the client shows the player itself first, from its own state).
+				var users = Store.All.Where(x => x != p && x.name.Length > 0 && x.cards.Any(k => k.dataId == x.leaderCardDataId)).OrderBy(x => Math.Abs(x.eventPoint - p.eventPoint)).Take(3);
 				return new
 				{
 					musicalMatchingMusicalMstId = id,
 					musicalMatchingUserInfoList = users.Select((x, i) => new
 					{
 						name = x.name, level = x.level, leaderCard = FullCard(x.cards.FirstOrDefault(k => k.dataId == x.leaderCardDataId)), agreeMstId = 0,
-						totalEventPoint = x.eventPoint, resultScore = 0, resultCombo = 0, order = i + 1, isMine = x == p
+						totalEventPoint = x.eventPoint, resultScore = 0, resultCombo = 0, order = i + 2, isMine = false
 					}).ToList()
 				};
 			});

@@ -60,11 +60,11 @@ namespace GameServer
 		public HashSet<long> visited = new HashSet<long>(), cheered = new HashSet<long>();
 		public Dictionary<int, int> storyReads = new Dictionary<int, int>(); public int storyPlaying;
 		public Dictionary<int, HashSet<int>> giftsSent = new Dictionary<int, HashSet<int>>();
-		public Dictionary<int, MusicalRec> musicals = new Dictionary<int, MusicalRec>(); public int musicalPlaying, musicalLog, musicalDeck; public long musicalFriend;
+		public Dictionary<int, MusicalRec> musicals = new Dictionary<int, MusicalRec>(); public int musicalPlaying, musicalLog, musicalDeck, musicalAp; public long musicalFriend;
 		public HashSet<int> avatars = new HashSet<int>(), newAvatars = new HashSet<int>(); public Dictionary<int, TheatreDeckRec> theatreDecks = new Dictionary<int, TheatreDeckRec>(); public bool newAvatar;
 		public List<StampRec> stamps = new List<StampRec>();
 		public List<VisitorRec> visitors = new List<VisitorRec>(); public int harvestTime;
-		public int eventPoint; public HashSet<int> bingoOpened = new HashSet<int>(); public HashSet<int> bingoRewarded = new HashSet<int>();
+		public int eventPoint, eventTicket; public HashSet<int> bingoOpened = new HashSet<int>(); public HashSet<int> bingoRewarded = new HashSet<int>();
 		public List<List<ulong>> gachaResults = new List<List<ulong>>();
 		public Dictionary<int, int> goodsBought = new Dictionary<int, int>(), itemsBought = new Dictionary<int, int>(), questsRewarded = new Dictionary<int, int>(), gachaDraws = new Dictionary<int, int>();
 		public HashSet<int> questsGot = new HashSet<int>(), sdSeen = new HashSet<int>();

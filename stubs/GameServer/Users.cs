@@ -115,7 +115,7 @@ namespace GameServer
 				spectatorMax = 5, spectatorAdd = 0, emotionalMax = 1000, emotionalAdd = 0, harvestEPNormal = 100, harvestEPRare = 10,
 				lovelyRanking = LovelyRanking(p),
 				eventMangerMstId = ev == null ? 0 : ev.I("id"), eventEnableFlag = ev != null, eventPoint = p.eventPoint,
-				eventTicketNum = 0, eventTicketTotal = 0, eventRankingRank = EventRank(p), eventRankingPrevRank = 0,
+				eventTicketNum = p.eventTicket, eventTicketTotal = 0, eventRankingRank = EventRank(p), eventRankingPrevRank = 0,
 				eventCharacterList = new List<object>(), eventRankingShowIndex = 0, eventPointBoostId = 0, eventPointBoostSec = 0UL,
 				agreeId = 0, systemMst = new { }, localSp = p.Sp, remainSec = 0
 			};

@@ -26,6 +26,7 @@ public class EventTests
 	public void DramaEventTopAndItsRewardList()
 	{
 		OpenEventTop();
+		Assert.False(GameFixture.Shown("EventAllTopController/cardNewbieMain"));	// (opened for an ending reward card)
 		Assert.Equal((EventDataAccessor.Common.GetNextPointReward().point_range - EventDataAccessor.Common.UserEventPoint).ToString(),
 			GameFixture.Label(Top + "TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/NumTargetEvPtLabel"));
 		Assert.Equal(EventDataAccessor.Drama.GetNextStoryContents().story_event.title, GameFixture.Label(Top + "TopPanel/StartDramaBase/NameNextDramaLabel"));
@@ -58,26 +59,42 @@ public class EventTests
 		if (user.eventRankingUserUserList.Count == 0) Assert.Equal("ランキング集計中です", GameFixture.Label(info)); // (a play of this session may have earned points)
 	}
 
-	// With the score battle running (the drama event's master row set inactive), its top's ranking button opens the vote ranking: each
-	// character's event total; its score tab ranks the players by their plays' points (the player's from a play of part B), and a character's
-	// detail (the player's leader) opens that character's ranking under its name, with the player's row; its return goes back to the vote.
+	// With the score battle running (the drama event's master row set inactive), a play of part B earns its tickets (the result's ticket
+	// line), which the score top and its start's event musical select count (with those the record held, the musical's cost); the event
+	// musical's play spends them and adds its points to the top's. The top's ranking button opens the vote ranking: each character's
+	// event total; its score tab ranks the players by their plays' points, and a character's detail (the player's leader) opens that
+	// character's ranking under its name, with the player's row; its return goes back to the vote.
 	[Fact]
-	public void ScoreBattleRankingsOpenFromItsTop()
+	public void ScoreBattleTicketsPlayItsMusicalAndRankingsOpenFromItsTop()
 	{
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		var drama = ((JsonObject)typeof(GameServer.Server).Assembly.GetType("GameServer.Master").GetProperty("Tables").GetValue(null))["120000"]["rows"][0];
 		int points = Jobs12.Record("eventPoint", p => p);
+		Jobs12.Record("eventTicket", t => 3);
 		drama["active_flg"] = false;
 		try {
 			StoryTests.DramaBound(); // the help's tips the play's end shows
 			RhythmTests.StartPart(RhythmTests.Downloaded(RhythmTests.OpenMusicSelect()), 1);
 			RhythmTests.TouchTheNotes(RhythmTests.Playing());
 			RhythmTests.Result();
+			Assert.Equal("イベチケ ×2", GameFixture.Label("UI Root/ResultGui/SpritePanelEvent/LabelReward"));
+			RhythmTests.BackToMusicSelect();
+			OpenEventTop(Score);
+			Assert.Equal("5", GameFixture.Label(Score + "NumTotalEvItemLabel"));
+			string before = GameFixture.Label(Score + "NumTotalEvPtLabel");
+			GameFixture.Tap(Score + "StartMusicBase/StartPerformBtn");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Label("UI Root (2D)/SelRhythmMusical/PanelEventTicket/Sprite/LabelNum") == "5"));
+			RhythmTests.Downloaded(Object.FindObjectOfType<Rhythm.SelMusicalManager>());
+			GameFixture.Tap("UI Root (2D)/SelRhythmMusical/ContainerSelector/ContainerCurrentBar/_SpriteCurrentBar/SpriteDirricultyPanel/ContainerMenuSub/ButtonEventPlay3");
+			GameFixture.Tap("UI Root (2D)/SelRhythmCasting/PanelButton/TriangleDecideBtn");
+			Rhythm.RhythmController rhythm = RhythmTests.Playing();
+			Assert.Equal(0, Jobs12.Record("eventTicket", t => t));
+			RhythmTests.TouchTheNotes(rhythm);
 			RhythmTests.BackToMusicSelect();
 			string played = Jobs12.Record("eventPoint", p => p).ToString();
-			Assert.True(int.Parse(played) > points);
 			OpenEventTop(Score);
 			Assert.Equal(played, GameFixture.Label(Score + "NumTotalEvPtLabel"));
+			Assert.True(int.Parse(played) > int.Parse(before));
 			GameFixture.Tap(Score + "RankingBtn");
 			const string vote = "EventAllRankingController/sceneMain/VotePtRankingPanel/", cells = vote + "ScrollListBuilder/BuildScrollList/";
 			ScrollListBuilder list = null;	// (the tabs wait for the list's first build)
