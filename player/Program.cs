@@ -66,7 +66,7 @@ public static class Program
 			"EventAllTopController/sceneMain/TypeDramaBase/TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/RewardBtn=UIButtonCustom;onClick=@/EventAllTopController.OnClickReward",
 			"EventAllTopController/sceneMain/TypeDramaBase/TopPanel/StartPerformBtn=UIButtonCustom;onClick=@/EventAllTopController.OnClickStartPerform",
 			"EventAllTopController/sceneMain/TypeDramaBase/TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/BtnBingo=UIButton;onClick=@/EventAllTopController.OnClickBingo",
-			"EventAllTopController/sceneMain/TypeScoreBase=TypeScoreBase", "-TypeScoreBase", "-ShopDialog", "-AgeCheckDialog2Base", "-AgeCheckInfoDialogBase", "-ShopInfoPanel",
+			"EventAllTopController/sceneMain/TypeScoreBase=TypeScoreBase", "-TypeScoreBase", "-cardNewbieMain", "-ShopDialog", "-AgeCheckDialog2Base", "-AgeCheckInfoDialogBase", "-ShopInfoPanel",
 			"EventAllTopController/sceneMain/TypeScoreBase/RankingBtn=UIButtonCustom;onClick=@/EventAllTopController.OnClickRanking",
 			"EventAllTopController/sceneMain/TypeScoreBase/MenuCheckRewardBtn=UIButtonCustom;onClick=@/EventAllTopController.OnClickReward",
 			"EventAllTopController/sceneMain/TypeScoreBase/TargetEvPtBase/TargetEvPtBaseSpr/RewardBtn=UIButtonCustom;onClick=@/EventAllTopController.OnClickReward",

@@ -46,7 +46,7 @@ public class EventTests
 	}
 
 	// The drama event's ranking, from its top, asks the server for the top of the ranking; with no player holding points, its panel says
-	// the ranking is being counted.
+	// the ranking is being counted; its return leads back to the top.
 	[Fact]
 	public void DramaRankingWithNoRankedPlayersSaysSo()
 	{
@@ -57,6 +57,8 @@ public class EventTests
 		const string info = "EventAllRankingController/sceneMain/DramaPtRankingPanel/InfoLabel";
 		Assert.True(GameFixture.RunUntil(() => user.eventRankingUserUserList != null && (user.eventRankingUserUserList.Count > 0 || GameFixture.Shown(info))));
 		if (user.eventRankingUserUserList.Count == 0) Assert.Equal("ランキング集計中です", GameFixture.Label(info)); // (a play of this session may have earned points)
+		GameFixture.Tap("EventAllRankingController/sceneMain/DramaPtRankingPanel/ReturnBtn");
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "EventAllTop"));
 	}
 
 	// With the score battle running (the drama event's master row set inactive), a play of part B earns its tickets (the result's ticket
