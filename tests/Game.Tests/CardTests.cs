@@ -25,7 +25,7 @@ public static class Jobs13
 	public static List<ulong> Give(params int[] mstIds)
 	{
 		var server = typeof(GameServer.Server).Assembly;
-		object player = server.GetType("GameServer.Store").GetMethod("BySid").Invoke(null, new object[] { Singleton<UserStatus>.GetInstance().sKey.sid });
+		object player = Jobs12.Player();
 		MethodInfo add = server.GetType("GameServer.Api").GetMethod("NewCard", BindingFlags.Static | BindingFlags.NonPublic);
 		var ids = new List<ulong>();
 		foreach (int m in mstIds) { object c = add.Invoke(null, new[] { player, m }); ids.Add((ulong)c.GetType().GetField("dataId").GetValue(c)); }

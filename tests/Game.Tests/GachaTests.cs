@@ -83,11 +83,16 @@ public static class Jobs12
 	// would have changed); gives the new value.
 	public static int Record(string field, Func<int, int> change)
 	{
-		object player = typeof(GameServer.Server).Assembly.GetType("GameServer.Store").GetMethod("BySid")
-			.Invoke(null, new object[] { Singleton<UserStatus>.GetInstance().sKey.sid });
+		object player = Player();
 		var f = player.GetType().GetField(field);
 		f.SetValue(player, change((int)f.GetValue(player)));
 		return (int)f.GetValue(player);
+	}
+
+	// The signed-in player's record on the server stand-in.
+	public static object Player()
+	{
+		return typeof(GameServer.Server).Assembly.GetType("GameServer.Store").GetMethod("BySid").Invoke(null, new object[] { Singleton<UserStatus>.GetInstance().sKey.sid });
 	}
 }
 

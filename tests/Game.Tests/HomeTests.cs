@@ -103,10 +103,9 @@ public class HomeTests
 	public void HomeCommentHoldsItsLineAndATapChangesIt()
 	{
 		Jobs12.NewPlayer("話し相手");
-		var server = typeof(GameServer.Server).Assembly;
-		object player = server.GetType("GameServer.Store").GetMethod("BySid").Invoke(null, new object[] { Singleton<UserStatus>.GetInstance().sKey.sid });
+		object player = Jobs12.Player();
 		object leader = ((System.Collections.IDictionary)player.GetType().GetField("charas").GetValue(player))[Jobs12.Record("leaderCharacter", c => c)];
-		server.GetType("GameServer.Api").GetMethod("AddLovely", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, new[] { leader, 200 });
+		typeof(GameServer.Server).Assembly.GetType("GameServer.Api").GetMethod("AddLovely", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, new[] { leader, 200 });
 		OpenHome();
 		const string Message = Panel + "TheaterMain/IdolComment/Comment/Board/Message";
 		string line = GameFixture.Label(Message);
