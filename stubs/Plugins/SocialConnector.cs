@@ -1,5 +1,6 @@
-// Stand-in for the SocialConnector share plug-in: records what is shared; no share sheet opens.
+// Stand-in for the SocialConnector share plug-in: records and logs what is shared; no share sheet opens.
 using System.Collections.Generic;
+using UnityEngine;
 
 public static class SocialConnector
 {
@@ -10,5 +11,6 @@ public static class SocialConnector
 	public static void Share(string text, string url, string imagePath)
 	{
 		shared.Add(new Shared { text = text, url = url, imagePath = imagePath });
+		Debug.Log("SocialConnector.Share: " + text + " " + url + " " + imagePath);
 	}
 }

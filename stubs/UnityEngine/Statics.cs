@@ -73,7 +73,8 @@ namespace UnityEngine
 		public static AsyncOperation LoadLevelAdditiveAsync(int index) { return EngineHost.QueueLoad(index, null, true, true); }
 		public static void Quit() { EngineHost.SendAll("OnApplicationQuit", null); PlayerPrefs.Save(); Debug.Log("Application.Quit"); }
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
-		public static void CaptureScreenshot(string filename) { }
+		// Nothing is drawn: the shot is a blank 2x2 PNG, written under persistentDataPath as a device writes it.
+		public static void CaptureScreenshot(string filename) { System.IO.File.WriteAllBytes(System.IO.Path.Combine(persistentDataPath, filename), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAIAAAD91JpzAAAAC0lEQVR4nGNgQAYAAA4AAamRc7EAAAAASUVORK5CYII=")); }
 	}
 
 	public class AsyncOperation : YieldInstruction, IWaitable

@@ -7,6 +7,13 @@ public class ItemTests
 	const string Main = "ItemSelectController/m_sceneBase/ItemSelectMain/";
 	const string Check = Main + "m_useCheckDlgCtrl/DialogPanel/InfoDialogBase/", Result = Main + "m_resultDlgCtrl/DialogPanel/InfoDialogBase/";
 
+	// The player's record on the server holds num of the item (as the shop or a reward leaves it).
+	internal static void Stock(int mstId, int num)
+	{
+		object player = Jobs12.Player();
+		((System.Collections.Generic.Dictionary<int, int>)player.GetType().GetField("items").GetValue(player))[mstId] = num;
+	}
+
 	[Fact]
 	public void AStaminaDrinkHealsApAndAtFullApIsRefusedWithItsMessage()
 	{

@@ -20,12 +20,20 @@ public class PresentTests
 		return list;
 	}
 
+	// A card the player never had is put in the box before the day's present (so it is next in the box after it); received, it shows
+	// the card's first scene, whose skip leads back to the box.
 	[Fact]
 	public void ReceivingAPresentTakesItOutOfTheBoxToThePlayerAndItsHistory()
 	{
-		BoxOfANewDay();
-		Assert.False(GameFixture.Shown(List + "cardNewbieScenePrefab"));
+		Scene.Booted();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
+		MonoSingleton<RequestManager>.GetInstance().RequestCardPictorial(true);
+		Assert.True(GameFixture.RunUntil(() => Jobs12.Idle() && user.cardPictorialTable != null));
+		CardData card = System.Linq.Enumerable.First(System.Linq.Enumerable.Cast<CardData>(user.cardPictorialTable.Values), c => c.totalNum == 0 && c.storyNewbieMstId != 0);
+		typeof(GameServer.Server).Assembly.GetType("GameServer.Api").GetMethod("Gift", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
+			.Invoke(null, new object[] { Jobs12.Player(), 2, card.mstId, 1, "" });
+		PresentBoxListMain box = BoxOfANewDay();
+		Assert.False(GameFixture.Shown("PresentBoxSceneController/sceneMain/CardNewbiePanel/cardNewbieScenePrefab"));
 		int count = user.presentBoxList.Count;
 		PresentBoxData first = user.presentBoxList[0];
 		string name = Singleton<DORVELIOCmnLib>.GetInstance().GetNameFromLocalMaster(first.asset.AssetType, first.asset.assetId);
@@ -44,6 +52,13 @@ public class PresentTests
 		GameFixture.Tap(List + "HistoryTab");
 		Assert.True(GameFixture.RunUntil(() => user.presentBoxLog.Exists(p => p.id == first.id) && GameFixture.Shown(Cell + "TitleLabel")
 			&& GameFixture.Label(Cell + "TitleLabel").StartsWith(name + " x")));
+
+		Assert.True(GameFixture.RunUntil(() => Scene.Get<ScrollListBuilder>(box, "m_scrollView").IsInit));
+		GameFixture.Tap(List + "PresentTab");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Cell + "TitleLabel") == Singleton<DORVELIOCmnLib>.GetInstance().GetNameFromLocalMaster(AssetData.TYPE.CARD, card.mstId) + " x1"));
+		GameFixture.Tap(Cell + "ReceiveBtn");
+		GameFixture.Tap("PresentBoxSceneController/sceneMain/CardNewbiePanel/CardNewbieScene/SkipButton");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown("PresentBoxSceneController/dialogBuilder/BtnBase") && GameFixture.Shown(List + "PresentTab")));
 		Jobs12.Leave();
 	}
 }

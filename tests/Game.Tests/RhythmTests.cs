@@ -164,6 +164,9 @@ public class RhythmTests
 		RhythmGameData data = rhythm.GetRhythmData();
 		TouchTheNotes(rhythm);
 		Result();
+		int posts = SocialConnector.shared.Count;
+		GameFixture.Tap("UI Root/SNSButton");	// the share: the result's snapshot posted through the share plug-in
+		Assert.True(GameFixture.RunUntil(() => SocialConnector.shared.Count == posts + 1 && SocialConnector.shared[posts].imagePath == Application.persistentDataPath + "/snap.png"));
 		Assert.True(data.m_maxChipNum > 0);
 		Assert.Equal(data.m_maxChipNum, data.m_maxCombo);
 		Assert.True(data.m_score > 0);
@@ -188,23 +191,33 @@ public class RhythmTests
 		Assert.True(plate.Find("OwnFrameSpr").gameObject.activeSelf);
 	}
 
-	// Not enough AP for the part is refused with the heal offer; using jewels heals it (the server's heal), and the code's result
-	// dialog shows the AP and jewels before and after.
+	// Not enough AP for the part is refused with the heal offer: with AP drinks in stock, one used from the item use dialog heals a
+	// tenth of the maximum; using jewels heals it all (the server's heal), and the code's result dialog shows the AP and jewels before and after.
 	[Fact]
 	public void NotEnoughApOffersTheHealAndHeals()
 	{
 		Scene.Booted();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		Jobs12.Record("Sp", sp => 0);
+		ItemTests.Stock(2001, 2);
 		SelMusicalManager manager = Downloaded(OpenMusicSelect());
 		var list = Scene.Get<SelRhythmMusicalController>(manager, "m_selRhythmMusical");
+		const string Ask = "UI Root (2D)/SelRhythmMusical/m_cmnDialog2/", Use = "UI Root (2D)/SelRhythmMusical/m_itemUseDialog/DialogPanel/";
+		GameFixture.Tap(Bar + "SpritePartPanel0");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Ask + "LabelTitle") == "ＡＰが不足しています"));
+		GameFixture.Tap(Ask + "ContainerBtn/1");
+		GameFixture.Tap(Use + "InfoDialogBase/ScrollPanel/ItemContentsBase(Clone)/UseBtn_0");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Use + "ResultDialogBase/TitleLabel") == "ＡＰの回復完了" && user.playerState.localSp == (user.playerState.SpMax + 9) / 10));
+		GameFixture.Tap(Use + "ResultDialogBase/DecideBtn");
+
+		// AP spent again (as a play spends it): this time the jewels.
+		Jobs12.Record("Sp", sp => 0);
+		MonoSingleton<RequestManager>.GetInstance().RequestPlayerState(true);
+		Assert.True(GameFixture.RunUntil(() => user.playerState.localSp == 0 && Jobs12.Idle()));
 		int jewel = user.playerState.jewel;
 		GameFixture.Tap(Bar + "SpritePartPanel0");
-		if (user.GetItemStockNumByType(ItemData.TYPE.HEAL) != 0) {
-			// With an AP drink in stock the code first asks how to heal: jewels.
-			Assert.True(GameFixture.RunUntil(() => GameFixture.Label("UI Root (2D)/SelRhythmMusical/m_cmnDialog2/LabelTitle") == "ＡＰが不足しています"));
-			GameFixture.Tap("UI Root (2D)/SelRhythmMusical/m_cmnDialog2/ContainerBtn/0");
-		}
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Ask + "LabelTitle") == "ＡＰが不足しています"));
+		GameFixture.Tap(Ask + "ContainerBtn/0");
 		const string Dialog = "UI Root (2D)/SelRhythmMusical/m_cmnDialog/";
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Dialog + "LabelTitle") == "ＡＰが不足しています"));
 		Assert.Equal(0, user.playerState.localSp);

@@ -118,8 +118,9 @@ public class TheatreTests
 		Program.Open("Title");
 	}
 
-	// A player past the guided visit goes backstage by the home's footer: once it has faded in, the first tap on a door knocks, the
-	// knock's end opens it with the character's greeting, and a second tap on it takes the player to the gift scene for that character.
+	// A player past the guided visit with no visits left goes backstage by the home's footer: closed, its heal button uses a staff pass
+	// from the item use dialog, and the visit it gives opens the doors. The first tap on a door knocks, the knock's end opens it with the
+	// character's greeting, and a second tap on it takes the player to the gift scene for that character.
 	[Fact]
 	public void BackstageDoorKnocksOpenThenLeadsToTheGift()
 	{
@@ -127,8 +128,12 @@ public class TheatreTests
 		TheatreMain();
 		RequestManager r = MonoSingleton<RequestManager>.GetInstance();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
+		Jobs12.Record("giftSendNum", n => 0);
+		ItemTests.Stock(5001, 2);
 		r.RequestOrderUpdateTutorialMain(PlayerData.TutorialMainID.MAIN008, false, true, false);
 		Assert.True(GameFixture.RunUntil(() => !r.GetIsRequesting() && user.IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN008)));
+		r.RequestPlayerState(true);
+		Assert.True(GameFixture.RunUntil(() => !r.GetIsRequesting() && user.playerState.giftSendNum == 0));
 		GameFixture.Tap(M + "MenuCommonDisp/Footer/FunctionFrame/BtnBackstage");
 		MenuController menu = null;
 		Assert.True(GameFixture.RunUntil(() => (menu = Object.FindObjectOfType<MenuController>()) != null
@@ -136,6 +141,11 @@ public class TheatreTests
 			&& !Scene.Get<bool>(menu.GetFadeCtrl(), "m_isDisp") && !r.GetIsRequesting()));
 		Assert.False(GameFixture.Shown(M + "TheaterBackstageMain/TensionMaxDialog"));
 		Assert.False(GameFixture.Shown("ScrollListBuilderStandAloneController/dialogBuilder"));
+		GameFixture.Tap(M + "TheaterBackstageMenuMain/RightAnchor/HealButton");
+		GameFixture.Tap(M + "ItemUseDialog/DialogPanel/InfoDialogBase/ScrollPanel/ItemContentsBase(Clone)/UseBtn_0");
+		GameFixture.Tap(M + "ItemUseDialog/DialogPanel/ResultDialogBase/DecideBtn");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(M + "TheaterBackstageMenuMain/InfoBar") && !GameFixture.Shown(M + "TheaterBackstageMenuMain/RightAnchor/HealButton")
+			&& user.playerState.giftSendNum == 1 && !r.GetIsRequesting()));
 		GameFixture.Tap(M + "TheaterBackstageMain/Door_1");
 		string comment = M + "TheaterBackstageMenuMain/Comment/NameLabel";
 		Assert.True(GameFixture.RunUntil(() => !string.IsNullOrEmpty(GameFixture.Label(comment))));
