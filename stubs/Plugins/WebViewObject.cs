@@ -15,7 +15,7 @@ public class WebViewObject : MonoBehaviour
 	public List<string> evaluated = new List<string>();
 
 	public void Init(Action<string> cb) { callback = cb; }
-	public void LoadURL(string u) { url = u; }
+	public void LoadURL(string u) { url = u; Debug.Log("WebViewObject: LoadURL " + u); }	// (logged: the page a user would see)
 	public void EvaluateJS(string js) { evaluated.Add(js); }
 	public void SetMargins(int left, int top, int right, int bottom)
 	{

@@ -59,6 +59,16 @@ public class DevSceneTests
 		PressGUI("Auto Play");
 		Assert.True(Rhythm.RhythmController.change_auto_play);
 		Rhythm.RhythmController.change_auto_play = false;
+
+		// Musical Debug Disp: the music select shows its QA panel, whose toggles and simulation popups set the rhythm's test data.
+		PressGUI("Musical Debug Disp");
+		RhythmTests.OpenMusicSelect();
+		const string qa = "UI Root (2D)/SelRhythmMusical/DebugPanel/";
+		foreach (string tap in new[] { "ToggleAuto", "ToggleQuick", "ToggleInfo", "ContainerSimulate/PopupType", "ContainerSimulate/PopupType/Drop-down List/GROUP",
+			"ContainerSimulate/PopupNum", "ContainerSimulate/PopupNum/Drop-down List/50" }) GameFixture.Tap(qa + tap);
+		Rhythm.RhythmTestData data = Singleton<Rhythm.RhythmTestData>.GetInstance();
+		Assert.Equal((true, true, true, Rhythm.SelMusicalManager.SimulateType.GROUP, 50), (data.autoPlay, data.quickPlay, data.dispInfo, data.simulatePlayType, data.simulatePlayNum));
+		Singleton<Rhythm.RhythmTestData>.Destroy();	// (the other tests play without them)
 		Program.Open("Title");
 	}
 

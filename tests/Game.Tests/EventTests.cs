@@ -27,6 +27,12 @@ public class EventTests
 	{
 		OpenEventTop();
 		Assert.False(GameFixture.Shown("EventAllTopController/cardNewbieMain"));	// (opened for an ending reward card)
+		// The how-to button opens the event's how-to page in the web view; its close button closes it.
+		GameFixture.Tap(Top + "TopPanel/ManualBtn");
+		string howto = "/event_web/howto/a?sid=" + Singleton<UserStatus>.GetInstance().sKey.sid + "&event_mst_id=" + EventDataAccessor.Common.eventMstID;
+		Assert.True(GameFixture.RunUntil(() => System.Array.Exists(Object.FindObjectsOfType<WebViewObject>(), v => v.url != null && v.url.EndsWith(howto))));
+		GameFixture.Tap("EventAllTopController/sceneMain/MenuCommonDisp/WebViewWindow/WebViewFrame/CloseBtn");
+		Assert.True(GameFixture.RunUntil(() => !GameFixture.Shown("EventAllTopController/sceneMain/MenuCommonDisp/WebViewWindow")));
 		Assert.Equal((EventDataAccessor.Common.GetNextPointReward().point_range - EventDataAccessor.Common.UserEventPoint).ToString(),
 			GameFixture.Label(Top + "TopPanel/TargetEvPtBase/TargetEvPtBaseSpr/NumTargetEvPtLabel"));
 		Assert.Equal(EventDataAccessor.Drama.GetNextStoryContents().story_event.title, GameFixture.Label(Top + "TopPanel/StartDramaBase/NameNextDramaLabel"));

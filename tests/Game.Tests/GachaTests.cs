@@ -166,6 +166,18 @@ public class GachaTests
 		Assert.Equal(user.orderGachaResult.getBox.ConvertAll(b => b.card.dataId), Jobs12.PeelToResult(ctrl));
 		// The result screen's jewels: the draw's cost taken off as the server reports it spent.
 		Assert.Equal((jewels - 2500).ToString(), GameFixture.Label("GachaMainPanel/GachaMain/GachaResultBase/LabelList6"));
+
+		// Back at the top (the scene anew): the banner's detail button opens the draw's lineup (the master has its GachaCommercial rows),
+		// the banner itself the detail list.
+		const string Banner = Top + "BannerListFrame/01", Title = "GachaMainPanel/MenuCommonDisp/LeftAnchor/TitleFrameBase/TitleFrame/TitleLabel";
+		GameFixture.Tap("GachaMainPanel/GachaMain/GachaResultBase/BtnGachaTop");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Title) == "選抜会場" && GameFixture.Shown(Banner) && Jobs12.Idle()));
+		GameFixture.Tap(Banner + "/detailButtonRoot");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Title) == "新ラインナップ"));
+		GameFixture.Tap("GachaMainPanel/MenuCommonDisp/LeftAnchor/BtnReturnBase/ButtonReturn");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Title) == "選抜会場" && GameFixture.Shown(Banner) && Jobs12.Idle()));
+		GameFixture.Tap(Banner);
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Title) == "全ラインナップ"));
 		Jobs12.Leave();
 	}
 }

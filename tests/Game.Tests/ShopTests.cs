@@ -17,6 +17,11 @@ public class ShopTests
 		int jewel = user.playerState.jewel;
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Jewels + "ItemList/ScrollViewPanel/0/BuyBtn") && GameFixture.Label(Jewels + "HaveJewelBase/NumLabel") == jewel.ToString()));
 		Assert.Empty(Object.FindObjectsOfType<MenuDialogCtrl>());	// the menu dialog stays closed
+		// Its legal notice button opens the notice's page in the web view; the page's close button closes it.
+		GameFixture.Tap(Jewels + "AgreementBtn");
+		Assert.True(GameFixture.RunUntil(() => System.Array.Exists(Object.FindObjectsOfType<WebViewObject>(), v => v.url == "http://portal.example/sp/transaction/")));
+		GameFixture.Tap(Main + "MenuCommonDispPanel/MenuCommonDisp/WebViewWindow/WebViewFrame/CloseBtn");
+		Assert.True(GameFixture.RunUntil(() => !GameFixture.Shown(Main + "MenuCommonDispPanel/MenuCommonDisp/WebViewWindow")));
 
 		// Buy the first product: no age yet, so the age dialog comes; its wheels (from 1980/1) dragged up five years and three months,
 		// decided, then confirmed: the server keeps it.
