@@ -83,6 +83,33 @@ public class OptionTests
 		Jobs12.Leave();
 	}
 
+	// The effects tab's timing button opens the calibration: its step buttons and its bar change the offset's number; the return
+	// during the auto adjust's run asks to stop ("調整中断"), whose OK leads back to the options.
+	[Fact]
+	public void TimingCalibrationChangesTheOffsetAndItsReturnStopsARun()
+	{
+		OpenOptions();
+		GameFixture.Tap(Options + "PanelTab/ContainerTabs/TabMusical");
+		GameFixture.Tap(Options + "m_optionWindow1/TimingBtn");
+		const string dialog = "RhythmController/m_dialogCtrl/", bar = dialog + "ContainerCalibration/ScrollBar", num = dialog + "ContainerCalibration/NumLabel";
+		int offset = Singleton<OptionMenuData>.GetInstance().numRhythmTimingOffset;
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(dialog + "LabelTitle") == "タイミング手動調整" && GameFixture.Label(num) == offset.ToString()));
+		GameFixture.Tap(bar + "/ButtonR");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(num) == (offset + 1).ToString()));
+		Program.Swipe(new Vector2(300, 500), new Vector2(280, 500), bar + "/mBG");	// a fifth of the bar: 20 down
+		Assert.Equal((offset - 19).ToString(), GameFixture.Label(num));
+
+		GameFixture.Tap(dialog + "ContainerBtn/0");	// 自動調整, then its start
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(dialog + "LabelTitle") == "タイミング調整"));
+		GameFixture.Tap(dialog + "ContainerBtn/0");
+		Assert.True(GameFixture.RunUntil(() => Program.Find("UI Root/CalibrationGui/ReturnBtn").GetComponent<BoxCollider>().enabled));
+		GameFixture.Tap("UI Root/CalibrationGui/ReturnBtn");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(dialog + "LabelTitle") == "調整中断"));
+		GameFixture.Tap(dialog + "ContainerBtn/1");
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "EtcMenu"));
+		Jobs12.Leave();
+	}
+
 	// The menu's profile: the name's edit button, the typed name and the decide button rename the player (the header follows); a
 	// name of spaces only keeps the old one.
 	[Fact]
