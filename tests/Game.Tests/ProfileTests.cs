@@ -51,5 +51,21 @@ public class ProfileTests
 		GameFixture.Tap(Main + "CharaFrame/NamePlate/MiniCastBtn");
 		Assert.True(GameFixture.RunUntil(() => title.text == "劇場ちびキャスに設定" && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
 		Assert.Equal(next, user.playerState.leaderCharacter);
+
+		// A tap on the Live2D character says a line; the cast view shows the page's character, says a line too, its play button
+		// starts the character's profile line and its close leads back to the profile.
+		GameFixture.Tap(Main + "l2dBase");
+		Assert.True(GameFixture.RunUntil(() => main.l2dBase.GetComponent<CriAtomSource>().status == CriAtomSource.Status.Playing));
+		GameFixture.Tap(Main + "CharaFrame/CastViewBtn");
+		const string View = "CharaProfileController/m_sceneBase/CastViewBase/";
+		CharaProfileCastView view = ctrl.m_castView;
+		Assert.True(GameFixture.RunUntil(() => !GameFixture.Shown(Main + "CharaFrame") && view.l2dBase.isSetModel(StorySceneView.GetCharaNameID(next)) && view.l2dBase.isInitialized()));
+		GameFixture.Tap(View + "l2dBase");
+		Assert.True(GameFixture.RunUntil(() => view.l2dBase.GetComponent<CriAtomSource>().status == CriAtomSource.Status.Playing));
+		Assert.True(GameFixture.RunUntil(() => view.CharaPlayBtn.transform.Find("PlayBtn").GetComponent<BoxCollider>().enabled));
+		GameFixture.Tap(View + "CharaPlayBtn/PlayBtn");
+		Assert.True(GameFixture.RunUntil(() => view.l2dBase.GetComponent<CriAtomSource>().cueName == "pr_00" + next));
+		GameFixture.Tap(View + "CloseBtn");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Main + "CharaFrame") && !GameFixture.Shown(View + "CloseBtn")));
 	}
 }
