@@ -69,6 +69,9 @@ namespace GameServer
 
 		static bool maintenance;
 
+		/// <summary>Test-only: the next request for a file of this name (e.g. "drama.cpk") is refused (HTTP 404), once.</summary>
+		public static string RefuseOnce;
+
 		static void Loop(HttpListener l)
 		{
 			while (l.IsListening)
@@ -106,6 +109,7 @@ namespace GameServer
 						Store.Save();
 					}
 				}
+				else if (RefuseOnce != null && path.EndsWith("/" + RefuseOnce, StringComparison.Ordinal)) { RefuseOnce = null; status = 404; }
 				// Anything else (contents/asset/..., cpk/, hca/, drama/, music/, AssetBundles): a file of that name (Files.cs).
 				else body = Files.Get(path);
 			}

@@ -220,6 +220,8 @@ public class CardTests
 		Assert.Equal("cast_num_" + (after.levelNum - before.levelNum), foretold);
 		Assert.Equal(user.orderMerg.afterCard.expNum, after.expNum);
 		Assert.All(mats, m => Assert.Null(user.GetCardData(m)));
+		GameFixture.Tap("CardMainPanel/CardMain/ResultBase/HeaderFrame/ToMusicalBtn");	// the result's music button
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "SelRhythm"));
 	}
 
 	[Fact]

@@ -70,6 +70,26 @@ public class TitleTests
 		Program.Open("Title");
 	}
 
+	// A CPK the server refuses once shows the download's error dialog: its cancel restarts the game, its retry downloads the file again.
+	[Fact]
+	public void ARefusedDownloadsErrorDialogCancelsOrRetries()
+	{
+		string drama = System.IO.Path.Combine(CriWare.installTargetPath, "drama.cpk");
+		Scene.Booted();
+		PlayerPrefs.DeleteKey("GaiaUserUUID");
+		foreach (var (button, next) in new[] { ("CancelBtn", "Boot"), ("DecideBtn", "TutorialNameEntry") }) {
+			Scene.TitleReady();
+			System.IO.File.Delete(drama);	// the data not yet on the device
+			GameServer.Server.RefuseOnce = "drama.cpk";
+			GameFixture.Tap(T + "m_goMainNewuserTop");
+			GameFixture.Tap(Download);
+			GameFixture.Tap(T + "m_downloadDisp/m_loadErrorWindow/DialogPanel/InfoDialogBase/" + button);
+			Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == next));
+		}
+		Assert.True(System.IO.File.Exists(drama));
+		Program.Open("Title");
+	}
+
 	[Fact]
 	public void TakeOverIdIsIssuedAndAWrongPasswordIsRefused()
 	{
