@@ -136,7 +136,7 @@ public class EventTests
 		Assert.Equal("イベント前編", GameFixture.Label(Top + "SelectPanel/ScrollPanel/CellBase_0/OpenDramaBtn/OpenDramaBtnLabel"));
 		GameFixture.Tap(Top + "SelectPanel/ScrollPanel/CellBase_0/OpenDramaBtn");
 		const string story = "EventStoryViewController/m_sceneBase/StoryScenePrefab/";
-		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(story + "m_StorySceneView/TextAreaAnim") == "[ffffff]イベント前編"));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(story + "m_StorySceneView/TextAreaBase/TextAreaAnim") == "[ffffff]イベント前編"));
 		Assert.Equal(901, EventStoryViewController.StoryID);
 		var view = GameObject.Find(story + "m_StorySceneView").GetComponent<StorySceneView>();
 		Assert.Single(view.TextLogDataList);

@@ -124,6 +124,14 @@ public class HomeTests
 		EtcScene.NewPlayerWithDeck("劇場の主");
 		MenuController menu = OpenHome();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
+		// First the mini drama of a character not seen yet: its skip asks first, the dialog's decide ends it.
+		const string drama = Panel + "MiniDramaBase/";
+		GameFixture.NoException(() => {
+			Assert.True(GameFixture.RunUntil(() => menu.TheaterMode == MenuController.THEATER_MODE.MINI_DRAMA_WAIT));
+			GameFixture.Tap(drama + "CommonPanel/SkipBtn");
+			GameFixture.Tap(drama + "CoverPanel/SkipDialog/DialogPanel/InfoDialogBase/DecideBtn");
+			Assert.True(GameFixture.RunUntil(() => !GameFixture.Shown(drama) && user.GetSdCommercialDataList().Count == 0));
+		});
 		WebViewWindow news = menu.GetMenuCommonDisp().WebView;
 		Assert.True(GameFixture.RunUntil(() => Scene.Get<bool>(news, "isOpenWindow")));
 		GameFixture.Tap(Disp + "WebViewWindow/WebViewFrame/CloseBtn");

@@ -74,13 +74,27 @@ public class StoryTests
 		Assert.True(GameFixture.Shown(path + "/New"));
 		GameFixture.Tap(path);
 		const string scene = "StoryMainController/m_storyScene/";
-		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(scene + "m_StorySceneView/TextAreaAnim") && GameObject.Find(scene + "m_StorySceneView/TextAreaAnim").GetComponent<UILabel>().text == "[ffffff]" + ep.title));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(scene + "m_StorySceneView/TextAreaBase/TextAreaAnim") && GameObject.Find(scene + "m_StorySceneView/TextAreaBase/TextAreaAnim").GetComponent<UILabel>().text == "[ffffff]" + ep.title));
 		var view = ctrl.m_storyScene.m_StorySceneView;
 		var before = user.orderDramaFinish;
 		// A tap on the text, once the page is typed, turns it; auto turns the next ones by itself, up to the reward window.
 		Assert.True(GameFixture.RunUntil(() => !view.isTextActive()));
 		GameFixture.Tap(scene + "m_StorySceneView/TextAreaBase");
 		Assert.True(GameFixture.RunUntil(() => view.TextLogDataList.Count == 2));
+		// The menu's log lists the lines read so far and closes, its settings window opens and closes, and its hiding of the
+		// text lasts until a tap on the story.
+		GameFixture.Tap(scene + "MenuBtn");
+		GameFixture.Tap(scene + "SubMenuListBase/TextLogBtn");
+		Assert.Equal("[000000]" + view.TextLogDataList[1].text, GameFixture.Label(scene + "TextLogListBase/TextLogList/TextLogFrame1/LabelText"));
+		GameFixture.Tap(scene + "TextLogListBase/CloseBtn");
+		Assert.True(GameFixture.RunUntil(() => !GameFixture.Shown(scene + "TextLogListBase")));
+		GameFixture.Tap(scene + "SubMenuListBase/VolumeSettingBtn");
+		GameFixture.Tap(scene + "VolumeSettingBase/CloseBtn");
+		Assert.True(GameFixture.RunUntil(() => !GameFixture.Shown(scene + "VolumeSettingBase")));
+		GameFixture.Tap(scene + "SubMenuListBase/DispOffBtn");
+		Assert.True(GameFixture.RunUntil(() => !GameFixture.Shown(scene + "m_StorySceneView/TextAreaBase/TextAreaAnim") && !GameFixture.Shown(scene + "SubMenuListBase")));
+		GameFixture.Tap(scene + "m_StorySceneView");
+		Assert.True(GameFixture.Shown(scene + "m_StorySceneView/TextAreaBase/TextAreaAnim"));
 		GameFixture.Tap(scene + "AutoBtn");
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(scene + "RewardFrame/DecideBtn")));
 		Assert.Equal("夢石×10", GameObject.Find(scene + "RewardFrame/ItemFrame/Name").GetComponent<UILabel>().text);

@@ -64,7 +64,7 @@ public class TutorialTests
 	public void NameEntryStoresTheNameAndRefusesAnNgWord()
 	{
 		UserStatus user = StartAt(PlayerData.TutorialMainID.MAIN001, "TutorialNameEntry");
-		const string story = "TutorialNameEntryMain/StoryScenePrefab/", text = story + "m_StorySceneView/TextAreaAnim";
+		const string story = "TutorialNameEntryMain/StoryScenePrefab/", text = story + "m_StorySceneView/TextAreaBase/TextAreaAnim";
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(text) == "[ffffff]第1話"));
 		GameFixture.Tap(story + "m_StorySceneView/TextAreaBase");
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(text) != "[ffffff]第1話"));
@@ -119,12 +119,12 @@ public class TutorialTests
 		TitleStart();
 		const string story = "TutorialNameEntryMain/StoryScenePrefab/";
 		// The switch is set in the first story; it holds for the next story.
-		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(story + "m_StorySceneView/TextAreaAnim") == "[ffffff]第1話"));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(story + "m_StorySceneView/TextAreaBase/TextAreaAnim") == "[ffffff]第1話"));
 		GameFixture.Tap(story + "AutoPlayToggleSw/mBG");
 		Assert.True(GameFixture.RunUntil(() => PlayerPrefs.GetInt("OptionStoryAutoPlay", 0) == 1));
 		MonoSingleton<RequestManager>.GetInstance().RequestOrderUpdateTutorialMain(PlayerData.TutorialMainID.MAIN003, false, true, false);
 		TitleStart();
-		const string text = "TutorialStory2Main/StoryScenePrefab/m_StorySceneView/TextAreaAnim";
+		const string text = "TutorialStory2Main/StoryScenePrefab/m_StorySceneView/TextAreaBase/TextAreaAnim";
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(text) == "[ffffff]第2話"));
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "TutorialCastSelectOnly" && Jobs12.Idle(), 6000));
 		Assert.True(Singleton<UserStatus>.GetInstance().IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN004));
@@ -143,6 +143,17 @@ public class TutorialTests
 		// The chosen cast's model is loaded; its detail shows one card, and its arrows page to the next card and back.
 		GameFixture.NoException(() => {
 			Assert.True(GameFixture.RunUntil(() => Object.FindObjectOfType<TutorialCastSelectMain>().l2dBase.isInitialized()));
+			// The play button starts the cast's profile animation; the detail's voice button plays its voice, its return leads back.
+			Assert.True(GameFixture.RunUntil(() => Program.Find(main + "SelectMain/CharaPlayBtn/PlayBtn").GetComponent<UIButton>().isEnabled));
+			GameFixture.Tap(main + "SelectMain/CharaPlayBtn/PlayBtn");
+			Assert.True(Object.FindObjectOfType<TutorialCastSelectMain>().l2dBase.GetModel().isPlaySyncMotion());
+			Func<bool> still = () => !GameFixture.Shown("TutorialCastSelectBaseMain/guardMask");
+			GameFixture.Tap(main + "SelectMain/DetailBtn");
+			GameFixture.Tap(main + "DetailMain/GUIPanel/VoiceBtn");
+			Assert.Contains("SystemVoice000/sv_01005", CriWareHost.Playing());
+			Assert.True(GameFixture.RunUntil(still));
+			GameFixture.Tap(main + "DetailMain/GUIPanel/ReturnBtn");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(main + "SelectMain/DetailBtn") && still()));
 			GameFixture.Tap(main + "SelectMain/DetailBtn");
 			string card = main + "DetailMain/GUIPanel/CardBase/Card_";
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(card + 0)) && !GameFixture.Shown(card + 1));
