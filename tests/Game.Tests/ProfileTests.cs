@@ -65,6 +65,7 @@ public class ProfileTests
 		Assert.True(GameFixture.RunUntil(() => view.CharaPlayBtn.transform.Find("PlayBtn").GetComponent<BoxCollider>().enabled));
 		GameFixture.Tap(View + "CharaPlayBtn/PlayBtn");
 		Assert.True(GameFixture.RunUntil(() => view.l2dBase.GetComponent<CriAtomSource>().cueName == "pr_00" + next));
+		Assert.True(GameFixture.RunUntil(() => CriWareHost.Playing().Contains("DramaVoice000/pr_00" + next)));
 		GameFixture.Tap(View + "CloseBtn");
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Main + "CharaFrame") && !GameFixture.Shown(View + "CloseBtn")));
 	}
