@@ -93,22 +93,21 @@ namespace GameServer
 					}
 				// Each character's Live2D model (LAppModelTheatre.SetModel: drama/<name>/model.json, names as the client's): a placeholder with no
 				// art, its model.json naming its model file, which the Live2D stand-in keeps unread (empty), and one motion of 60 frames at
-				// 30 fps (2 s, as long as a line) for the groups the client plays: its idle and the profile's (charasel_a, with its line).
-				foreach (var ch in Master.Rows(Master.CHARA))
-				{
-					int id = ch.I("character_mst_id");
-					if (id <= 0 || id >= charaKey.Length) continue;
-					string key = charaKey[id];
-					var motion = new[] { new { file = key + ".mtn" } };
-					Entry(zip, "drama/" + key + "/model.json", Encoding.UTF8.GetBytes(System.Text.Json.JsonSerializer.Serialize(new { name = key, model = key + ".moc", motions = new { idle = motion, charasel_a = motion } })));
-					Entry(zip, "drama/" + key + "/" + key + ".moc", Array.Empty<byte>());
-					Entry(zip, "drama/" + key + "/" + key + ".mtn", Encoding.UTF8.GetBytes("$fps=30\nPARAM_ANGLE_X=" + string.Join(",", Enumerable.Repeat("0", 60)) + "\n"));
-				}
-				// The profile lines' cue sheet (drama/voice/DramaVoice000.acb): a zip of pr_<character>, an HCA of 2 s each.
+				// 30 fps (2 s, as long as a line) for the groups the client plays: its idle and the profile's (charasel_a), whose line is the
+				// character's cue pr_<character> in the profile lines' cue sheet (drama/voice/DramaVoice000.acb: a zip of HCAs of 2 s).
 				var prof = new MemoryStream();
 				using (var acb = new ZipArchive(prof, ZipArchiveMode.Create, true))
-					foreach (var ch in Master.Rows(Master.CHARA).Where(c => c.I("character_mst_id") > 0 && c.I("character_mst_id") < charaKey.Length))
-						Entry(acb, "pr_" + ch.I("character_mst_id").ToString("000") + ".hca", Hca(2000));
+					foreach (var ch in Master.Rows(Master.CHARA))
+					{
+						int id = ch.I("character_mst_id");
+						if (id <= 0 || id >= charaKey.Length) continue;
+						string key = charaKey[id];
+						var motion = new[] { new { file = key + ".mtn" } };
+						Entry(zip, "drama/" + key + "/model.json", Encoding.UTF8.GetBytes(System.Text.Json.JsonSerializer.Serialize(new { name = key, model = key + ".moc", motions = new { idle = motion, charasel_a = motion } })));
+						Entry(zip, "drama/" + key + "/" + key + ".moc", Array.Empty<byte>());
+						Entry(zip, "drama/" + key + "/" + key + ".mtn", Encoding.UTF8.GetBytes("$fps=30\nPARAM_ANGLE_X=" + string.Join(",", Enumerable.Repeat("0", 60)) + "\n"));
+						Entry(acb, "pr_" + id.ToString("000") + ".hca", Hca(2000));
+					}
 				Entry(zip, "drama/voice/DramaVoice000.acb", prof.ToArray());
 				// The help pages the app ships (StreamingAssets/help), served as help/<file>.
 				string help = Path.Combine(Server.Dir, "StreamingAssets", "help");
