@@ -31,20 +31,20 @@ public static class Program
 			"UI Root (2D)/Camera/MenuController/m_menuPanel/TheaterMain/IdolComment=IdolCommentCtrl;changeTime=300",
 			"UI Root (2D)/Camera/MenuController/m_menuPanel/TheaterMain/IdolComment=UIButton;onClick=@/UI Root (2D)/Camera/MenuController/m_menuPanel/TheaterMain/IdolComment.OnClickComment",
 			"-ProfileLayer", "-HelpLayer", "-ItemUseDialog", "-FooterTutorialPanel", "-TheaterBackstageMenuMain", "-InputDialogBase", "-ErrorDialog", "-FriendBonusBase", "-BannerFrameBase", "-ContaintsBase", "-CommonDialogBase", "-MarkEffectBase" }.Concat(LayoutPlaces()).Concat(TheaterMenuItems()).ToArray(),
-		new[] { "SelRhythm", "MenuCommonDisp=MenuCommonDisp", "MenuCommonDisp/Footer/FunctionFrame=MenuFunctionBtnCtrl;thisScene=MUSICAL", "UI Root (2D)/SelRhythmMusical=Rhythm.SelRhythmMusicalController",
+		new[] { "SelRhythm", "DevGUIMusic=DevGUIMusic", "MenuCommonDisp=MenuCommonDisp", "MenuCommonDisp/Footer/FunctionFrame=MenuFunctionBtnCtrl;thisScene=MUSICAL", "UI Root (2D)/SelRhythmMusical=Rhythm.SelRhythmMusicalController",
 			"UI Root (2D)/SelRhythmFriend=Rhythm.SelRhythmFriendContoroller", "UI Root (2D)/SelRhythmCasting=Rhythm.SelRhythmCastingController",
 			"UI Root (2D)/SelMatchingInfo=Rhythm.SelMatchingInfoController", "SelMusicalManager/m_fadePanel=UIPanel;alpha=0",
 			"SelMusicalManager/m_miniTutorialCtrl=MiniTutorialCtrl;isAutoDestruct=false;isOnEnableSetting=false", "-m_miniTutorialCtrl", "-m_itemUseDialog",
 			"-SpriteEmphasis0", "-SpriteEmphasis1", "-SpriteEmphasis2", "-SpriteEmphasis3", "-SpriteEmphasis4", "-SpriteEmphasis5", "-SpriteEmphasis6", "-SpriteEmphasis7", "-SpriteEmphasis8",
 			"DownloadDisp=DownloadDispMain;OnStartDownload=@/SelMusicalManager.StartDownload;OnFinishDownload=@/SelMusicalManager.FinishDownload", "SelMusicalManager=Rhythm.SelMusicalManager",
 			"UI Root (2D)/SelRhythmFriend/SelFriendList=Rhythm.SelFriendListController;m_onClick=@/UI Root (2D)/SelRhythmFriend.ButtonDecideFriend;m_onLongPress=@/UI Root (2D)/SelRhythmFriend.OnLongPressFrientPanel",
-			// The QA panel (shown after DevGUI's "Musical Debug Disp"): its toggles and the simulation's popups set RhythmTestData.
+			// The QA panel (shown after the rhythm's developer buttons' "Musical Debug Disp"): its toggles and the simulation's popups set RhythmTestData.
 			"UI Root (2D)/SelRhythmMusical/DebugPanel/ToggleAuto=UIToggle;onChange=@/SelMusicalManager.OnValueChangeAutoPlay",
 			"UI Root (2D)/SelRhythmMusical/DebugPanel/ToggleQuick=UIToggle;onChange=@/SelMusicalManager.OnValueChangeQuickPlay",
 			"UI Root (2D)/SelRhythmMusical/DebugPanel/ToggleInfo=UIToggle;onChange=@/SelMusicalManager.OnValueChangeDispInfo",
 			"UI Root (2D)/SelRhythmMusical/DebugPanel/ContainerSimulate/PopupType=UIPopupList;items=[\"NO\",\"SINGLE\",\"SEGMENT\",\"GROUP\",\"MODE\",\"ALL\"];onChange=@/SelMusicalManager.OnValueChangeSimulatePlayType",
 			"UI Root (2D)/SelRhythmMusical/DebugPanel/ContainerSimulate/PopupNum=UIPopupList;items=[\"10\",\"50\",\"100\",\"200\",\"500\",\"1000\"];onChange=@/SelMusicalManager.OnValueChangeSimulatePlayNum" },
-		new[] { "Rhythm", "Main Camera=UnityEngine.Camera;orthographicSize=568", "-ShopDialog", "-AgeCheckDialog2Base", "-AgeCheckInfoDialogBase", "-ShopInfoPanel", "Main Camera=UnityEngine.Transform;localPosition=0,0,-10", "UI Root/DialogPanelSimple",
+		new[] { "Rhythm", "DevGUIMusic=DevGUIMusic", "Main Camera=UnityEngine.Camera;orthographicSize=568", "-ShopDialog", "-AgeCheckDialog2Base", "-AgeCheckInfoDialogBase", "-ShopInfoPanel", "Main Camera=UnityEngine.Transform;localPosition=0,0,-10", "UI Root/DialogPanelSimple",
 			"UI Root/Camera=UICamera", "UI Root/Camera=TapFallThrough", "UI Root/GameGui/TensionBonus/rhythm_tensionbonus_anim",
 			// The timing calibration: the manual adjust's bar, its number and its step buttons in the dialog's ContainerCalibration; the return
 			// of CalibrationGui, its collider on only during a run.
@@ -180,7 +180,7 @@ public static class Program
 		new[] { "Sample", "SampleController=SampleController" },
 		new[] { "NetworkTest", "NetworkTest=NetworkTest;deleteClientMaster=false" },
 		new[] { "AssetbundleTest", "AssetbundleTest=AssetbundleTest" },
-		new[] { "DevGUI", "DevGUI=DevGUI", "DevGUIAsset=DevGUIAsset", "DevGUIMusic=DevGUIMusic" },
+		new[] { "DevGUI", "DevGUI=DevGUI", "DevGUIAsset=DevGUIAsset" },
 		new[] { "AppLogGUI", "AppLogGUI=AppLogGUI" },
 		new[] { "Adv", "AdvController=AdvController", "AdvController/BtnSkip=UIButton;onClick=@/AdvController.SetSkip" },
 		SoundTest2(),

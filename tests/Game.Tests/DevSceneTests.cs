@@ -21,7 +21,7 @@ public class DevSceneTests
 		Jobs12.Leave();
 	}
 
-	static void PressGUI(string text) { EngineHost.PressGUI(text); Program.Frames(1); }
+	internal static void PressGUI(string text) { EngineHost.PressGUI(text); Program.Frames(1); }
 
 	// The texture test scene: a URL typed into its field and LOAD TEXTURE download the asset bundle and show its texture at its size;
 	// Shader Change moves to the next shader, shown in its label.
@@ -43,8 +43,7 @@ public class DevSceneTests
 		Program.Open("Title");
 	}
 
-	// The developer overlay: the asset panel's Clean empties the download cache and turns to Done, the music panel's Auto Play sets the
-	// rhythm's auto-play switch, and the heap/frame-rate button shows.
+	// The developer overlay: the asset panel's Clean empties the download cache and turns to Done, and the heap/frame-rate button shows.
 	[Fact]
 	public void DeveloperOverlayButtonsAct()
 	{
@@ -55,20 +54,6 @@ public class DevSceneTests
 		PressGUI("Clean");
 		Program.Frames(1);
 		Assert.Contains("Done", EngineHost.GUITexts);
-		Rhythm.RhythmController.change_auto_play = false;
-		PressGUI("Auto Play");
-		Assert.True(Rhythm.RhythmController.change_auto_play);
-		Rhythm.RhythmController.change_auto_play = false;
-
-		// Musical Debug Disp: the music select shows its QA panel, whose toggles and simulation popups set the rhythm's test data.
-		PressGUI("Musical Debug Disp");
-		RhythmTests.OpenMusicSelect();
-		const string qa = "UI Root (2D)/SelRhythmMusical/DebugPanel/";
-		foreach (string tap in new[] { "ToggleAuto", "ToggleQuick", "ToggleInfo", "ContainerSimulate/PopupType", "ContainerSimulate/PopupType/Drop-down List/GROUP",
-			"ContainerSimulate/PopupNum", "ContainerSimulate/PopupNum/Drop-down List/50" }) GameFixture.Tap(qa + tap);
-		Rhythm.RhythmTestData data = Singleton<Rhythm.RhythmTestData>.GetInstance();
-		Assert.Equal((true, true, true, Rhythm.SelMusicalManager.SimulateType.GROUP, 50), (data.autoPlay, data.quickPlay, data.dispInfo, data.simulatePlayType, data.simulatePlayNum));
-		Singleton<Rhythm.RhythmTestData>.Destroy();	// (the other tests play without them)
 		Program.Open("Title");
 	}
 

@@ -191,6 +191,34 @@ public class RhythmTests
 		Assert.True(plate.Find("OwnFrameSpr").gameObject.activeSelf);
 	}
 
+	// The rhythm's developer buttons, over the play and the music select: Auto Play plays Part B's notes with no touches, and Musical
+	// Debug Disp shows the music select's QA panel once the footer's music button opens it again; its toggles and simulation popups set
+	// the rhythm's test data.
+	[Fact]
+	public void DeveloperButtonsAutoPlayAndOpenTheQaPanel()
+	{
+		StartPart(Downloaded(OpenMusicSelect()), 1);
+		RhythmGameData data = Playing().GetRhythmData();
+		DevSceneTests.PressGUI("Auto Play");
+		Result();
+		Assert.True(data.m_maxCombo > 0);
+		Assert.Equal(data.m_maxCombo + "/" + data.m_maxChipNum, GameFixture.Label("UI Root/ResultGui/SpritePanelScore/LabelCombo"));
+		BackToMusicSelect();
+		SelMusicalManager manager = ListShown();
+		const string qa = "UI Root (2D)/SelRhythmMusical/DebugPanel";
+		Assert.False(GameFixture.Shown(qa));
+		DevSceneTests.PressGUI("Musical Debug Disp");
+		GameFixture.Tap("MenuCommonDisp/Footer/FunctionFrame/BtnMusic");
+		Assert.True(GameFixture.RunUntil(() => Object.FindObjectOfType<SelMusicalManager>() != manager));
+		ListShown();
+		foreach (string tap in new[] { "ToggleAuto", "ToggleQuick", "ToggleInfo", "ContainerSimulate/PopupType", "ContainerSimulate/PopupType/Drop-down List/GROUP",
+			"ContainerSimulate/PopupNum", "ContainerSimulate/PopupNum/Drop-down List/50" }) GameFixture.Tap(qa + "/" + tap);
+		Assert.True(GameObject.Find(qa + "/ToggleAuto").GetComponent<UIToggle>().value);
+		RhythmTestData test = Singleton<RhythmTestData>.GetInstance();
+		Assert.Equal((true, true, true, SelMusicalManager.SimulateType.GROUP, 50), (test.autoPlay, test.quickPlay, test.dispInfo, test.simulatePlayType, test.simulatePlayNum));
+		Singleton<RhythmTestData>.Destroy();	// (the other tests play without them)
+	}
+
 	// Not enough AP for the part is refused with the heal offer: with AP drinks in stock, one used from the item use dialog heals a
 	// tenth of the maximum; using jewels heals it all (the server's heal), and the code's result dialog shows the AP and jewels before and after.
 	[Fact]
