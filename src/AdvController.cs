@@ -106,8 +106,10 @@ public class AdvController : Base
 	void OnEnable()
 	{
 		// Each time the object is enabled, the scene runs again from the data request. m_advStep
-		// and m_advStepHis are not reset here.
+		// and m_advStepHis are reset here.
 		m_step = STEP.DATA_REQ;
+		m_advStep = 0;
+		m_advStepHis = -1;
 	}
 
 
