@@ -150,8 +150,8 @@ public class AdvController : Base
 		case STEP.DATA_REQ:
 			if (Singleton<AdvManager>.GetInstance().isReady)
 			{
-				// GetData returns null when the dictionary is empty. A dungeon and type with no
-				// entry makes the dictionary indexer throw.
+				// GetData returns null when the dictionary is empty or holds no entry for the
+				// dungeon and type.
 				m_datas = Singleton<AdvManager>.GetInstance().GetData(m_dungeonId, m_advType);
 				m_step = STEP.SOUND_REQ;
 			}

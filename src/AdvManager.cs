@@ -38,7 +38,9 @@ public class AdvManager : Singleton<AdvManager>
 		{
 			// The key combines dungeon and type, e.g. dungeon 1010101 with type 1 gives 10101011.
 			// This is unique only while the type value stays below 10.
-			return m_dataDict[GetAdvId(_dungeonId, _type)];
+			List<AdvData.Data> list;
+			m_dataDict.TryGetValue(GetAdvId(_dungeonId, _type), out list);
+			return list;
 		}
 
 		Dorbetor.Log.e("Adv Resource is not received. dungeonId:" + _dungeonId + " / " + _type);
