@@ -185,9 +185,10 @@ public class AdvMesWindow : MenuBase
 			//[]が来たら飛ばす.
 			if (m_message.Length > m_mesDispLoc && m_message[m_mesDispLoc] == '[')
 			{
-				// A bracket tag is skipped whole, assumed 8 characters long ("[xxyyyy]"), so it
-				// never shows half-typed. A tag of any other length would be cut wrongly.
-				m_mesDispLoc += ("[xxyyyy]").Length;//[=>0,xxオフセット位置調整=>3,yyyy色の値長さ=>4,]=>1;
+				// A bracket tag is skipped whole, up to its closing ']' (e.g. "[xxyyyy]"), so it
+				// never shows half-typed.
+				int tagEnd = m_message.IndexOf(']', m_mesDispLoc);//[=>0,xxオフセット位置調整=>3,yyyy色の値長さ=>4,]=>1;
+				m_mesDispLoc = (tagEnd >= 0) ? tagEnd + 1 : m_message.Length;
 			}
 
 			m_mesStr.text = m_message.Substring(0, m_mesDispLoc);
