@@ -109,6 +109,7 @@ public class AdxFileManager : MonoBehaviour {
 			existCpkList.Clear();
 		}
 		if( installRQList != null ){
+			StopInstallRequests();
 			installRQList.Clear();
 			installingCount = 0;
 		}
@@ -200,6 +201,8 @@ public class AdxFileManager : MonoBehaviour {
 	
 	private int											bindingCount;//バインド中数
 	private int											installingCount;//インストール中数
+	private int											bindGeneration;//バインド世代
+	private int											installGeneration;//インストール世代
 	
 	private void Awake(){
 		if(CheckInstance()==false){
@@ -323,6 +326,16 @@ public class AdxFileManager : MonoBehaviour {
 		installingCount = 0;
 	}
 
+	// 実行中のダウンロードリクエストを停止
+	private void StopInstallRequests(){
+		foreach(CriFsInstallRequest _rq in installRQList.Values){
+			if(_rq != null){
+				_rq.Stop();
+			}
+		}
+		installGeneration++;
+	}
+
 	// バインドリクエスト
 	public void BindCpkFile(string _cpkname,int _prio = 0){
 		if(bindList.ContainsKey(_cpkname)){return;}//バインド済み
@@ -350,11 +363,13 @@ public class AdxFileManager : MonoBehaviour {
 		//リクエスト数制限
 		Dictionary<string, CriFsBindRequest>			_RqList = _isCheck?checkRQList:bindRQList;
 		
+		int _gen = bindGeneration;
 		_RqList.Add(_cpkname, null);
 		
 		// Waits until fewer than the configured number of binders are in use.
 		while (bindingCount>= NumberOfBinders) {
 			yield return null;
+			if(_gen != bindGeneration){yield break;}
 		}
 		bindingCount++;
 		
@@ -364,6 +379,7 @@ public class AdxFileManager : MonoBehaviour {
 			CriFsBindRequest request = CriFsUtility.BindCpk(binder, path);
 			_RqList[_cpkname] = request;
 			yield return request.WaitForDone(this);
+			if(_gen != bindGeneration){yield break;}
 			// A failed bind leaves the name out of existCpkList; the failure is not reported any
 			// other way.
 			if (request.error == null) {
@@ -393,10 +409,12 @@ public class AdxFileManager : MonoBehaviour {
 		}
 		
 		//リクエスト数制御
+		int _gen = installGeneration;
 		installRQList.Add(_cpkname, null);
 		
 		while (installingCount >= NumberOfInstallers) {
 			yield return null;
+			if(_gen != installGeneration){yield break;}
 		}
 		installingCount++;
 		
@@ -405,6 +423,7 @@ public class AdxFileManager : MonoBehaviour {
 		CriFsInstallRequest request = CriFsUtility.Install(null,src_path, install_path);
 		installRQList[_cpkname] = request;
 		yield return request.WaitForDone(this);
+		if(_gen != installGeneration){yield break;}
 		if (request.error == null) {
 			Debug.Log( "Completed installation."+src_path);
 		} else {
@@ -450,7 +469,14 @@ public class AdxFileManager : MonoBehaviour {
 			}
 		}
 		bindRQList.Clear();
+		foreach(CriFsBindRequest _rq in checkRQList.Values){
+			if(_rq != null){
+				_rq.Stop();
+			}
+		}
+		checkRQList.Clear();
 		bindingCount = 0;
+		bindGeneration++;
 		
 		//バインド解除
 		foreach(uint _bindid in bindList.Values){
@@ -521,7 +547,9 @@ public class AdxFileManager : MonoBehaviour {
 	public static void UnInstallCpkAll()
 	{
 		GetInstance(true).UnbindCpkAll();//バインド解除
+		GetInstance(true).StopInstallRequests();
 		GetInstance(true).FinishInstallCpkFileAll();//ダウンロードリクエストも解除
+		GetInstance(true).existCpkList.Clear();
 		
 		string[] _file_list = Directory.GetFiles(CriWare.installTargetPath,"*.cpk");
 		foreach(string _file_name in _file_list){
