@@ -44,12 +44,24 @@ public class AnimationCallback : MonoBehaviour
 
         //CallBackセット
         var ev = new AnimationEvent();
-        // The event is placed at the clip's full length and is added again on each call, so
-        // repeated plays of the same clip can fire OnEndAnimation more than once.
+        // The event is placed at the clip's full length and is added only once per clip, so
+        // repeated plays of the same clip fire OnEndAnimation once per play.
         ev.time = clip.length;
         ev.intParameter = 0;
         ev.functionName = "OnEndAnimation";
-        clip.AddEvent(ev);
+        bool hasEndEvent = false;
+        foreach (var existing in clip.events)
+        {
+            if (existing.functionName == "OnEndAnimation")
+            {
+                hasEndEvent = true;
+                break;
+            }
+        }
+        if (!hasEndEvent)
+        {
+            clip.AddEvent(ev);
+        }
         animation.clip = clip;
     }
 

@@ -19,6 +19,7 @@ namespace UnityEngine
 		public AnimationClip() { name = ""; }
 		public float length { get; set; }
 		public void AddEvent(AnimationEvent evt) { if (evt != null) mEvents.Add(evt); }
+		public AnimationEvent[] events { get { return mEvents.ToArray(); } }
 	}
 
 	public sealed class AnimationState
