@@ -23,7 +23,7 @@ public class AnimationCtrl : MonoBehaviourCtrl
     {
         if( IsPause() )
         {
-            if( m_time == -1.0f )
+            if( m_time == -1.0f && animation.isPlaying )
             {
                 // Only the default clip's time is saved.
                 m_time = animation[animation.clip.name].time;
