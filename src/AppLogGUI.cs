@@ -105,13 +105,13 @@ public class AppLogGUI : MonoBehaviour
 		}
 		// Tapping anywhere on the detail text returns to the list. m_detailNo must still index
 		// LogList, so clearing the log while in detail mode has to come back to the list first.
-		if( GUI.Button(new Rect(0.0f, 0.0f, Screen.width, Screen.height*0.95f), (string)Singleton<AppLog>.GetInstance().LogList[m_detailNo].log) ) {
+		if( GUI.Button(new Rect(0.0f, 0.0f, Screen.width, Screen.height*0.95f), (Singleton<AppLog>.GetInstance().LogList[m_detailNo].log as string) ?? "no message") ) {
 			m_logMode = LOG_MODE.LIST;
 		}
 		if( GUI.Button(new Rect(0.0f, Screen.height*0.95f, Screen.width, Screen.height*0.05f), "Send Mail") ) {
 			string mailAddress = "bugreport@mail.example";
 			string subject     = "Bug Report from AppLog";
-			string body        = (string)Singleton<AppLog>.GetInstance().LogList[m_detailNo].log;
+			string body        = (Singleton<AppLog>.GetInstance().LogList[m_detailNo].log as string) ?? "no message";
 			// The body is percent-escaped so newlines and '&' in the log survive inside the mailto
 			// query.
 			body = System.Uri.EscapeDataString(body);
