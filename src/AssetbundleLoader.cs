@@ -68,7 +68,8 @@ public class AssetbundleLoader : MonoBehaviour
 		if (prefabs.ContainsKey(file)) {
 			//既に読み込み済みの場合
 			if (callback != null) {
-				callback(prefabs[file].mainAsset);
+				UnityEngine.Object asset = prefabs[file].mainAsset;
+				callback(asset != null ? asset : prefabs[file].Load(file));
 			}
 			return;
 		}
@@ -160,7 +161,12 @@ public class AssetbundleLoader : MonoBehaviour
 			loading.Remove(file);
 			
 			//もう１度試みる
-			Load(file, callback);
+			if (cb.Count == 0) {
+				Load(file, null);
+			}
+			foreach (CallBack cf in cb) {
+				Load(file, cf);
+			}
 		}
 	}
 	
