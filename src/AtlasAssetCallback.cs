@@ -39,14 +39,14 @@ public class AtlasAssetCallback : AssetCallBackBase
 
     public void BaseCallBack(Object obj_)
     {
-        // A null asset is only logged; the sprite branch would then fail on obj.
+        // A null asset is only logged; the sprite branch is skipped for it.
         if( obj_ == null )
         {
             Dorbetor.Log.e("AtlasAssetCallBack : null.");
         }
 
         // base
-        if( m_sprite != null )
+        if( m_sprite != null && obj_ != null )
         {
             GameObject obj = obj_ as GameObject;
 
