@@ -21,6 +21,7 @@ public class AtomInviteManager
 	/// the request and report the code as obtained.
 	/// </summary>
 	private static string		mInviCode;					//招待コード.
+	private static AtomInviteLib.AtomInviteServerResponse	mCachedResponse;	//取得済みレスポンス.
 	private static string		inviCode
 	{
 		get { return mInviCode; }
@@ -42,9 +43,7 @@ public class AtomInviteManager
 	/// </summary>
 	private void LoadData()
 	{
-		// After Failed, mInviCode holds a failure message rather than null. Later instances
-		// therefore never retry, and they report the code as obtained, with mSuccessCode left
-		// false.
+		// After Failed, mInviCode is left null, so a later instance sends the request again.
 		if (mInviCode == null)
 		{
 			//初期化.
@@ -64,6 +63,8 @@ public class AtomInviteManager
 		else
 		{
 			//取得済み.
+			mServerResponse = mCachedResponse;
+			mSuccessCode = !string.IsNullOrEmpty(mInviCode);
 			mObtainedCode = true;
 		}
 	}
@@ -97,6 +98,7 @@ public class AtomInviteManager
 		mSuccessCode = true;
 		mServerResponse = _r as AtomInviteLib.AtomInviteServerResponse ;
 		mInviCode = _r.inviteCode;
+		mCachedResponse = mServerResponse;
 
 		Debug.Log(
 			"AtomInviteServerResponse::Success\n" +
@@ -123,7 +125,7 @@ public class AtomInviteManager
 	/// </summary>
 	void Failed()
 	{
-		mInviCode = "取得できませんでした";
+		mInviCode = null;
 		mObtainedCode = true;
 		mSuccessCode = false;
 	}
