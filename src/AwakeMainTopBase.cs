@@ -216,7 +216,7 @@ public class AwakeMainTopBase : MonoBehaviour ,CardThumbnailInterface
 		if (_materialDataId != 0)
 		{
 			CardData materialCardData = Singleton<UserStatus>.GetInstance().GetCardData( _materialDataId);
-			ThumbnailTgt.Init(0, materialCardData, false, true);
+			ThumbnailTgt.Init(1, materialCardData, false, true);
 			OtherLabelList[(int)LABEL_LIST_ID.LV_NOW].text = materialCardData.levelNum.ToString();
 			OtherLabelList[(int)LABEL_LIST_ID.LV_MAX].text = materialCardData.levelMax.ToString();
 			OtherLabelList[(int)LABEL_LIST_ID.PERFORM].text = materialCardData.performance.ToString();
@@ -333,15 +333,15 @@ public class AwakeMainTopBase : MonoBehaviour ,CardThumbnailInterface
 		{
 			return false;
 		}
-		// The detail view is created once and then reused; later holds only reactivate it and keep
-		// the card it was first set up with.
+		// The detail view is created once and then reused; later holds reactivate it and set it
+		// up with the held card.
 		if (mCardDetailDisp == null)
 		{
 			mCardDetailDisp = (GameObject)Instantiate(CardDetailDispPrefab);
 			CardDetailDisp cdd = mCardDetailDisp.GetComponent<CardDetailDisp>();
 			cdd.Init(CardDetailDisp.DetailType.DEFAULT);
-			cdd.Setting(_data, null);
 		}
+		mCardDetailDisp.GetComponent<CardDetailDisp>().Setting(_data, null);
 		mCardDetailDisp.SetActive(true);
 		return true;
 	}
