@@ -35,6 +35,7 @@ public class BackgroundSystem : MonoBehaviour
             {
                 idx = i;
                 mOnLowMemory[i] = func;
+                break;
             }
         }
         if (idx < 0)
