@@ -389,8 +389,8 @@ public class BackstageMain : MonoBehaviour
 			if( m_msgCnt >= text_.Length ) break;
 			if( text_[m_msgCnt] == '[' ){
 				MsgScriptWork(tgtId_, text_, ref disp );
-				// A tag at the very end leaves nothing to copy.
-				if( m_msgCnt >= text_.Length ) break;
+				// The loop head checks for the end and for a tag that follows at once.
+				continue;
 			}
 			disp += text_[m_msgCnt];
 			m_msgCnt ++;
