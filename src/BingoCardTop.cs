@@ -341,7 +341,7 @@ public class BingoCardTop : MonoBehaviour
 	private void ChangeCurrentBingoCard()
 	{
 		// Indexes the list by m_pageNow, so the page must stay within the list count.
-		if (Singleton<UserStatus>.GetInstance().bingoCardInfoList.Count == 0){ return; }
+		if (Singleton<UserStatus>.GetInstance().bingoCardInfoList == null || Singleton<UserStatus>.GetInstance().bingoCardInfoList.Count == 0){ return; }
 
 		// ビンゴカードのIdから本体を取得
 		BingoCardInfo cardInfo = Singleton<UserStatus>.GetInstance().bingoCardInfoList[m_pageNow];
