@@ -249,7 +249,7 @@ public class CardDeckFrame : MonoBehaviour
 			SetActiveByMainDeckFrame(false);
 		}
 
-		UpdateDeckLeaderSkill(GetLeaderCardData());
+		UpdateDeckLeaderSkill(mThumbnailList.Count > 0 ? GetLeaderCardData() : null);
 	}
 
 	private void SetActiveByMainDeckFrame(bool isActive) {
