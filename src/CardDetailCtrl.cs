@@ -299,7 +299,7 @@ public class CardDetailCtrl : MonoBehaviour
 			else
 			{
 				expGage.transform.localScale = new Vector3(
-					Mathf.Clamp((float)(data_.expMax / data_.expNum), 0f, 1f),
+					Mathf.Clamp((float)data_.expNum / data_.expMax, 0f, 1f),
 						1f, 1f);
 			}
 
@@ -330,7 +330,7 @@ public class CardDetailCtrl : MonoBehaviour
 			{
 				// skill.level is displayed plus one, so a stored 0 reads as Lv.1.
 				skillLvLabel.text = "Lv." + (skill.level + 1) + "/" + skill.max_lv;
-				skillEffectLabel.text = skill.GetGrowSkillText(1);
+				skillEffectLabel.text = skill.GetGrowSkillText(skill.level + 1);
 			}
 			else
 			{
