@@ -213,8 +213,8 @@ public class CardDialogCtrl : MonoBehaviour
 	/// <param name="type_">Type_.</param>
 	private void	Setting( DLG_TYPE type_ )
 	{
-		// Every open clears the pressed button and the close, positive, negative, buy-stone and
-		// move-scene callbacks. The matching Set...Callback methods therefore have to be called
+		// Every open clears the pressed button and the close, positive, negative, buy-stone,
+		// move-scene and custom-window callbacks. The matching Set...Callback methods therefore have to be called
 		// after the Open method, or they are wiped.
 		m_pushBtnType = BTN_TYPE.NONE;
 		m_closeCallback = null;
@@ -222,6 +222,7 @@ public class CardDialogCtrl : MonoBehaviour
 		m_negativeCallback = null;
 		m_buyStoneCallback = null;
 		m_moveSceneCallback = null;
+		m_originalCallback = null;
 		// The z of -500 is applied on every open, whatever the layout rect holds.
 		this.transform.localPosition = new Vector3( this.configDisp[(int)type_].x, this.configDisp[(int)type_].y, -500.0f );
 		m_sprite.width = ( int )configDisp[(int)type_].width;
@@ -498,6 +499,7 @@ public class CardDialogCtrl : MonoBehaviour
 		m_labelTitle.text = title_;
 		m_labelMsg.text = msg_;
 		m_labelName.text = name_;
+		new TextureAssetCallBack(ref m_image, image_, null);
 
 		this.OpenTween();
 		return true;
@@ -747,9 +749,15 @@ public class CardDialogCtrl : MonoBehaviour
 		m_labelName.gameObject.SetActive( false );
 		m_image.gameObject.SetActive( false );
 		m_labelMsgSale.gameObject.SetActive( false );
-		m_labelMsgName.gameObject.SetActive( false );
-		m_deckAutoBtnFrame.gameObject.SetActive( false );
-		m_inputText.gameObject.SetActive( false );
+		if( m_labelMsgName != null ) {
+			m_labelMsgName.gameObject.SetActive( false );
+		}
+		if( m_deckAutoBtnFrame != null ) {
+			m_deckAutoBtnFrame.gameObject.SetActive( false );
+		}
+		if( m_inputText != null ) {
+			m_inputText.gameObject.SetActive( false );
+		}
 		m_labelMsgOrg.gameObject.SetActive( false );
 		this.m_labelBtnScene.gameObject.SetActive( false );
 		for( int i=0; i<m_btnOriginal.Length; ++i ) {
@@ -858,7 +866,9 @@ public class CardDialogCtrl : MonoBehaviour
 	private IEnumerator DisableMyself()
 	{
 		yield return null;
-		m_guardMask.gameObject.SetActive( false );
+		if( !this.gameObject.activeSelf ) {
+			m_guardMask.gameObject.SetActive( false );
+		}
 	}
 
 	/// <summary>
