@@ -42,7 +42,8 @@ public class CardFlipCtrl : MonoBehaviour
 		if( no_ >= m_targetList.Length ) { return; }
 		if( m_targetIdx == no_ ) { return; }
 
-		m_prevTargetIdx	=	m_targetIdx;
+		// While the close tween is still playing, the shown texture is still m_prevTargetIdx.
+		if( !m_tweenScaleList[ 0 ].enabled ) { m_prevTargetIdx	=	m_targetIdx; }
 		m_targetIdx		=	no_;
 
 		m_tweenScaleList[ 0 ].ResetToBeginning();
