@@ -1583,6 +1583,7 @@ public class CardListCtrl : MonoBehaviour, CardThumbnailInterface
 		            changedCardList.Add(newInfo.m_cardData.dataId);
 					
 					mSelectCardInfo.RemoveByDataId(_data.dataId,_spaceAligned);
+					if(_spaceAligned)changedCardList.AddRange(GetCardDataIdList());
 		        } else {
 					// A new card is added only while under the mode's limit. At the limit the tap
 					// is ignored and no thumbnails are refreshed.
@@ -1600,7 +1601,7 @@ public class CardListCtrl : MonoBehaviour, CardThumbnailInterface
 			break;
         }
 		
-		// Only the tapped card and the card it replaced are redrawn, not the whole grid.
+		// Only the tapped card, the card it replaced and any cards whose slot moved are redrawn, not the whole grid.
 		UpdateThumbnailInfoByNumberIcon(changedCardList);
 		
 		UpdateThumbnailList(changedCardList);
