@@ -67,6 +67,7 @@ public class CardNewbieScene : MonoBehaviour, AnimationCallbackInterface
         if(_cardData.storyNewbieMstId == 0)
         {
             // キャラに関連したストーリーが無ければすぐに終了する
+            m_read_story_id = 0;
             StorySceneEnd();
             return;
         }
