@@ -548,9 +548,8 @@ public class CardThumbnail : MonoBehaviour {
 		{
 			case TYPE.DECK_SELECT:
 			case TYPE.DECK_POSITION:
-				// Unlike SettingIcon this is not clamped, so attribute must be at least 1 here or
-				// the array index is negative.
-				attribute = (int)mCardData.attribute - 1;
+				// Clamped to 0 the same way as in SettingIcon, so the array index is never negative.
+				attribute = (int)mCardData.attribute - 1;	attribute = ( attribute>=0) ? attribute : 0;
 				// 最初に背景を表示しておく
 				SetActiveObj( texCardBg , true );
 				SetActiveObj( texCardImage , true );
