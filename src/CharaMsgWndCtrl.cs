@@ -168,11 +168,13 @@ public class CharaMsgWndCtrl : MonoBehaviour {
 		// Skipping is refused while the open or close slide is playing.
 		if( m_openTween.enabled ){ return; }
 		// Zeroing the timer and any pending wait makes each call print at least one letter or
-		// handle one tag, so the loop runs until the whole message is out.
+		// handle one tag, so the loop runs until the whole message is out or an [open] or
+		// [close] tag starts a slide.
 		while( m_mesDispLoc != m_message.Length ) { 
 			m_mesDispTime = 0;
 			m_waitMsg = 0;
 			SetMesString(); 
+			if( m_isAct || m_isClose ){ break; }
 		}
 	}
 
@@ -201,6 +203,9 @@ public class CharaMsgWndCtrl : MonoBehaviour {
 					if( m_waitMsg > 0.0f ){
 						m_waitMsg -= Time.realtimeSinceStartup - m_mesDispTime;
 						m_mesDispTime = Time.realtimeSinceStartup;
+						if( m_waitMsg <= 0.0f && m_mesDispLoc >= m_message.Length ){
+							if( m_callback != null ){ m_callback.Execute(); }
+						}
 
 						return;
 					}
