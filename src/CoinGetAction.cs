@@ -53,6 +53,9 @@ public class CoinGetAction : MonoBehaviour
 		//コイン使用
 		this.transform.position = m_ResetPos;
 		this.transform.localScale = Vector3.one;
+		m_Rad = 0f;
+		m_Count = 0f;
+		m_Mode = "SPIN_UP";
 
 		//コイン非表示
 		this.gameObject.SetActive( false );
