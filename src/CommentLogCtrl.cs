@@ -63,7 +63,7 @@ public class CommentLogCtrl : MonoBehaviour
 		// Toggled each time the strip tween ends, so it flips between shown and hidden after each
 		// forward or reverse play.
 		m_isDisp = !m_isDisp;
-		if( m_commentList.Count == 0 )
+		if( m_commentList.Count == 0 || !m_isDisp )
 		{
 			m_isWait = false;
 		}
