@@ -22,20 +22,23 @@ public class CpkSceneBindManager : UnityEngine.MonoBehaviour
 		{
 			AdxFileManager.GetInstance().BindCpkFile( cpk.cpk_file_name , cpk.priority );
 
-			if( m_bindCpkList.FindIndex( item => item.cpk_file_name == cpk.cpk_file_name ) < 0 )
+			int index	=	m_bindCpkList.FindIndex( item => item.cpk_file_name == cpk.cpk_file_name );
+			if( index >= 0 )
 			{
-				m_bindCpkList.Add(cpk);
+				m_bindCpkList.RemoveAt(index);
 			}
+			m_bindCpkList.Add(cpk);
 		}
 
-		// Entries from index BindLimitNum onward are unbound but kept in the list. The earliest
-		// added stay bound.
+		// The least recently requested entries beyond BindLimitNum are unbound and removed from the list.
 		if( BindLimitNum < m_bindCpkList.Count )
 		{
-			for( int i=BindLimitNum;i<m_bindCpkList.Count;i++ )
+			int removeNum	=	m_bindCpkList.Count - BindLimitNum;
+			for( int i=0;i<removeNum;i++ )
 			{
 				AdxFileManager.GetInstance().UnblindCpk( m_bindCpkList[i].cpk_file_name );
 			}
+			m_bindCpkList.RemoveRange( 0 , removeNum );
 		}
 	}
 
