@@ -102,7 +102,7 @@ public class DeckMainListBase : MonoBehaviour, DeckMainListBaseInterface, CardTh
             if (m_scrollView != null && m_scrollView.isDragging) { return true; }
             // The spring is treated as still moving until it is within 20 units of its target.
             // This keeps a tap during the final settle from counting as a thumbnail press.
-            if (m_springPanel != null) { return Mathf.Abs(m_springPanel.target.x - m_springPanel.transform.localPosition.x) > 20f; }
+            if (m_springPanel != null && m_springPanel.enabled) { return Mathf.Abs(m_springPanel.target.x - m_springPanel.transform.localPosition.x) > 20f; }
             return false;
         }
     }
@@ -627,14 +627,16 @@ public class DeckMainListBase : MonoBehaviour, DeckMainListBaseInterface, CardTh
     /// </summary>
     public bool onHoldCardThumbnail(int _idx, CardData _data) {
         Debug.Log("onHoldCardThumbnail: " + _idx );
-        // The detail window is built and filled only once. Later holds just show it again and keep
-        // the first card's data.
+        // The detail window is built only once. Every hold fills it with the held card's data.
+        CardDetailDisp cdd;
         if (this.mCardDetailDisp == null) {
             mCardDetailDisp = GameObject.Instantiate(CardDetailDispPrefab) as GameObject;
-            CardDetailDisp cdd = mCardDetailDisp.GetComponent<CardDetailDisp>();
+            cdd = mCardDetailDisp.GetComponent<CardDetailDisp>();
             cdd.Init(CardDetailDisp.DetailType.DEFAULT);
-            cdd.Setting(_data, null);
+        } else {
+            cdd = mCardDetailDisp.GetComponent<CardDetailDisp>();
         }
+        cdd.Setting(_data, null);
         mCardDetailDisp.SetActive(true);
 
         return true;
