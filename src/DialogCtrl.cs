@@ -590,6 +590,7 @@ public class DialogCtrl : MonoBehaviour {
 		m_labelTitle.text = title_;
 		m_labelMsg.text = msg_;
 		m_labelName.text = name_;
+		new TextureAssetCallBack(ref m_image, image_, null);
 		
 		// ダイアログを伸ばす
 		m_scale.PlayForward();
