@@ -137,21 +137,37 @@ namespace Dorbetor{
 
             WWWForm form = new WWWForm();
             Dictionary<string, string> dic = handler.getForm();
+            string param = null;
             foreach(string key in dic.Keys){
                 form.AddField(key, dic[key]);
+                if(param == null){
+                    param = "?" + WWW.EscapeURL(key) + "=" + WWW.EscapeURL(dic[key]);
+                }
+                else{
+                    param += "&" + WWW.EscapeURL(key) + "=" + WWW.EscapeURL(dic[key]);
+                }
             }
+            if(param == null){
+                param = String.Empty;
+            }
+            Dictionary<string, string> headers = (handler.method == HttpHandler.Method.POST) ? form.headers : new Dictionary<string, string>();
         
             dic = Http.getHeader();
             foreach(string key in dic.Keys){
-                form.headers[key] = dic[key];
+                headers[key] = dic[key];
             }
         
             dic = handler.getHeader();
             foreach(string key in dic.Keys){
-                form.headers[key] = dic[key];
+                headers[key] = dic[key];
             }
         
-            mWWW = new WWW(url, form);
+            if(handler.method == HttpHandler.Method.POST){
+                mWWW = new WWW(url, form.data, headers);
+            }
+            else{
+                mWWW = new WWW(url + param, null, headers);
+            }
         }
 
         public override HttpConnector.Status status(){
@@ -209,6 +225,7 @@ namespace Dorbetor{
         private class ConnectSet{
             public HttpHandler handle;
             public HttpConnector con;
+            public float elapsed = 0f;
             
             public ConnectSet(HttpHandler h, HttpConnector c){
                 handle = h;
@@ -313,9 +330,9 @@ namespace Dorbetor{
                     timeOutSec = 15f;
                 }
                 else if(s == HttpConnector.Status.WORKING){
-                    timeOutSec -= Time.deltaTime;
+                    set.elapsed += Time.deltaTime;
 
-                    if(timeOutSec < 0) {
+                    if(set.elapsed > timeOutSec) {
                         Log.d("HttpConnector.Status.ERROR TimeOut");
                         set.handle.error(set.con.error(), set.handle);
                         mWorker.Remove(set);

@@ -73,6 +73,7 @@ namespace UnityEngine
 
 		public WWW(string url) : this(url, null, null, false) { }
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers, true) { }
+		public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url, postData, headers, postData != null) { }
 		WWW(string url, byte[] postData, Dictionary<string, string> headers, bool post)
 		{
 			mUrl = url;
