@@ -82,6 +82,11 @@ public class DragHitCoin : MonoBehaviour
 		GameObject hit = raycastObj.collider.gameObject;
 		//コインを取得
 		CoinMain coin = hit.GetComponent< CoinMain >();
+		//コインでなければ処理しない
+		if( !coin )
+		{
+			return;
+		}
 		//ヒット状態にする
 		coin.CallHit();
 	}
