@@ -56,7 +56,7 @@ public class DragHitFruit : MonoBehaviourCtrl
 	}
 
 	/// <summary>
-	/// Enabling sets m_startReserve, so Update does nothing until a tap is seen after the switch.
+	/// Enabling sets m_startReserve, so Update does nothing until no touch is seen after the switch.
 	/// This keeps a touch that is still held from the previous screen from being read as a fruit
 	/// tap.
 	/// </summary>
@@ -99,7 +99,7 @@ public class DragHitFruit : MonoBehaviourCtrl
 
 	/// <summary>
 	/// Builds parallel name and file arrays, one entry per collected rare visitor. An asset id of 0
-	/// returns early without clearing the list or re-enabling this component. An id with no master
+	/// clears the list and reopens input without showing any dialog. An id with no master
 	/// entry clears the list and reopens input without showing any dialog.
 	/// </summary>
 	void PresentGet()
@@ -116,6 +116,8 @@ public class DragHitFruit : MonoBehaviourCtrl
 			if( m_getItemList[i] == 0 )
 			{
 				AppLog.GetInstance().Log( "Error : unknown present. asset id = 0", AppLog.TYPE.INFO );
+				m_getItemList.Clear();
+				OnPresentClose();
 				return;
 			}
 			else
@@ -142,6 +144,12 @@ public class DragHitFruit : MonoBehaviourCtrl
 		}
 
 		// プレゼント表示
+		if( m_menuController == null )
+		{
+			m_getItemList.Clear();
+			OnPresentClose();
+			return;
+		}
 		PresentDialogCtrl dialog = m_menuController.GetPresentDialogCtrl();
 		dialog.OpenPresentDrop("プレゼントを獲得！","フィーバー観客からプレゼントを入手しました！", itemName, fileName);
 		dialog.SetPositiveCallback( OnPresentClose );
@@ -261,7 +269,7 @@ public class DragHitFruit : MonoBehaviourCtrl
 		
 		if( m_startReserve == true )
 		{
-			if( DorviTra.GetInstance().IsTap() == true )
+			if( DorviTra.GetInstance().IsTap() == false )
 			{
 				// 切り替え後のタップは終了を待つ
 				m_startReserve = false;
@@ -321,11 +329,11 @@ public class DragHitFruit : MonoBehaviourCtrl
 			// プレゼントゲット
 			if( m_isPresentGet )
 			{
-				// 全てのエフェクトが終わったらポップアップを表示する
-				PresentGet();
-
 				// 一時しのぎ 自身(DragHitFruit)のみ次フレームアップデートを止める
 				enabled = false;
+
+				// 全てのエフェクトが終わったらポップアップを表示する
+				PresentGet();
 			}
 			else
 			{
