@@ -178,6 +178,10 @@ public class DramaPtRankingMain : SystemTreeCtrlBase
 		{
 			m_sortMode++;
 			m_sortMode = (EventAllRankingBase.SORT_MODE)((int)m_sortMode % 3);
+			if (m_sortMode == EventAllRankingBase.SORT_MODE.REWARD && m_rewardLineList.Count == 0)
+			{
+				m_sortMode = EventAllRankingBase.SORT_MODE.RANK;
+			}
 		}
 		else
 		{
