@@ -80,13 +80,13 @@ public class EventAllRankingController : SceneCtrlBase
 	}
 
 	/// <summary>
-	/// Character rankings are requested here from startMode, not m_startMode, so a mode given only
-	/// through SetRankMode sends no character request. Each asks for entries from offset 0, up to
-	/// 100.
+	/// Character rankings are requested here from startMode, or from m_startMode when startMode is
+	/// NONE, so a mode given through SetRankMode also sends its character request. Each asks for
+	/// entries from offset 0, up to 100.
 	/// </summary>
 	protected override void OnFinishedRequestBoot()
 	{
-		switch (startMode)
+		switch ((startMode != 0) ? startMode : m_startMode)
 		{
 		case RANK_MODE.CHARA_0_PT:
 			MonoSingleton<RequestManager>.GetInstance().RequestGetEventPointCharRankingForTop(EventDataAccessor.Common.eventMstID, CharacterData.ID.MAIN_0, EventDataAccessor.Common.EventRankingShowIndex, 0, 100);
