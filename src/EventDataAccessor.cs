@@ -347,8 +347,8 @@ public class EventDataAccessor
             get
             {
                 List<int> musicalGrps = Singleton<UserStatus>.GetInstance().GetMusicalGroupIdList(MusicalData.Type.EVENT, null);
-                // Only the first EVENT group is used. Callers must handle null, and
-                // TargetMusicalCurrentId dereferences this result without a check.
+                // Only the first EVENT group is used. Callers must handle null, as
+                // TargetMusicalCurrentId does.
                 if (musicalGrps.Count > 0)
                 {
                     return Singleton<MasterStatus>.GetInstance().GetPerformMusicalGroup(musicalGrps[0]);
@@ -365,7 +365,12 @@ public class EventDataAccessor
             {
                 // The EASY difficulty chart's mst id stands for the group. It is 0 if no chart
                 // exists.
-                List<MusicalGameData> mgdList = Singleton<UserStatus>.GetInstance().GetMusicalGameDataByGrpRank(TargetMusicalMst.group_mst_id, MusicalData.Rank.EASY);
+                MasterData.PerformMusicalGroup targetMst = TargetMusicalMst;
+                if (targetMst == null)
+                {
+                    return 0;
+                }
+                List<MusicalGameData> mgdList = Singleton<UserStatus>.GetInstance().GetMusicalGameDataByGrpRank(targetMst.group_mst_id, MusicalData.Rank.EASY);
                 if (mgdList.Count > 0)
                 {
                     return mgdList[0].mm_mstID;
