@@ -366,10 +366,9 @@ public class ExtraAction : MonoBehaviour {
 					m_Idx = (int)idx;
 
 					m_To = m_tblBoundTgtPos[m_Idx];
-					// The direction is measured from the start position m_WorkPos, not from the
-					// current target. After the first bounce, the sprite travels parallel to that
-					// line rather than toward the new target.
-					m_Move = (m_To - m_WorkPos).normalized;
+					// The direction is measured from the current position, which is the target
+					// just reached, so the sprite travels toward the new target.
+					m_Move = (m_To - transform.localPosition).normalized;
 					float rot2 = Quaternion.LookRotation (
 						new Vector3(m_Move.x,0,m_Move.y)
 					).eulerAngles.y;
