@@ -91,10 +91,11 @@ public class FadeCtrl : MonoBehaviour {
 		}
 
 		//登録されているコールバックがあれば実行する
-		for( int i = 0; i < m_callback.Count; i++ ){
-			m_callback[i].Execute();
-		}
-		// Cleared after the run, so each callback fires only once.
+		List<EventDelegate> callbacks = new List<EventDelegate>( m_callback );
+		// Cleared before the run, so each callback fires only once and ones added during it wait for the next finish.
 		m_callback.Clear();
+		for( int i = 0; i < callbacks.Count; i++ ){
+			callbacks[i].Execute();
+		}
 	}
 }
