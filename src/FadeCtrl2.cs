@@ -53,6 +53,7 @@ public class FadeCtrl2 : MonoBehaviour {
 			EventDelegate.Add( m_callback, cb_ );
 		}
 
+		m_tweenAlpha[1].enabled = false;
 		m_tweenAlpha[0].delay = delay_;
 		m_tweenAlpha[0].ResetToBeginning();
 		// Each direction has its own tween played forward, so it is reset to its start first.
@@ -93,11 +94,12 @@ public class FadeCtrl2 : MonoBehaviour {
 		}
 
 		//登録されているコールバックがあれば実行する
-		for( int i = 0; i < m_callback.Count; i++ ){
-			m_callback[i].Execute();
+		List<EventDelegate> callbacks = new List<EventDelegate>( m_callback );
+		m_callback.Clear();
+		for( int i = 0; i < callbacks.Count; i++ ){
+			callbacks[i].Execute();
 		}
 		// Callbacks added during either fade run on whichever tween finishes next, then are
 		// dropped.
-		m_callback.Clear();
 	}
 }
