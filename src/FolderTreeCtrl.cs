@@ -751,6 +751,7 @@ public class FolderTreeCtrl : SystemCtrlBase
 		// もし、作成予約されているならば、生成を切る
 		if( m_createCellHash.ContainsKey( list_[m_createIdx].title ) )
 		{
+			OnFinishedCreateCell( baseCell_ );
 			return;
 		}
 
@@ -1193,9 +1194,8 @@ public class FolderTreeCtrl : SystemCtrlBase
 				FolderTreeCellBaseMain tempBase = (FolderTreeCellBaseMain)m_checkHash.Get<FolderTreeCellBaseMain>( key );
 				FolderTreeCellState tempState = tempBase.GetState();
 
-				// Unlike CheckNextCreate, only a null childList is dropped here, so an entry with
-				// an empty list is still picked.
-				if( tempState.childList == null )
+				// As in CheckNextCreate, an entry with a null or empty childList is dropped here.
+				if( tempState.childList == null || tempState.childList.Count == 0 )
 				{
 					deleteHash.Add( key, tempBase );
 					continue;
@@ -1258,7 +1258,7 @@ public class FolderTreeCtrl : SystemCtrlBase
 		}
 
 		// 前に選択したやつがいたら、カーソルを戻す
-		if( m_prevSelectName != null )
+		if( m_prevSelectName != null && m_cellMainHash.ContainsKey( m_prevSelectName ) )
 		{
 			m_cellMainHash.Get<FolderTreeCellBaseMain>( m_prevSelectName ).transform.SafeFind( "CellBtnBase/CellBgSpr/CursorSpr" ).gameObject.SetActive( false );
 		}
