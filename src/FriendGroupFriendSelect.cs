@@ -261,7 +261,7 @@ public class FriendGroupFriendSelect : MenuBase
 			return;
 		}
 		for( int i = 0 ; i < m_friendTargetList.Length ; i++ ){
-			if( m_friendTargetList != null ){
+			if( m_friendTargetList[i] != null ){
 				Destroy( m_friendTargetList[i].go );
 				m_friendTargetList[i] = null;
 			}
