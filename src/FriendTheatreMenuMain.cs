@@ -426,7 +426,7 @@ public class FriendTheatreMenuMain : SystemCtrlBase
 
     /// <summary>
     /// Moves to the friend after the current one in the list, going back to the first after the
-    /// last. If the current player is not in the list, friend stays null and is stored as it is.
+    /// last. If the current player is not in the list, nothing is stored and the scene stays.
     /// </summary>
     public void OnClickedNextFriendAuto()
     {
@@ -453,6 +453,8 @@ public class FriendTheatreMenuMain : SystemCtrlBase
                     break;
                 }
             }
+
+            if (friend == null) { return; }
 
             MenuController.FriendTheaterData friendTheaterData = new MenuController.FriendTheaterData();
             friendTheaterData.friendData = friend;
