@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -51,12 +52,13 @@ public class FriendTheatreStampSelectMain : SystemCtrlBase {
   private Transform m_tapArea;  // タップ可能エリア
   /// <summary>エモート設定パラメーター.</summary>
   private SET_STAMP_INFO m_setStampInfo;
+  private List<GameObject> m_iconObjects = new List<GameObject>();
   #endregion
 
   #region activity
   /// <summary>
-  /// The panel lookups run only once, but the icon row is rebuilt on every Open, so each Open adds
-  /// another set of icons under the LayoutFrame parent.
+  /// The panel lookups run only once, but the icon row is rebuilt on every Open, replacing the icons
+  /// made by the previous Open under the LayoutFrame parent.
   /// </summary>
   private void Setting() {
     if (!m_isSetting) {
@@ -74,6 +76,12 @@ public class FriendTheatreStampSelectMain : SystemCtrlBase {
       lastStampId = PlayerPrefs.GetInt( SAVE_USE_STAMP_KEY );
     }
 
+    foreach (GameObject icon in m_iconObjects) {
+      Destroy(icon);
+    }
+    m_iconObjects.Clear();
+    m_currentStampObject = null;
+
     m_stampHash = TheatreStampParam.CreateHash(Singleton<UserStatus>.GetInstance().cheerStampAssetList);
     int stampViewCount = 0;
 
@@ -86,6 +94,7 @@ public class FriendTheatreStampSelectMain : SystemCtrlBase {
       go.transform.localScale = Vector3.one;
       go.name = id.ToString();
       go.SetActive(true);
+      m_iconObjects.Add(go);
 
       UITexture tex = go.transform.SafeFind("AvatorTex").GetSafeComponent<UITexture>();
       new TextureAssetCallBack(ref tex, param.IconName, OnFinishedIconLoad);
@@ -160,8 +169,10 @@ public class FriendTheatreStampSelectMain : SystemCtrlBase {
     int stampId = int.Parse(UIButton.current.name);
     m_currentStampParam = m_stampHash.Get<TheatreStampParam>(stampId);
 
-    // This assumes a selection already exists; it fails if Setting found no matching stamp.
-    m_currentStampObject.transform.SafeFind("SelectFrame").gameObject.SetActive( false );
+    // A previous selection may not exist if Setting found no matching stamp.
+    if (m_currentStampObject != null) {
+      m_currentStampObject.transform.SafeFind("SelectFrame").gameObject.SetActive( false );
+    }
     m_currentStampObject = UIButton.current.gameObject;
     m_currentStampObject.transform.SafeFind( "SelectFrame" ).gameObject.SetActive( true );
 
