@@ -12,6 +12,8 @@ public class FruitGetAction : MonoBehaviour
 	TweenListAction m_tweenListAction;
 	Transform m_parent;
 	Vector2 m_tapPoint;
+	Vector3 m_eventOffset;
+	bool m_hasEventOffset = false;
 	int m_depth;
 	Vector3 m_orgPos;
 	FruitMoveEffectUpdate m_fruitMoveEffectUpdate;
@@ -109,8 +111,13 @@ public class FruitGetAction : MonoBehaviour
 				else if(typeNum == 7)
 				{
 					// Group 7 treats its preset "to" as an offset, e.g. start (10,20) plus to
-					// (0,50) ends at (10,70); calling twice adds the offset again.
-					t.to = (Vector3)transform.localPosition + t.to;
+					// (0,50) ends at (10,70); the preset offset is kept from the first call.
+					if(!m_hasEventOffset)
+					{
+						m_eventOffset = t.to;
+						m_hasEventOffset = true;
+					}
+					t.to = (Vector3)transform.localPosition + m_eventOffset;
 				}
 				t.PlayForward();
 			}
