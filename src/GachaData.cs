@@ -663,8 +663,8 @@ public class GachaData {
 				} else if (_drawCount > 1 && isSettingDataTimes() && settingDataTimes.ticketId != 0) {
 					_resultData.dialogMsg += (_resultData.ticketNum - settingDataTimes.costTicket);
 				} else {
-					// With no setting ticket, one ticket is assumed whatever the draw count.
-					_resultData.dialogMsg += (_resultData.ticketNum - 1);
+					// With no setting ticket, one ticket is assumed per draw.
+					_resultData.dialogMsg += (_resultData.ticketNum - _drawCount);
 				}
 				break;
 			}
@@ -823,7 +823,7 @@ public class GachaData {
 		case CONDITIONTYPE.TICKET_ONLY:
 		case CONDITIONTYPE.SP_TICKET_ONLY:
 			if (_drawCount == 1) {
-				if (isTicketOnlyGacha()) {
+				if (isSpecialTicketGacha()) {
 					_resultData.ticketId = settingDataOnce.ticketId;
 					_resultData.ticketNum = GetGachaTicketCount(_resultData.ticketId, ref _resultData.ticketName);
 					// Both checks must pass: at least one ticket per draw and at least costTicket,
@@ -833,7 +833,7 @@ public class GachaData {
 					}
 				}
 			} else if (_drawCount > 1) {
-				if (isTicketOnlyGachaTimes()) {
+				if (isSpecialTicketGachaTimes()) {
 					_resultData.ticketId = settingDataTimes.ticketId;
 					_resultData.ticketNum = GetGachaTicketCount(_resultData.ticketId, ref _resultData.ticketName);
 					if (_resultData.ticketNum >= _drawCount) {
