@@ -142,9 +142,9 @@ public class GachaDetailList : MonoBehaviour, CardThumbnailInterface {
 			var row = ((this.mThumbnailList.Count -1)/ THUMBNAIL_LINE_LENGTH) +1;
 			float backGround_hight = PANEL_DEFAULT_SIZE_H + (row * Mathf.Abs(THUMBNAIL_BETWEEN_Y));
 			this.SprBackground.SetDimensions((int)PANEL_DEFAULT_SIZE_W, (int)backGround_hight);
-			// Uses world position, so the margin object is moved to y = -height in world space,
-			// not local space.
-			this.marginObject.transform.position = new Vector2(this.marginObject.transform.position.x, -backGround_hight);
+			// Uses local position, so the margin object is moved to y = -height relative to its
+			// parent.
+			this.marginObject.transform.localPosition = new Vector3(this.marginObject.transform.localPosition.x, -backGround_hight, this.marginObject.transform.localPosition.z);
 		}
 	}
 	
