@@ -38,7 +38,7 @@ public class GachaEffectData
 		}
 		else
 		{
-			result = GachaEffectData.GachaGrade.GG_BLUE;
+			result = ((!this.isBoardHighColor) ? GachaEffectData.GachaGrade.GG_BLUE : GachaEffectData.GachaGrade.GG_RED);
 		}
 		return result;
 	}
