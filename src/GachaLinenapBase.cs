@@ -327,7 +327,7 @@ public class GachaLinenapBase : GachaBase
 		//============================
 		// @@ ピックアップ情報の更新 @@
 		//============================
-		mGachaBannerList = Singleton<MasterStatus>.GetInstance().GetGachaCommercial(_gachaData.gachaID);
+		mGachaBannerList = Singleton<MasterStatus>.GetInstance().GetGachaCommercial(_gachaData.gachaID) ?? new List<MasterData.GachaCommercial>();
 
 		if (mGachaBannerList != null && mGachaBannerList.Count != 0)
 		{
