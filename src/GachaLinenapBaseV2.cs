@@ -475,7 +475,7 @@ public class GachaLinenapBaseV2 : GachaBase
 		}
 
 		// A single banner has nothing to page through, so dragging and the arrows are turned off.
-		if(mGachaBannerList.ToArray().Length == 1)
+		if(mGachaBannerList != null && mGachaBannerList.Count == 1)
 		{
 			//スクロールしない
 			BannerListFrame.GetComponent<UIScrollView>().enabled = false;
@@ -702,7 +702,7 @@ public class GachaLinenapBaseV2 : GachaBase
 		}
 		// Auto-pages every ScrollTime seconds (5 by default). Any scroll in progress, from the
 		// user or otherwise, restarts the wait.
-		if (this.mGachaBannerList.Count >= 2)
+		if (this.mGachaBannerList != null && this.mGachaBannerList.Count >= 2)
 		{
 			if (this.mScrollView.IsWorking() == true)
 			{
