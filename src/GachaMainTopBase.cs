@@ -226,8 +226,9 @@ public class GachaMainTopBase : GachaBase , GachaThumbnailInterface
 			gameObject.SetActive (false);
 			return;
 		}
-		// kIndex is not reset here, so a re-Init keeps the page index from before. It must stay
+		// kIndex is not reset here, so a re-Init keeps the page index from before. It is clamped
 		// below the new paid draw count.
+		kIndex = Mathf.Clamp(kIndex, 0, mJewelGachaList.Count - 1);
 		SetupJewelButton(mJewelGachaList[kIndex]);
 
 		// フリー情報
