@@ -588,6 +588,7 @@ public class GachaMainTopBaseV2 : GachaBase, GachaThumbnailInterface
 	private void MakeGachaBannerList(GachaData.TabType _tabType)
 	{
 		this.kThumbnailLength = this.gachaTabInfoDataArray[(int)_tabType].gachaList.Count;
+		this.mJewelGachaList = this.gachaTabInfoDataArray[(int)_tabType].gachaList;
 		this.BannerListFrame.gameObject.SetActive(true);
 		this.mThumbnailFrameList = new List<GameObject>();
 		for (int i = 0; i < this.kThumbnailLength; i++)
