@@ -73,10 +73,8 @@ public class GaiaNoahHandler : MonoBehaviour, NoahHandlerInterface
 			Destroy( this.gameObject );
 			return;
 		}
-		if(s_Instance != null){
-			Debug.Log(this.name);
-			Destroy( this.gameObject );
-			return;
+		if(s_Instance == null){
+			s_Instance = this;
 		}
 		
 		GameObject.DontDestroyOnLoad( this.transform.gameObject );
@@ -117,6 +115,9 @@ public class GaiaNoahHandler : MonoBehaviour, NoahHandlerInterface
 	
 	//アプリケーション終了時に呼ばれる
 	public void OnDestroy(){
+		if (s_Instance != this) {
+			return;
+		}
 		Noah.Instance.Suspend();
 		Noah.Instance.Close();
 		
