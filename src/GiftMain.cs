@@ -372,7 +372,7 @@ public class GiftMain : MenuBase
 
 	/// <summary>
 	/// First opened item in the current sort order that the player holds or can get for free or
-	/// afford. It returns 0 when none qualify.
+	/// afford. It returns the first listed item when none qualify.
 	/// </summary>
 	private int GetActiveTopItemNum()
 	{
@@ -385,6 +385,10 @@ public class GiftMain : MenuBase
 					return key;
 				}
 			}
+		}
+		if (this.m_giftItemSortList.Count > 0)
+		{
+			return this.m_giftItemSortList[0];
 		}
 		return 0;
 	}
@@ -601,6 +605,10 @@ public class GiftMain : MenuBase
 			if (Singleton<UserStatus>.GetInstance().giftItemList[this.m_select_num].num > 0)
 			{
 				Singleton<UserStatus>.GetInstance().giftItemList[this.m_select_num].num -= 1;
+			}
+			if (Singleton<UserStatus>.GetInstance().giftItemList[this.m_select_num].sendCharaIDs == null)
+			{
+				Singleton<UserStatus>.GetInstance().giftItemList[this.m_select_num].sendCharaIDs = new List<int>();
 			}
 			if (!Singleton<UserStatus>.GetInstance().giftItemList[this.m_select_num].sendCharaIDs.Contains(m_CharaID))
 			{
