@@ -478,6 +478,7 @@ public class GoodsShopMainBaseMain : MonoBehaviour
     if (m_cardDetailAlpha.value == 0.0f)
     {
       m_cardDetail.gameObject.SetActive(false);
+      Destroy(m_cardDetailAlpha.gameObject);
       m_isDetailDisp = false;
     }
   }
