@@ -50,9 +50,9 @@ public class HelpLayerCtrl : MonoBehaviour
 			m_helpMainController = instanceObj.GetComponent<HelpMainController>();
 			m_helpMainController.m_closeFinishCallback = CloseFinish;
 			m_helpMainController.m_webview = transform.parent.FindChild( "WebViewWindow" ).GetComponent<WebViewWindow>();
-			m_helpMainController.m_webview.SetCloseCallback(WebViewCloseFinish);
 		}
 
+		m_helpMainController.m_webview.SetCloseCallback(WebViewCloseFinish);
 		m_helpMainController.OpenWindow();
 		// Taps are blocked while help is open and released in CloseFinish. WebViewCloseFinish
 		// blocks them again after the web view closes.
