@@ -15,6 +15,10 @@ public class HumanMain : MonoBehaviour
 	{
 		if (base.gameObject.activeSelf)
 		{
+			if (EventDelegate.Remove(m_tweenAlpha.onFinished, OnAlphaFinish))
+			{
+				m_tweenAlpha.PlayReverse();
+			}
 			return;
 		}
 		base.gameObject.SetActive(true);
