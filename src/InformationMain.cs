@@ -164,10 +164,9 @@ public class InformationMain : MonoBehaviour
 			// ラベルの数が超えたら終了
 			if( cellCnt >= labelNum )
 			{
-				// Only the first surplus cell is hidden before breaking; later cells keep whatever
-				// state they had.
+				// Every surplus cell is hidden so none keeps stale content.
 				cellInfo.obj.SetActive( false );
-				break;
+				continue;
 			}
 
 			// インフォの内容
