@@ -329,8 +329,12 @@ public class ItemShopMainBaseMain : MonoBehaviour
 			// line 320 cuts everything from the second ':' on. An end date shaped like "2020-04-30
 			// 23:59:59" becomes "04-30 23:59"; a string with fewer than two '-' or two ':' throws
 			// IndexOutOfRange here.
-			string t_date = info.endDate.Split('-')[1] + "-" + info.endDate.Split('-')[2];
-			string t_time = t_date.Split(':')[0] + ":" + t_date.Split(':')[1];
+			string t_time = string.Empty;
+			if (info.endDate != null)
+			{
+				string t_date = info.endDate.Split('-')[1] + "-" + info.endDate.Split('-')[2];
+				t_time = t_date.Split(':')[0] + ":" + t_date.Split(':')[1];
+			}
 			UILabel limitLabel = Extensions.GetSafeComponent<UILabel>(Extensions.SafeFind(item.transform, "TimeLimitBase/TimeLimitLabel"));  //終了時間
 			limitLabel.text = t_time;
 
@@ -637,7 +641,7 @@ public class ItemShopMainBaseMain : MonoBehaviour
 		// view and allows the detail to be opened again.
 		if (m_cardDetailAlpha.value == 0)
 		{
-			m_cardDetail.gameObject.SetActive(false);
+			Object.Destroy(m_cardDetailAlpha.gameObject);
 			m_isDetailDisp = false;
 		}
 	}
