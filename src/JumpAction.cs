@@ -12,10 +12,20 @@ public class JumpAction : MonoBehaviour {
 	/// </summary>
 	string m_JumpState;
 
+	/// <summary>
+	/// Offsets as set on the tween before any jump.
+	/// </summary>
+	Vector3 m_FromOffset;
+	Vector3 m_ToOffset;
+
 	// Use this for initialization
 	void Start () {
 
 		m_JumpState = "WAIT";
+
+		TweenPosition twp = gameObject.GetComponent<TweenPosition>();
+		m_FromOffset = twp.from;
+		m_ToOffset = twp.to;
 	}
 	/// <summary>
 	/// Jumping完了時のコールバック部分 アニメーションを開始するコードを記述するとエラーが起きるのでスクリプト記述
@@ -50,10 +60,10 @@ public class JumpAction : MonoBehaviour {
 
 		TweenPosition twp = gameObject.GetComponent<TweenPosition>();
 		
-		// from/to are offsets from the current position; adding here means each jump moves the
-		// offsets on by the position.
-		twp.from = transform.localPosition + twp.from;
-		twp.to = transform.localPosition + twp.to;
+		// from/to are offsets from the current position; the offsets kept at start are added
+		// here so that each jump uses the same offsets.
+		twp.from = transform.localPosition + m_FromOffset;
+		twp.to = transform.localPosition + m_ToOffset;
 
 		twp.enabled = true;
 		m_JumpState = "UP";
