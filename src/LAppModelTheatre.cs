@@ -883,7 +883,15 @@ public class LAppModelTheatre : L2DBaseModel
         }
         else
         {
-            while (voice.status != CriAtomSource.Status.Playing) yield return null;
+            while (voice.status != CriAtomSource.Status.Playing)
+            {
+                if (voice.status == CriAtomSource.Status.Error)
+                {
+                    mainMotionManager.setReservePriority(0);
+                    yield break;
+                }
+                yield return null;
+            }
             mainMotionManager.startMotionPrio(motion, priority);
             voice.Pause(false);
         }
