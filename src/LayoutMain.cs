@@ -426,12 +426,24 @@ public class LayoutMain : MonoBehaviour {
 			//アバターのバッジを更新する
 			if( m_avatorList != null ) {
 				for( int i=0; i<m_avatorList.Count; i++){
-					// Badge refresh indexes stageList by display position whatever the current tab
-					// is, so it assumes the frames still show that list.
-					SetAvatorFrameStatusIcons( i, m_userStatus.stageList[i] );
+					// Badge refresh reads the current tab's list by the list index carried in each
+					// frame name.
+					int id = int.Parse( ((GameObject)m_avatorList[i]).name.Split( "_"[0] )[2] );
+					SetAvatorFrameStatusIcons( i, GetCurrentTabList()[id] );
 				}
 				SetAvatorFrameEquipFrame();
 			}
+		}
+
+		private List<AvatarData> GetCurrentTabList() {
+			switch( m_layoutCtrlParam.tab ) {
+				case LayoutCtrlPrm.TAB_ID.STAGE:	return m_userStatus.stageList;
+				case LayoutCtrlPrm.TAB_ID.WALL:		return m_userStatus.wallList;
+				case LayoutCtrlPrm.TAB_ID.FLOOR:	return m_userStatus.floorList;
+				case LayoutCtrlPrm.TAB_ID.CHAIR:	return m_userStatus.chairList;
+				case LayoutCtrlPrm.TAB_ID.INTERIOR:	return m_userStatus.interiorList;
+			}
+			return null;
 		}
 
 		//----------------------------------------------
@@ -440,16 +452,19 @@ public class LayoutMain : MonoBehaviour {
 		public void ResetSetting() {
 			m_userLayoutClone = m_userStatus.theatreDeck.Clone();
 			m_userLayoutTmp = m_userLayoutClone.Clone();
+			m_buyAvator = null;			//購入リストを初期化する
+			m_layoutCtrlParam.buyPriceEp    = 0;
+			m_layoutCtrlParam.buyPriceStone = 0;
+			if( m_buyPriceEpLabel != null ) {
+				m_buyPriceEpLabel.text     = "0";							//ミルラベルの初期化
+			}
+			if( m_buyPriceStoneLabel != null ) {
+				m_buyPriceStoneLabel.text  = "0";							//夢石ラベルの初期化
+			}
 			// Init switches to the stage tab, so when the stage tab is already active the list is
 			// not reloaded.
 			if( m_layoutCtrlParam.tab != LayoutCtrlPrm.TAB_ID.STAGE ) {	//ステージからはじめた場合は、切り替えないのでリロードをしない
 				m_layoutCtrlParam.Init();										//タブをステージに変更
-				if( m_buyPriceEpLabel != null ) {
-					m_buyPriceEpLabel.text     = "0";							//ミルラベルの初期化
-				}
-				if( m_buyPriceStoneLabel != null ) {
-					m_buyPriceStoneLabel.text  = "0";							//夢石ラベルの初期化
-				}
 				ChangeAvatorList();											//アバターリスト表示の更新
 			}
 		}
@@ -554,10 +569,9 @@ public class LayoutMain : MonoBehaviour {
 							m_avatorObjectList[i].equipFrame.gameObject.SetActive(true);						//装備枠を表示
 						}
 						m_avatorObjectList[i].priceLabel.color = Color.white;										//代入前に初期化時に色を代入する
-						// stageList[i] uses the display position i, not the parsed id. This only
-						// lines up with the frame's item when no entries were filtered out before
-						// it.
-						if( m_layoutCtrlParam.buyPriceEp + m_userStatus.stageList[i].price > Singleton<UserStatus>.GetInstance().playerState.emotional ) {	//現在の金額と合算した際に所持金を超える場合
+						// stageList is indexed by the parsed id, the frame's index into the
+						// unfiltered list.
+						if( m_layoutCtrlParam.buyPriceEp + m_userStatus.stageList[id].price > Singleton<UserStatus>.GetInstance().playerState.emotional ) {	//現在の金額と合算した際に所持金を超える場合
 							m_avatorObjectList[i].priceLabel.color = Color.red;
 						}
 					}
@@ -570,7 +584,7 @@ public class LayoutMain : MonoBehaviour {
 							m_avatorObjectList[i].equipFrame.gameObject.SetActive(true);
 						}
 						m_avatorObjectList[i].priceLabel.color = Color.white;										//代入前に初期化時に色を代入する
-						if( m_layoutCtrlParam.buyPriceEp + m_userStatus.wallList[i].price > Singleton<UserStatus>.GetInstance().playerState.emotional ) {
+						if( m_layoutCtrlParam.buyPriceEp + m_userStatus.wallList[id].price > Singleton<UserStatus>.GetInstance().playerState.emotional ) {
 							m_avatorObjectList[i].priceLabel.color = Color.red;
 						}
 					}
@@ -583,7 +597,7 @@ public class LayoutMain : MonoBehaviour {
 							m_avatorObjectList[i].equipFrame.gameObject.SetActive(true);
 						}
 						m_avatorObjectList[i].priceLabel.color = Color.white;										//代入前に初期化時に色を代入する
-						if( m_layoutCtrlParam.buyPriceEp + m_userStatus.floorList[i].price > Singleton<UserStatus>.GetInstance().playerState.emotional ) {
+						if( m_layoutCtrlParam.buyPriceEp + m_userStatus.floorList[id].price > Singleton<UserStatus>.GetInstance().playerState.emotional ) {
 							m_avatorObjectList[i].priceLabel.color = Color.red;
 						}
 
@@ -597,7 +611,7 @@ public class LayoutMain : MonoBehaviour {
 							m_avatorObjectList[i].equipFrame.gameObject.SetActive(true);
 						}
 						m_avatorObjectList[i].priceLabel.color = Color.white;										//代入前に初期化時に色を代入する
-						if( m_layoutCtrlParam.buyPriceEp + m_userStatus.chairList[i].price > Singleton<UserStatus>.GetInstance().playerState.emotional ) {
+						if( m_layoutCtrlParam.buyPriceEp + m_userStatus.chairList[id].price > Singleton<UserStatus>.GetInstance().playerState.emotional ) {
 							m_avatorObjectList[i].priceLabel.color = Color.red;
 						}
 					}
@@ -613,7 +627,7 @@ public class LayoutMain : MonoBehaviour {
 							}
 						}
 						m_avatorObjectList[i].priceLabel.color = Color.white;										//代入前に初期化時に色を代入する
-						if( m_layoutCtrlParam.buyPriceEp + m_userStatus.interiorList[i].price > Singleton<UserStatus>.GetInstance().playerState.emotional ) {
+						if( m_layoutCtrlParam.buyPriceEp + m_userStatus.interiorList[id].price > Singleton<UserStatus>.GetInstance().playerState.emotional ) {
 							m_avatorObjectList[i].priceLabel.color = Color.red;
 						}
 
