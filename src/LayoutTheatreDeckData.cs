@@ -326,8 +326,7 @@ public class LayoutTheatreDeckData
 			// series
 			seriesAry[(int)data.seriesId] += 1;
 		}
-		// Interiors add skill text but are not counted toward a series here, unlike in
-		// GetSkillBonus.
+		// Interiors add skill text and are counted toward a series, as in GetSkillBonus.
 		for (int i = 0; i < this.interiorId.Length; i++)
 		{
 			if (this.interiorId[i] == -1)
@@ -336,16 +335,21 @@ public class LayoutTheatreDeckData
 			}
 			data = Singleton<UserStatus>.GetInstance().interiorList[this.interiorId[i]];
 			this.SetHashSkillInfo(hash, data, false);
+			if (data.seriesName != null)
+			{
+				// series
+				seriesAry[(int)data.seriesId] += 1;
+			}
 		}
 
 		// ボーナス加算
-		if (lastSeriesData != null)
+		if (lastSeriesData != null && Singleton<UserStatus>.GetInstance().seriesDataList != null)
 		{
-			// A series counts as complete at exactly four pieces, and only the first match adds
-			// text; its text always comes from the stage's series.
-			for (int i = 0; i < seriesAry.Length; i++)
+			// A series counts as complete at exactly its required piece count, and only the first
+			// match adds text; its text always comes from the stage's series.
+			for (int i = 0; i < 4; i++)
 			{
-				if (seriesAry[i] == 4)
+				if (seriesAry[i] == Singleton<UserStatus>.GetInstance().seriesDataList[i].num)
 				{	// 各シリーズごと揃ってたら
 					this.SetHashSkillInfo(hash, lastSeriesData, true);
 					break;
