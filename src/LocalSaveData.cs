@@ -36,9 +36,9 @@ public class LocalSaveData : MonoSingleton<LocalSaveData>{
 	}
 	
 	void Load() {
-        // A list that is already set, for example one serialized on the component, is kept and not
-        // reloaded from PlayerPrefs.
-        if (pushList != null)
+        // A list that already has entries, for example one serialized on the component, is kept and
+        // not reloaded from PlayerPrefs.
+        if (pushList != null && pushList.Count > 0)
             return;
         
         pushList = new List<bool>();
