@@ -137,7 +137,10 @@ public class LoginBonusBaseMain : MonoBehaviour
 			// ボーナス情報背景
 			m_bgTex = transform.SafeFind("Bg").GetSafeComponent<UITexture>();
 		}
+	}
 
+	void OnEnable()
+	{
 		// Restart from the first bonus entry each time; SettingLoginBonus reads
 		// bonusInfoList[m_idx], so the list must not be empty.
 		m_idx = 0;
@@ -322,7 +325,7 @@ public class LoginBonusBaseMain : MonoBehaviour
 		m_eventBonusBase.gameObject.SetActive(false);
 		m_birthdayBonusBase.gameObject.SetActive(false);
 
-		// Deactivating this object ends the sequence; Awake will reset m_idx when it is shown
+		// Deactivating this object ends the sequence; OnEnable will reset m_idx when it is shown
 		// again.
 		gameObject.SetActive(false);
 	}
