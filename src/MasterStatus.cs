@@ -98,6 +98,7 @@ public class MasterStatus : Singleton<MasterStatus>
 	{
 		int retId = 0;
 		MasterBase.System retData = null;
+		bool retActive = false;
 
 		// The first enumerated entry is accepted before any id or time test. So with _recodeId > 0
 		// and no matching id, the result is that first entry. With _recodeId 0 and no entry
@@ -119,10 +120,10 @@ public class MasterStatus : Singleton<MasterStatus>
 				}
 				else
 				{
-					// Lower ids are skipped, but an equal id still goes on to the time test. Among
-					// entries covering _time, the one with the highest id wins, e.g. ids 3 and 7
-					// both active gives 7.
-					if( retId > d.id )continue;
+					// Once the candidate covers _time, lower ids are skipped, but an equal id still
+					// goes on to the time test. Among entries covering _time, the one with the
+					// highest id wins, e.g. ids 3 and 7 both active gives 7.
+					if( retActive && retId > d.id )continue;
 					int _start = Utility.DateTime2UnixTime(d.start_date_utc);
 					int _end   = Utility.DateTime2UnixTime(d.end_date_utc);
 					// Both ends of the window are inclusive: _time equal to the start or end still
@@ -132,6 +133,7 @@ public class MasterStatus : Singleton<MasterStatus>
 			}
 			retId = d.id;
 			retData = d;
+			retActive = Utility.DateTime2UnixTime(d.start_date_utc) <= _time && _time <= Utility.DateTime2UnixTime(d.end_date_utc);
 			// Lets the very first entry end the search when it already has the requested id.
 			if(_recodeId==retId)break;
 		}
