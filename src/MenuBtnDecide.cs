@@ -33,6 +33,7 @@ public class MenuBtnDecide : MenuBase
 			Base.SafeDestroy<TweenAlpha>( ref m_endAnim );
 
 			m_isDecide = false;
+			m_goEff.SetActive( false );
 			SetBeginAnim();
 		}
 	}
