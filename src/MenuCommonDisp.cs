@@ -1098,6 +1098,7 @@ public class MenuCommonDisp : MenuBase
     {
         if (m_bReturnEnable == false)
         {
+            m_bReturnEnable = true;
             UITweener tw_ret = m_BtnReturnBase.GetSafeComponent<UITweener>();
             tw_ret.onFinished.Clear();
             tw_ret.PlayForward();
@@ -1113,6 +1114,7 @@ public class MenuCommonDisp : MenuBase
     {
         if (m_bReturnEnable == true)
         {
+            m_bReturnEnable = false;
             UITweener tw_ret = m_BtnReturnBase.GetSafeComponent<UITweener>();
             tw_ret.PlayReverse();
             tw_ret.ResetToBeginning();
