@@ -1457,8 +1457,8 @@ public class MenuController : Base
 				if(isTestLogin == false)
 				{
 					// The news web view opens only after all pending requests finish. Until then
-					// the method breaks out and the step is retried on the next frame while the
-					// mode is still FIRST_NEWS.
+					// UpdateTheaterMode holds the INIT step and retries it on the next frame while
+					// FIRST_NEWS is still queued.
 					if(MonoSingleton<RequestManager>.GetInstance().GetIsRequesting() == true) break;
 				}
 
@@ -1888,6 +1888,7 @@ public class MenuController : Base
 
 			//--- モード移行の初期化処理実行時
 			case THEATER_MODE_WORK_STEP.INIT:
+				if (desire_mode == THEATER_MODE.FIRST_NEWS && isTestLogin == false && MonoSingleton<RequestManager>.GetInstance().GetIsRequesting() == true) return;
 				{
 					THEATER_MODE	change_mode = TheaterModeInitStepWork(desire_mode);
 					if (change_mode != THEATER_MODE.NONE)	desire_mode = change_mode;
@@ -2035,7 +2036,10 @@ public class MenuController : Base
 
 	public void OnClickVisit(FriendTheaterData friendTheaterData_ = null)
 	{
-		SetStartFriendTheaterMode(friendTheaterData_);
+		if (friendTheaterData_ != null)
+		{
+			SetStartFriendTheaterMode(friendTheaterData_);
+		}
 
 		m_menuDisp.SetChangeHomeFriend(false);
 	}
