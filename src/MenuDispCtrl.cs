@@ -53,6 +53,9 @@ public class MenuDispCtrl : MonoBehaviour
 
         if (null != openTweener)
         {
+            EventDelegate.Remove(openTweener.onFinished, new EventDelegate.Callback(OnFinishedOpenTweenerHide));
+            m_isActiveCtrl = false;
+
             openTweener.PlayForward();
         }
 
@@ -79,8 +82,8 @@ public class MenuDispCtrl : MonoBehaviour
         {
             if (isActiveCtrl_)
             {
-                // The handler is added on every such Hide and only removed when it runs with the
-                // state still hidden.
+                // The handler is added on every such Hide and removed when it runs with the
+                // state still hidden, or on the next Show.
                 EventDelegate.Add(openTweener.onFinished, new EventDelegate.Callback(OnFinishedOpenTweenerHide));
 
                 m_isActiveCtrl = isActiveCtrl_;
