@@ -69,7 +69,7 @@ public class MergMainAnimBase : MonoBehaviour {
         }
 
         // Compared against the base card's state as already read in Setting.
-        m_levelMax_flag = (m_BaseCardData.levelNum >= m_BaseCardData.levelMax);
+        m_levelMax_flag = (m_BaseCardData != null && m_BaseCardData.levelNum >= m_BaseCardData.levelMax);
 
         TextureSetting();
     }
