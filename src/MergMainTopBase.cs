@@ -356,16 +356,16 @@ public class MergMainTopBase : MonoBehaviour, CardThumbnailInterface {
 			return false;
 		}
 
-		// The detail view is created once and reused. Its contents are set only when it is first
-		// created, so later holds show the first card's details.
+		// The detail view is created once and reused. Its contents are set on every hold, so it
+		// shows the held card's details.
 		if (mCardDetailDisp == null) 
 		{
 			mCardDetailDisp = GameObject.Instantiate (CardDetailDispPrefab) as GameObject;			
 			CardDetailDisp script = mCardDetailDisp.GetComponent<CardDetailDisp> ();
 			
 			script.Init (CardDetailDisp.DetailType.DEFAULT);
-			script.Setting (_data, null);
 		}
+		mCardDetailDisp.GetComponent<CardDetailDisp> ().Setting (_data, null);
 		
 		mCardDetailDisp.SetActive (true);
 
@@ -391,6 +391,7 @@ public class MergMainTopBase : MonoBehaviour, CardThumbnailInterface {
 		if( m_isDecide ) return;
 
 		CardData baseCard = UserStatus.GetInstance().GetCardData( kBaseDataId );
+		if( baseCard == null ) return;
 
 		// すでにデッキに編成されているカードは合成素材に含めない
 		Hashtable deckedCards = new Hashtable();
