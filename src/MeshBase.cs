@@ -430,7 +430,9 @@ public class MeshBase : MonoBehaviour
 		sprRect = spr_;
 		imgRect[0] = imgA_;
 		imgRect[1] = imgB_;
-		SetSprPos(spr_, surf_, z_);
+		surf = surf_;
+		setZ = z_;
+		SetSprPos(spr_, surf, setZ);
 		SetSprUV(imgA_, imgB_);
 		SetVtxColor(color_);
 	}
@@ -580,6 +582,11 @@ public class MeshBase : MonoBehaviour
 	{
 		vt[(int)vtx_].uv = uv_;
 
+		if (!isBackCulling && (int)vtx_ < convReverseVt.Length)
+		{
+			vt[(int)convReverseVt[(int)vtx_]].uv = uv_;
+		}
+
 		isRenewUv = true;
 		isBounds = true;
 	}
@@ -678,6 +685,7 @@ public class MeshBase : MonoBehaviour
 			if (animNum < 0)
 			{
 				animIdx = 0;
+				SetSprPosAspect(new Vector2(animInfoList[animIdx].uvRect.width, animInfoList[animIdx].uvRect.height));
 				SetSprUV(animInfoList[animIdx].uvRect);
 				animTime = animInfoList[animIdx].time;
 				return;
