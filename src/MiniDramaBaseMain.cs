@@ -54,6 +54,7 @@ public class MiniDramaBaseMain : MonoBehaviour
         m_step = MINI_DRAMA_STEP.SET_MSG;
 
         // コールバック
+        m_callback = null;
         if(cb_ != null)
         {
             m_callback = new EventDelegate();
@@ -147,10 +148,10 @@ public class MiniDramaBaseMain : MonoBehaviour
         m_messageList.Add("[fadeOut]");  
         // The list is replaced by a single fade entry so that when it finishes, SetNextMessage
         // removes it, finds the list empty and moves to FINISH_DRAMA.
-        m_work.Skip(m_messageList[0]);
-        // Set after Skip so a finish callback raised inside Skip cannot be overwritten back to
+        // Set before Skip so a finish callback raised inside Skip cannot be overwritten back to
         // waiting.
         m_step = MINI_DRAMA_STEP.WAIT_MSG;
+        m_work.Skip(m_messageList[0]);
     }
     /// <summary>
     /// ダイアログキャンセル
