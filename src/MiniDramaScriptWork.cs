@@ -790,7 +790,7 @@ public class MiniDramaScriptWork : MonoBehaviour {
             GameObject work = (GameObject)UnityEngine.Object.Instantiate(m_texBaseFront.gameObject);
 
             // 親子関係付け
-            work.transform.parent = m_texBaseBack.parent;
+            work.transform.parent = m_texBaseFront.parent;
             work.transform.localPosition = Vector3.zero;
             work.transform.localScale = Vector3.one;
 
@@ -841,7 +841,7 @@ public class MiniDramaScriptWork : MonoBehaviour {
             GameObject work = (GameObject)UnityEngine.Object.Instantiate(m_iconBaseFront.gameObject);
 
             // 親子関係付け
-            work.transform.parent = m_texBaseBack.parent;
+            work.transform.parent = m_iconBaseFront.parent;
             work.transform.localPosition = Vector3.zero;
             work.transform.localScale = Vector3.one;
 
@@ -982,7 +982,7 @@ public class MiniDramaScriptWork : MonoBehaviour {
             GameObject work = (GameObject)UnityEngine.Object.Instantiate(m_sprBaseFront.gameObject);
 
             // 親子関係付け
-            work.transform.parent = m_texBaseBack.parent;
+            work.transform.parent = m_sprBaseFront.parent;
             work.transform.localPosition = Vector3.zero;
             work.transform.localScale = Vector3.one;
 
