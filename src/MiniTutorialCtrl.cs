@@ -367,6 +367,13 @@ public class MiniTutorialCtrl : MonoBehaviour
 		// both throw here.
 		this.m_contents = this.contentsList[(int)type_];
 
+		if(this.m_objList != null)
+		{
+			for(int i = 0; i < this.m_objList.Count; i++)
+			{
+				if(this.m_objList[i] != null) GameObject.Destroy(this.m_objList[i]);
+			}
+		}
 		this.m_objList = new List<GameObject>();
 		for(int i = 0; i < this.m_contents.pageList.Length; i++)
 		{
@@ -417,7 +424,10 @@ public class MiniTutorialCtrl : MonoBehaviour
 
 		if(isOpen_)
 		{
+			bool onEnableSetting = this.isOnEnableSetting;
+			this.isOnEnableSetting = false;
 			this.transform.gameObject.SetActive(true);
+			this.isOnEnableSetting = onEnableSetting;
 			this.Open();
 		}
 	}
