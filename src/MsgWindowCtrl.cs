@@ -166,7 +166,7 @@ public class MsgWindowCtrl : MonoBehaviour {
 				m_mesDispLoc += 1;
 				// タグ部分があるなら、８文字足して表示
 				if(m_message.Length > m_mesDispLoc && m_message[m_mesDispLoc-1] == '['){
-					m_mesDispLoc += 8;
+					m_mesDispLoc = Mathf.Min(m_mesDispLoc + 8, m_message.Length);
 				}
 				m_mesStr.text = m_message.Substring(0, m_mesDispLoc);			
 				m_mesDispTime = Time.realtimeSinceStartup;
