@@ -55,9 +55,8 @@ public class NGUIParticle : MonoBehaviour {
 		spritePool = new GameObject[children.Length];
 		for( int i=0; i<spritePool.Length; ++i )
         {
-			// This compares a component with a Transform, so it never matches and the root, if it
-			// has an NGUIParticleCtrl, is also pooled and deactivated.
-			if( children[i] == transform )
+			// The root, if it has an NGUIParticleCtrl, is skipped and its slot is left empty.
+			if( children[i].transform == transform )
 				continue;
 			spritePool[i] = children[i].gameObject;
 			spritePool[i].SetActive(false);
@@ -197,10 +196,10 @@ public class NGUIParticle : MonoBehaviour {
 	//===============================
 	private GameObject GetPoolSprite()
     {
-		// The first inactive pooled object is reused; a null slot in spritePool would throw here.
+		// The first inactive pooled object is reused; null slots in spritePool are skipped.
 		foreach( GameObject i in this.spritePool )
         {
-			if( i.activeSelf == false )
+			if( i != null && i.activeSelf == false )
 				return i;
 		}
 		return null;
