@@ -126,13 +126,7 @@ public class NGUISpriteAnimation : MonoBehaviour
 	//---
 	void FinishedAnimation()
     {
-		//! コールバックコール
-		for(int i = 0; i < m_onFinishedAnimation.Count; ++i)
-        {
-			// Callbacks run before the state is reset, so a callback that starts a new animation
-			// has its own callback list cleared right after.
-			m_onFinishedAnimation[i].Execute();
-		}
+		System.Collections.Generic.List<EventDelegate> callbacks = new System.Collections.Generic.List<EventDelegate>(m_onFinishedAnimation);
 		//! サイズ復帰
 		transform.localScale = m_orgScale;
 		//! コールバッククリア
@@ -141,6 +135,13 @@ public class NGUISpriteAnimation : MonoBehaviour
 		m_isAnim = false;
 		//! 更新停止
 		m_updater.enabled = false;
+		//! コールバックコール
+		for(int i = 0; i < callbacks.Count; ++i)
+        {
+			// Callbacks run after the state is reset, so a callback that starts a new animation
+			// keeps its own callback list and updater.
+			callbacks[i].Execute();
+		}
 	}
 	
 	//=================================
