@@ -32,6 +32,7 @@ public class NGUISpriteAnimationUpdate : MonoBehaviourCtrl {
 		m_wait = wait_;
 		m_onFinished.Clear();
 		EventDelegate.Set(m_onFinished, callback_);
+		this.enabled = true;
 	}
 
 	//=================================
