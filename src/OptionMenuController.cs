@@ -249,6 +249,7 @@ public class OptionMenuController : MonoBehaviour
 	/// </summary>
 	public void OnClickEffectOff()
 	{
+		m_currentResetType = 0;
 		// ダイアログ表示
 		List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>> lbtn =
 			new List<KeyValuePair<SimpleDialogCtrl.BTN_TYPE, string>>();
@@ -273,8 +274,8 @@ public class OptionMenuController : MonoBehaviour
 	private void OnClickEffectOffDialog(int idx)
 	{
 		if (idx == 1) {
-			// m_currentResetType keeps whatever value the last reset button set, so this branch
-			// depends on earlier reset clicks.
+			// m_currentResetType is set to 0 when the effect-cut dialog opens, so this branch
+			// does not depend on earlier reset clicks.
 			if (m_currentResetType == 1) {
 				m_soundSetting.ResetVolume();
 			}
