@@ -7,6 +7,8 @@ public class PagePositionFrameCtrl : MonoBehaviour {
 	private UISprite[] m_sprList;
 
 	private int m_activePage;
+
+	private Vector3 m_basePos;
 	
 	public float size = 42;
 
@@ -25,6 +27,7 @@ public class PagePositionFrameCtrl : MonoBehaviour {
 		Debug.Log("in");
 		if(m_sprList == null) {
 			m_sprList = new UISprite[transform.childCount];
+			m_basePos = transform.localPosition;
 			int cnt = 0;
 			foreach(Transform child in transform) {
 				m_sprList[cnt] = child.GetComponent<UISprite>();
@@ -43,14 +46,14 @@ public class PagePositionFrameCtrl : MonoBehaviour {
 			}
 		}
 		
-		Vector3 pos = transform.localPosition;
+		Vector3 pos = m_basePos;
 
 		// Shifts the parent left so the row of dots is centred. 3 pages at size 42 shift by 42, 4
-		// pages by 105. The shift adds up on every call.
+		// pages by 63. The shift is taken from the position at the first call.
 		if(m_pageNum % 2 != 0) {
 			transform.localPosition = new Vector3(pos.x - (m_pageNum / 2)*size, pos.y, pos.z);
 		}else {
-			transform.localPosition = new Vector3(pos.x - ((m_pageNum / 2)*size + size/2), pos.y, pos.z);
+			transform.localPosition = new Vector3(pos.x - ((m_pageNum / 2)*size - size/2), pos.y, pos.z);
 		}
 
 		for(int i=0;i<m_sprList.Length;++i) {
