@@ -53,7 +53,12 @@ public class PanelFadeAction : MonoBehaviour
 		to = to_;
 		duration = duration_;
 		m_callback = new EventDelegate((MonoBehaviour)cb_.Target, cb_.Method.Name);
-		// Enabling triggers OnEnable, which resets time and step from the fields set above.
+		// Enabling triggers OnEnable, which resets time and step from the fields set above; an
+		// already enabled component is reset by calling it directly.
+		if(enabled)
+		{
+			OnEnable();
+		}
 		enabled = true;
 		if(m_childList != null)
 		{
