@@ -15,7 +15,7 @@ public class ParentQuake : MonoBehaviour
 		{
 			// Each change in own position is added to the parent once, so shaking this object
 			// moves its parent by the same amount.
-			transform.parent.localPosition = transform.parent.localPosition + transform.localPosition;
+			transform.parent.localPosition = transform.parent.localPosition + (transform.localPosition - m_prevPos);
 			m_prevPos = transform.localPosition;
 		}
 	}
