@@ -171,7 +171,7 @@ public class ParticleWrapper : EffectWrapper {
 			return;
 		}
 		// SE再生
-		AdxSoundManager.GetInstance(true).PlayAdx(AdxSoundManager.CueSheetType.COMMON_SE,m_onSoundCueName);
+		AdxSoundManager.GetInstance(true).PlayAdx(m_cueSheet,m_onSoundCueName);
 	}
     
     /// <summary>
