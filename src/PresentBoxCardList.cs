@@ -200,6 +200,7 @@ public class PresentBoxCardList : SystemTreeCtrlBase
 			return;
 		}
 		Vector2 clipOffset = AccessComponent<UIPanel>("ListScrollPanel").clipOffset;
+		((UIScrollView)AccessComponent<UIPanel>("ListScrollPanel").transform.GetSafeComponent<UIScrollView>()).enabled = true;
 		SetActiveObject<UIButton>("AllowBtnL", true);
 		SetActiveObject<UIButton>("AllowBtnR", true);
 		if ((double)clipOffset.x <= (double)m_minX)
