@@ -429,9 +429,9 @@ public class PresentBoxListMain : SystemTreeCtrlBase, CardNewbieSceneInterface
     // カードリスト演出完了時の処理
     public void OnFinishedReceiveCardList()
     {
-        // Sends the accept request again with the same m_receiveItemList, which the card list path
-        // had already sent.
-        Request(RequestReceive, OnFinishedRequestReceive);
+        // The accept request was already sent before the card list path, so only the result
+        // dialog is shown here.
+        OnFinishedRequestReceive();
     }
     
     // プレゼントボックスリクエストレスポンス完了時処理
