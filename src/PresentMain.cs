@@ -98,12 +98,12 @@ public class PresentMain : MonoBehaviour
         {
             LoadScrollView.CellInfo cell = (LoadScrollView.CellInfo) cellList[i];
 
-            // A short list hides the first unused cell and stops; the rest are left as they were.
+            // A short list hides every unused cell.
             if (i >= maxIdx)
             {
                 cell.obj.SetActive(false);
 
-                break;
+                continue;
             }
 
             if (m_infoMode == INFO_MODE.PRESENT)
@@ -144,7 +144,7 @@ public class PresentMain : MonoBehaviour
     public void OnRenewCellInfo()
     {
         // Cell i shows entry topIdx + i; for example with topIdx 3 and 6 cells and 7 entries,
-        // cells 0 to 3 show entries 3 to 6 and cell 4 is hidden.
+        // cells 0 to 3 show entries 3 to 6 and cells 4 and 5 are hidden.
         int toIdx = m_scrollView.GetTopIdx();
         ArrayList cellList = m_scrollView.GetCellList();
         bool isDebugMsg = false;
@@ -168,7 +168,7 @@ public class PresentMain : MonoBehaviour
             {
                 cell.obj.SetActive(false);
 
-                break;
+                continue;
             }
 
             cell.obj.SetActive(true);
