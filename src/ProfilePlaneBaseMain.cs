@@ -267,7 +267,7 @@ public class ProfilePlaneBaseMain : MonoBehaviour
     }
 
     /// <summary>
-    /// Snapshot of the current label texts. thxComment takes the go message label and comment the
+    /// Snapshot of the current label texts. comment takes the go message label and thxComment the
     /// welcome label.
     /// </summary>
     public SETTING_TEXT GetSettingText()
@@ -276,8 +276,8 @@ public class ProfilePlaneBaseMain : MonoBehaviour
         ret.name = m_dispNameLabel.text;
         ret.nameReal = m_dispNameCharaLabel.text;
         ret.myselfComment = m_dispProfileLabel.text;
-        ret.thxComment = m_dispCommentGoLabel.text;
-        ret.comment = m_dispCommentWelcomeLabel.text;
+        ret.comment = m_dispCommentGoLabel.text;
+        ret.thxComment = m_dispCommentWelcomeLabel.text;
 
         return ret;
     }
