@@ -56,8 +56,8 @@ public class PurchaseTest : MonoBehaviour {
 	/// <param name="is_debug">異常系テスト等をするかどうか</param>
 	public static void Init( string ip, bool is_debug = false ) {
 
-		// Init runs once per process because the flag is static, so a server picked in the boot
-		// screen after the first call is ignored until the app restarts.
+		// Init runs once because the flag is static, so a server picked in the boot screen after
+		// the first call is ignored until a failed login reloads the Boot scene and clears it.
 		if( is_init ){
 			Dorbetor.Log.w( "already call Boot.Init" );
 			return;
@@ -132,10 +132,11 @@ public class PurchaseTest : MonoBehaviour {
 			Singleton<UserStatus>.GetInstance().lKey = new Ralnezo.CmnAccount.LoginKey();
 			Singleton<UserStatus>.GetInstance().sKey = new Ralnezo.CmnAccount.SessionKey();
 			MonoSingleton<RequestManager>.GetInstance().isNoHost = true;
+			is_login = true;
 		}
 
 		// This is set as soon as the requests are sent, so isDoneInit() returning true does not
-		// mean login has finished; is_login is set later by the callbacks.
+		// mean login has finished; is_login is set later by the callbacks, or above with no host.
 		done_init = true;
 	}
 
@@ -194,7 +195,7 @@ public class PurchaseTest : MonoBehaviour {
 			Dorbetor.Log.w( "ログイン出来ませんでした" );
 			addTimeout();
 			if( uuid.Length > 0 ) testCreateUser(uuid, acc, TestCreateUserCb, timeout );
-			else Dorbetor.Scene.LoadLevel("Boot");	// やり直し
+			else { is_init = false; Dorbetor.Scene.LoadLevel("Boot"); }	// やり直し
 			break;
 
 		// The network error path is the same as the failure path, only with its own log message.
@@ -202,7 +203,7 @@ public class PurchaseTest : MonoBehaviour {
 			Dorbetor.Log.w( "ログイン　ネットワークエラー -> 再接続" );
 			addTimeout();
 			if( uuid.Length > 0 ) testCreateUser(uuid, acc, TestCreateUserCb, timeout );
-			else Dorbetor.Scene.LoadLevel("Boot");	// やり直し
+			else { is_init = false; Dorbetor.Scene.LoadLevel("Boot"); }	// やり直し
 			break;
 		}
 	}
@@ -906,8 +907,9 @@ public class PurchaseTest : MonoBehaviour {
 				Singleton<UserStatus>.GetInstance().sKey = acc.session_key;
 			}
 
-			// Unlike CreateCb, this path does not set is_login.
+			// As in CreateCb, this path sets is_login.
 			MonoSingleton<RequestManager>.GetInstance().RequestPlayerCreate(1);
+			is_login = true;
 			break;
 
 		case Ralnezo.CmnAccount.RetMes.FAILED:
