@@ -128,8 +128,10 @@ namespace Ralnezo{
 				for(int index=0; index<data.Length;){
 					int strLength = data.Length - index;
 
-					string srtkey = data.Substring(index, (blockSize <= strLength) ? blockSize : strLength);
-					index += blockSize;
+					int len = (blockSize <= strLength) ? blockSize : strLength;
+					while(Encoding.UTF8.GetByteCount(data.Substring(index, len)) > blockSize) len--;
+					string srtkey = data.Substring(index, len);
+					index += len;
 
 					byte[] encred = server_pub.Encrypt(Encoding.UTF8.GetBytes(srtkey), false);
 
