@@ -10,8 +10,8 @@ public class RenderFrontThanNGUI : MonoBehaviour {
 
     void Start()
     {
-        // This covers the object itself and its direct children only. Each child must have a
-        // renderer for the loop below.
+        // This covers the object itself and its direct children only. Children without a
+        // renderer are skipped in the loop below.
         if (this.renderer != null)
         {
             renderer.material.renderQueue = _RenderQueue;
@@ -20,7 +20,11 @@ public class RenderFrontThanNGUI : MonoBehaviour {
         Transform pTF = transform;
         for (int j = 0; j < pTF.childCount; ++j)
         {
-            pTF.GetChild(j).gameObject.renderer.material.renderQueue = _RenderQueue;
+            Renderer pChildRenderer = pTF.GetChild(j).gameObject.renderer;
+            if (pChildRenderer != null)
+            {
+                pChildRenderer.material.renderQueue = _RenderQueue;
+            }
         }
     }
 }
