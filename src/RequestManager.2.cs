@@ -15,11 +15,11 @@ public partial class RequestManager : MonoSingleton<RequestManager> {
     /// </summary>
     public void RequestPlayerBannerList( bool _isForce = false, bool _isUseCw = true ,bool _isLogin = true)
     {
-        // The skip checks loginBonus, not bannerList, so a cached banner list alone does not
-        // prevent a new request.
-        if( !_isForce && UserStatus.GetInstance().loginBonus != null )
+        // The skip checks bannerList, so a cached banner list prevents a new request unless
+        // forced.
+        if( !_isForce && UserStatus.GetInstance().bannerList != null )
         {
-            // 報酬リストが有る場合はリクエスト通信しない
+            // バナーリストが有る場合はリクエスト通信しない
             return;
         }
 
