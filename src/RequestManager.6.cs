@@ -135,7 +135,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
 						}
 
 						if(Singleton<UserStatus>.GetInstance().mainQuestClearInfoList != null)
-						for(int mainQuestClearInfoListCount = Singleton<UserStatus>.GetInstance().mainQuestClearInfoList.Count-1, mainQuestClearInfoListCounter = 0; mainQuestClearInfoListCounter < mainQuestClearInfoListCount; mainQuestClearInfoListCounter++) {
+						for(int mainQuestClearInfoListCount = Singleton<UserStatus>.GetInstance().mainQuestClearInfoList.Count, mainQuestClearInfoListCounter = 0; mainQuestClearInfoListCounter < mainQuestClearInfoListCount; mainQuestClearInfoListCounter++) {
 							PlayerData.MainQuestInfo info = Singleton<UserStatus>.GetInstance().mainQuestClearInfoList[mainQuestClearInfoListCounter];
 							if(info.rewardType == PlayerData.MainQuestInfo.RewardType.PRESENT_ASSET_ITEM && info.asset != null) {
 								Singleton<UserStatus>.GetInstance().AddPlayerAsset(info.asset);
