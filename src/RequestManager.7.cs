@@ -202,9 +202,17 @@ public partial class RequestManager : MonoSingleton<RequestManager>
                         MasterData.UserDataSystem addCardHavingData = Singleton<MasterStatus>.GetInstance().GetUserDataSystem(Singleton<UserStatus>.GetInstance().playerBasic.now());
                         int price = addCardHavingData.add_card_having_price;				// 増設価格
                         int num = addCardHavingData.add_card_having_num;					// 増設数
-                        // Only the total jewel count is reduced here; the paid and free split is
-                        // left unchanged.
+                        // The total jewel count is reduced, spending free gems first and taking
+                        // the rest from paid gems.
                         Singleton<UserStatus>.GetInstance().playerState.jewel -= price;
+                        if(Singleton<UserStatus>.GetInstance().playerState.jewelFree >= price) {
+                            Singleton<UserStatus>.GetInstance().playerState.jewelFree -= price;
+                        }
+                        else {
+                            int diff = price - Singleton<UserStatus>.GetInstance().playerState.jewelFree;
+                            Singleton<UserStatus>.GetInstance().playerState.jewelFree = 0;
+                            Singleton<UserStatus>.GetInstance().playerState.jewelBuy -= diff;
+                        }
                         Singleton<UserStatus>.GetInstance().playerState.cardAdd += num;
                     }
                     setRequest("OrderAddCardHavingShopItem", false);
