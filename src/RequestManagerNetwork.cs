@@ -1083,7 +1083,7 @@ public partial class RequestManager : MonoSingleton<RequestManager>
 			setRequest("GetCheerStampAssetList", true);
 
 			// 応援スタンプ結果データ初期化
-			UserStatus.GetInstance().cheerStampList = null;
+			UserStatus.GetInstance().cheerStampAssetList = null;
 
 			Log.i(name + ": Request GetCheerStampAssetList");
 
