@@ -253,7 +253,7 @@ public class ResultBase : MonoBehaviour {
 	void OnEnable()
 	{
 		// Resumes the queued level-up effect if the object was disabled while it played.
-		if (m_animationList.Count > 0) {
+		if (m_animationList != null && m_animationList.Count > 0) {
 			Debug.Log ("exec animation");
 			m_animationList [0].gameObject.SetActive (true);
 		}
