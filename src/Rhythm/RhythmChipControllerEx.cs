@@ -386,6 +386,7 @@ namespace Rhythm {
         public void UpdateAction(long crtTime)
         {
             // 現在の時間の取得
+            oldTime = nowTime;
             nowTime = crtTime;
             // The display offset shifts only the visuals. GetHitLag works from the raw nowTime and
             // oldTime.
@@ -480,10 +481,9 @@ namespace Rhythm {
                 }
             }
 
-            // The previous position and time are kept for the next frame's threshold check and for
-            // GetHitLag.
+            // The previous position is kept for the next frame's threshold check. The previous time
+            // is kept at the top of this method for GetHitLag.
             oldPostionPow = postionPow;
-            oldTime = crtTime;
         }
 
         /// <summary>
