@@ -686,6 +686,7 @@ namespace Rhythm
 			MonoSingleton<CommonWindow>.GetInstance().Load();
 			TextResourceManager.GetInstance().Load();
 			// Gyro and auto-rotate are turned off during play and restored in OnDestroy.
+			oldQualityLevel = QualitySettings.GetQualityLevel();
 			oldGyroFlag = Input.gyro.enabled;
 			Input.gyro.enabled = false;
 			Utility.ScreenAutoRotateEnable( false );

@@ -110,6 +110,7 @@ namespace UnityEngine
 	{
 		static int sLevel;
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { sLevel = index; }
+		public static int GetQualityLevel() { return sLevel; }
 	}
 
 	public static class Caching
