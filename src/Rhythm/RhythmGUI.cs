@@ -110,14 +110,13 @@ namespace Rhythm
 				// the bare number.
 				this.target.text = this.preStr + this.target.text + this.postStr;
 				yield return new WaitForSeconds(0.01f);
-				// The skip check runs after each wait. When skip is requested, the loop carries on
-				// while the sound playback is still alive and leaves only once it has been removed
-				// or was never returned.
+				// The skip check runs after each wait. When skip is requested, the loop is left at
+				// once, whether or not the sound playback is still alive.
 				if (this.checkSkipFunc != null && this.checkSkipFunc.Invoke())
 				{
 					if (cep.HasValue && cep.Value.status != CriAtomExPlayback.Status.Removed)
 					{
-						continue;
+						break;
 					}
 					break;
 				}
