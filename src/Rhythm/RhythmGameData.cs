@@ -130,10 +130,14 @@ namespace Rhythm
 
             }
             // In debug mode the leader is forced to the test character. m_leaderMasterData is
-            // assigned only in the leader branch above, so in tutorial or calibration mode it
-            // stays null here.
+            // assigned only in the leader branch above, so in tutorial or calibration mode a
+            // default entry is created here.
             if(m_isDebugMode)
             {
+                if (m_leaderMasterData == null)
+                {
+                    m_leaderMasterData = new MasterData.CardMst();
+                }
                 m_leaderMasterData.character_mst_id = RhythmTestData.GetInstance().mainCharaId;
                 m_leaderCard.characterId = RhythmTestData.GetInstance().mainCharaId;
             }
@@ -682,7 +686,7 @@ namespace Rhythm
                 int palyDeckLeaderSkillCount = leaderSkillList.Count;
 
 
-                if (friendData != null && friendData.friend)
+                if (friendData != null && friendData.friend && friendData.leaderCardData.leaderSkill != null)
                 {
                     // Friend skills are appended after the deck's own skills. The saved count
                     // splits them apart when the totals are tallied.
