@@ -513,7 +513,7 @@ namespace Rhythm
             int damage = m_rhythmGameData.m_personal.mm_damageList[1];
             // Any life not on a cell boundary rounds up to a whole cell. For example, with damage
             // 300 and 4 cells, life 700 gives 2 full cells plus 1, so 3 cells are drawn.
-            int m_borderRest = (m_borderCount * damage) - life;
+            int m_borderRest = life - ((life / damage) * damage);
             int lifeCount = life / damage;
 
             if(m_borderRest != 0){
