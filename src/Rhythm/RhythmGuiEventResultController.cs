@@ -611,8 +611,8 @@ namespace Rhythm
 						- m_befTotalEventPoint;
 				
 				// Worked back from the before count: with 500 needed, mid 350 and base 300 gives
-				// mid 150 and base max(150-300,0)=0. The base value is therefore derived from the
-				// mid value, not from the before count directly.
+				// mid 150 and base max(500-300,0)=200. Both values are therefore derived from the
+				// before count directly.
 				m_midNextRewardPoint = 
 					Mathf.Max(
 							m_befNextRewardPoint // ゲーム前の報酬までのポイント
@@ -620,7 +620,7 @@ namespace Rhythm
 
 				m_baseNextRewardPoint = 
 					Mathf.Max(
-							m_midNextRewardPoint	// 基礎を差し引いてればボーナス加算までのpt
+							m_befNextRewardPoint	// ゲーム前の報酬までのポイント
 							- m_baseEventPoint, 0);	// 基礎の差し引きよってこれが開始時となる
 				
 				// Points still needed for the reward that is next after play; 0 when none is left.
@@ -656,7 +656,7 @@ namespace Rhythm
 
 				m_baseNextStoryPoint = 
 					Mathf.Max(
-						m_midNextStoryPoint	// 基礎を差し引いてればボーナス加算までのpt
+						m_befNextStoryPoint	// ゲーム前の報酬までのポイント
 						- m_baseEventPoint, 0);	// 基礎の差し引きよってこれが開始時となる
 				
 				m_lastNextStoryPoint = m_aftNextStoryContents == null ? 0 :m_aftNextStoryContents.point_range - m_aftTotalEventPoint;
