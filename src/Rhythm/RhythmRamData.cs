@@ -22,14 +22,13 @@ namespace Rhythm
         public List<PlayerData.MainQuestInfo> m_mainQuestClearInfoList;
 
         /// <summary>
-        /// This needs more than one entry; a list holding a single entry counts as having no clear
-        /// info.
+        /// This needs at least one entry; an empty list counts as having no clear info.
         /// </summary>
         public bool hasMainQuestClearInfo
         {
             get
             {
-                return ((this.m_mainQuestClearInfoList != null) && (this.m_mainQuestClearInfoList.Count > 1));
+                return ((this.m_mainQuestClearInfoList != null) && (this.m_mainQuestClearInfoList.Count > 0));
             }
         }
 
