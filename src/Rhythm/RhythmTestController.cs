@@ -331,9 +331,8 @@ namespace Rhythm
 			for (int i = 0; i < m_popupFile.Length; i++) {
 				Singleton<RhythmTestData>.GetInstance ().popupVal [i] = m_popupFile [i].value;
 			}
-			// This counts the positive borders but then copies the first num labels in order. A
-			// non-positive entry in front of a positive one therefore shifts which values are
-			// kept.
+			// This counts the positive borders and then copies only those, in order, skipping
+			// non-positive entries.
 			int num = 0;
 			for (int i = 0; i < m_ComboLabelList.Count; i++) {
 				if (int.Parse (m_ComboLabelList [i].text) > 0) {
@@ -341,8 +340,10 @@ namespace Rhythm
 				}
 			}
 			int[] comboList = new int[num];
-			for (int i = 0; i < num; i++) {
-				comboList[i] = int.Parse (m_ComboLabelList [i].text);
+			for (int i = 0, j = 0; i < m_ComboLabelList.Count; i++) {
+				if (int.Parse (m_ComboLabelList [i].text) > 0) {
+					comboList[j++] = int.Parse (m_ComboLabelList [i].text);
+				}
 			}
 			Singleton<RhythmTestData>.GetInstance ().comboBorder = comboList;
 
@@ -377,6 +378,9 @@ namespace Rhythm
 		/// カメラの開始時間が設定ボタンが押された時
 		/// 
 		public void OnClickFrameSet(){
+			if (m_currentInfo == null) {
+				return;
+			}
 			int val = 0;
 			if (UIButton.current.name == "ButtonA") {
 				// The cast to int happens before the division, so the value is whole seconds. For
