@@ -119,10 +119,9 @@ namespace Rhythm
             list.Add(new ScenarioParam(4, 0x34, ScenarioType.TEXT, new int[] { 4 }));
             list.Add(new ScenarioParam(5, 0x34, ScenarioType.TEXT, new int[] { 5 }));
             list.Add(new ScenarioParam(6, 0x34, ScenarioType.TEXT, new int[] { 5 }));
-            // With null val, this retry row must never be handled as if it had one, or reading val
-            // throws.
-            list.Add(new ScenarioParam(7, -1, ScenarioType.PLAY_RHYTHM, null));
-            list.Add(new ScenarioParam(0, 1, ScenarioType.TEXT_CLOSE, null));
+            // This retry row closes the text window before the rhythm is replayed.
+            list.Add(new ScenarioParam(7, -1, ScenarioType.TEXT_CLOSE, null));
+            list.Add(new ScenarioParam(0, 1, ScenarioType.PLAY_RHYTHM, new int[1]));
             // Goes to 0x35 or to 3 depending on the miss count, giving the player an exit from
             // endless retries.
             list.Add(new ScenarioParam(0x34, -1, ScenarioType.JUDGE_BY_MISS_COUNT, new int[] { 0x35, 3 }));
