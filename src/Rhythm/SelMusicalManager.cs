@@ -490,9 +490,9 @@ namespace Rhythm
 
 		public void OnFinishedFadeOutByMatchingInfo()
 		{
-			// Begins a second fade with the same 0 to 1 range before the matching screen is set
+			// Begins the fade back from 1 to 0 before the matching screen is set
 			// up.
-			m_fadeFilter.Begin(0.0f, 1.0f, 0.2f, new EventDelegate.Callback(OnFinishedFadeIn));
+			m_fadeFilter.Begin(1.0f, 0.0f, 0.2f, new EventDelegate.Callback(OnFinishedFadeIn));
             m_selRhythmMusical.gameObject.SetActive(false);
             m_selRhythmFriend.gameObject.SetActive(false);
 			m_selRhythmCasting.gameObject.SetActive(false);
