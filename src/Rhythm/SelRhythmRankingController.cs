@@ -280,7 +280,7 @@ namespace Rhythm
 						MusicalGameData mgd = m_selectorMusicalData.m_mgdBySegment [1];
 			
 						// An empty or null list shows the info label instead of the scroll bar. A
-						// null list also skips every plate update.
+						// null list also hides every plate.
 						if (musicalRankingList == null || musicalRankingList.Count == 0) {
 								m_scrollBar.gameObject.SetActive (false);
 								m_infoLabel.gameObject.SetActive (true);
@@ -360,9 +360,14 @@ namespace Rhythm
 								loadLeaderNum = 0;
 								loadDeckNum = 0;
 								SetInvisiblePanel ();
-								StartCoroutine (LoadMainCardTexture ());
+								StartCoroutine ("LoadMainCardTexture");
 								m_scrollView.UpdatePosition ();
 								m_scrollView.ResetPosition ();
+						} else {
+								rankinglistNum = 0;
+								foreach (RankingPlate _plate in rankingPlateList) {
+										_plate.m_Base.SetActive (false);
+								}
 						}
 				}
 
@@ -391,8 +396,7 @@ namespace Rhythm
 				{
 						m_infoLabel.gameObject.SetActive (false);
 						// StopCoroutine with a name string only stops coroutines that were started
-						// by name. The loads here are started with IEnumerator instances, so they
-						// rely on the count check to stop.
+						// by name, which is how the loads here are started.
 						StopCoroutine ("LoadMainCardTexture");
 						StopCoroutine ("LoadDeckTexture");
 
@@ -421,11 +425,11 @@ namespace Rhythm
 						// Coroutines stop when the object is deactivated. This resumes either load
 						// that had not reached the end of the list.
 						if (rankinglistNum > loadLeaderNum) {
-								StartCoroutine (LoadMainCardTexture ());
+								StartCoroutine ("LoadMainCardTexture");
 
 						}
 						if (rankinglistNum > loadDeckNum) {
-								StartCoroutine (LoadDeckTexture ());
+								StartCoroutine ("LoadDeckTexture");
 						}
 				}
 				
@@ -461,9 +465,9 @@ namespace Rhythm
 
 
 				/// <summary>
-				/// Once the main textures of the first min(rankinglistNum, 10) rows report loaded,
-				/// deck loading starts one time. With 25 entries, only rows 0 to 9 are checked. If
-				/// any of those rows has no leader card, deck loading is never started from here.
+				/// Once each of the first min(rankinglistNum, 10) rows has reported loaded or been
+				/// handled by the main loader, deck loading starts one time. With 25 entries, only
+				/// rows 0 to 9 are checked.
 				/// </summary>
 				public void Update ()
 				{
@@ -471,7 +475,7 @@ namespace Rhythm
 								// With fewer than 10 entries, only the existing entries are
 								// checked, so the index stays inside the list.
 								for (int i = 0; i < ((rankinglistNum <= 10) ? rankinglistNum : 10); i++) {
-										if (!rankingPlateList [i].m_MainLoadFlag) {
+										if (!rankingPlateList [i].m_MainLoadFlag && i >= loadLeaderNum) {
 
 
 												return;
@@ -479,7 +483,7 @@ namespace Rhythm
 								}
 			
 								isFinishMainTexture = true;
-								StartCoroutine (LoadDeckTexture ());
+								StartCoroutine ("LoadDeckTexture");
 						}
 		
 						ScrollContents ();
