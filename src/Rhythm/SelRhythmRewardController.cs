@@ -350,12 +350,15 @@ namespace Rhythm {
 
 			//プレイ回数ごとの報酬
 			int cnt = 0;
+			bool hasPlayNumReward = false;
 			for (int i = 0; i < 4; i++) {
 				int no = i;
 				//常設は最大数報酬上限回数を表示しない
 				if(mgd.mm_playNumRewardList != null && i < mgd.mm_playNumRewardList.Length && (int)mgd.mm_playNumRewardList[i].type != 0)
 				{
 					GameObject go = m_panelSpecialReward.m_rewardContains[parts].transform.FindChild("SpriteSpecialReward" + no + "/Panel").gameObject;
+					hasPlayNumReward = true;
+					go.transform.parent.gameObject.SetActive (true);
 					go.SetActive (true);
 					go.transform.FindChild("LabelTitle").GetComponent<UILabel>().text = "上演" + mgd.mm_playNumBorderList[i] + "回報酬";
 					go.transform.FindChild("TextureReward").GetComponent<UITexture>().mainTexture = m_textureLoderWrapper.GetTexture(mgd.mm_playNumRewardList[i].GetTextureName(true));
@@ -369,6 +372,8 @@ namespace Rhythm {
 					}
 
 					m_panelSpecialReward.m_rewardContains[parts].transform.FindChild("PanelNote").gameObject.SetActive (false);
+				} else if (i < 3 || hasPlayNumReward) {
+					m_panelSpecialReward.m_rewardContains[parts].transform.FindChild("SpriteSpecialReward" + no + "/Panel").gameObject.SetActive (false);
 				} else {
 					foreach(Transform child in m_panelSpecialReward.m_rewardContains[parts].transform) {
 						child.gameObject.SetActive (false);
