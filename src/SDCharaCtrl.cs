@@ -70,12 +70,12 @@ public class SDCharaCtrl : MonoBehaviour {
 		// is asked for.
 		if( m_reserveModel == null ){
 			p_resour = (GameObject)Resources.Load(idolResourcePath[id_]);
+			m_idol = (GameObject)Instantiate(p_resour);
 		}else{
-			p_resour = m_reserveModel;
+			m_idol = m_reserveModel;
 			m_reserveModel = null;
+			m_idol.SetActive(true);
 		}
-
-		m_idol = (GameObject)Instantiate(p_resour);
 
 		m_idol.transform.GetSafeComponent<SDCharaAtlasSetting>().SettingAtlas(id_, string.Empty);
 
@@ -94,7 +94,8 @@ public class SDCharaCtrl : MonoBehaviour {
 	}
 
 	public void CreateReserveModel(int id_){
-		m_reserveModel = (GameObject)Resources.Load(idolResourcePath[id_]);
+		if( m_reserveModel != null ){ Destroy(m_reserveModel); }
+		m_reserveModel = (GameObject)Instantiate(Resources.Load(idolResourcePath[id_]));
 		m_reserveModel.SetActive(false);
 	}
 
