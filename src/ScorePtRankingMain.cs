@@ -191,12 +191,16 @@ public class ScorePtRankingMain : SystemTreeCtrlBase
 			// The enum is assumed to hold exactly three values in the order RANK, OWN, REWARD; the
 			// modulo wraps REWARD back to RANK.
 			m_sortMode = (EventAllRankingBase.SORT_MODE)((int)(m_sortMode + 1) % 3);
+			if (m_sortMode == EventAllRankingBase.SORT_MODE.REWARD && m_rewardLineList.Count == 0)
+			{
+				m_sortMode = EventAllRankingBase.SORT_MODE.RANK;
+			}
 		}
 		else
 		{
 			// Within REWARD each press moves to the next threshold, and only after the last one
-			// does the mode advance; with no thresholds the first press out of OWN into REWARD
-			// would index an empty list below.
+			// does the mode advance; with no thresholds the press out of OWN skips REWARD and
+			// goes straight to RANK.
 			m_rewardSortIdx++;
 			if (m_rewardSortIdx >= m_rewardLineList.Count)
 			{
