@@ -276,8 +276,8 @@ public class ScrollListBuilder : SystemCtrlBase
 		
 		// スタート座標設定
 		m_listStartPosition = new Vector3(clipCenter.x, clipCenter.y, 0) +
-							  new Vector3(clipSize.x / 2, clipSize.y / 2, 0) -
-							  new Vector3(listCellSize.x / 2, listCellSize.y / 2, 0);
+							  new Vector3(-clipSize.x / 2, clipSize.y / 2, 0) -
+							  new Vector3(-listCellSize.x / 2, listCellSize.y / 2, 0);
 		if(this.movement == UIScrollView.Movement.Horizontal)
 		{
 			m_listStartPosition.y = 0f;
@@ -726,7 +726,7 @@ public class ScrollListBuilder : SystemCtrlBase
 
 		if(this.movement == UIScrollView.Movement.Horizontal)
 		{
-			return new Vector3(addPos.x, m_target.localPosition.y, 0);
+			return new Vector3(-addPos.x, m_target.localPosition.y, 0);
 		}
 
 		else if(this.movement == UIScrollView.Movement.Vertical)
@@ -784,7 +784,7 @@ public class ScrollListBuilder : SystemCtrlBase
 		if(m_update.TopIdx < (m_update.ClipActiveNum - 1))
 		{
 			// 反対端にスクロール座標移動
-			SetIndexScrollPosition(m_cellListFull.Count - 1 - m_update.ClipActiveNum);
+			SetIndexScrollPosition(m_cellListFull.Count - 2 - m_update.ClipActiveNum);
 			m_update.ClipObjectActive();
 		}
 
@@ -893,8 +893,9 @@ public class ScrollListBuilder : SystemCtrlBase
 		// 初期化されてなかったら
 		if(!m_isInit) { return; }
 		// スクロールしてなかったら
-		if(m_prevScrollViewY == m_update.transform.localPosition.y) { return; }
-		m_prevScrollViewY = m_update.transform.localPosition.y;
+		float scrollPos = (this.movement == UIScrollView.Movement.Horizontal) ? m_update.transform.localPosition.x : m_update.transform.localPosition.y;
+		if(m_prevScrollViewY == scrollPos) { return; }
+		m_prevScrollViewY = scrollPos;
 		
 
 		m_update.RenewTopIdx();
