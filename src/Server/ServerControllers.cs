@@ -163,7 +163,7 @@ namespace Server
                             // ID値のために記録しておく
                             id_pos = i;
                         }
-                        var m = cls.GetMember(k);
+                        var m = cls.GetMember(k).Concat(cls.GetMember("_"+k)).ToArray();
                         for(int j=0; j<m.Length; j++) {
                             if(m[j].MemberType != System.Reflection.MemberTypes.Field && m[j].MemberType != System.Reflection.MemberTypes.Property) {
                                 continue;
@@ -426,13 +426,13 @@ namespace Server
                     case 2:
                         Log.e("データベース接続エラー");
                         break;
-                    // With no such user, the result is marked finished with null data, but
-                    // reconnect still runs below.
+                    // With no such user, the result is marked finished with null data and no
+                    // reconnect is made.
                     case 1: // ユーザーがいない
                         Log.e("そんなユーザーはいない");
                         mData = null;
                         mLoaded = true;
-                        break;
+                        return;
                 }
                 reconnect();
             }
