@@ -33,6 +33,7 @@ public class SpriteAssetCallBack : AssetCallBackBase
             if (_obj == null)
             {
                 Dorbetor.Log.e("Sprite call back : null.");
+                return;
             }
             Texture2D tex = (Texture2D)_obj;
             // The sprite covers the whole texture with its pivot at the centre.
