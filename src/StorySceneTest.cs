@@ -36,9 +36,9 @@ public class StorySceneTest : MenuBase
 	{
 		Boot.DebugServerConnection(IPAddrType);
 		
-		// Waits only while isDoneInit() returns true, then requests the CPK master and binds the
+		// Waits until isDoneInit() returns true, then requests the CPK master and binds the
 		// COMMON archives.
-		while (Boot.isDoneInit() == true)
+		while (Boot.isDoneInit() == false)
 			yield return null;
 		
 		// CPKマスタ取得
