@@ -1670,6 +1670,9 @@ public partial class StorySceneView : MonoBehaviour
 		else if( string.Compare(_s[_count], "white", true) == 0 ||
 			      _s[_count] == string.Empty){
 			c = Color.white;
+			if(_s[_count] != string.Empty){
+				_count++;
+			}
 		}
 		else{
 			float r,g,b;
