@@ -351,7 +351,7 @@ public class SystemCtrlBase : ComponentCtrl {
 
 		// A fade-out leaves the mask shown under SYSTEM_KEY_FADE. Only a fade-in removes that
 		// entry and restores the saved alpha and colour.
-		this.AddTask( UpdateGuardFade, FADE.OUT, null, TermGuardFade );
+		this.AddTask( UpdateGuardFade, new object[] { FADE.OUT, m_fadeTween }, null, TermGuardFade );
 
 		Debug.Log( "Begin Fade Out. Order By " + this.transform.name );
 	}
@@ -386,7 +386,7 @@ public class SystemCtrlBase : ComponentCtrl {
 		m_fadeTween.duration = duration_;
 		m_fadeTween.PlayForward();
 
-		this.AddTask( UpdateGuardFade, FADE.IN, null, TermGuardFade );
+		this.AddTask( UpdateGuardFade, new object[] { FADE.IN, m_fadeTween }, null, TermGuardFade );
 
 		Debug.Log( "Begin Fade In. Order By " + this.transform.name );
 	}
@@ -395,22 +395,24 @@ public class SystemCtrlBase : ComponentCtrl {
 
 	private bool UpdateGuardFade( object value_ ) {
 
-		FADE _mode = ( FADE )value_;
+		object[] _values = ( object[] )value_;
+		FADE _mode = ( FADE )_values[0];
+		TweenBase _tween = ( TweenBase )_values[1];
 
 		if ( _mode == FADE.OUT ) {
 
-			m_guardMaskTex.alpha = m_fadeTween.tweenFactor;
+			m_guardMaskTex.alpha = _tween.tweenFactor;
 
-			if ( m_fadeTween.tweenFactor >= 1.0f ) {
+			if ( _tween.tweenFactor >= 1.0f ) {
 
 				return true;
 			}
 
 		} else {
 
-			m_guardMaskTex.alpha = 1.0f - m_fadeTween.tweenFactor;
+			m_guardMaskTex.alpha = 1.0f - _tween.tweenFactor;
 
-			if ( m_fadeTween.tweenFactor >= 1.0f ) {
+			if ( _tween.tweenFactor >= 1.0f ) {
 
 				return true;
 			}
@@ -423,12 +425,16 @@ public class SystemCtrlBase : ComponentCtrl {
 
 	private bool TermGuardFade( object value_ ) {
 
-		FADE _mode = ( FADE )value_;
+		object[] _values = ( object[] )value_;
+		FADE _mode = ( FADE )_values[0];
+		TweenBase _tween = ( TweenBase )_values[1];
 
-		// Destroys the first TweenBase found on this object, which is assumed to be the fade
-		// tween.
-		Destroy( this.transform.GetComponent<TweenBase>() );
-		m_fadeTween = null;
+		// Destroys the TweenBase added for this fade.
+		Destroy( _tween );
+		if ( m_fadeTween == _tween ) {
+
+			m_fadeTween = null;
+		}
 
 		if ( _mode == FADE.IN ) {
 
