@@ -89,6 +89,7 @@ public class SystemDialogController : MonoBehaviour
 
 	public void ReOpen()
 	{
+		m_bActiveDialog = true;
 		this.transform.root.gameObject.SetActive( true );
 		m_DialogCtrl.Open( CloseDialogDelegate );
 	}
