@@ -87,9 +87,9 @@ public class SystemTreeCtrlBase : SystemCtrlBase
 		if(!m_treeHash.ContainsKey(key_)) { return null; }
 		SystemTreeCtrlBase retNode = (SystemTreeCtrlBase)m_treeHash[key_];
 
-		// Calls ActiveNodeObject on the child itself with the child's own key, so the child must
-		// hold a node named the same as itself or it logs an unknown node and does nothing.
-		retNode.ActiveNodeObject(key_, isActive_, value_);
+		// Calls ActiveNodeObject on this node with the child's key, so the child is looked up
+		// in this node's own table and activated.
+		ActiveNodeObject(key_, isActive_, value_);
 
 		return retNode;
 	}
