@@ -27,6 +27,7 @@ public class TapFallThrough : MonoBehaviour
 		if(isSetObject)
 		{
 			UICamera.fallThrough = null;
+			isSetObject = false;
 		}
 	}
 
