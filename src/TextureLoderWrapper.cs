@@ -71,6 +71,13 @@ public class TextureLoderWrapper
 	{
 		// キャスト
 		Texture loadedTexture = (Texture)_obj;
+		// ロード失敗時も持ち数を減らす
+		if(loadedTexture == null)
+		{
+			m_textureMakeCount--;
+			m_requestCount--;
+			return;
+		}
 		// アセットのネームを取得
 		if(m_textureList.ContainsKey(loadedTexture.name))
 		{
