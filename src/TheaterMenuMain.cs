@@ -28,8 +28,8 @@ public class TheaterMenuMain : MonoBehaviour
     private UISprite m_newLayout;
 
     /// <summary>
-    /// In the tutorial, m_menuController is left null, and the click handlers below use it to set
-    /// TheaterMode.
+    /// In the tutorial, m_menuController is left null, and the click handlers below set
+    /// TheaterMode on m_tutorialMenuController instead.
     /// </summary>
     private void Awake()
     {
@@ -187,7 +187,14 @@ public class TheaterMenuMain : MonoBehaviour
              m_lightPlane.ResetToBeginning();
              m_lightPlane.PlayForward();
 
-             m_menuController.TheaterMode = MenuController.THEATER_MODE.OPEN_MENU;
+             if (m_menuController != null)
+             {
+                 m_menuController.TheaterMode = MenuController.THEATER_MODE.OPEN_MENU;
+             }
+             else if (m_tutorialMenuController != null)
+             {
+                 m_tutorialMenuController.SetTheaterMode(MenuController.THEATER_MODE.OPEN_MENU);
+             }
          }
          else
          {
@@ -228,7 +235,14 @@ public class TheaterMenuMain : MonoBehaviour
 
             if (!m_isCutModeChange)
             {
-                m_menuController.TheaterMode = MenuController.THEATER_MODE.MAIN;
+                if (m_menuController != null)
+                {
+                    m_menuController.TheaterMode = MenuController.THEATER_MODE.MAIN;
+                }
+                else if (m_tutorialMenuController != null)
+                {
+                    m_tutorialMenuController.SetTheaterMode(MenuController.THEATER_MODE.MAIN);
+                }
             }
             m_isCutModeChange = false;
 
