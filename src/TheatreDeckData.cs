@@ -97,9 +97,12 @@ public class TheatreDeckData {
 	public Int32[] interiorIdx{
 		get{
 			List<AvatarData> interiorAvatar = Singleton<UserStatus>.GetInstance().interiorList;
-			// Entries with id 0 or not found in the list stay -1 or 0; an id with no match keeps
-			// the default 0, not -1.
+			// Entries with id 0 or not found in the list are -1; an id with no match keeps
+			// the default -1.
 			Int32[] intOut = new Int32[this.interiorId.Length];
+			for(int i = 0; i < intOut.Length; i++) {
+				intOut[i] = -1;
+			}
 			if(interiorAvatar == null) {
 				for(int i = 0; i < this.interiorId.Length; i++) {
 					intOut[i] = -1;
@@ -189,6 +192,9 @@ public class TheatreDeckData {
 			List<AvatarData> interiorAvatar = Singleton<UserStatus>.GetInstance().friendInteriorList;
 			// Same rules as interiorIdx, but against the friend's interior list.
 			Int32[] intOut = new Int32[this.interiorId.Length];
+			for(int i = 0; i < intOut.Length; i++) {
+				intOut[i] = -1;
+			}
 			if(interiorAvatar == null) {
 				for(int i = 0; i < this.interiorId.Length; i++) {
 					intOut[i] = -1;
