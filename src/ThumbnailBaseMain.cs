@@ -147,7 +147,10 @@ public class ThumbnailBaseMain : MonoBehaviour {
 		m_cardList.Sort((thumA, thumB) => thumA.no - thumB.no);
 
 		m_sortNow = "通常";
-		CreateThumbnailList();
+		m_sortNo = 0;
+		m_sortNameLabel.text = sortNameList[m_sortNo];
+		if(m_cardObjList != null)	ReCreateThumbnailList();
+		else CreateThumbnailList();
 
 		m_pagePosLabel = transform.SafeFind("PagePositionBase/PageLabel").GetSafeComponent<UILabel>();
 		m_pageNow = 0;
