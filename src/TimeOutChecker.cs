@@ -11,7 +11,10 @@ public class TimeOutChecker : MonoBehaviour
 	private void Start()
 	{
 		// Keeps Update from counting down before StartCheck is called.
-		enabled = false;
+		if( mCallback == null && mTime <= 0f )
+		{
+			enabled = false;
+		}
 	}
 
 	public void	StartCheck( float sec_, EventDelegate.Callback cb_ )
@@ -43,12 +46,12 @@ public class TimeOutChecker : MonoBehaviour
 		}
 
 		mTime = 0f;
-		if( mCallback != null )
-		{
-			mCallback();
-			mCallback = null;
-		}
-
+		EventDelegate.Callback cb = mCallback;
+		mCallback = null;
 		enabled = false;
+		if( cb != null )
+		{
+			cb();
+		}
 	}
 }
