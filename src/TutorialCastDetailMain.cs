@@ -121,9 +121,8 @@ public class TutorialCastDetailMain : MonoBehaviour {
 
     m_scrollPanel.Init(page_);
 
-    // m_nowPage starts at 0, so ChangePage still updates when page_ is 0 only if the scroll panel
-    // reports a page other than 0.
-    m_nowPage = 0;
+    // m_nowPage starts at -1, so ChangePage always updates for the first page, including page 0.
+    m_nowPage = -1;
     m_pagePositionCtrl.Setting( MAIN_CHARA_MAX);
 
     SetActivePagePoint( m_nowPage );
@@ -217,7 +216,8 @@ public class TutorialCastDetailMain : MonoBehaviour {
 
   void Update()
   {
-    // This runs every frame, even before Init, while m_scrollPanel is still null.
+    // This runs every frame, even before Init, while m_scrollPanel is still null; it waits until Init.
+    if( m_scrollPanel == null ) { return; }
     if( m_scrollPanel.IsWorking() == false )
     {
       CheckPageChange();
