@@ -269,6 +269,7 @@ public class TutorialCastSelectController : MonoBehaviour
 				this.SetRequest();
 				break;
 			case STEP.CONNECT:
+				this.SetRequest();
 				break;
 			case STEP.MAIN:
 				this.m_sceneBase.gameObject.SetActive(true);
