@@ -587,6 +587,7 @@ public class TutorialCastSelectMain : MonoBehaviour
         if (m_stillAnim != null)
         {	// 手抜きでオブジェクトの生存確認による処理とする
             GameObject.Destroy(m_stillAnim.gameObject);
+            stillAssetList[m_nowPage].loadNum = 0;
         }
 
         m_stillAnim = null;
@@ -594,7 +595,7 @@ public class TutorialCastSelectMain : MonoBehaviour
         // コメントリソースの破棄
         if (m_commentTex != null)
         {	// 手抜きでオブジェクトの生存確認による処理とする
-            GameObject.Destroy(m_commentTex.gameObject);
+            GameObject.Destroy(m_commentTex.transform.parent.parent.gameObject);
         }
         m_commentTex = null;
 
