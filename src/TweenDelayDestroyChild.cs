@@ -23,7 +23,7 @@ public class TweenDelayDestroyChild : MonoBehaviour {
 
 	void Update() {
 		// Waits while the tween is still running.
-		if (m_tgtTween.enabled == true) {
+		if (m_tgtTween == null || m_tgtTween.enabled == true) {
 			return;
 		}
 
