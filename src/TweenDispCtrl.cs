@@ -52,6 +52,7 @@ public class TweenDispCtrl : TweenBase
         Setting();
         // The object is activated before playing so the tween can update on an inactive object.
         gameObject.SetActive(true);
+        RemoveOnFinished(OnFinishedDispCtrlHide);
         AddOnFinished(OnFinishedDispCtrlShow);
         PlayForward();
     }
