@@ -44,7 +44,13 @@ public class TweenListAction : MonoBehaviour {
             }
         }
 
+        if (actionList.Count <= 0) {
+            this.enabled = false;
+            return;
+        }
+
         m_actionIdx = 0;
+        this.enabled = true;
         ExecAction();
     }
 
