@@ -79,9 +79,9 @@ public class TweenShake : UITweener
 	{
 		if (shakeType == SHAKE_TYPE.WAVE) {
 			float f = factor * speed;
-			shake = new Vector3 (Mathf.Sin (360 * (shake_offset.x + f)),
-			                     Mathf.Sin (360 * (shake_offset.y + f)),
-			                     Mathf.Sin (360 * (shake_offset.z + f)));
+			shake = new Vector3 (Mathf.Sin (360 * Mathf.Deg2Rad * (shake_offset.x + f)),
+			                     Mathf.Sin (360 * Mathf.Deg2Rad * (shake_offset.y + f)),
+			                     Mathf.Sin (360 * Mathf.Deg2Rad * (shake_offset.z + f)));
 		} else {
 			// The timer is counted down with Time.deltaTime. shake starts at zero, so the first
 			// random offset appears only once speed seconds have passed.
