@@ -76,8 +76,8 @@ public class TweenUVScale : UITweener
 	/// <summary>
 	/// Start the tweening operation.
 	/// </summary>
-	static public TweenPosition Begin (GameObject go, float duration, Vector3 pos) {
-		TweenPosition comp = UITweener.Begin<TweenPosition>(go, duration);
+	static public TweenUVScale Begin (GameObject go, float duration, Vector3 pos) {
+		TweenUVScale comp = UITweener.Begin<TweenUVScale>(go, duration);
 		comp.from = comp.value;
 		comp.to = pos;
 
