@@ -39,10 +39,15 @@ public class VisitorAtlasAssetCallback : AssetCallBackBase
 
 	public void BaseCallBack(Object obj_)
 	{
-		// A null object is only logged; the cast and GetComponent after it then throw.
+		// A null object is logged and the sprites are left as they are.
 		if( obj_ == null )
 		{
 			Dorbetor.Log.e("PrefabAssetCallBack : null.");
+			if(m_extCallBack != null)
+			{
+				m_extCallBack();
+			}
+			return;
 		}
 
 		m_obj = (GameObject)obj_;
