@@ -410,7 +410,7 @@ public class VisitorMain : MonoBehaviour
             return;
         }
 
-        int time = Utility.GetElapSec(m_baseTime);
+        int time = time_ - m_baseTime;
         int idx_ = 0;
         switch (m_fruitType)
         {
