@@ -115,8 +115,11 @@ public class VotePtRankingMain : SystemTreeCtrlBase
 		m_favoriteDataList = new List<EventAllRankingBase.FAVORITE_PT_RANKING_DATA>();
 		List<EventAllRankingBase.FAVORITE_PT_RANKING_DATA> eventRankingCharCharList = Singleton<UserStatus>.GetInstance().eventRankingCharCharList;
 		// Sorts the shared list in place by charaId, so the order also changes for other readers
-		// of UserStatus; the sort runs before the null check, so a null list throws here.
-		eventRankingCharCharList.Sort((EventAllRankingBase.FAVORITE_PT_RANKING_DATA a_, EventAllRankingBase.FAVORITE_PT_RANKING_DATA b_) => (int)(a_.charaId - b_.charaId));
+		// of UserStatus; a null list is left unsorted.
+		if (eventRankingCharCharList != null)
+		{
+			eventRankingCharCharList.Sort((EventAllRankingBase.FAVORITE_PT_RANKING_DATA a_, EventAllRankingBase.FAVORITE_PT_RANKING_DATA b_) => (int)(a_.charaId - b_.charaId));
+		}
 		if (Singleton<UserStatus>.GetInstance().eventRankingCharCharList != null && Singleton<UserStatus>.GetInstance().eventRankingCharCharList.Count != 0)
 		{
 			SetActiveObject<UILabel>("InfoLabel", false);
@@ -265,6 +268,10 @@ public class VotePtRankingMain : SystemTreeCtrlBase
 			if (m_sortMode != EventAllRankingBase.SORT_MODE.REWARD)
 			{
 				m_sortMode = (EventAllRankingBase.SORT_MODE)((int)(m_sortMode + 1) % 3);
+				if (m_sortMode == EventAllRankingBase.SORT_MODE.REWARD && m_rewardLineList.Count == 0)
+				{
+					m_sortMode = EventAllRankingBase.SORT_MODE.RANK;
+				}
 			}
 			else
 			{
@@ -358,8 +365,9 @@ public class VotePtRankingMain : SystemTreeCtrlBase
 
 	public void OnClickTab()
 	{
-		// Tab presses are ignored until the scroll list has finished its first build.
-		if (!m_scrollList.IsInit)
+		// Tab presses are ignored until the scroll list has finished its first build, unless the
+		// list was hidden because there was no character data.
+		if (!m_scrollList.IsInit && m_scrollList.gameObject.activeSelf)
 		{
 			return;
 		}
@@ -390,6 +398,7 @@ public class VotePtRankingMain : SystemTreeCtrlBase
 			// Switching to the score tab keeps m_sortMode but always shows the cached ranking
 			// data; no request is sent here.
 			CreateScoreDataList(isCreate_: true);
+			m_scrollList.gameObject.SetActive(true);
 			m_scrollList.Build(m_scoreDataList.Count).SetCellSettingInitDelegate(OnInitScoreScrollList);
 		}
 		if (m_listMode == LIST_MODE.FAVORITE)
