@@ -178,9 +178,8 @@ public class YmGameLib : Singleton<YmGameLib>{
 				}
 				linear *= Mathf.Pow( d_, i ) * Mathf.Pow( ( 1.0f - d_ ), ( cp.Length - 1 - i ) );
 				ret.x+= linear* work.x;
-			    // The weight is not applied to y here, so y is the plain sum of the control point
-			    // heights.
-			    ret.y+= work.y;
+			    // The same weight is applied to y, so the height follows the curve.
+			    ret.y+= linear* work.y;
 				ret.z+= linear* work.z;
 			}
 			return ret;
