@@ -62,7 +62,7 @@ public class ScrollViewCenteringCtrl : MonoBehaviour
     void OnFinishedTween()
     {
         // 現在のページ位置にセット
-		float f = (float)(m_pageNo) * cellSize.x;
+		float f = startPosition.x + (float)(m_pageNo) * cellSize.x;
         m_panel.transform.localPosition = new Vector3(-f,0,0);
         m_panel.clipOffset = new Vector2(f, 0);
         
@@ -130,7 +130,7 @@ public class ScrollViewCenteringCtrl : MonoBehaviour
         
         m_tween.ResetToBeginning();
         m_tween.from = new Vector3(m_panel.clipOffset.x, 0, 0);
-        // The tween target adds startPosition, while OnFinishedTween ignores it when placing the
+        // The tween target adds startPosition, and OnFinishedTween also applies it when placing the
         // final position.
         m_tween.to = startPosition + new Vector3(m_pageNo * cellSize.x, 0, 0);
         m_tween.PlayForward();
