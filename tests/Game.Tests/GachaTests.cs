@@ -148,6 +148,34 @@ public class GachaTests
 		Jobs12.Leave();
 	}
 
+	// The draw's special ticket (its setting also names a jewel cost): a draw the ticket paid offers another on the result screen,
+	// whose button opens the confirm dialog, not a ticket shortage, and the draw spends the ticket.
+	[Fact]
+	public void ASpecialTicketPaysForTheNextDraw()
+	{
+		Jobs12.NewPlayer("券の主");
+		var items = (System.Collections.Generic.Dictionary<int, int>)Jobs12.Player().GetType().GetField("items").GetValue(Jobs12.Player());
+		items[3001] = 2;
+		GachaMainController ctrl = OpenGacha();
+		UserStatus user = Singleton<UserStatus>.GetInstance();
+		OrderData.GachaResultData before = user.orderGachaResult;
+		GameFixture.Tap(Top + "BtnGachaOnce");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Jobs12.Dialog + "ContainerBtn/1")));
+		GameFixture.Tap(Jobs12.Dialog + "ContainerBtn/1");
+		Assert.True(GameFixture.RunUntil(() => user.orderGachaResult != before && user.orderGachaResult != null && Jobs12.Idle()));
+		Jobs12.PeelToResult(ctrl);
+		Assert.Equal(1, items[3001]);
+
+		before = user.orderGachaResult;
+		GameFixture.Tap("GachaMainPanel/GachaMain/GachaResultBase/FrameTicketGacha/btnBuy");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Jobs12.Dialog + "LabelTitle")));
+		Assert.Equal("選抜ガチャ 1回", GameFixture.Label(Jobs12.Dialog + "LabelTitle"));
+		GameFixture.Tap(Jobs12.Dialog + "ContainerBtn/1");
+		Assert.True(GameFixture.RunUntil(() => user.orderGachaResult != before && user.orderGachaResult != null && Jobs12.Idle()));
+		Assert.Equal(0, items[3001]);
+		Jobs12.Leave();
+	}
+
 	[Fact]
 	public void TenDrawsShowTheTenDrawnCards()
 	{
