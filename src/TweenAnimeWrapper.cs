@@ -111,8 +111,7 @@ public class TweenAnimeWrapper : EffectWrapper
 		}
 
 		if( m_onSoundCueName == string.Empty ) return;
-		// Always uses COMMON_SE; the m_cueSheet field is not read.
-		AdxSoundManager.GetInstance(true).PlayAdx( AdxSoundManager.CueSheetType.COMMON_SE, m_onSoundCueName, false );
+		AdxSoundManager.GetInstance(true).PlayAdx( m_cueSheet, m_onSoundCueName, false );
 	}
 
 	/// <summary>
