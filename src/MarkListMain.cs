@@ -130,13 +130,12 @@ public class MarkListMain : MonoBehaviour
         {
             LoadScrollView.CellInfo cell = (LoadScrollView.CellInfo)cellList[i];
 
-            // Past the end of the list this cell is hidden and the loop stops, so the cells after
-            // it keep whatever active state they had.
+            // Past the end of the list this cell is hidden, and so is every cell after it.
             if((toIdx + i) >= maxIdx)
             {
                 cell.obj.SetActive(false);
 
-                break;
+                continue;
             }
 
             cell.obj.SetActive(true);
