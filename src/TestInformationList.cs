@@ -59,7 +59,7 @@ public class TestInformationList : MonoBehaviour
 			if( topIdx + i >= m_arrayList.Count )
 			{
 				cellInfo.obj.SetActive(false);
-				break;
+				continue;
 			}
 			
 			// セルの表示状態を見えるように
