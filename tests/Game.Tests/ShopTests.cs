@@ -72,6 +72,23 @@ public class ShopTests
 		Jobs12.Leave();
 	}
 
+	// Cast slots bought with jewels: the item shop then shows the free jewels the server has left (free ones are spent first).
+	[Fact]
+	public void CastSlotsAreBoughtWithFreeJewelsFirst()
+	{
+		Jobs12.FromMenu("ShopBtn");
+		GameFixture.Tap(Main + "MainPanel/AppendCardBoxBtn");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown("ShopAllTopController/dialogBuilder/DecideBtnBase")));
+		GameFixture.Tap("ShopAllTopController/dialogBuilder/DecideBtnBase");
+		Assert.True(GameFixture.RunUntil(() => ("" + GameFixture.Label("ShopAllTopController/dialogBuilder/MessageBaseLabel")).Contains("拡張しました") && Jobs12.Idle()));
+		GameFixture.Tap("ShopAllTopController/dialogBuilder/DecideBtnBase");
+		GameFixture.Tap(Main + "MainPanel/ItemShopBtn");
+		const string shop = "ItemShopController/m_itemBase/";
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(shop + "ItemShopMainBase/ListBase/BaseFrame/ClipPanel/0_ItemFrameBase(Clone)/BuyBtn") && Jobs12.Idle()));
+		Assert.Equal(Jobs12.Record("jewelFree", j => j).ToString(), GameFixture.Label(shop + "ItemShopMainBase/ListBase/BaseFrame/JewelNumBase/NumLabel"));
+		Jobs12.Leave();
+	}
+
 	[Fact]
 	public void GoodsAreExchangedForTickets()
 	{
