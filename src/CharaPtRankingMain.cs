@@ -235,6 +235,10 @@ public class CharaPtRankingMain : SystemTreeCtrlBase
 		{
 			m_sortMode++;
 			m_sortMode = (EventAllRankingBase.SORT_MODE)((int)m_sortMode % 3);
+			if (m_sortMode == EventAllRankingBase.SORT_MODE.REWARD && m_rewardLineList.Count == 0)
+			{
+				m_sortMode = EventAllRankingBase.SORT_MODE.RANK;
+			}
 		}
 		else
 		{
@@ -268,8 +272,7 @@ public class CharaPtRankingMain : SystemTreeCtrlBase
 			break;
 		case EventAllRankingBase.SORT_MODE.REWARD:
 			// m_rewardSortIdx is always below the list count here. Both paths that reach REWARD
-			// leave it in range, unless the list is empty, which the indexing here would not
-			// handle.
+			// leave it in range; an empty list skips REWARD above.
 			m_sortModeLabel.text = m_rewardLineList[m_rewardSortIdx] + "位";
 			Request(RequestEventPointUserRankingForTop, OnFinishedGetRankingRequest);
 			break;
