@@ -431,6 +431,10 @@ public class FavoritePtRankingMain : SystemTreeCtrlBase
 			{
 				// 3段階切り替え
 				m_sortMode = (EventAllRankingBase.SORT_MODE)((int)(m_sortMode + 1) % 3);
+				if (m_sortMode == EventAllRankingBase.SORT_MODE.REWARD && m_rewardLineList.Count == 0)
+				{
+					m_sortMode = EventAllRankingBase.SORT_MODE.RANK;
+				}
 			}
 			else
 			{
@@ -477,8 +481,7 @@ public class FavoritePtRankingMain : SystemTreeCtrlBase
 				break;
 				
 			case EventAllRankingBase.SORT_MODE.REWARD:
-				// This indexes m_rewardLineList directly, so an empty reward line list would throw
-				// when REWARD is reached.
+				// An empty reward line list is skipped above, so REWARD is reached only with one.
 				m_sortModeLabel.text = m_rewardLineList[m_rewardSortIdx].ToString() + "位";
 				// 通信
 				Request(RequestEventPointUserRankingForTop, OnFinishedGetRankingRequest);
