@@ -191,6 +191,22 @@ public class RhythmTests
 		Assert.True(plate.Find("OwnFrameSpr").gameObject.activeSelf);
 	}
 
+	// A touch while the result screen counts the score up skips the count: the score shows at once.
+	[Fact]
+	public void ATouchSkipsTheResultsScoreCount()
+	{
+		StartPart(Downloaded(OpenMusicSelect()), 1);
+		RhythmController rhythm = Playing();
+		RhythmGameData data = rhythm.GetRhythmData();
+		TouchTheNotes(rhythm);
+		RhythmGuiGameResultController result = null;
+		Assert.True(GameFixture.RunUntil(() => (result = Object.FindObjectOfType<RhythmGuiGameResultController>()) != null && result.effectStep == 4, 6000));
+		Program.Touch(new Vector2(320, 568), 1);
+		Program.Frames(3);
+		Assert.Equal(data.m_score.ToString(), GameFixture.Label("UI Root/ResultGui/SpritePanelScore/LabelScore"));
+		BackToMusicSelect();
+	}
+
 	// The rhythm's developer buttons, over the play and the music select: Auto Play plays Part B's notes with no touches, and Musical
 	// Debug Disp shows the music select's QA panel once the footer's music button opens it again; its toggles and simulation popups set
 	// the rhythm's test data.
