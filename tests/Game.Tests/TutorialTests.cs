@@ -181,6 +181,19 @@ public class TutorialTests
 		Assert.True(user.IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN005));
 	}
 
+	// The cast's detail, opened on the chosen cast's page (the first), shows at once that page's neighbours on its arrows.
+	[Fact]
+	public void CastDetailShowsItsFirstPagesNeighboursOnItsArrows()
+	{
+		StartAt(PlayerData.TutorialMainID.MAIN004, "TutorialCastSelectOnly");
+		const string main = "TutorialCastSelectBaseMain/TutorialCastSelectMainBase/", arrow = main + "DetailMain/GUIPanel/AllowBtnChara";
+		Assert.True(GameFixture.RunUntil(() => Object.FindObjectOfType<TutorialCastSelectMain>().l2dBase.isInitialized() && !GameFixture.Shown("TutorialCastSelectBaseMain/guardMask")));
+		GameFixture.Tap(main + "SelectMain/DetailBtn");
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(main + "DetailMain/GUIPanel/CardBase/Card_0")));
+		Assert.Equal("charaprof_next_subaru", Program.Find(arrow + "L/Image/CharaIcon").GetComponent<UISprite>().spriteName);
+		Assert.Equal("charaprof_next_iori", Program.Find(arrow + "R/Image/CharaIcon").GetComponent<UISprite>().spriteName);
+	}
+
 	// The tutorial's music select: its messages (touches), the difficulty button (to HARD and back), Part A, the friend, the team's
 	// decide and 本番に挑む!; the play (no note hit) with its texts, then the result, the reward's OK and texts lead to the tutorial menu.
 	[Fact]
