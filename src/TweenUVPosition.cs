@@ -75,8 +75,8 @@ public class TweenUVPosition : UITweener
 	/// <summary>
 	/// Start the tweening operation.
 	/// </summary>
-	static public TweenPosition Begin (GameObject go, float duration, Vector3 pos) {
-		TweenPosition comp = UITweener.Begin<TweenPosition>(go, duration);
+	static public TweenUVPosition Begin (GameObject go, float duration, Vector3 pos) {
+		TweenUVPosition comp = UITweener.Begin<TweenUVPosition>(go, duration);
 		comp.from = comp.value;
 		comp.to = pos;
 
