@@ -71,8 +71,8 @@ public class TweenWidgetSize : UITweener
 	/// <summary>
 	/// Start the tweening operation.
 	/// </summary>
-	static public TweenPosition Begin (GameObject go, float duration, Vector3 pos) {
-		TweenPosition comp = UITweener.Begin<TweenPosition>(go, duration);
+	static public TweenWidgetSize Begin (GameObject go, float duration, Vector3 pos) {
+		TweenWidgetSize comp = UITweener.Begin<TweenWidgetSize>(go, duration);
 		comp.from = comp.value;
 		comp.to = pos;
 
