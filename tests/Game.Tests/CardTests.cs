@@ -297,6 +297,32 @@ public class CardTests
 		Assert.Equal(two[1], Card(Team + "DeckMainList/1/CastFrame/0"));
 	}
 
+	// An empty team's multiple pick: a card taken out of the middle moves the later ones up, and their badges show the new numbers.
+	[Fact]
+	public void TakingACardOutOfAPickRenumbersTheLaterOnes()
+	{
+		UserStatus user = Singleton<UserStatus>.GetInstance();
+		var ids = Jobs13.Give(10001, 10001, 10001);
+		var ctrl = Jobs13.OpenCardMain();
+		CardMain main = ctrl.cardMainClass;
+		GameFixture.Tap(Menu + "CardOptFrame1");
+		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "DECK_MAIN", main.DeckMainListBase)));
+		var list = main.DeckMainListBase.GetComponent<DeckMainListBase>();
+		int team = user.playerDecks.FindIndex(d => d.cardList.All(x => x.cardDataId == 0));
+		for (int i = 0; i < 7 && list.DeckSelectIndex != team; i++) {
+			GameFixture.Tap("CardMainPanel/DeckMainListBase/BtnArrowRight");
+			Assert.True(GameFixture.RunUntil(() => !list.isMovingScrollView));
+		}
+		GameFixture.Tap("CardMainPanel/DeckMainListBase/DeckMainList/" + team + "/CastFrame/0");
+		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "DECK_CASTING_MULTIPLE", main.CardTableBase)));
+		foreach (ulong id in ids) Pick(ctrl, id);
+		Pick(ctrl, ids[0]);
+		Assert.True(GameFixture.RunUntil(() => !AllBtnControllSystem.IsAllButtonClickCancel));
+		string Badge(ulong id) { return main.CardTableBase.GetComponentsInChildren<CardThumbnail>().First(t => t.ThumbnailCardData != null && t.ThumbnailCardData.dataId == id).NumberFrame.spriteName; }
+		Assert.Equal("cast_number_mains", Badge(ids[1]));
+		Assert.Equal("cast_number_2", Badge(ids[2]));
+	}
+
 	[Fact]
 	public void TwoCopiesAwakenIntoTheAwakenedCard()
 	{
