@@ -25,7 +25,7 @@ public static class Jobs13
 	public static List<ulong> Give(params int[] mstIds)
 	{
 		var server = typeof(GameServer.Server).Assembly;
-		object player = Jobs12.Player();
+		object player = Jobs.Player();
 		MethodInfo add = server.GetType("GameServer.Api").GetMethod("NewCard", BindingFlags.Static | BindingFlags.NonPublic);
 		var ids = new List<ulong>();
 		foreach (int m in mstIds) { object c = add.Invoke(null, new[] { player, m }); ids.Add((ulong)c.GetType().GetField("dataId").GetValue(c)); }
@@ -49,7 +49,7 @@ public static class Jobs13
 	public static CardMainController OpenCardMain()
 	{
 		HomeTests.OpenHome();
-		GameFixture.Tap(Jobs12.Home + "MenuCommonDisp/Footer/FunctionFrame/BtnDeck");
+		GameFixture.Tap(Jobs.Home + "MenuCommonDisp/Footer/FunctionFrame/BtnDeck");
 		CardMainController ctrl = null;
 		Assert.True(GameFixture.RunUntil(() => (ctrl = Object.FindObjectOfType<CardMainController>()) != null && Step(ctrl) == "MAIN"
 			&& ctrl.cardMainClass.CardMainListBase.activeInHierarchy && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
@@ -59,7 +59,7 @@ public static class Jobs13
 	// Home, then the footer's menu and the menu dialog's button (FriendBtn, RecordBtn, AlbumBtn, CastTreeBtn, ...): that scene.
 	public static void OpenFromMenu(string button, string scene)
 	{
-		Jobs12.FromMenu(button);
+		Jobs.FromMenu(button);
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == scene));
 	}
 }

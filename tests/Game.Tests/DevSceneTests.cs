@@ -18,7 +18,7 @@ public class DevSceneTests
 		GameFixture.Tap("SamplePanel/SampleMain/BtnChangeSub");
 		Assert.True(GameFixture.RunUntil(() => sub.gameObject.activeSelf && !main.gameObject.activeSelf));
 		Assert.Equal(SampleController.MODE.SAMPLE_SUB, sample.Mode);
-		Jobs12.Leave();
+		Jobs.Leave();
 	}
 
 	internal static void PressGUI(string text) { EngineHost.PressGUI(text); Program.Frames(1); }
@@ -130,7 +130,7 @@ public class DevSceneTests
 		Assert.True(GameFixture.RunUntil(() => GameObject.Find(back) != null && !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
 		GameFixture.Tap(back);
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Menu"));
-		Jobs12.Leave();
+		Jobs.Leave();
 	}
 
 	// A developer parameter read from the server's configdev table.

@@ -77,8 +77,8 @@ public class EventTests
 	{
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		var drama = ((JsonObject)typeof(GameServer.Server).Assembly.GetType("GameServer.Master").GetProperty("Tables").GetValue(null))["120000"]["rows"][0];
-		int points = Jobs12.Record("eventPoint", p => p);
-		Jobs12.Record("eventTicket", t => 3);
+		int points = Jobs.Record("eventPoint", p => p);
+		Jobs.Record("eventTicket", t => 3);
 		drama["active_flg"] = false;
 		try {
 			StoryTests.DramaBound(); // the help's tips the play's end shows
@@ -96,10 +96,10 @@ public class EventTests
 			GameFixture.Tap("UI Root (2D)/SelRhythmMusical/ContainerSelector/ContainerCurrentBar/_SpriteCurrentBar/SpriteDirricultyPanel/ContainerMenuSub/ButtonEventPlay3");
 			GameFixture.Tap("UI Root (2D)/SelRhythmCasting/PanelButton/TriangleDecideBtn");
 			Rhythm.RhythmController rhythm = RhythmTests.Playing();
-			Assert.Equal(0, Jobs12.Record("eventTicket", t => t));
+			Assert.Equal(0, Jobs.Record("eventTicket", t => t));
 			RhythmTests.TouchTheNotes(rhythm);
 			RhythmTests.BackToMusicSelect();
-			string played = Jobs12.Record("eventPoint", p => p).ToString();
+			string played = Jobs.Record("eventPoint", p => p).ToString();
 			OpenEventTop(Score);
 			Assert.Equal(played, GameFixture.Label(Score + "NumTotalEvPtLabel"));
 			Assert.True(int.Parse(played) > int.Parse(before));
@@ -114,7 +114,7 @@ public class EventTests
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Label(cells + mine + "/Cell_" + mine + "/EvPtNumLabel") == played && list.IsInit));
 			Assert.Equal(user.playerBasic.name, GameFixture.Label(cells + mine + "/Cell_" + mine + "/NameLabel"));
 			GameFixture.Tap(vote + "FavoriteTabSwitch");
-			var lead = (CharacterData.ID)Jobs12.Record("leaderCharacter", c => c);	// (its deck's leader card's character)
+			var lead = (CharacterData.ID)Jobs.Record("leaderCharacter", c => c);	// (its deck's leader card's character)
 			string cell = cells + ((int)lead - 1) + "/Cell_" + ((int)lead - 1) + "/", name = Singleton<CharacterDataProfileTable>.GetInstance().GetMainProfile(lead).name;
 			Assert.True(GameFixture.RunUntil(() => list.IsInit && GameFixture.Label(cell + "FavoriteNameLabel") == name));
 			GameFixture.Tap(cell + "FavoriteDetailBtn");
@@ -126,7 +126,7 @@ public class EventTests
 			Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(cell + "FavoriteDetailBtn")));
 		} finally {
 			drama["active_flg"] = true;
-			Jobs12.Record("eventPoint", p => points);
+			Jobs.Record("eventPoint", p => points);
 		}
 	}
 

@@ -60,7 +60,7 @@ static class EtcScene
 	// The friend screen, reached from the home as the player does: the footer's menu button, then the menu's friend button.
 	public static FriendMainController OpenFriends()
 	{
-		Jobs12.FromMenu("FriendBtn");
+		Jobs.FromMenu("FriendBtn");
 		FriendMainController friends = null;
 		Assert.True(GameFixture.RunUntil(() => (friends = Object.FindObjectOfType<FriendMainController>()) != null && Idle(friends)
 			&& Scene.Get<object>(friends, "m_infoMode").ToString() != "NONE"));

@@ -3,9 +3,9 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Issue 12's scenes: opening one as the player does, once the player is logged in; and the swipes, menu and paths the jobs
+// The jobs' scenes: opening one as the player does, once the player is logged in; and the swipes, menu and paths the jobs
 // reached from Home use.
-public static class Jobs12
+public static class Jobs
 {
 	public const string Home = "UI Root (2D)/Camera/MenuController/m_menuPanel/";
 	public const string Dialog = "UI Root (2D)/Camera/DialogPanelSimple/Dialog/";
@@ -105,11 +105,11 @@ public class GachaTests
 	static GachaMainController OpenGacha()
 	{
 		HomeTests.OpenHome();
-		GameFixture.Tap(Jobs12.Home + "MenuCommonDisp/Footer/FunctionFrame/BtnGacha");
+		GameFixture.Tap(Jobs.Home + "MenuCommonDisp/Footer/FunctionFrame/BtnGacha");
 		GachaMainController ctrl = null;
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		Assert.True(GameFixture.RunUntil(() => (ctrl = Object.FindObjectOfType<GachaMainController>()) != null && ctrl.Mode == GachaMainController.MODE.MAIN
-			&& GameFixture.Label(Top + "LabelList0") == user.playerState.gacha.ToString() && Jobs12.Idle()));
+			&& GameFixture.Label(Top + "LabelList0") == user.playerState.gacha.ToString() && Jobs.Idle()));
 		Assert.Equal("my_footer_gacha_on", Program.Find("GachaMainPanel/MenuCommonDisp/Footer/FunctionFrame/BtnGacha").GetComponent<UISprite>().spriteName);
 		Assert.False(GameFixture.Shown("GachaMainPanel/MenuCommonDisp/MenuDialog"));
 		return ctrl;
@@ -119,33 +119,33 @@ public class GachaTests
 	public void DrawAddsTheCardAndTooFewJewelsGivesItsDialog()
 	{
 		// A new player: the jewels and gacha points the game starts one with.
-		Jobs12.NewPlayer("選抜の主");
+		Jobs.NewPlayer("選抜の主");
 		GachaMainController ctrl = OpenGacha();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		Assert.NotEmpty(user.gachaDataList);
 
 		// Ten draws cost more jewels than the player holds: refused with the shortage dialog, closed with its × button.
 		GameFixture.Tap(Top + "BtnGachaTimes");
-		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Jobs12.Dialog + "LabelTitle")));
-		Assert.Equal("夢石不足", GameFixture.Label(Jobs12.Dialog + "LabelTitle"));
-		GameFixture.Tap(Jobs12.Dialog + "CloseBtn");
-		Assert.True(GameFixture.RunUntil(() => !GameFixture.Shown(Jobs12.Dialog + "LabelTitle")));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Jobs.Dialog + "LabelTitle")));
+		Assert.Equal("夢石不足", GameFixture.Label(Jobs.Dialog + "LabelTitle"));
+		GameFixture.Tap(Jobs.Dialog + "CloseBtn");
+		Assert.True(GameFixture.RunUntil(() => !GameFixture.Shown(Jobs.Dialog + "LabelTitle")));
 
 		// One draw for gacha points: the confirm dialog's OK starts it; the drawn card is the player's.
 		int cards = user.cardStock == null ? 0 : user.cardStock.Count;
 		OrderData.GachaResultData before = user.orderGachaResult;
 		GameFixture.Tap(Top + "BtnFreeOnce");
-		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Jobs12.Dialog + "ContainerBtn/1")));
-		Assert.Contains("1回", GameFixture.Label(Jobs12.Dialog + "LabelTitle"));
-		GameFixture.Tap(Jobs12.Dialog + "ContainerBtn/1");
-		Assert.True(GameFixture.RunUntil(() => user.orderGachaResult != before && user.orderGachaResult != null && Jobs12.Idle()));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Jobs.Dialog + "ContainerBtn/1")));
+		Assert.Contains("1回", GameFixture.Label(Jobs.Dialog + "LabelTitle"));
+		GameFixture.Tap(Jobs.Dialog + "ContainerBtn/1");
+		Assert.True(GameFixture.RunUntil(() => user.orderGachaResult != before && user.orderGachaResult != null && Jobs.Idle()));
 		Assert.Single(user.orderGachaResult.getBox);
 		Assert.Equal(cards + 1, user.cardStock.Count);
 		Assert.Equal(GachaMainController.MODE.ANIME, ctrl.Mode);
 
 		// The player peels the sheet; the result screen shows the drawn card.
-		Assert.Equal(new[] { user.orderGachaResult.getBox[0].card.dataId }, Jobs12.PeelToResult(ctrl));
-		Jobs12.Leave();
+		Assert.Equal(new[] { user.orderGachaResult.getBox[0].card.dataId }, Jobs.PeelToResult(ctrl));
+		Jobs.Leave();
 	}
 
 	// The draw's special ticket (its setting also names a jewel cost): a draw the ticket paid offers another on the result screen,
@@ -153,45 +153,45 @@ public class GachaTests
 	[Fact]
 	public void ASpecialTicketPaysForTheNextDraw()
 	{
-		Jobs12.NewPlayer("券の主");
-		var items = (System.Collections.Generic.Dictionary<int, int>)Jobs12.Player().GetType().GetField("items").GetValue(Jobs12.Player());
+		Jobs.NewPlayer("券の主");
+		var items = (System.Collections.Generic.Dictionary<int, int>)Jobs.Player().GetType().GetField("items").GetValue(Jobs.Player());
 		items[3001] = 2;
 		GachaMainController ctrl = OpenGacha();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		OrderData.GachaResultData before = user.orderGachaResult;
 		GameFixture.Tap(Top + "BtnGachaOnce");
-		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Jobs12.Dialog + "ContainerBtn/1")));
-		GameFixture.Tap(Jobs12.Dialog + "ContainerBtn/1");
-		Assert.True(GameFixture.RunUntil(() => user.orderGachaResult != before && user.orderGachaResult != null && Jobs12.Idle()));
-		Jobs12.PeelToResult(ctrl);
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Jobs.Dialog + "ContainerBtn/1")));
+		GameFixture.Tap(Jobs.Dialog + "ContainerBtn/1");
+		Assert.True(GameFixture.RunUntil(() => user.orderGachaResult != before && user.orderGachaResult != null && Jobs.Idle()));
+		Jobs.PeelToResult(ctrl);
 		Assert.Equal(1, items[3001]);
 
 		before = user.orderGachaResult;
 		GameFixture.Tap("GachaMainPanel/GachaMain/GachaResultBase/FrameTicketGacha/btnBuy");
-		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Jobs12.Dialog + "LabelTitle")));
-		Assert.Equal("選抜ガチャ 1回", GameFixture.Label(Jobs12.Dialog + "LabelTitle"));
-		GameFixture.Tap(Jobs12.Dialog + "ContainerBtn/1");
-		Assert.True(GameFixture.RunUntil(() => user.orderGachaResult != before && user.orderGachaResult != null && Jobs12.Idle()));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Jobs.Dialog + "LabelTitle")));
+		Assert.Equal("選抜ガチャ 1回", GameFixture.Label(Jobs.Dialog + "LabelTitle"));
+		GameFixture.Tap(Jobs.Dialog + "ContainerBtn/1");
+		Assert.True(GameFixture.RunUntil(() => user.orderGachaResult != before && user.orderGachaResult != null && Jobs.Idle()));
 		Assert.Equal(0, items[3001]);
-		Jobs12.Leave();
+		Jobs.Leave();
 	}
 
 	[Fact]
 	public void TenDrawsShowTheTenDrawnCards()
 	{
 		// The jewels a purchase would have added (the billing stand-in stays unpaid); Home fetches the player's state anew.
-		Jobs12.Record("jewelFree", j => j + 2500);
+		Jobs.Record("jewelFree", j => j + 2500);
 		GachaMainController ctrl = OpenGacha();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		int jewels = user.playerState.jewel;
 
 		OrderData.GachaResultData before = user.orderGachaResult;
 		GameFixture.Tap(Top + "BtnGachaTimes");
-		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Jobs12.Dialog + "ContainerBtn/1")));
-		Assert.Contains("10回", GameFixture.Label(Jobs12.Dialog + "LabelTitle"));
-		GameFixture.Tap(Jobs12.Dialog + "ContainerBtn/1");
-		Assert.True(GameFixture.RunUntil(() => ctrl.Mode == GachaMainController.MODE.ANIME && user.orderGachaResult != before && user.orderGachaResult != null && Jobs12.Idle()));
-		Assert.Equal(user.orderGachaResult.getBox.ConvertAll(b => b.card.dataId), Jobs12.PeelToResult(ctrl));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Jobs.Dialog + "ContainerBtn/1")));
+		Assert.Contains("10回", GameFixture.Label(Jobs.Dialog + "LabelTitle"));
+		GameFixture.Tap(Jobs.Dialog + "ContainerBtn/1");
+		Assert.True(GameFixture.RunUntil(() => ctrl.Mode == GachaMainController.MODE.ANIME && user.orderGachaResult != before && user.orderGachaResult != null && Jobs.Idle()));
+		Assert.Equal(user.orderGachaResult.getBox.ConvertAll(b => b.card.dataId), Jobs.PeelToResult(ctrl));
 		// The result screen's jewels: the draw's cost taken off as the server reports it spent.
 		Assert.Equal((jewels - 2500).ToString(), GameFixture.Label("GachaMainPanel/GachaMain/GachaResultBase/LabelList6"));
 
@@ -199,13 +199,13 @@ public class GachaTests
 		// the banner itself the detail list.
 		const string Banner = Top + "BannerListFrame/01", Title = "GachaMainPanel/MenuCommonDisp/LeftAnchor/TitleFrameBase/TitleFrame/TitleLabel";
 		GameFixture.Tap("GachaMainPanel/GachaMain/GachaResultBase/BtnGachaTop");
-		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Title) == "選抜会場" && GameFixture.Shown(Banner) && Jobs12.Idle()));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Title) == "選抜会場" && GameFixture.Shown(Banner) && Jobs.Idle()));
 		GameFixture.Tap(Banner + "/detailButtonRoot");
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Title) == "新ラインナップ"));
 		GameFixture.Tap("GachaMainPanel/MenuCommonDisp/LeftAnchor/BtnReturnBase/ButtonReturn");
-		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Title) == "選抜会場" && GameFixture.Shown(Banner) && Jobs12.Idle()));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Title) == "選抜会場" && GameFixture.Shown(Banner) && Jobs.Idle()));
 		GameFixture.Tap(Banner);
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Title) == "全ラインナップ"));
-		Jobs12.Leave();
+		Jobs.Leave();
 	}
 }

@@ -6,7 +6,7 @@ using Object = UnityEngine.Object;
 [Collection("game")]
 public class GiftTests
 {
-	const string Backstage = Jobs12.Home + "TheaterBackstageMain/";
+	const string Backstage = Jobs.Home + "TheaterBackstageMain/";
 	const string Gift = "GiftMainPanel/";
 
 	static bool DoorOpen(int i) { return GameObject.Find(Backstage + "Door_" + i).GetComponent<UIButton>().enabled; }
@@ -45,19 +45,19 @@ public class GiftTests
 	static void Visit(int door)
 	{
 		GameFixture.Tap(Backstage + "Door_" + door);
-		Assert.True(GameFixture.RunUntil(() => DoorOpen(door) && !string.IsNullOrEmpty(GameFixture.Label(Jobs12.Home + "TheaterBackstageMenuMain/Comment/NameLabel"))));
+		Assert.True(GameFixture.RunUntil(() => DoorOpen(door) && !string.IsNullOrEmpty(GameFixture.Label(Jobs.Home + "TheaterBackstageMenuMain/Comment/NameLabel"))));
 		GameFixture.Tap(Backstage + "Door_" + door);
-		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "GiftMain" && GameFixture.Shown(Gift + "GiftMain/SelectedBase/DecideBtn") && Jobs12.Idle()));
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "GiftMain" && GameFixture.Shown(Gift + "GiftMain/SelectedBase/DecideBtn") && Jobs.Idle()));
 	}
 
 	[Fact]
 	public void TheGuidedVisitsGiftIsGivenAndTooFewEpIsRefusedWithTheServersMessage()
 	{
 		// A new player's first visit backstage (Home's footer) is guided: its text goes on by touches, its arrow's door is knocked.
-		Jobs12.NewPlayer("差し入れの主");
+		Jobs.NewPlayer("差し入れの主");
 		HomeTests.OpenHome();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
-		GameFixture.Tap(Jobs12.Home + "MenuCommonDisp/Footer/FunctionFrame/BtnBackstage");
+		GameFixture.Tap(Jobs.Home + "MenuCommonDisp/Footer/FunctionFrame/BtnBackstage");
 		Assert.True(GameFixture.RunUntil(() => Object.FindObjectOfType<BackstageMain>() != null && Object.FindObjectOfType<BackstageMain>().IsTutorial()
 			&& !string.IsNullOrEmpty(GameFixture.Label(Backstage + "Tutorial/CharacterMessageWindow/CommonMessageWindow/MessageStr"))));
 		TouchUntil(() => DoorOpen(1));
@@ -75,7 +75,7 @@ public class GiftTests
 			Assert.Equal("プレミアムウォーター", GameFixture.Label(Gift + "GiftMain/SelectedBase/ItemName"));
 			user.giftResult = null;
 			GameFixture.Tap(Gift + "GiftMain/SelectedBase/DecideBtn");
-			Assert.True(GameFixture.RunUntil(() => user.giftResult != null && Jobs12.Idle()));
+			Assert.True(GameFixture.RunUntil(() => user.giftResult != null && Jobs.Idle()));
 			Assert.True(user.giftResult.tension_after > user.giftResult.tension_before);
 			TapTextUntil(() => Application.loadedLevelName == "Menu");
 		});
@@ -83,7 +83,7 @@ public class GiftTests
 		// Back backstage the doors are free: a gift costs EP, and a new player's EP falls short: the server refuses, its message is
 		// shown, and the dialog's OK closes it.
 		MenuController menu = null;
-		Assert.True(GameFixture.RunUntil(() => Object.FindObjectOfType<BackstageMain>() != null && DoorOpen(0) && Jobs12.Idle()
+		Assert.True(GameFixture.RunUntil(() => Object.FindObjectOfType<BackstageMain>() != null && DoorOpen(0) && Jobs.Idle()
 			&& (menu = Object.FindObjectOfType<MenuController>()) != null && !Scene.Get<bool>(menu.GetFadeCtrl(), "m_isDisp")));
 		Visit(0);
 		GiftData.GiftItem cookie = user.giftItemList[0];
@@ -97,7 +97,7 @@ public class GiftTests
 		Assert.Equal("EPが足りません。", GameFixture.Label("SystemDialogController/m_DialogMsgLabel"));
 		Assert.Null(user.giftResult);
 		GameFixture.Tap("SystemDialogController/m_DialogCtrl/InfoDialogBase/DecideBtn");
-		Assert.True(GameFixture.RunUntil(() => !SystemDialogController.GetInstance().IsActiveDialog() && Jobs12.Idle()));
-		Jobs12.Leave();
+		Assert.True(GameFixture.RunUntil(() => !SystemDialogController.GetInstance().IsActiveDialog() && Jobs.Idle()));
+		Jobs.Leave();
 	}
 }

@@ -102,9 +102,9 @@ public class HomeTests
 	[Fact]
 	public void HomeCommentHoldsItsLineAndATapChangesIt()
 	{
-		Jobs12.NewPlayer("話し相手");
-		object player = Jobs12.Player();
-		object leader = ((System.Collections.IDictionary)player.GetType().GetField("charas").GetValue(player))[Jobs12.Record("leaderCharacter", c => c)];
+		Jobs.NewPlayer("話し相手");
+		object player = Jobs.Player();
+		object leader = ((System.Collections.IDictionary)player.GetType().GetField("charas").GetValue(player))[Jobs.Record("leaderCharacter", c => c)];
 		typeof(GameServer.Server).Assembly.GetType("GameServer.Api").GetMethod("AddLovely", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, new[] { leader, 200 });
 		OpenHome();
 		const string Message = Panel + "TheaterMain/IdolComment/Comment/Board/Message";

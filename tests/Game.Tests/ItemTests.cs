@@ -10,7 +10,7 @@ public class ItemTests
 	// The player's record on the server holds num of the item (as the shop or a reward leaves it).
 	internal static void Stock(int mstId, int num)
 	{
-		object player = Jobs12.Player();
+		object player = Jobs.Player();
 		((System.Collections.Generic.Dictionary<int, int>)player.GetType().GetField("items").GetValue(player))[mstId] = num;
 	}
 
@@ -18,10 +18,10 @@ public class ItemTests
 	public void AStaminaDrinkHealsApAndAtFullApIsRefusedWithItsMessage()
 	{
 		// AP one below its maximum (play would have spent it); two stamina drinks bought in the item shop.
-		int max = Jobs12.Record("SpMax", m => m);
-		Jobs12.Record("SpTime", t => (int)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds());
-		Jobs12.Record("Sp", sp => max - 1);
-		Jobs12.FromMenu("ShopBtn");
+		int max = Jobs.Record("SpMax", m => m);
+		Jobs.Record("SpTime", t => (int)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+		Jobs.Record("Sp", sp => max - 1);
+		Jobs.FromMenu("ShopBtn");
 		GameFixture.Tap("ShopAllTopController/sceneMain/MainPanel/ItemShopBtn");
 		const string shop = "ItemShopController/m_itemBase/";
 		for (int i = 0; i < 2; i++) {
@@ -36,7 +36,7 @@ public class ItemTests
 		GameFixture.Tap(shop + "MenuCommonDisp/Footer/FunctionFrame/BtnMenu");
 		GameFixture.Tap(shop + "MenuCommonDisp/MenuDialog/MenuDialogBase/MenuList/ScrollViewPanel/ItemBtn");
 		const string row = Main + "SelectBase/ItemListBase/ListPanel/1/";
-		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(row + "Button") && Jobs12.Idle()));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(row + "Button") && Jobs.Idle()));
 		Assert.Equal("スタミナドリンク", GameFixture.Label(row + "NameLabel"));
 		int have = int.Parse(GameFixture.Label(row + "NumBase/NumLabel"));
 		Assert.True(have >= 2);
@@ -49,7 +49,7 @@ public class ItemTests
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Check + "DecideBtn")));
 		Assert.Equal("[343434]所持数：" + have + "→[47A8EA]" + (have - 1), GameFixture.Label(Check + "NumLabel"));
 		GameFixture.Tap(Check + "DecideBtn");
-		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Result + "DecideBtn") && Jobs12.Idle()));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Result + "DecideBtn") && Jobs.Idle()));
 		Assert.Equal("アイテムを使用しました。", GameFixture.Label(Result + "TitleLabel"));
 		Assert.Equal(max - 1 + (max + 9) / 10, user.playerState.Sp);
 		Assert.Equal((have - 1).ToString(), GameFixture.Label(row + "NumBase/NumLabel"));
@@ -62,6 +62,6 @@ public class ItemTests
 		Assert.Equal("アイテムを使用できません。", GameFixture.Label(Result + "TitleLabel"));
 		Assert.Equal("[343434]ＡＰが最大のため\nこのアイテムは使用できません。", GameFixture.Label(Result + "NumLabel"));
 		Assert.True(GameFixture.Shown("ItemSelectController/m_sceneBase/MenuCommonDisp/Header") && GameFixture.Shown("ItemSelectController/m_sceneBase/MenuCommonDisp/Footer/FunctionFrame/BtnHome"));
-		Jobs12.Leave();
+		Jobs.Leave();
 	}
 }

@@ -8,7 +8,7 @@ public class OptionTests
 
 	static void OpenOptions()
 	{
-		Jobs12.FromMenu("OptionBtn");
+		Jobs.FromMenu("OptionBtn");
 		// Ready once its tabs have started: the first tab's window shows, with the effects' explanation.
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "EtcMenu" && GameObject.Find(Options + "m_labelEffectInfo")?.GetComponent<UILabel>().text.Length > 0));
 	}
@@ -44,7 +44,7 @@ public class OptionTests
 		Assert.Equal(muted ? 0 : 1, PlayerPrefs.GetInt("ADXSoundMuteSE"));
 		adx.SetVolumeByDefault();
 		adx.SaveVolume();
-		Jobs12.Leave();
+		Jobs.Leave();
 	}
 
 	// The effects tab: a tap on the effects switch slides it off and shows its explanation (the musical's quality turns low); the
@@ -80,7 +80,7 @@ public class OptionTests
 		Assert.Equal(1, PlayerPrefs.GetInt("OptionRhythmEffect3"));
 		data.SetByDefault(2);
 		data.SaveData();
-		Jobs12.Leave();
+		Jobs.Leave();
 	}
 
 	// The effects tab's timing button opens the calibration: its step buttons and its bar change the offset's number; the return
@@ -107,7 +107,7 @@ public class OptionTests
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(dialog + "LabelTitle") == "調整中断"));
 		GameFixture.Tap(dialog + "ContainerBtn/1");
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "EtcMenu"));
-		Jobs12.Leave();
+		Jobs.Leave();
 	}
 
 	// The menu's profile: the name's edit button, the typed name and the decide button rename the player (the header follows); a
@@ -116,7 +116,7 @@ public class OptionTests
 	public void ProfileNameIsEditedAndAnEmptyNameKeepsTheOldOne()
 	{
 		EtcScene.NewPlayerWithDeck("元の名前");	// a player with the starter unit, so a leader card (the profile shows it)
-		Jobs12.FromMenu("ProfileBtn");
+		Jobs.FromMenu("ProfileBtn");
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		UILabel name = null;
 		Assert.True(GameFixture.RunUntil(() => (name = GameObject.Find(Profile + "ProfilePlaneBase/InfoFrame/StatusFrame/ProfileInfoBase/NameBase/NameLabel")?.GetComponent<UILabel>()) != null
@@ -130,7 +130,7 @@ public class OptionTests
 		EditName("　 ");
 		Assert.Equal(renamed, name.text);
 		Assert.Equal(renamed, user.playerBasic.name);
-		Jobs12.Leave();
+		Jobs.Leave();
 	}
 
 	const string Profile = Home + "ProfileLayer/";
@@ -154,7 +154,7 @@ public class OptionTests
 	[Fact]
 	public void HelpPagesAreListedAndOpen()
 	{
-		Jobs12.FromMenu("HelpBtn", () => StoryTests.DramaBound());
+		Jobs.FromMenu("HelpBtn", () => StoryTests.DramaBound());
 		HelpMainController help = null;
 		Assert.True(GameFixture.RunUntil(() => (help = Object.FindObjectOfType<HelpMainController>()) != null && Scene.Get<bool>(help, "m_isJsonLoad")));
 		var frames = Scene.Get<System.Collections.IList>(help, "m_targetInfoList");
@@ -176,6 +176,6 @@ public class OptionTests
 		GameFixture.Tap(Home + "HelpLayer/prefabObj(Clone)/Dialog/CloseBtn");
 		Assert.True(GameFixture.RunUntil(() => !help.gameObject.activeSelf));
 		Assert.False(Scene.Get<bool>(DorviTra.GetInstance(), "isTapInvalid"));
-		Jobs12.Leave();
+		Jobs.Leave();
 	}
 }

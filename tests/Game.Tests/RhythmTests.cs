@@ -242,7 +242,7 @@ public class RhythmTests
 	{
 		Scene.Booted();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
-		Jobs12.Record("Sp", sp => 0);
+		Jobs.Record("Sp", sp => 0);
 		ItemTests.Stock(2001, 2);
 		SelMusicalManager manager = Downloaded(OpenMusicSelect());
 		var list = Scene.Get<SelRhythmMusicalController>(manager, "m_selRhythmMusical");
@@ -255,9 +255,9 @@ public class RhythmTests
 		GameFixture.Tap(Use + "ResultDialogBase/DecideBtn");
 
 		// AP spent again (as a play spends it): this time the jewels.
-		Jobs12.Record("Sp", sp => 0);
+		Jobs.Record("Sp", sp => 0);
 		MonoSingleton<RequestManager>.GetInstance().RequestPlayerState(true);
-		Assert.True(GameFixture.RunUntil(() => user.playerState.localSp == 0 && Jobs12.Idle()));
+		Assert.True(GameFixture.RunUntil(() => user.playerState.localSp == 0 && Jobs.Idle()));
 		int jewel = user.playerState.jewel;
 		GameFixture.Tap(Bar + "SpritePartPanel0");
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Ask + "LabelTitle") == "ＡＰが不足しています"));

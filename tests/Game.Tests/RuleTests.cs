@@ -161,7 +161,7 @@ public class RuleTests
 	[Fact]
 	public void ItemShopBannerPagerTurnsAndWrapsAround()
 	{
-		ItemShopMainBaseMain shop = Jobs12.Open<ItemShopMainBaseMain>("ItemShop", m => m.isActiveAndEnabled && Jobs12.Idle());
+		ItemShopMainBaseMain shop = Jobs.Open<ItemShopMainBaseMain>("ItemShop", m => m.isActiveAndEnabled && Jobs.Idle());
 		Transform panel = shop.transform.Find("RimitedBase/BaseFrame/ItemBase/BgBase/ClipPanel");
 		Transform dots = shop.transform.Find("RimitedBase/BaseFrame/PagePositionFrame2");
 		ScrollViewLoopCtrl pager = panel.GetComponent<ScrollViewLoopCtrl>();

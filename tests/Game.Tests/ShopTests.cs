@@ -11,7 +11,7 @@ public class ShopTests
 	[Fact]
 	public void JewelPurchaseAsksAndStoresTheAgeAndStaysUnpaid()
 	{
-		Jobs12.FromMenu("ShopBtn");
+		Jobs.FromMenu("ShopBtn");
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		GameFixture.Tap(Main + "MainPanel/JewelShopBtn");
 		int jewel = user.playerState.jewel;
@@ -35,28 +35,28 @@ public class ShopTests
 		Assert.Equal("1985年　4月", GameFixture.Label(Shop + "AgeCheckInfoDialogBase/MsgBg/InfoBack/InfoLabel"));
 		GameFixture.Tap(Shop + "AgeCheckInfoDialogBase/DecideBtn");
 		var stored = typeof(Purchase).GetField("mAgeLimitInputYear", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-		Assert.True(GameFixture.RunUntil(() => "1985".Equals(stored.GetValue(null)) && Jobs12.Idle()));
+		Assert.True(GameFixture.RunUntil(() => "1985".Equals(stored.GetValue(null)) && Jobs.Idle()));
 
 		// With the age stored the list comes again; the billing answers unpaid: the failure dialog, no jewels; its OK closes the shop.
 		JewelDialogCtrl list = Object.FindObjectOfType<JewelDialogCtrl>();
 		Assert.True(GameFixture.RunUntil(() => list.gameObject.activeSelf && list.result == JewelDialogCtrl.RESULT.NONE));
 		GameFixture.Tap(Jewels + "ItemList/ScrollViewPanel/0/BuyBtn");
-		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Shop + "ShopInfoPanel/ShopInfoDialogBase/DecideBtn") && Jobs12.Idle()));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Shop + "ShopInfoPanel/ShopInfoDialogBase/DecideBtn") && Jobs.Idle()));
 		Assert.Equal("夢石購入に失敗", GameFixture.Label(Shop + "ShopInfoPanel/ShopInfoDialogBase/TitleLabel"));
 		Assert.Equal(jewel, user.playerState.jewel);
 		GameFixture.Tap(Shop + "ShopInfoPanel/ShopInfoDialogBase/DecideBtn");
 		Assert.True(GameFixture.RunUntil(() => !GameFixture.Shown(Shop.TrimEnd('/'))));
-		Jobs12.Leave();
+		Jobs.Leave();
 	}
 
 	[Fact]
 	public void ItemShopBuysAnItemForJewels()
 	{
-		Jobs12.FromMenu("ShopBtn");
+		Jobs.FromMenu("ShopBtn");
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		GameFixture.Tap(Main + "MainPanel/ItemShopBtn");
 		const string shop = "ItemShopController/m_itemBase/", row = shop + "ItemShopMainBase/ListBase/BaseFrame/ClipPanel/0_ItemFrameBase(Clone)/";
-		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(row + "BuyBtn") && Jobs12.Idle()));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(row + "BuyBtn") && Jobs.Idle()));
 		Assert.False(GameFixture.Shown("UI Root (2D)/Camera/CardDetailDisp"));
 		Assert.Equal("スタミナドリンク", GameFixture.Label(row + "ItemLabel"));
 		int jewel = user.playerState.jewel, price = int.Parse(GameFixture.Label(row + "ChangeIcon/ChangeBase/ChangeLabel"));
@@ -66,38 +66,38 @@ public class ShopTests
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(shop + "ChangeCheckDialog/DialogPanel/InfoDialogBase/DecideBtn")));
 		Assert.Equal("[575757]" + jewel + "→[009cff]" + (jewel - price) + "[-]", GameFixture.Label(shop + "ChangeCheckDialog/DialogPanel/InfoDialogBase/ResultLabel"));
 		GameFixture.Tap(shop + "ChangeCheckDialog/DialogPanel/InfoDialogBase/DecideBtn");
-		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(shop + "ChangeDecideDialog/DialogPanel/InfoDialogBase/DecideBtn") && Jobs12.Idle()));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(shop + "ChangeDecideDialog/DialogPanel/InfoDialogBase/DecideBtn") && Jobs.Idle()));
 		Assert.Equal(jewel - price, user.playerState.jewel);
 		Assert.Equal((jewel - price).ToString(), GameFixture.Label(shop + "ItemShopMainBase/ListBase/BaseFrame/JewelNumBase/NumLabel"));
-		Jobs12.Leave();
+		Jobs.Leave();
 	}
 
 	// Cast slots bought with jewels: the item shop then shows the free jewels the server has left (free ones are spent first).
 	[Fact]
 	public void CastSlotsAreBoughtWithFreeJewelsFirst()
 	{
-		Jobs12.FromMenu("ShopBtn");
+		Jobs.FromMenu("ShopBtn");
 		GameFixture.Tap(Main + "MainPanel/AppendCardBoxBtn");
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown("ShopAllTopController/dialogBuilder/DecideBtnBase")));
 		GameFixture.Tap("ShopAllTopController/dialogBuilder/DecideBtnBase");
-		Assert.True(GameFixture.RunUntil(() => ("" + GameFixture.Label("ShopAllTopController/dialogBuilder/MessageBaseLabel")).Contains("拡張しました") && Jobs12.Idle()));
+		Assert.True(GameFixture.RunUntil(() => ("" + GameFixture.Label("ShopAllTopController/dialogBuilder/MessageBaseLabel")).Contains("拡張しました") && Jobs.Idle()));
 		GameFixture.Tap("ShopAllTopController/dialogBuilder/DecideBtnBase");
 		GameFixture.Tap(Main + "MainPanel/ItemShopBtn");
 		const string shop = "ItemShopController/m_itemBase/";
-		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(shop + "ItemShopMainBase/ListBase/BaseFrame/ClipPanel/0_ItemFrameBase(Clone)/BuyBtn") && Jobs12.Idle()));
-		Assert.Equal(Jobs12.Record("jewelFree", j => j).ToString(), GameFixture.Label(shop + "ItemShopMainBase/ListBase/BaseFrame/JewelNumBase/NumLabel"));
-		Jobs12.Leave();
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(shop + "ItemShopMainBase/ListBase/BaseFrame/ClipPanel/0_ItemFrameBase(Clone)/BuyBtn") && Jobs.Idle()));
+		Assert.Equal(Jobs.Record("jewelFree", j => j).ToString(), GameFixture.Label(shop + "ItemShopMainBase/ListBase/BaseFrame/JewelNumBase/NumLabel"));
+		Jobs.Leave();
 	}
 
 	[Fact]
 	public void GoodsAreExchangedForTickets()
 	{
 		// The tickets selling cards would have brought (the card screens' job).
-		int tickets = Jobs12.Record("ticket", t => 5);
-		Jobs12.FromMenu("ShopBtn");
+		int tickets = Jobs.Record("ticket", t => 5);
+		Jobs.FromMenu("ShopBtn");
 		GameFixture.Tap(Main + "MainPanel/GoodsShopBtn");
 		const string shop = "GoodsShopController/m_goodsBase/", row = shop + "GoodsShopMainBase/ListBase/BaseFrame/ClipPanel/0_ItemFrameBase(Clone)/";
-		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(row + "ChangeBtn") && Jobs12.Idle()));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(row + "ChangeBtn") && Jobs.Idle()));
 		Assert.Equal("スタミナドリンク", GameFixture.Label(row + "ItemLabel"));
 		int price = int.Parse(GameFixture.Label(row + "ChangeLabel"));
 		// The tickets' mini tutorial, once, over the shop.
@@ -110,10 +110,10 @@ public class ShopTests
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(shop + "ChangeCheckDialog/DialogPanel/InfoDialogBase/DecideBtn")));
 		Assert.Equal("[575757]" + tickets + "→[009cff]" + (tickets - price) + "[-]", GameFixture.Label(shop + "ChangeCheckDialog/DialogPanel/InfoDialogBase/ResultLabel"));
 		GameFixture.Tap(shop + "ChangeCheckDialog/DialogPanel/InfoDialogBase/DecideBtn");
-		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(shop + "ChangeDecideDialog/DialogPanel/InfoDialogBase/DecideBtn") && Jobs12.Idle()));
+		Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(shop + "ChangeDecideDialog/DialogPanel/InfoDialogBase/DecideBtn") && Jobs.Idle()));
 		Assert.Equal((tickets - price).ToString(), GameFixture.Label(shop + "GoodsShopMainBase/ListBase/BaseFrame/TicketNumBase/NumLabel"));
-		Assert.Equal(tickets - price, Jobs12.Record("ticket", t => t));
+		Assert.Equal(tickets - price, Jobs.Record("ticket", t => t));
 		Assert.True(GameFixture.Shown(shop + "MenuCommonDisp/Footer/FunctionFrame/BtnHome"));
-		Jobs12.Leave();
+		Jobs.Leave();
 	}
 }

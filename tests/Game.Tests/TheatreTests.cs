@@ -128,7 +128,7 @@ public class TheatreTests
 		TheatreMain();
 		RequestManager r = MonoSingleton<RequestManager>.GetInstance();
 		UserStatus user = Singleton<UserStatus>.GetInstance();
-		Jobs12.Record("giftSendNum", n => 0);
+		Jobs.Record("giftSendNum", n => 0);
 		ItemTests.Stock(5001, 2);
 		r.RequestOrderUpdateTutorialMain(PlayerData.TutorialMainID.MAIN008, false, true, false);
 		Assert.True(GameFixture.RunUntil(() => !r.GetIsRequesting() && user.IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN008)));

@@ -20,7 +20,7 @@ public class TutorialTests
 		PlayerPrefs.DeleteKey("GaiaUserUUID");
 		TitleStart();
 		if (step != PlayerData.TutorialMainID.MAIN001) {
-			Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "TutorialNameEntry" && Jobs12.Idle()));
+			Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "TutorialNameEntry" && Jobs.Idle()));
 			RequestManager r = MonoSingleton<RequestManager>.GetInstance();
 			if (step >= PlayerData.TutorialMainID.MAIN005) {
 				r.RequestOrderCreateCardDeck(1, true, true, false);
@@ -29,7 +29,7 @@ public class TutorialTests
 			r.RequestOrderUpdateTutorialMain(step, false, true, false);
 			TitleStart();
 		}
-		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == scene && Jobs12.Idle()));
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == scene && Jobs.Idle()));
 		return Singleton<UserStatus>.GetInstance();
 	}
 
@@ -104,7 +104,7 @@ public class TutorialTests
 		GoOn(() => GameFixture.Label(next + "/ButtonImage/ButtonLabel") == "先に進む", Text);
 		Assert.Equal("もう一度タップ練習を行いますか？", GameFixture.Label("RhythmController/m_dialogCtrl/LabelMsg").Split('\n')[0]);
 		GoOn(() => Application.loadedLevelName == "TutorialStory2", next, Text);
-		Assert.True(GameFixture.RunUntil(Jobs12.Idle));
+		Assert.True(GameFixture.RunUntil(Jobs.Idle));
 		Assert.True(user.IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN003));
 	}
 
@@ -126,7 +126,7 @@ public class TutorialTests
 		TitleStart();
 		const string text = "TutorialStory2Main/StoryScenePrefab/m_StorySceneView/TextAreaBase/TextAreaAnim";
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(text) == "[ffffff]第2話"));
-		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "TutorialCastSelectOnly" && Jobs12.Idle(), 6000));
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "TutorialCastSelectOnly" && Jobs.Idle(), 6000));
 		Assert.True(Singleton<UserStatus>.GetInstance().IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN004));
 		PlayerPrefs.DeleteKey("OptionStoryAutoPlay");
 	}
@@ -177,7 +177,7 @@ public class TutorialTests
 		Assert.Equal(7, Array.FindAll(all.animateMngr, a => a.gameObject.activeSelf).Length);
 		GoOn(() => Application.loadedLevelName == "TutorialCastDeckOnly");
 		GoOn(() => Application.loadedLevelName == "SelRhythm");
-		Assert.True(GameFixture.RunUntil(Jobs12.Idle));
+		Assert.True(GameFixture.RunUntil(Jobs.Idle));
 		Assert.True(user.IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN005));
 	}
 
@@ -236,7 +236,7 @@ public class TutorialTests
 		GoOn(() => Scene.Get<object>(rhythm, "_m_step").ToString() == "PLAYING", Text);
 		Assert.True(GameFixture.RunUntil(() => Object.FindObjectOfType<RhythmGuiGameResultController>()?.effectStep == 18, 9000));
 		GoOn(() => Application.loadedLevelName == "TutorialMenu", true, "UI Root/RewardGui/WindowSpRewardLR/SpriteBase/ButtonOk", Text);
-		Assert.True(GameFixture.RunUntil(Jobs12.Idle));
+		Assert.True(GameFixture.RunUntil(Jobs.Idle));
 		Assert.True(user.IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN006));
 		Assert.Equal(1, user.GetMusicalGameData(played).md_totalPlayNum);
 	}
@@ -251,7 +251,7 @@ public class TutorialTests
 		GoOn(() => Scene.Get<int>(main, "m_messageCount") == 2);
 		GameFixture.Tap("UI Root (2D)/Camera/TutorialMenuBaseMain/FrontPanel/SkipBtn");
 		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Title"));
-		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Menu" && Jobs12.Idle()));
+		Assert.True(GameFixture.RunUntil(() => Application.loadedLevelName == "Menu" && Jobs.Idle()));
 		Assert.True(user.IsCompleteTutorialMain(PlayerData.TutorialMainID.MAIN007));
 	}
 
