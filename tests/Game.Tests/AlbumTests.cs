@@ -10,10 +10,10 @@ public class AlbumTests
 	[Fact]
 	public void AlbumCountsOwnedCardsAndShowsAnOwnedCardsDetail()
 	{
-		Jobs13.OpenFromMenu("AlbumBtn", "Album");
+		CardJobs.OpenFromMenu("AlbumBtn", "Album");
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		var ctrl = Object.FindObjectOfType<AlbumController>();
-		Assert.True(GameFixture.RunUntil(() => Jobs13.Step(ctrl) == "ALBUM_MAIN" && ctrl.m_albumBase.gameObject.activeInHierarchy));
+		Assert.True(GameFixture.RunUntil(() => CardJobs.Step(ctrl) == "ALBUM_MAIN" && ctrl.m_albumBase.gameObject.activeInHierarchy));
 
 		Assert.Equal(Singleton<MasterStatus>.GetInstance().GetCardMstList.Count, user.cardPictorialList.Count);
 		foreach (CardData owned in user.cardStock) Assert.True(user.cardPictorialList.Single(c => c.mstId == owned.mstId).totalNum > 0);

@@ -4,8 +4,8 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Issue 13's scenes: the logged-in player they need.
-public static class Jobs13
+// The card jobs' scenes: the logged-in player they need.
+public static class CardJobs
 {
 	// The logged-in player with the card master and the starter unit, no request in flight.
 	public static RequestManager Ready()
@@ -71,7 +71,7 @@ public class CardTests
 	const string Footer = "CardMainPanel/CardMain/CardTableBase/FooterFrame/";
 	const string Detail = "UI Root (2D)/Camera/CardDetailDispPrefab(Clone)/";
 
-	static bool Shows(CardMainController ctrl, string step, GameObject screen) { return Jobs13.Step(ctrl) == step && screen.activeInHierarchy && !ctrl.cardMainClass.GuardMask.activeSelf; }
+	static bool Shows(CardMainController ctrl, string step, GameObject screen) { return CardJobs.Step(ctrl) == step && screen.activeInHierarchy && !ctrl.cardMainClass.GuardMask.activeSelf; }
 
 	// The controller has settled on a step: its requests have ended (the connector gives up on one after 15 game seconds, well
 	// inside RunUntil's frames) and the screen is shown.
@@ -91,7 +91,7 @@ public class CardTests
 	{
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		user.castingMergBaseCardDataId = 0;   // no lesson base kept from an earlier visit
-		var ctrl = Jobs13.OpenCardMain();
+		var ctrl = CardJobs.OpenCardMain();
 		CardMain main = ctrl.cardMainClass;
 		Assert.NotEmpty(user.cardStock);
 		Assert.Equal(7, user.playerDecks.Count);
@@ -109,7 +109,7 @@ public class CardTests
 		var dialog = (SimpleDialogCtrl)typeof(MergMainTopBase).GetField("mDialogCtrl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(top);
 		Assert.True(GameFixture.RunUntil(() => dialog.gameObject.activeSelf));
 		Assert.Equal("レッスン相手を選択してください。", dialog.transform.Find("LabelMsg").GetComponent<UILabel>().text);
-		Jobs13.Press(dialog, 0);
+		CardJobs.Press(dialog, 0);
 
 		// Back to the menu, then the cast list: sorted by performance, then by the sort window's cast level, in rising order.
 		GameFixture.Tap("CardMainPanel/MenuCommonDisp/LeftAnchor/BtnReturnBase/ButtonReturn");
@@ -134,8 +134,8 @@ public class CardTests
 	public void ProtectedCardIsNotSoldAndAnUnprotectedOneIs()
 	{
 		UserStatus user = Singleton<UserStatus>.GetInstance();
-		var ctrl = Jobs13.OpenCardMain();
-		var ids = Jobs13.Give(10001, 40001);
+		var ctrl = CardJobs.OpenCardMain();
+		var ids = CardJobs.Give(10001, 40001);
 		ulong spare = ids[0];
 		GameFixture.Tap(Menu + "CardOptFrame4");
 		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "TABLE_SHOW", ctrl.cardMainClass.CardTableBase)));
@@ -149,7 +149,7 @@ public class CardTests
 		Assert.True(GameFixture.RunUntil(DetailOpen));
 		GameFixture.Tap(Detail + "CastOption/SpecialBtn");
 		Assert.True(GameFixture.RunUntil(() => dialog.gameObject.activeSelf));
-		Jobs13.Press(dialog, 1);
+		CardJobs.Press(dialog, 1);
 		Assert.True(GameFixture.RunUntil(() => user.GetCardData(ids[1]).showType == 1 && Settled(ctrl, "TABLE_SHOW", ctrl.cardMainClass.CardTableBase)));
 		GameFixture.Tap(Detail + "BtnClose");
 		Assert.True(GameFixture.RunUntil(() => detail == null));
@@ -162,7 +162,7 @@ public class CardTests
 		GameFixture.Tap(Detail + "CastOption/BuyBtn");
 		Assert.True(GameFixture.RunUntil(() => dialog.gameObject.activeSelf));
 		Assert.Equal("お気に入りのキャストは退団できません", msg.text);
-		Jobs13.Press(dialog, 0);
+		CardJobs.Press(dialog, 0);
 		Assert.NotNull(user.GetCardData(spare));
 
 		// Unprotected, the sale asks first; OK sells it for its price in gacha points.
@@ -173,7 +173,7 @@ public class CardTests
 		Assert.True(GameFixture.RunUntil(() => dialog.gameObject.activeSelf));
 		Assert.Equal("退団確認", dialog.transform.Find("LabelTitle").GetComponent<UILabel>().text);
 		Assert.Contains("キャスト 1枚", msg.text);
-		Jobs13.Press(dialog, 1);
+		CardJobs.Press(dialog, 1);
 		Assert.True(GameFixture.RunUntil(() => detail == null && Settled(ctrl, "TABLE_SHOW", ctrl.cardMainClass.CardTableBase)));
 		Assert.Null(user.GetCardData(spare));
 		Assert.Equal(points, user.playerState.gacha);
@@ -184,7 +184,7 @@ public class CardTests
 		GameFixture.Tap(Detail + "CastOption/BuyBtn");
 		Assert.True(GameFixture.RunUntil(() => dialog.gameObject.activeSelf));
 		Assert.Equal("チームに入れているキャストは退団できません", msg.text);
-		Jobs13.Press(dialog, 0);
+		CardJobs.Press(dialog, 0);
 	}
 
 	[Fact]
@@ -192,8 +192,8 @@ public class CardTests
 	{
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		user.castingMergBaseCardDataId = 0;
-		var ctrl = Jobs13.OpenCardMain();
-		var mats = Jobs13.Give(10002, 10003);
+		var ctrl = CardJobs.OpenCardMain();
+		var mats = CardJobs.Give(10002, 10003);
 		CardMain main = ctrl.cardMainClass;
 		GameFixture.Tap(Menu + "CardOptFrame2");
 		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "MERG_BASE_TOP", main.CardTableBase)));
@@ -228,7 +228,7 @@ public class CardTests
 	public void TeamsAreRenamedFilledMadeMainResetAndCast()
 	{
 		UserStatus user = Singleton<UserStatus>.GetInstance();
-		var ctrl = Jobs13.OpenCardMain();
+		var ctrl = CardJobs.OpenCardMain();
 		CardMain main = ctrl.cardMainClass;
 		GameFixture.Tap(Menu + "CardOptFrame1");
 		bool Top() { return Settled(ctrl, "DECK_MAIN", main.DeckMainListBase) && !ctrl.dialogCtrl.gameObject.activeSelf && !ctrl.dialogCtrl.m_guardMask.gameObject.activeSelf; }
@@ -302,8 +302,8 @@ public class CardTests
 	public void TakingACardOutOfAPickRenumbersTheLaterOnes()
 	{
 		UserStatus user = Singleton<UserStatus>.GetInstance();
-		var ids = Jobs13.Give(10001, 10001, 10001);
-		var ctrl = Jobs13.OpenCardMain();
+		var ids = CardJobs.Give(10001, 10001, 10001);
+		var ctrl = CardJobs.OpenCardMain();
 		CardMain main = ctrl.cardMainClass;
 		GameFixture.Tap(Menu + "CardOptFrame1");
 		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "DECK_MAIN", main.DeckMainListBase)));
@@ -327,8 +327,8 @@ public class CardTests
 	public void TwoCopiesAwakenIntoTheAwakenedCard()
 	{
 		UserStatus user = Singleton<UserStatus>.GetInstance();
-		var ctrl = Jobs13.OpenCardMain();
-		var ids = Jobs13.Give(30001, 30001);
+		var ctrl = CardJobs.OpenCardMain();
+		var ids = CardJobs.Give(30001, 30001);
 		CardMain main = ctrl.cardMainClass;
 		GameFixture.Tap(Menu + "CardOptFrame3");
 		Assert.True(GameFixture.RunUntil(() => Settled(ctrl, "AWAKE_BASE_TOP", main.CardTableBase)));

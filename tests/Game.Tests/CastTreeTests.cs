@@ -7,7 +7,7 @@ public class CastTreeTests
 	[Fact]
 	public void CastTreeShowsItsLocksAndTheFirstCellIsClaimed()
 	{
-		Jobs13.OpenFromMenu("CastTreeBtn", "CastTree");
+		CardJobs.OpenFromMenu("CastTreeBtn", "CastTree");
 		var rm = MonoSingleton<RequestManager>.GetInstance();
 		Transform main = Object.FindObjectOfType<CastTreeController>().sceneMain;
 		Transform title = null;

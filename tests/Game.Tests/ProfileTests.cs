@@ -15,10 +15,10 @@ public class ProfileTests
 
 	void Run()
 	{
-		Jobs13.OpenFromMenu("RecordBtn", "CharaProfile");
+		CardJobs.OpenFromMenu("RecordBtn", "CharaProfile");
 		UserStatus user = Singleton<UserStatus>.GetInstance();
 		var ctrl = Object.FindObjectOfType<CharaProfileController>();
-		Assert.True(GameFixture.RunUntil(() => Jobs13.Step(ctrl) == "MAIN" && ctrl.m_sceneBase.gameObject.activeInHierarchy
+		Assert.True(GameFixture.RunUntil(() => CardJobs.Step(ctrl) == "MAIN" && ctrl.m_sceneBase.gameObject.activeInHierarchy
 			&& !MonoSingleton<RequestManager>.GetInstance().GetIsRequesting()));
 
 		Transform frames = ctrl.m_sceneBase.Find("CharaProfileMain/ProfileInfoFrame/ScrollPanel");

@@ -112,7 +112,7 @@ public class StoryTests
 	[Fact]
 	public void CharacterStoryLoadsItsModelAndPlaysToTheEnd()
 	{
-		Jobs13.Ready();	// (the starter unit: its characters' stories are held)
+		CardJobs.Ready();	// (the starter unit: its characters' stories are held)
 		DramaBound();
 		HomeTests.OpenHome();
 		GameFixture.NoException(() => {

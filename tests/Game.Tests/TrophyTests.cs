@@ -8,9 +8,9 @@ public class TrophyTests
 	[Fact]
 	public void TrophyScreenShowsEachPlateAtZeroOfOne()
 	{
-		Jobs13.OpenFromMenu("TrophyBtn", "Trophy");
+		CardJobs.OpenFromMenu("TrophyBtn", "Trophy");
 		var ctrl = Object.FindObjectOfType<TrophyController>();
-		Assert.True(GameFixture.RunUntil(() => Jobs13.Step(ctrl) == "TROPHY_MAIN"));
+		Assert.True(GameFixture.RunUntil(() => CardJobs.Step(ctrl) == "TROPHY_MAIN"));
 		Assert.True(ctrl.m_trophyBase.gameObject.activeInHierarchy);
 		for (int i = 0; i < 8; i++) {
 			Transform plate = ctrl.m_trophyBase.transform.Find("MainBase/PlateBase_" + i);
