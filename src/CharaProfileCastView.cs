@@ -71,7 +71,7 @@ public class CharaProfileCastView : MonoBehaviour {
 			StopCoroutine("WaitCanPlayProfAnimation");
 			StopCoroutine("StartWaitCanPlayProfAnimation");
 			CharaPlayBtn.SetActive(false);
-			((UnityEngine.Component)CharaPlayBtn.transform.FindChild("PlayBtn")).collider.enabled = false;
+			CharaPlayBtn.transform.FindChild("PlayBtn").collider.enabled = false;
 		}
 
 		this.gameObject.SetActive(false);
@@ -178,14 +178,14 @@ public class CharaProfileCastView : MonoBehaviour {
 	/// half visible.
 	/// </summary>
 	public void ProfAnimPlayBtnOnFinish() {
-        ((UnityEngine.Component)CharaPlayBtn.transform.FindChild("PlayBtn")).collider.enabled = true;
+        CharaPlayBtn.transform.FindChild("PlayBtn").collider.enabled = true;
 	}
 
 	/// <summary>
 	/// The collider goes off first so no click lands during the fade-out.
 	/// </summary>
 	private void ProfAnimPlayBtnOff() {
-        ((UnityEngine.Component)CharaPlayBtn.transform.FindChild("PlayBtn")).collider.enabled = false;
+        CharaPlayBtn.transform.FindChild("PlayBtn").collider.enabled = false;
 		TweenAlpha ta = CharaPlayBtn.GetSafeComponent<TweenAlpha>();
 		
 		ta.onFinished.Clear();

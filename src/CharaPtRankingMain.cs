@@ -100,7 +100,7 @@ public class CharaPtRankingMain : SystemTreeCtrlBase
 		List<EventDataAccessor.RankingReward> rankingRewardList = EventDataAccessor.Common.GetRankingRewardList();
 		foreach (EventDataAccessor.RankingReward item in rankingRewardList)
 		{
-			UnityEngine.Debug.Log((object)("rank line = " + item.high_range));
+			UnityEngine.Debug.Log("rank line = " + item.high_range);
 			// This compares references to the last element. If the same object appeared earlier in
 			// the list, the loop would stop there too.
 			if (item != rankingRewardList[rankingRewardList.Count - 1])

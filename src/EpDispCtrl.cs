@@ -53,9 +53,9 @@ public class EpDispCtrl : MonoBehaviour
 		if (Mathf.Abs((float)(m_dispEp - (double)emotional)) < 0.5f)
 		{
 			m_epLabel.color = m_defColor;
-			((Component)m_epLabel).transform.localPosition = m_epLabelTp.from;
-			((Behaviour)m_epLabelTc).enabled = false;
-			((Behaviour)m_epLabelTp).enabled = false;
+			m_epLabel.transform.localPosition = m_epLabelTp.from;
+			m_epLabelTc.enabled = false;
+			m_epLabelTp.enabled = false;
 			m_dispEp = emotional;
 			if (m_epSeCtrl.HasValue)
 			{
@@ -65,13 +65,13 @@ public class EpDispCtrl : MonoBehaviour
 		}
 		else
 		{
-			if (!((Behaviour)m_epLabelTc).enabled)
+			if (!m_epLabelTc.enabled)
 			{
-				((Behaviour)m_epLabelTc).enabled = true;
+				m_epLabelTc.enabled = true;
 			}
-			if (!((Behaviour)m_epLabelTp).enabled)
+			if (!m_epLabelTp.enabled)
 			{
-				((Behaviour)m_epLabelTp).enabled = true;
+				m_epLabelTp.enabled = true;
 			}
 			// The step closes about 1/60 of the gap per frame, with at least 0.5; for example a
 			// gap of 600 adds 10 per frame, and a gap of 10 adds 0.5.
@@ -103,9 +103,9 @@ public class EpDispCtrl : MonoBehaviour
 			return;
 		}
 		m_epLabel.color = m_defColor;
-		((Component)m_epLabel).transform.localPosition = m_epLabelTp.from;
-		((Behaviour)m_epLabelTc).enabled = false;
-		((Behaviour)m_epLabelTp).enabled = false;
+		m_epLabel.transform.localPosition = m_epLabelTp.from;
+		m_epLabelTc.enabled = false;
+		m_epLabelTp.enabled = false;
 		if (m_epSeCtrl.HasValue)
 		{
 			m_epSeCtrl.Value.Stop();

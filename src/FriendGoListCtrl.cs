@@ -86,20 +86,20 @@ public class FriendGoListCtrl : MonoBehaviour
 		base.gameObject.SetActive(true);
 		if (m_friendGoList.Count > 0)
 		{
-			((Component)m_scrollBar).gameObject.SetActive(true);
-			((Component)m_noneLabel).gameObject.SetActive(false);
-			((Component)m_noneLabel).gameObject.SetActive(false);
-			((Component)m_scrollBar).gameObject.SetActive(true);
-			((Component)m_scrollView).gameObject.SetActive(true);
+			m_scrollBar.gameObject.SetActive(true);
+			m_noneLabel.gameObject.SetActive(false);
+			m_noneLabel.gameObject.SetActive(false);
+			m_scrollBar.gameObject.SetActive(true);
+			m_scrollView.gameObject.SetActive(true);
 			// When there are cells, the open scale tween starts from the term delegate after the
 			// list is built, not here.
 			m_scrollView.Build(m_friendGoList.Count).SetCellSettingInitDelegate(OnSettingInitScrollList).SetCellSettingTermDelegate(OnSettingTermScrollList);
 		}
 		else
 		{
-			((Component)m_scrollView).gameObject.SetActive(false);
-			((Component)m_scrollBar).gameObject.SetActive(false);
-			((Component)m_noneLabel).gameObject.SetActive(true);
+			m_scrollView.gameObject.SetActive(false);
+			m_scrollBar.gameObject.SetActive(false);
+			m_noneLabel.gameObject.SetActive(true);
 			// With no friends there is nothing to build, so the open tween starts at once.
 			m_scale.PlayForward();
 		}
@@ -142,7 +142,7 @@ public class FriendGoListCtrl : MonoBehaviour
 
 	public void OnFinishedLoadTex(UITexture tex_)
 	{
-		((Component)tex_.transform.SafeFind("LoadingIcon")).gameObject.SetActive(false);
+		tex_.transform.SafeFind("LoadingIcon").gameObject.SetActive(false);
 	}
 
 	private void dlgTerm()
@@ -159,7 +159,7 @@ public class FriendGoListCtrl : MonoBehaviour
 		{
 			dlgTerm();
 			m_scrollView.DestroyTargetObject();
-			((Behaviour)m_scale).enabled = false;
+			m_scale.enabled = false;
 			base.gameObject.SetActive(false);
 			if (Singleton<TheaterComponent>.GetInstance().menuCtrl != null)
 			{

@@ -58,7 +58,7 @@ public class FruitMain : MonoBehaviour
 			break;
 		}
 		m_collider = GetComponent<BoxCollider2D>();
-		((Behaviour)m_collider).enabled = false;
+		m_collider.enabled = false;
 		// Under a mirrored grandparent the texture is flipped so it does not display reversed.
 		if (base.transform.parent.parent.localScale.x < 0f && m_tex.flip == UIBasicSprite.Flip.Nothing)
 		{
@@ -71,7 +71,7 @@ public class FruitMain : MonoBehaviour
 
 	private void OnFinishedLoadStarAsset(UITexture tex_)
 	{
-		UITweener[] components = ((Component)base.transform).GetComponents<UITweener>();
+		UITweener[] components = base.transform.GetComponents<UITweener>();
 		for (int i = 0; i < components.Length; i++)
 		{
 			// Tween group 3 is the show/hide alpha used by DispSprite; group 4 tweens restart on
@@ -89,7 +89,7 @@ public class FruitMain : MonoBehaviour
 				components[i].PlayForward();
 			}
 		}
-		((Behaviour)m_collider).enabled = true;
+		m_collider.enabled = true;
 	}
 
 	public void OnFinishedPopAction()
@@ -104,12 +104,12 @@ public class FruitMain : MonoBehaviour
 		if (flag_)
 		{
 			m_dispTa.PlayReverse();
-			((Behaviour)m_collider).enabled = true;
+			m_collider.enabled = true;
 		}
 		else
 		{
 			m_dispTa.PlayForward();
-			((Behaviour)m_collider).enabled = false;
+			m_collider.enabled = false;
 		}
 	}
 
@@ -131,7 +131,7 @@ public class FruitMain : MonoBehaviour
 	/// </summary>
 	public void CallHit(Vector2 tap_)
 	{
-		((Behaviour)GetComponent<BoxCollider2D>()).enabled = false;
+		GetComponent<BoxCollider2D>().enabled = false;
 		if (m_fruitGetAction == null)
 		{
 			m_fruitGetAction = base.transform.GetSafeComponent<FruitGetAction>();

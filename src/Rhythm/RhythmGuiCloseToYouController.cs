@@ -70,7 +70,7 @@ namespace Rhythm
             m_tutorialController = tutorialController;
             m_rhythmPostGameData.SnapParameter(Singleton<UserStatus>.GetInstance(), mgd.m_preGameData.m_leaderCharaId);
             param_addExp = mgd.GetRewardPoint(AssetData.TYPE.LOVELY, false);
-            Debug.Log((object)string.Concat(new object[6]
+            Debug.Log(string.Concat(new object[6]
             {
                 "lv:",
                 m_rhythmPreGameData.m_lovelyLevel.ToString(),
@@ -79,7 +79,7 @@ namespace Rhythm
                 " expmax:",
                 m_rhythmPreGameData.m_lovelyExpMax
             }));
-            Debug.Log((object)string.Concat(new object[6]
+            Debug.Log(string.Concat(new object[6]
             {
                 "lv:",
                 m_rhythmPostGameData.m_lovelyLevel.ToString(),
