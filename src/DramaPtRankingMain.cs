@@ -51,7 +51,7 @@ public class DramaPtRankingMain : SystemTreeCtrlBase
 		List<EventDataAccessor.RankingReward> rankingRewardList = EventDataAccessor.Common.GetRankingRewardList();
 		foreach (EventDataAccessor.RankingReward item in rankingRewardList)
 		{
-			UnityEngine.Debug.Log((object)("rank line = " + item.high_range));
+			UnityEngine.Debug.Log("rank line = " + item.high_range);
 			if (item != rankingRewardList[rankingRewardList.Count - 1])
 			{
 				int high_range = item.high_range;

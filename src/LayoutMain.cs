@@ -141,27 +141,27 @@ public class LayoutMain : MonoBehaviour {
 			m_selectPlaceBtnList[2] = selectPlaceBtnParent.SafeFind("PlaceC");
 
 			//エフェクトプレハブの取得
-			m_effectFloor = ((Transform)m_menuController.GetBackgroundParent().SafeFind( "EffectChgFloor" )).gameObject;
-			m_effectWall  = ((Transform)base.transform.SafeFind( "EffectChgWall" )).gameObject;
-			m_effectStage = ((Transform)base.transform.SafeFind( "EffectChgStage" )).gameObject;
-			m_effectChair = ((Transform)base.transform.SafeFind( "EffectChgChair" )).gameObject;
+			m_effectFloor = m_menuController.GetBackgroundParent().SafeFind( "EffectChgFloor" ).gameObject;
+			m_effectWall  = base.transform.SafeFind( "EffectChgWall" ).gameObject;
+			m_effectStage = base.transform.SafeFind( "EffectChgStage" ).gameObject;
+			m_effectChair = base.transform.SafeFind( "EffectChgChair" ).gameObject;
 
 			//表示要素の取得
 			Transform avatorSelect = base.transform.SafeFind( "AvatorSelect" );
-			m_layoutPanel    = ((Transform)avatorSelect.SafeFind( "LayoutPanel" )).gameObject;
+			m_layoutPanel    = avatorSelect.SafeFind( "LayoutPanel" ).gameObject;
 			m_filterName     = (avatorSelect.SafeFind( "CoverPanel/FilterBtn/ButtonImage/NameBase/FilterName" )).GetSafeComponent<UILabel>();
 			m_scrollBar      = (avatorSelect.SafeFind( "ScrollBar" )).GetSafeComponent<UIScrollBar>();
 			m_scrollTween	  = m_layoutPanel.transform.GetSafeComponent<TweenParam>();
 			m_allow_0		  = (avatorSelect.SafeFind( "CoverPanel/ArrowBtn_0" )).GetSafeComponent<AllowDispCtrl>();
 			m_allow_1		  = (avatorSelect.SafeFind( "CoverPanel/ArrowBtn_1" )).GetSafeComponent<AllowDispCtrl>();
 			m_scrollView     = m_layoutPanel.GetSafeComponent<UIScrollView>();
-			m_avatorFrame    = ((Transform)m_layoutPanel.transform.SafeFind( "LayoutFrame" )).gameObject;
-			m_layoutCtrlParam.dummyFrame = ((Transform)m_layoutPanel.transform.SafeFind( "DummyFrame" )).gameObject;
+			m_avatorFrame    = m_layoutPanel.transform.SafeFind( "LayoutFrame" ).gameObject;
+			m_layoutCtrlParam.dummyFrame = m_layoutPanel.transform.SafeFind( "DummyFrame" ).gameObject;
 			m_layoutAnim     = this.transform.GetSafeComponent<TweenPosition>();
 			m_dispHeader = base.transform.SafeFind( "Header" ).GetSafeComponent<TweenPositionDisp>();
 			m_skillInfoBarMain = (m_dispHeader.transform.SafeFind("SkillInfoBar")).GetSafeComponent<SkillInfoBarMain>();
-			m_buyStatusFrame      = ((Transform)m_dispHeader.transform.SafeFind( "BuyStatusBase/BuyStatusFrame" )).gameObject;
-			m_buyStatusFrameStone = ((Transform)m_dispHeader.transform.SafeFind( "BuyStatusBase/BuyStatusFrameStone" )).gameObject;
+			m_buyStatusFrame      = m_dispHeader.transform.SafeFind( "BuyStatusBase/BuyStatusFrame" ).gameObject;
+			m_buyStatusFrameStone = m_dispHeader.transform.SafeFind( "BuyStatusBase/BuyStatusFrameStone" ).gameObject;
 			m_buyPriceEpLabel     = m_dispHeader.transform.SafeFind( "BuyStatusBase/EpBase/LabelEp" ).GetSafeComponent<UILabel>();
 			m_buyPriceEpLabel.text = "0";
 			m_buyPriceStoneLabel  = m_buyStatusFrameStone.transform.SafeFind( "StoneBase/LabelStone" ).GetSafeComponent<UILabel>();
@@ -170,15 +170,15 @@ public class LayoutMain : MonoBehaviour {
 			m_dispInteriorInfo   = base.transform.SafeFind( "InteriorInfo" ).GetSafeComponent<MenuDispCtrl>();
 			m_tabSwitchAction  = new TabSwitchAction[5];
 			m_tabBadgeLabelList = new UILabel[5];
-			m_tabSwitchAction[0]  = ((Transform)m_dispAvatorSelect.transform.SafeFind( "TabStage_0" )).GetComponent<TabSwitchAction>();
+			m_tabSwitchAction[0]  = m_dispAvatorSelect.transform.SafeFind( "TabStage_0" ).GetComponent<TabSwitchAction>();
 			m_tabBadgeLabelList[0] = m_tabSwitchAction[0].transform.SafeFind( "Badge/Label" ).GetSafeComponent<UILabel>();
-			m_tabSwitchAction[1]  = ((Transform)m_dispAvatorSelect.transform.SafeFind( "TabWall_1" )).GetComponent<TabSwitchAction>();
+			m_tabSwitchAction[1]  = m_dispAvatorSelect.transform.SafeFind( "TabWall_1" ).GetComponent<TabSwitchAction>();
 			m_tabBadgeLabelList[1] = m_tabSwitchAction[1].transform.SafeFind( "Badge/Label" ).GetSafeComponent<UILabel>();
-			m_tabSwitchAction[2]  = ((Transform)m_dispAvatorSelect.transform.SafeFind( "TabFloor_2" )).GetComponent<TabSwitchAction>();
+			m_tabSwitchAction[2]  = m_dispAvatorSelect.transform.SafeFind( "TabFloor_2" ).GetComponent<TabSwitchAction>();
 			m_tabBadgeLabelList[2] = m_tabSwitchAction[2].transform.SafeFind( "Badge/Label" ).GetSafeComponent<UILabel>();
-			m_tabSwitchAction[3]  = ((Transform)m_dispAvatorSelect.transform.SafeFind( "TabChair_3" )).GetComponent<TabSwitchAction>();
+			m_tabSwitchAction[3]  = m_dispAvatorSelect.transform.SafeFind( "TabChair_3" ).GetComponent<TabSwitchAction>();
 			m_tabBadgeLabelList[3] = m_tabSwitchAction[3].transform.SafeFind( "Badge/Label" ).GetSafeComponent<UILabel>();
-			m_tabSwitchAction[4]  = ((Transform)m_dispAvatorSelect.transform.SafeFind( "TabInterior_4" )).GetComponent<TabSwitchAction>();
+			m_tabSwitchAction[4]  = m_dispAvatorSelect.transform.SafeFind( "TabInterior_4" ).GetComponent<TabSwitchAction>();
 			m_tabBadgeLabelList[4] = m_tabSwitchAction[4].transform.SafeFind( "Badge/Label" ).GetSafeComponent<UILabel>();
 			m_noSortLabel = m_dispAvatorSelect.transform.SafeFind( "CoverPanel/NoSortLabel" ).GetSafeComponent<UILabel>();
 
@@ -214,7 +214,7 @@ public class LayoutMain : MonoBehaviour {
 			dammyChair.gameObject.SetActive(false);
 
 			//アバター要素の取得
-			Transform	avatorParent     = ((Transform)m_theaterMain.transform.SafeFind( "Avator" ));
+			Transform	avatorParent     = m_theaterMain.transform.SafeFind( "Avator" );
 			UITexture[]	avatorTexPrefabs = avatorParent.GetComponentsInChildren<UITexture>( );
 			for( int i = 0; i < 12; i++ ){
 				// Texture names must carry their interiorTex index as the second "_" token.
@@ -230,10 +230,10 @@ public class LayoutMain : MonoBehaviour {
 			m_layoutCtrlParam.priceLabel   = infomationBase.SafeFind( "PriceLabel" ).GetSafeComponent<UILabel>();
 			m_layoutCtrlParam.priceIcon    = infomationBase.SafeFind( "EpIcon"    ).GetSafeComponent<UISprite>();
 			m_layoutCtrlParam.numLabel     = infomationBase.SafeFind( "NumLabel"  ).GetSafeComponent<UILabel>();
-			m_layoutCtrlParam.nameLabel    = ((Transform)infomationBase.SafeFind( "NameLabel" )).GetComponent<UILabel>();
-			m_layoutCtrlParam.setEffectLabel = ((Transform)infomationBase.SafeFind( "SetEffectLabel" )).GetComponent<UILabel>();
-			m_layoutCtrlParam.seriesNameLabel = ((Transform)infomationBase.SafeFind( "SeriesNameLabel" )).GetComponent<UILabel>();
-			m_layoutCtrlParam.seriesEffectLabel = ((Transform)infomationBase.SafeFind( "SeriesEffectLabel" )).GetComponent<UILabel>();
+			m_layoutCtrlParam.nameLabel    = infomationBase.SafeFind( "NameLabel" ).GetComponent<UILabel>();
+			m_layoutCtrlParam.setEffectLabel = infomationBase.SafeFind( "SetEffectLabel" ).GetComponent<UILabel>();
+			m_layoutCtrlParam.seriesNameLabel = infomationBase.SafeFind( "SeriesNameLabel" ).GetComponent<UILabel>();
+			m_layoutCtrlParam.seriesEffectLabel = infomationBase.SafeFind( "SeriesEffectLabel" ).GetComponent<UILabel>();
 
 			//劇場の客プールの作成（座席に限る）
 			GameObject[] lines = m_theaterMain.GetVisitorLines();
@@ -317,7 +317,7 @@ public class LayoutMain : MonoBehaviour {
 		//----------------------------------------------
 		private void RenewTabBadge( ) {
 			int num = 0;
-			((Transform)m_tabBadgeLabelList[0].transform.parent).gameObject.SetActive(false);
+			m_tabBadgeLabelList[0].transform.parent.gameObject.SetActive(false);
 			foreach( AvatarData data in m_userStatus.stageList ) {
 				if( data.isNew ) {
 					num += 1;
@@ -325,11 +325,11 @@ public class LayoutMain : MonoBehaviour {
 			}
 			if( num > 0 ) {
 				m_tabBadgeLabelList[0].text = num.ToString();
-				((Transform)m_tabBadgeLabelList[0].transform.parent).gameObject.SetActive(true);
+				m_tabBadgeLabelList[0].transform.parent.gameObject.SetActive(true);
 			}
 
 			num = 0;
-			((Transform)m_tabBadgeLabelList[1].transform.parent).gameObject.SetActive(false);
+			m_tabBadgeLabelList[1].transform.parent.gameObject.SetActive(false);
 			foreach( AvatarData data in m_userStatus.wallList ) {
 				if( data.isNew ) {
 					num += 1;
@@ -337,11 +337,11 @@ public class LayoutMain : MonoBehaviour {
 			}
 			if( num > 0 ) {
 				m_tabBadgeLabelList[1].text = num.ToString();
-				((Transform)m_tabBadgeLabelList[1].transform.parent).gameObject.SetActive(true);
+				m_tabBadgeLabelList[1].transform.parent.gameObject.SetActive(true);
 			}
 
 			num = 0;
-			((Transform)m_tabBadgeLabelList[2].transform.parent).gameObject.SetActive(false);
+			m_tabBadgeLabelList[2].transform.parent.gameObject.SetActive(false);
 			foreach( AvatarData data in m_userStatus.floorList ) {
 				if( data.isNew ) {
 					num += 1;
@@ -349,11 +349,11 @@ public class LayoutMain : MonoBehaviour {
 			}
 			if( num > 0 ) {
 				m_tabBadgeLabelList[2].text = num.ToString();
-				((Transform)m_tabBadgeLabelList[2].transform.parent).gameObject.SetActive(true);
+				m_tabBadgeLabelList[2].transform.parent.gameObject.SetActive(true);
 			}
 
 			num = 0;
-			((Transform)m_tabBadgeLabelList[3].transform.parent).gameObject.SetActive(false);
+			m_tabBadgeLabelList[3].transform.parent.gameObject.SetActive(false);
 			foreach( AvatarData data in m_userStatus.chairList ) {
 				if( data.isNew ) {
 					num += 1;
@@ -361,11 +361,11 @@ public class LayoutMain : MonoBehaviour {
 			}
 			if( num > 0 ) {
 				m_tabBadgeLabelList[3].text = num.ToString();
-				((Transform)m_tabBadgeLabelList[3].transform.parent).gameObject.SetActive(true);
+				m_tabBadgeLabelList[3].transform.parent.gameObject.SetActive(true);
 			}
 
 			num = 0;
-			((Transform)m_tabBadgeLabelList[4].transform.parent).gameObject.SetActive(false);
+			m_tabBadgeLabelList[4].transform.parent.gameObject.SetActive(false);
 			foreach( AvatarData data in m_userStatus.interiorList ) {
 				if( data.isNew ) {
 					num += 1;
@@ -373,26 +373,26 @@ public class LayoutMain : MonoBehaviour {
 			}
 			if( num > 0 ) {
 				m_tabBadgeLabelList[4].text = num.ToString();
-				((Transform)m_tabBadgeLabelList[4].transform.parent).gameObject.SetActive(true);
+				m_tabBadgeLabelList[4].transform.parent.gameObject.SetActive(true);
 			}
 		}
 
 		private void DeleteTabBadge( LayoutCtrlPrm.TAB_ID id_ ) {
 			switch( id_ ) {
 			case LayoutCtrlPrm.TAB_ID.STAGE:
-				((Transform)m_tabBadgeLabelList[0].transform.parent).gameObject.SetActive(false);
+				m_tabBadgeLabelList[0].transform.parent.gameObject.SetActive(false);
 				break;
 			case LayoutCtrlPrm.TAB_ID.WALL:
-				((Transform)m_tabBadgeLabelList[1].transform.parent).gameObject.SetActive(false);
+				m_tabBadgeLabelList[1].transform.parent.gameObject.SetActive(false);
 				break;
 			case LayoutCtrlPrm.TAB_ID.FLOOR:
-				((Transform)m_tabBadgeLabelList[2].transform.parent).gameObject.SetActive(false);
+				m_tabBadgeLabelList[2].transform.parent.gameObject.SetActive(false);
 				break;
 			case LayoutCtrlPrm.TAB_ID.CHAIR:
-				((Transform)m_tabBadgeLabelList[3].transform.parent).gameObject.SetActive(false);
+				m_tabBadgeLabelList[3].transform.parent.gameObject.SetActive(false);
 				break;
 			case LayoutCtrlPrm.TAB_ID.INTERIOR:
-				((Transform)m_tabBadgeLabelList[4].transform.parent).gameObject.SetActive(false);
+				m_tabBadgeLabelList[4].transform.parent.gameObject.SetActive(false);
 				break;
 			}
 		}

@@ -346,10 +346,10 @@ public class MeshBase : MonoBehaviour
 		meshFilter = (MeshFilter)GetComponent(typeof(MeshFilter));
 		meshRender = (MeshRenderer)GetComponent(typeof(MeshRenderer));
 
-		((Renderer)meshRender).material = matr;
+		meshRender.material = matr;
 
-		((Renderer)meshRender).castShadows = false;
-		((Renderer)meshRender).receiveShadows = false;
+		meshRender.castShadows = false;
+		meshRender.receiveShadows = false;
 
 		// MeshFilter.mesh hands back an instance owned by this object, so edits do not touch a
 		// shared mesh.
@@ -405,7 +405,7 @@ public class MeshBase : MonoBehaviour
 	public void SetMaterial(Material mtrl_)
 	{
 		matr = mtrl_;
-		((Renderer)meshRender).material = matr;
+		meshRender.material = matr;
 
 		Texture texture = matr.mainTexture;
 		// The material needs a main texture, because its size resets the global UV scale used by

@@ -61,7 +61,7 @@ public class ScorePtRankingMain : SystemTreeCtrlBase
 		List<EventDataAccessor.RankingReward> rankingRewardList = EventDataAccessor.Common.GetRankingRewardList();
 		foreach (EventDataAccessor.RankingReward item in rankingRewardList)
 		{
-			Debug.Log((object)("rank line = " + item.high_range));
+			Debug.Log("rank line = " + item.high_range);
 			// The last reward tier is skipped by breaking on it, so an empty reward list leaves
 			// m_rewardLineList empty and a one-tier list gives no thresholds.
 			if (item == rankingRewardList[rankingRewardList.Count - 1])

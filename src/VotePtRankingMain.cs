@@ -93,7 +93,7 @@ public class VotePtRankingMain : SystemTreeCtrlBase
 		List<EventDataAccessor.RankingReward> rankingRewardList = EventDataAccessor.Common.GetRankingRewardList();
 		foreach (EventDataAccessor.RankingReward item in rankingRewardList)
 		{
-			Debug.Log((object)("rank line = " + item.high_range));
+			Debug.Log("rank line = " + item.high_range);
 			if (item == rankingRewardList[rankingRewardList.Count - 1])
 			{
 				break;
