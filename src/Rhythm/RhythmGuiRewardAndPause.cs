@@ -17,7 +17,7 @@ namespace Rhythm {
 		private int m_dispLovePoint;
 		private int m_dispGachaPoint;
 
-		private MusicalData.RewardData.RARITY[] comboReward = new MusicalData.RewardData.RARITY[5];
+		private MusicalData.RewardData.RARITY[] comboReward = new MusicalData.RewardData.RARITY[MusicalData.MAX_COMBO_REWARD_TYPE_NUM];
 		private RhythmGameData m_rhythmGameData;
 
 		public SimpleDialogCtrl m_dialog;
