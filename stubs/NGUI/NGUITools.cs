@@ -159,7 +159,7 @@ static public class NGUITools
 
 	public static GameObject AddChild(GameObject parent, GameObject prefab)
 	{
-		GameObject go = UnityEngine.Object.Instantiate(prefab) as GameObject;
+		GameObject go = UnityEngine.Object.Instantiate(prefab);
 		if (go != null && parent != null)
 		{
 			Transform t = go.transform;
