@@ -205,8 +205,8 @@ public class OptionMenuController : MonoBehaviour
 
 		switch (m_currentResetType) {
 			case 0:	// 演出設定
-			// Any type other than 1 is treated as the effect reset for the message text, while the
-			// same number is passed unchanged to SetByDefault.
+			// Any type other than 1 is treated as the effect reset, for the message text and for
+			// what OnClickResetDialog resets.
 			default:
 				message = "以下の設定を初期値に戻します。\n【演出設定】\n\nよろしいですか？";
 				break;
@@ -236,7 +236,7 @@ public class OptionMenuController : MonoBehaviour
 
 			// ダイアログで「はい」が押されたらデータを初期化して、表示に反映する
 			OptionMenuData data = Singleton<OptionMenuData>.GetInstance();
-			data.SetByDefault(m_currentResetType);
+			data.SetByDefault(m_currentResetType == 1 ? 1 : 2);
 			// The switches are refreshed from data after the reset so the display matches the
 			// stored values.
 			this.UpdateSwitch();

@@ -48,14 +48,21 @@ public class OptionTests
 	}
 
 	// The effects tab: a tap on the effects switch slides it off and shows its explanation (the musical's quality turns low); the
-	// effects' reset asks first and turns it back on; a switch turned off is stored when the options are left.
+	// effects' reset asks first and turns it back on, and leaves the notices' AP recovery switch (turned off first) off; a switch
+	// turned off is stored when the options are left.
 	[Fact]
 	public void RhythmEffectSwitchesTurnOffAndTheResetTurnsThemBackOn()
 	{
 		OptionMenuData data = Singleton<OptionMenuData>.GetInstance();
 		data.SetByDefault(2);
+		data.swPnoteByApRecover = true;
 		data.SaveData();
 		OpenOptions();
+		ContainerSwitchCtrl ap = GameObject.Find(Options + "m_optionWindow0/SpriteSwitchBase1/Switch").GetComponent<ContainerSwitchCtrl>();
+		Assert.True(GameFixture.RunUntil(() => ap.valueSw && ap.onChange.Count > 0));
+		GameFixture.Tap(Options + "m_optionWindow0/SpriteSwitchBase1/Switch/mBG");
+		Assert.True(GameFixture.RunUntil(() => !ap.IsTweenEnable && !ap.valueSw));
+		Assert.False(data.swPnoteByApRecover);
 		GameFixture.Tap(Options + "PanelTab/ContainerTabs/TabMusical");
 		const string effects = Options + "m_optionWindow1/";
 		ContainerSwitchCtrl sw = GameObject.Find(effects + "SpriteSwitchBase4/Switch").GetComponent<ContainerSwitchCtrl>();
@@ -71,6 +78,8 @@ public class OptionTests
 		GameFixture.Tap("DialogPanelSimple/Dialog/ContainerBtn/1");
 		Assert.True(GameFixture.RunUntil(() => sw.valueSw && GameObject.Find("DialogPanelSimple/Dialog") == null));
 		Assert.Equal(OptionMenuData.RhythmQuality.HIGH, data.typeRhythmQuality);
+		Assert.False(data.swPnoteByApRecover);
+		Assert.False(ap.valueSw);
 
 		ContainerSwitchCtrl skill = GameObject.Find(effects + "SpriteSwitchBase3/Switch").GetComponent<ContainerSwitchCtrl>();
 		GameFixture.Tap(effects + "SpriteSwitchBase3/Switch/mBG");
@@ -78,7 +87,9 @@ public class OptionTests
 		LeaveForHome();
 		Assert.Equal(0, PlayerPrefs.GetInt("OptionRhythmEffect2"));
 		Assert.Equal(1, PlayerPrefs.GetInt("OptionRhythmEffect3"));
+		Assert.Equal(0, PlayerPrefs.GetInt("OptionPnoteByApRecover"));
 		data.SetByDefault(2);
+		data.swPnoteByApRecover = true;
 		data.SaveData();
 		Jobs.Leave();
 	}
