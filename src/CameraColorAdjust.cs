@@ -274,7 +274,7 @@ public class MenuCommonMiscStatus : MonoBehaviour
         {
             mLvText.text = cardData.levelNum.ToString();
             mDefText.text = cardData.toughness.ToString();
-            mMdefText.text = cardData.toughness.ToString();
+            mMdefText.text = cardData.performance.ToString();
             int i = 0;
             int slotCount = mSkillTitleText.Length;
             int count = cardData.skill.Count;
