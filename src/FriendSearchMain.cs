@@ -87,10 +87,17 @@ public class FriendSearchMain : MenuBase
   public  void  OnClickSerchBtn()
   {
     string  str;
-    // The search is always sent as a name search, whichever field the type says was used; the
-    // arguments ask for results 0 to 20.
+    // The ID field's text is sent as a public ID search, any other as a name search (there is no
+    // level search request); the name search asks for results 0 to 20.
     int   type  = m_SerchInput.GetInputText(out str);
-    MonoSingleton<RequestManager>.GetInstance().RequestFindFriendsByName(str,0,20,true,true,true);
+    if(type == 3)
+    {
+      MonoSingleton<RequestManager>.GetInstance().RequestFindFriendByPublicId(str,true,true,true);
+    }
+    else
+    {
+      MonoSingleton<RequestManager>.GetInstance().RequestFindFriendsByName(str,0,20,true,true,true);
+    }
     m_SerchInput.SetEnd();
     // Destroys the old frames so Init builds new ones for the new findFriends list.
     m_SerchResult.DeleteFriendList();
