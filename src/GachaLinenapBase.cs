@@ -970,8 +970,9 @@ public class GachaLinenapBase : GachaBase
 		Debug.Log("PressTicketGacha");
 
 		var drawCount = 10;
-		// A special multi-ticket draw uses its set draw count. Otherwise 10 draws are sent.
-		if (mGachaData.isSpecialTicketGachaTimes())
+		// A special multi-ticket draw uses its set draw count when nonzero, as the button label does.
+		// Otherwise 10 draws are sent.
+		if (mGachaData.isSpecialTicketGachaTimes() && mGachaData.settingDataTimes.drawCounts != 0)
 		{
 			drawCount = mGachaData.settingDataTimes.drawCounts;
 		}
@@ -992,9 +993,9 @@ public class GachaLinenapBase : GachaBase
 		Debug.Log("PressJewelTimesGacha");
 
 		var drawCount = 10;
-		// With a multi-draw setting present, its draw count is sent even if it is zero, since no
-		// zero check is made here.
-		if (mGachaData.isSettingDataTimes())
+		// A multi-draw setting's count is sent only where the button label shows it: when the setting
+		// has its own price, one that differs from the plain total.
+		if (mGachaData.isSettingDataTimes() && mGachaData.settingDataTimes.costCP != 0 && mGachaData.settingDataTimes.costCP != (mGachaData.costCP * mGachaData.settingDataTimes.drawCounts))
 		{
 			drawCount = mGachaData.settingDataTimes.drawCounts;
 		}

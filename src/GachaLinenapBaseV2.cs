@@ -883,9 +883,10 @@ public class GachaLinenapBaseV2 : GachaBase
 	public void PressTicketTimesGacha()
 	{
 		Debug.Log("PressTicketGacha");
-		// Falls back to 10 unless a special multi-ticket draw supplies its own count.
+		// Falls back to 10, as the button label does, unless a special multi-ticket draw supplies its own
+		// nonzero count.
 		int drawCounts = 10;
-		if(mGachaData.isSpecialTicketGachaTimes())
+		if(mGachaData.isSpecialTicketGachaTimes() && mGachaData.settingDataTimes.drawCounts != 0)
 		{
 			drawCounts = mGachaData.settingDataTimes.drawCounts;
 		}
@@ -903,10 +904,10 @@ public class GachaLinenapBaseV2 : GachaBase
 	{
 		Debug.Log("PressJewelTimesGacha");
 
-		// Uses the configured count whenever a multi-draw setting exists, matching the count shown
-		// on the button label.
+		// Uses the configured count only where the button label shows it: a multi-draw setting with
+		// its own price, one that differs from the plain total.
 		int drawCounts = 10;
-		if(mGachaData.isSettingDataTimes())
+		if(mGachaData.isSettingDataTimes() && mGachaData.settingDataTimes.costCP != 0 && mGachaData.settingDataTimes.costCP != mGachaData.costCP * mGachaData.settingDataTimes.drawCounts)
 		{
 			drawCounts = mGachaData.settingDataTimes.drawCounts;
 		}

@@ -739,9 +739,9 @@ public class GachaMainTopBase : GachaBase , GachaThumbnailInterface
 		Debug.Log ("PressTicketGacha");
 
 		int drawCount = 10;
-		// The multi ticket count comes from the settings only for a special ticket multi draw.
-		// Otherwise 10 draws are used.
-		if (mJewelGachaList[kIndex].isSpecialTicketGachaTimes ()) {
+		// The multi ticket count comes from the settings only for a special ticket multi draw with a
+		// nonzero count, as the button label shows it. Otherwise 10 draws are used.
+		if (mJewelGachaList[kIndex].isSpecialTicketGachaTimes () && mJewelGachaList[kIndex].settingDataTimes.drawCounts != 0) {
 		drawCount = mJewelGachaList[kIndex].settingDataTimes.drawCounts;
 		}
 		this.mGachaMainInterface.OnPressGachaSelect (GachaData.TYPE.JEWEL, mJewelGachaList[kIndex], drawCount, true);
@@ -758,7 +758,8 @@ public class GachaMainTopBase : GachaBase , GachaThumbnailInterface
 		Debug.Log ("PressJewelTimesGacha");
 		
 		int drawCount = 10;
-		if (mJewelGachaList[kIndex].isSettingDataTimes ()) {
+		// The set count only where the button label shows it: a times setting with its own price.
+		if (mJewelGachaList[kIndex].isSettingDataTimes () && mJewelGachaList[kIndex].settingDataTimes.costCP != 0 && mJewelGachaList[kIndex].settingDataTimes.costCP != (mJewelGachaList[kIndex].costCP * mJewelGachaList[kIndex].settingDataTimes.drawCounts)) {
 			drawCount = mJewelGachaList[kIndex].settingDataTimes.drawCounts;
 		}
 		this.mGachaMainInterface.OnPressGachaSelect (GachaData.TYPE.JEWEL, mJewelGachaList[kIndex], drawCount, false);

@@ -441,8 +441,9 @@ public class GachaMainTopBaseV2 : GachaBase, GachaThumbnailInterface
 	{
 		Debug.Log("PressTicketGacha");
 		int drawCounts = 10;
-		// Falls back to 10 draws unless this is a special ticket times gacha with its own count.
-		if (this.mJewelGachaList[this.kIndex].isSpecialTicketGachaTimes())
+		// Falls back to 10 draws, as the button label does, unless this is a special ticket times gacha
+		// with its own nonzero count.
+		if (this.mJewelGachaList[this.kIndex].isSpecialTicketGachaTimes() && this.mJewelGachaList[this.kIndex].settingDataTimes.drawCounts != 0)
 		{
 			drawCounts = this.mJewelGachaList[this.kIndex].settingDataTimes.drawCounts;
 		}
@@ -457,8 +458,9 @@ public class GachaMainTopBaseV2 : GachaBase, GachaThumbnailInterface
 	{
 		Debug.Log("PressJewelTimesGacha");
 		int drawCounts = 10;
-		// Any times setting overrides the default 10 draws, even when its count is zero.
-		if (this.mJewelGachaList[this.kIndex].isSettingDataTimes())
+		// A times setting overrides the default 10 draws only where the button label shows its count:
+		// when it has its own price, one that differs from the plain total.
+		if (this.mJewelGachaList[this.kIndex].isSettingDataTimes() && this.mJewelGachaList[this.kIndex].settingDataTimes.costCP != 0 && this.mJewelGachaList[this.kIndex].settingDataTimes.costCP != this.mJewelGachaList[this.kIndex].costCP * this.mJewelGachaList[this.kIndex].settingDataTimes.drawCounts)
 		{
 			drawCounts = this.mJewelGachaList[this.kIndex].settingDataTimes.drawCounts;
 		}

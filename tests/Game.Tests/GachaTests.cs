@@ -1,4 +1,5 @@
 using System;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -206,6 +207,32 @@ public class GachaTests
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Title) == "選抜会場" && GameFixture.Shown(Banner) && Jobs.Idle()));
 		GameFixture.Tap(Banner);
 		Assert.True(GameFixture.RunUntil(() => GameFixture.Label(Title) == "全ラインナップ"));
+		Jobs.Leave();
+	}
+
+	// A ten-draw setting changed to five draws at the plain price (five draws' jewels) keeps the button's "10回" and 2500: the draw the
+	// button asks for, as its confirm dialog names it, is the ten its label shows (the dialog's cancel closes it).
+	[Fact]
+	public void ATimesSettingAtThePlainPriceAsksTheCountItsButtonShows()
+	{
+		object row = typeof(GameServer.Server).Assembly.GetType("GameServer.Master").GetMethod("Find").Invoke(null, new object[] { "gachas", "gachaID", 2 });
+		JsonNode times = ((JsonObject)row.GetType().GetField("O").GetValue(row))["settings"][1];
+		Jobs.Record("jewelFree", j => j + 2500);
+		times["drawCounts"] = 5;
+		times["costCP"] = 1250;
+		try {
+			OpenGacha();
+			Assert.Equal("10回", GameFixture.Label(Top + "LabelList13"));
+			Assert.Equal("2500", GameFixture.Label(Top + "LabelList14"));
+			GameFixture.Tap(Top + "BtnGachaTimes");
+			Assert.True(GameFixture.RunUntil(() => GameFixture.Shown(Jobs.Dialog + "ContainerBtn/0")));
+			Assert.Equal("選抜ガチャ 10回", GameFixture.Label(Jobs.Dialog + "LabelTitle"));
+			GameFixture.Tap(Jobs.Dialog + "ContainerBtn/0");
+			Assert.True(GameFixture.RunUntil(() => !GameFixture.Shown(Jobs.Dialog + "LabelTitle")));
+		} finally {
+			times["drawCounts"] = 10;
+			times["costCP"] = 2500;
+		}
 		Jobs.Leave();
 	}
 }
