@@ -39,7 +39,7 @@ public class AtlasAssetCallback : AssetCallBackBase
 
     public void BaseCallBack(Object obj_)
     {
-        // A null asset is only logged; the sprite branch is skipped for it.
+        // A null asset is only logged; the sprite and atlas branches are skipped for it.
         if( obj_ == null )
         {
             Dorbetor.Log.e("AtlasAssetCallBack : null.");
@@ -56,11 +56,11 @@ public class AtlasAssetCallback : AssetCallBackBase
             m_sprite.atlas = ua;
             m_sprite.spriteName = spriteName + "_" + m_assetName.Split("_"[0])[1];
         }
-        else if( m_atlas != null )
+        else if( m_atlas != null && obj_ != null )
         {
-            // This replaces only the field; the caller's atlas variable is not updated despite
-            // ref.
-            m_atlas = (UIAtlas)obj_;
+            // The caller's atlas becomes a reference to the loaded one, so what uses it shows the
+            // loaded sprites.
+            m_atlas.replacement = (obj_ as GameObject).GetSafeComponent<UIAtlas>();
         }
         // Ready is set before the extension callback runs.
         m_isReady = true;

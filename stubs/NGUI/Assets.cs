@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UIAtlas, UISpriteData, UIFont, BMFont and BMGlyph: sprite and glyph tables. An atlas or font whose table is empty (its asset is not in this build) answers every name or character with an entry made on first ask (atlas texture size / a charSize square).
+// Stand-in for NGUI's UIAtlas, UISpriteData, UIFont, BMFont and BMGlyph: sprite and glyph tables (an atlas with a replacement answers as it). An atlas or font whose table is empty (its asset is not in this build) answers every name or character with an entry made on first ask (atlas texture size / a charSize square).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -34,14 +34,16 @@ public class UIAtlas : MonoBehaviour
 	[SerializeField] float mPixelSize = 1f;
 	[NonSerialized] bool mHasData;
 	[NonSerialized] bool mChecked;
+	UIAtlas mReplacement;
 
-	public Material spriteMaterial { get { return material; } set { material = value; } }
-	public Texture texture { get { return material != null ? material.mainTexture : null; } }
+	public UIAtlas replacement { get { return mReplacement; } set { if (value != this) mReplacement = value; } }
+	public Material spriteMaterial { get { return mReplacement != null ? mReplacement.spriteMaterial : material; } set { material = value; } }
+	public Texture texture { get { Material m = spriteMaterial; return m != null ? m.mainTexture : null; } }
 	public float pixelSize { get { return mPixelSize; } set { mPixelSize = value; } }
 
 	public List<UISpriteData> spriteList
 	{
-		get { CheckData(); return mSprites; }
+		get { if (mReplacement != null) return mReplacement.spriteList; CheckData(); return mSprites; }
 		set { mSprites = value ?? new List<UISpriteData>(); mChecked = true; mHasData = mSprites.Count > 0; }
 	}
 
@@ -49,6 +51,7 @@ public class UIAtlas : MonoBehaviour
 
 	public UISpriteData GetSprite(string name)
 	{
+		if (mReplacement != null) return mReplacement.GetSprite(name);
 		if (string.IsNullOrEmpty(name)) return null;
 		CheckData();
 		foreach (UISpriteData s in mSprites) if (s != null && s.name == name) return s;
