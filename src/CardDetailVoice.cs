@@ -317,9 +317,11 @@ public class CardDetailVoice : MonoBehaviour
 		// 再生条件のチェック。Status_Voice_Confirmationでチェック済み。
 		if( isCardEnable )
 		{
-			// Always 0, so the cue sheet name is always "SoloVoice0", whichever tab played it.
-			// isMain is not used.
-			int voiceId = 0;
+			// As in the musical: a song of the card's own series plays its MC group's voice, any
+			// other song its MC group's sub voice; the voice id also names the cue sheet.
+			PerformMusicalGroup pmg = isMain ? m_musicalGroupList[0] : m_subMusicalGroup;
+			PerformMcGroup mcGroup = Singleton<MasterStatus>.GetInstance().GetPerformMcGroupMst( pmg.mc_group_mst_id );
+			int voiceId = isMain ? mcGroup.mc_voice_id : mcGroup.mc_voice_sub_id;
 
 			string cueName = "SoloVoice" + voiceId.ToString();
 
