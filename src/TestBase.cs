@@ -78,12 +78,12 @@ public class TestBase : MonoBehaviour
 
         m_nodesWList = new List<YmGameLib.IK.Node[]>();
         m_nodesHList = new List<YmGameLib.IK.Node[]>();
-        for (i = 0; i < cutNumW+1; ++i)
+        for (i = 0; i < cutNumH+1; ++i)
         {
             // Each row chain holds cutNumW+1 nodes, one per grid corner across.
             m_nodesWList.Add(new YmGameLib.IK.Node[cutNumW+1]);
         }
-        for (i = 0; i < cutNumH+1; ++i)
+        for (i = 0; i < cutNumW+1; ++i)
         {
             m_nodesHList.Add(new YmGameLib.IK.Node[cutNumH+1]);
         }
@@ -92,11 +92,9 @@ public class TestBase : MonoBehaviour
         Vector3 vPos = Vector3.zero;
         // Row chain i takes the lower-left corners of row i; the last chain takes the upper
         // corners of the top row, and the last node takes the right corner.
-        for (i = 0; i < cutNumW+1; ++i)
+        for (i = 0; i < cutNumH+1; ++i)
         {
             YmGameLib.IK.Node[] nodes = m_nodesWList[i];
-            // The outer loop runs to cutNumW+1 while rows are checked against cutNumH, so this
-            // matches the grid only when cutNumW equals cutNumH.
             for (int j = 0; j < cutNumW+1; ++j)
             {
                 if (i < cutNumH)
@@ -128,7 +126,7 @@ public class TestBase : MonoBehaviour
         }
         // Column chains mirror the row chains: chain i walks up column i, and the last chain takes
         // the right-hand corners.
-        for (i = 0; i < cutNumH + 1; ++i)
+        for (i = 0; i < cutNumW + 1; ++i)
         {
             YmGameLib.IK.Node[] nodes = m_nodesHList[i];
             for (int j = 0; j < cutNumH+1; ++j)
