@@ -41,6 +41,7 @@ public class FruitGetAction : MonoBehaviour
 	public void Begin(Vector2 tap_)
 	{
 		bool isExistDest = false;
+		m_tapPoint = tap_;
 		TweenScale[] tsList = transform.GetComponents<TweenScale>();
 		for(int i = 0; i < tsList.Length; ++i)
 		{
