@@ -784,7 +784,7 @@ public class YmGameLib : Singleton<YmGameLib>{
 			// １秒辺りのフレーム数
 			if( fps_ > 0.0f ){ fps = fps_; }else{ fps = 60.0f; }
 			// 重力
-			if( gravity_ > 0.0f ){ gravity = gravity_; }else{ gravity = -9.8f; }
+			if( gravity_ < 0.0f ){ gravity = gravity_; }else{ gravity = -9.8f; }
 			// １フレーム当たりの移動量
 			if( dt_ > 0.0f ){ dt = dt_; }else{ dt = 0.05f; }
 			
