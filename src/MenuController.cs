@@ -390,6 +390,7 @@ public class MenuController : Base
 		m_menuDisp					= menuInstasnceTrans.Find("MenuCommonDisp").GetSafeComponent<MenuCommonDisp>();
 		m_etcMenuDialog				= m_menuDisp.transform.SafeFind("MenuDialog").gameObject;
 		m_jewelShopDialog			= m_menuDisp.transform.SafeFind("ShopDialog").gameObject;
+		m_shopDialog				= m_jewelShopDialog.GetSafeComponent<ShopDialogCtrl>();
 
 		m_menuDisp.SetChangeWork(MenuCommonDisp.LEVEL_ID.ETC_MENU, OnClickEtcMenu);
 
