@@ -81,10 +81,10 @@ public class NGUIParticlePool : MonoBehaviour {
 		
 		if( scale )
         {
-			scale.ResetToBeginning();
-			// Taken after the scale is set above, so the tween starts from the scale of this
-			// showing.
+			// Taken after the scale is set above and before the reset puts the old start scale
+			// back, so the tween starts from the scale of this showing.
 			scale.from = obj.transform.localScale;
+			scale.ResetToBeginning();
 			if(default_ == false)
 				scale.duration = duration_;
 			scale.PlayForward();
