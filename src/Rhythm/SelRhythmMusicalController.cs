@@ -197,6 +197,8 @@ namespace Rhythm
 			
 			//ボーナスパネル取得
 			m_selRhythmReward = this.transform.FindChild("PanelRhythmReward").GetComponent<SelRhythmRewardController>();
+			//ランキングパネル取得
+			m_selRhythmRanking = m_selRhythmReward.transform.FindChild("SpriteWindow/PanelRhythmRanking").GetComponent<SelRhythmRankingController>();
 			//チュートリアルパネル取得
 			m_selRhythmTutorial = GameObject.Find("TutorialGui").GetComponent<SelRhythmTutorialContoroller>();
 
