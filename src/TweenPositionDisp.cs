@@ -45,13 +45,15 @@ public class TweenPositionDisp : TweenPosition {
 		if (m_isDisp == true)		// 表示中だったら
 			return;
 
+		// Activated before the play, so an Awake that runs on this first activation does not
+		// disable the tween the play has just started.
+		gameObject.SetActive (true);
 		if (isStartDisp) {
 			PlayReverse ();
 		} else {
 			PlayForward ();
 		}
 
-		gameObject.SetActive (true);
 		m_isDisp = true;
 	}
 
